@@ -1,0 +1,6 @@
+/// <summary>
+/// Holds no members yet.
+/// </summary>
+public class AdvTextData
+{
+}

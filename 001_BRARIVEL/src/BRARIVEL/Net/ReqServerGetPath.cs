@@ -1,0 +1,32 @@
+using LitJson;
+
+namespace BRARIVEL.Net{
+	/// <summary>
+	/// Request for server/GetPath, sent per PLATFORM.
+	/// </summary>
+	public class ReqServerGetPath : ReqBase{
+
+		//============================================================
+		public ReqServerGetPath() : base()
+		{
+		}
+		//------------------------------------------------------------
+		public override string ApiName()
+		{
+			return "server/GetPath";
+		}
+		//------------------------------------------------------------
+		public override bool IsIgnoreSession(){ return true; }
+		//------------------------------------------------------------
+		public int PLATFORM{ get ; set ; }
+
+		//------------------------------------------------------------
+		public override bool IsValid()
+		{
+			// Adds no check of its own, so the request is valid exactly when the base says so.
+			if(!base.IsValid()){ return false; }
+			return true;
+		}
+		//============================================================
+	}
+}

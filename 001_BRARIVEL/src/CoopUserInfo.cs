@@ -1,0 +1,22 @@
+using UnityEngine;
+using BradeRel.Unity;
+using BRARIVEL.Net.Classes;
+using Live2D;
+using Ionic.Zlib;
+using PG.SecuritySupport;
+
+public class CoopUserInfo : UIBase
+{
+	void SetData(PhotonPlayer player)
+	{
+		if(player == null)
+			return;
+
+		// An empty name is passed to GetScript, so the label found depends on how GetScript treats
+		// an empty name.
+		UILabel label = GetScript<UILabel>("");
+
+		if(label)
+			label.text = "hogepiyo";
+	}
+}

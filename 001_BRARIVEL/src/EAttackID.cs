@@ -1,0 +1,37 @@
+/// <summary>
+/// Letters A to Z take 0 to 25, and the coop and area attacks continue from 26.
+/// </summary>
+public enum EAttackID
+{
+	eAttack_A = 0,
+	eAttack_B = 1,
+	eAttack_C = 2,
+	eAttack_D = 3,
+	eAttack_E = 4,
+	eAttack_F = 5,
+	eAttack_G = 6,
+	eAttack_H = 7,
+	eAttack_I = 8,
+	eAttack_J = 9,
+	eAttack_K = 10,
+	eAttack_L = 11,
+	eAttack_M = 12,
+	eAttack_N = 13,
+	eAttack_O = 14,
+	eAttack_P = 15,
+	eAttack_Q = 16,
+	eAttack_R = 17,
+	eAttack_S = 18,
+	eAttack_T = 19,
+	eAttack_U = 20,
+	eAttack_V = 21,
+	eAttack_W = 22,
+	eAttack_X = 23,
+	eAttack_Y = 24,
+	eAttack_Z = 25,
+	eAttack_Coop = 26,
+	eAttack_CoopWeapons = 27,
+	eAttack_AllArea = 28,
+	eAttack_NearCross = 29,
+	eAttack_NearRound = 30,
+}

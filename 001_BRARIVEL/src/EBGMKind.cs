@@ -1,0 +1,35 @@
+public enum EBGMKind
+{
+	eTITLE = 0,
+	eHOME = 1,
+	eRITUAL = 2,
+	eWEAPON = 3,
+	eMAJINKA = 4,
+	eTEITO = 5,
+	eMANSYU = 6,
+	eTEITOMAP = 7,
+	eBATTLE = 8,
+	eTYUBOSS = 9,
+	eBOSS = 10,
+	eLAST_BOSS = 11,
+	eBATTLE_FO_SHIBAZAKI = 12,
+	eBRIEFING = 13,
+	eEVENT_BATTLE = 14,
+	eEMERGENCY = 15,
+	eMAJIN = 16,
+	eMYSTERY = 17,
+	eSORO = 18,
+	eSORTIE = 19,
+	eENEMY = 20,
+	eLOVE = 21,
+	eSIBASAKI = 22,
+	eRAPTURE = 23,
+	eCLOWN = 24,
+	eTEITO2 = 25,
+	eMYSTERY2 = 26,
+	eZANGE = 27,
+	/// <summary>
+	/// eNUM is the count of kinds, 28, one past the last value.
+	/// </summary>
+	eNUM = 28,
+}

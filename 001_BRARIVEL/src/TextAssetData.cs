@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TextAssetData : MonoBehaviour {
+	
+	public TextAsset TextData;
+}
