@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using BRARIVEL;
-using BRARIVEL.Master;
 
 public class WeaponShopData : WeaponData
 {

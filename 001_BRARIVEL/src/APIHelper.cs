@@ -3,6 +3,8 @@ using System.Collections;
 using System.Net.Sockets;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Classes;
+using Terminology = BRARIVEL.Net.Classes.Terminology;
+using Shop = BRARIVEL.Net.Classes.Shop;
 using System.Collections.Generic;
 /// <summary>
 /// Each request coroutine runs until NetworkManager.IsExec turns false and yields true on success

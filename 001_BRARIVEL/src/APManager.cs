@@ -4,6 +4,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using BradeRel.Unity;
+using BRARIVEL;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
 using LitJson;

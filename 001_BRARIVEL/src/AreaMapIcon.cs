@@ -1,8 +1,5 @@
 using UnityEngine;
-using BRARIVEL.Net.Game;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.Master.Request;
-using BRARIVEL.Net.Master.Response;
 
 public class AreaMapIcon : MonoBehaviour {
 

@@ -16,7 +16,7 @@ public class Attack
 		Power = 0;
 		this.Range = new SNodePos[0];
 		MaxRange = 0;
-		Elements = new int[(int)GameDefine.EElement.MAX];
+		Elements = new int[(int)GameDefine.EFiveElements.cNum];
 		for (int i = 0; i < Elements.Length; i++)
 		{
 			// Every element defaults to 100 unless the data sets it.
@@ -69,10 +69,10 @@ public class Attack
 			switch (lineWords[0])
 			{
 				case "攻撃力":
-					returnData.Power = BRARIVEL.Util.GetIntToString(lineWords[1]);
+					returnData.Power = Util.GetIntToString(lineWords[1]);
 					break;
 				case "攻撃マス数":
-					attackRangeLength = BRARIVEL.Util.GetIntToString(lineWords[1]);
+					attackRangeLength = Util.GetIntToString(lineWords[1]);
 					// The count line must come before any cell lines; cells seen before it, or
 					// beyond the count, are ignored.
 					returnData.Range = new SNodePos[attackRangeLength];
@@ -82,8 +82,8 @@ public class Attack
 					{
 						break;
 					}
-					returnData.Range[attackRangeIndex].column = BRARIVEL.Util.GetIntToString(lineWords[1]);
-					returnData.Range[attackRangeIndex].row = BRARIVEL.Util.GetIntToString(lineWords[2]);
+					returnData.Range[attackRangeIndex].column = Util.GetIntToString(lineWords[1]);
+					returnData.Range[attackRangeIndex].row = Util.GetIntToString(lineWords[2]);
 					int maxAbsolute = Mathf.Abs(returnData.Range[attackRangeIndex].column);
 					// Here only the column is used for MaxRange; row is not taken into account.
 					returnData.MaxRange = returnData.MaxRange < maxAbsolute ? maxAbsolute : returnData.MaxRange;
@@ -91,19 +91,19 @@ public class Attack
 
 					break;
 				case "木属性":
-					returnData.Elements[(int)GameDefine.EElement.WOOD] = BRARIVEL.Util.GetIntToString(lineWords[1]);
+					returnData.Elements[(int)GameDefine.EFiveElements.eTree] = Util.GetIntToString(lineWords[1]);
 					break;
 				case "火属性":
-					returnData.Elements[(int)GameDefine.EElement.FIRE] = BRARIVEL.Util.GetIntToString(lineWords[1]);
+					returnData.Elements[(int)GameDefine.EFiveElements.eFire] = Util.GetIntToString(lineWords[1]);
 					break;
 				case "土属性":
-					returnData.Elements[(int)GameDefine.EElement.EARTH] = BRARIVEL.Util.GetIntToString(lineWords[1]);
+					returnData.Elements[(int)GameDefine.EFiveElements.eSoil] = Util.GetIntToString(lineWords[1]);
 					break;
 				case "金属性":
-					returnData.Elements[(int)GameDefine.EElement.METAL] = BRARIVEL.Util.GetIntToString(lineWords[1]);
+					returnData.Elements[(int)GameDefine.EFiveElements.eGold] = Util.GetIntToString(lineWords[1]);
 					break;
 				case "水属性":
-					returnData.Elements[(int)GameDefine.EElement.WATER] = BRARIVEL.Util.GetIntToString(lineWords[1]);
+					returnData.Elements[(int)GameDefine.EFiveElements.eWater] = Util.GetIntToString(lineWords[1]);
 					break;
 				case "特殊効果":
 					switch (lineWords[1])
@@ -155,11 +155,11 @@ public class Attack
 		returnData.Range = demonData.AttackRange;
 		returnData.MaxRange = demonData.AttackMaxRange;
 
-		returnData.Elements[(int) GameDefine.EElement.WOOD] = demonData.ElementsList[(int) GameDefine.EElement.WOOD];
-		returnData.Elements[(int) GameDefine.EElement.FIRE] = demonData.ElementsList[(int) GameDefine.EElement.FIRE];
-		returnData.Elements[(int) GameDefine.EElement.EARTH] = demonData.ElementsList[(int) GameDefine.EElement.EARTH];
-		returnData.Elements[(int) GameDefine.EElement.METAL] = demonData.ElementsList[(int) GameDefine.EElement.METAL];
-		returnData.Elements[(int) GameDefine.EElement.WATER] = demonData.ElementsList[(int) GameDefine.EElement.WATER];
+		returnData.Elements[(int) GameDefine.EFiveElements.eTree] = demonData.ElementsList[(int) GameDefine.EFiveElements.eTree];
+		returnData.Elements[(int) GameDefine.EFiveElements.eFire] = demonData.ElementsList[(int) GameDefine.EFiveElements.eFire];
+		returnData.Elements[(int) GameDefine.EFiveElements.eSoil] = demonData.ElementsList[(int) GameDefine.EFiveElements.eSoil];
+		returnData.Elements[(int) GameDefine.EFiveElements.eGold] = demonData.ElementsList[(int) GameDefine.EFiveElements.eGold];
+		returnData.Elements[(int) GameDefine.EFiveElements.eWater] = demonData.ElementsList[(int) GameDefine.EFiveElements.eWater];
 
 		returnData.Effects = GameDefine.ESpecialEffects.eNone;
 		switch(demonData.Attribute)

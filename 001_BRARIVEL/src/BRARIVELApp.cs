@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.IO;
 using BRARIVEL;
+using BradeRel.Unity;
 //ゲーム中に永続的に存在し続けるクラスへの参照
 public class BRARIVELApp : MonoBehaviour {
 	

@@ -359,7 +359,7 @@ public static class Battle
 	/// <returns>アイコンファイル名</returns>
 	/// <param name="type">マジンタイプ</param>
 	/// <param name="summoner">召喚師</param>
-	public static string GetMajinIconName( GameDefine.EMajinType type, Battle.ESummonerType summoner, int indexPlayer )
+	public static string GetMajinIconName( GameDefine.EMajinType type, Battle.ESummonerType summoner, int indexPlayer = 0 )
 	{
 		int indexAdd = 0;
 		// indexAdd is always 0, so the names for player and friend always have "0_" in them; the

@@ -9,7 +9,7 @@ public abstract class BattleArrowBase : MonoBehaviour
     // 타겟 지시
     public Battle.EDirection m_dbgDir = Battle.EDirection.eLeft;
 
-    public GameObject[] m_objArrowTurn = new GameObject[ ( int ) Battle.EDirection.eNum ];
+    public GameObject[] m_objArrowTurn = new GameObject[ ( int ) Battle.EDirection.cNum ];
 
     private void OnValidate()
     {

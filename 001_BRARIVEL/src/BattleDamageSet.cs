@@ -41,7 +41,7 @@ public class BattleDamageSet : MonoBehaviour
         4.4f,
     };
 
-    public void SetDamageLabel( int damage, GameDefine.EHitState hitState = GameDefine.EHitState.eHit, int damageCount = -1 )
+    public void SetDamageLabel( int damage, GameDefine.EHitState hitState = GameDefine.EHitState.eNormalHit, int damageCount = -1 )
     {
         int SelIdx = m_count;
         if( 0 <= damageCount && damageCount < m_damageDelay.Length )

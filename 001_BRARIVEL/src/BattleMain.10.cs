@@ -1,5 +1,5 @@
 using UnityEngine;
-using Battle;
+using static Battle;
 using BRARIVEL;
 using BRARIVEL.Net;
 

@@ -218,7 +218,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 				// In PvP only the local side moves. The opponent's half runs as a skip: the timer
 				// is reset and the turn jumps to move end.
 				if ( GameStateManager.IsPvP ) {
-					if ( m_curCtrl.m_summonerType == Battle.ESummonerType.eSelf ) {
+					if ( m_curCtrl.m_summonerType == Battle.ESummonerType.ePlayer ) {
 						this.m_subStep = 7;
 					} else {
                         CoopPlayTimeReset();
@@ -502,7 +502,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 					this.m_actWeapons = this.m_weapons[i];
 	                
 					////発動状況を取得
-					if (this.m_actMajin.Summoner == Battle.ESummonerType.eSelf)
+					if (this.m_actMajin.Summoner == Battle.ESummonerType.ePlayer)
 					{
 						this.m_actWeapons.CheckActivateWeapon(this.m_actMajin, this.m_activatedWeapon, this.m_playerMoveNodeLinkedList);
 					}
@@ -631,7 +631,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 						// apply the same hit.
 						int damage = this.m_listActWeaponts[k].GetPower(this.m_actMajin, hitState);
 						////現在は異例だが自分のマジンがこのブロックに入ってくるとき
-						if (this.m_actMajin.Summoner == Battle.ESummonerType.eSelf) {
+						if (this.m_actMajin.Summoner == Battle.ESummonerType.ePlayer) {
 						    PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendEnemyAttackDamage",
 							        PhotonTargets.Others, this.m_actMajin.NodePos.column, this.m_actMajin.NodePos.row, damage, this.m_listActWeaponts[k].NodePos.column, this.m_listActWeaponts[k].NodePos.row, true, (int)hitState);
 						////援軍
@@ -643,7 +643,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 						// In PvP the opponent's grid is mirrored left to right, so columns are
 						// sent as cGridColumnNum - 1 - column. Example: with 7 columns, column 1
 						// becomes 5. Rows are not changed.
-						if ( this.m_actMajin.Summoner == Battle.ESummonerType.eSelf) {
+						if ( this.m_actMajin.Summoner == Battle.ESummonerType.ePlayer) {
 							//反転して送る
 							int damage = this.m_listActWeaponts[k].GetPower(this.m_actMajin, hitState);
 						    PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendAttackDamage",
@@ -905,14 +905,14 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 							if ( GameStateManager.IsCoopPlay == true ) {
 								if ( m_isCoopRengeki == true ) {
 									if ( gridNode5.GetOnObject() != null ) {
-										if ( m_actMajin.Summoner == Battle.ESummonerType.eSelf || m_actMajin.Summoner == Battle.ESummonerType.eFriend ) {
+										if ( m_actMajin.Summoner == Battle.ESummonerType.ePlayer || m_actMajin.Summoner == Battle.ESummonerType.eFriend ) {
 											int damage = this.m_actMajin.GetPower(gridNode5.GetOnObject(), hitState2);
 											PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendRushAttackDamage", PhotonTargets.Others, 
 													gridNode5.NodePos.column, gridNode5.NodePos.row, damage, m_actMajin.NodePos.column, m_actMajin.NodePos.row, (int)hitState2);
 											//プレイヤー援軍両方から得られた点数の合計を軍団のスコアにする。
 											AddAttackScore( damage );
 											AddRengekiScore();
-											if ( gridNode5.GetOnObject().IsDefeated() == true && m_actMajin.Summoner == Battle.ESummonerType.eSelf ) {
+											if ( gridNode5.GetOnObject().IsDefeated() == true && m_actMajin.Summoner == Battle.ESummonerType.ePlayer ) {
 												AddKillScore( gridNode5.GetOnObject() );
 											}
 										}
@@ -936,12 +936,12 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 								}
 								else {
 									if ( gridNode5.GetOnObject() != null ) {
-										if ( m_actMajin.Summoner == Battle.ESummonerType.eSelf || m_actMajin.Summoner == Battle.ESummonerType.eFriend ) {
+										if ( m_actMajin.Summoner == Battle.ESummonerType.ePlayer || m_actMajin.Summoner == Battle.ESummonerType.eFriend ) {
 											int damage = this.m_actMajin.GetPower(gridNode5.GetOnObject(), hitState2);
 											PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendAttackDamage",
 													PhotonTargets.Others, gridNode5.NodePos.column, gridNode5.NodePos.row, damage, m_actMajin.NodePos.column, m_actMajin.NodePos.row, true, (int)hitState2);
 											AddAttackScore( damage );
-											if ( gridNode5.GetOnObject().IsDefeated() == true && m_actMajin.Summoner == Battle.ESummonerType.eSelf ) {
+											if ( gridNode5.GetOnObject().IsDefeated() == true && m_actMajin.Summoner == Battle.ESummonerType.ePlayer ) {
 												AddKillScore( gridNode5.GetOnObject() );
 											}
 										} else if ( PhotonDataBase.GetInst().GetMyBattleController().m_isBattleAreaLeader == true ) {
@@ -955,7 +955,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 							if ( GameStateManager.IsPvP == true ) {
 								if ( gridNode5.GetOnObject() != null ) {
 									//受け側位置を反転地ダメージ計算方法が違う。敵の時にセンドエネミーアタックダメージ
-									if ( this.m_actMajin.Summoner == Battle.ESummonerType.eSelf || m_actMajin.Summoner == Battle.ESummonerType.eFriend ) {
+									if ( this.m_actMajin.Summoner == Battle.ESummonerType.ePlayer || m_actMajin.Summoner == Battle.ESummonerType.eFriend ) {
 										int damage = this.m_actMajin.GetPower(gridNode5.GetOnObject(), hitState2);
 										PhotonDataBase.GetInst().GetMyPhotonView().RPC(
 											"SendEnemyAttackDamage", 
@@ -1015,7 +1015,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 						}
 						// In a co-op rush the self side never takes counters, so its targets are
 						// only un-highlighted.
-						if (m_curCtrl.m_summonerType == Battle.ESummonerType.eSelf) {
+						if (m_curCtrl.m_summonerType == Battle.ESummonerType.ePlayer) {
 							break;
 						}
 					}
@@ -1149,7 +1149,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 										current13,
 										hitState3
 									);
-									if ( this.m_actMajin.Summoner == Battle.ESummonerType.eSelf ) {
+									if ( this.m_actMajin.Summoner == Battle.ESummonerType.ePlayer ) {
 										int damage = current13.GetPower(this.m_actMajin, hitState3);
 										PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendEnemyAttackDamage", 
 												PhotonTargets.Others, this.m_actMajin.NodePos.column, this.m_actMajin.NodePos.row, damage, current13.NodePos.column, current13.NodePos.row, false, (int)hitState3);
@@ -1159,7 +1159,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 											PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendAttackDamage", 
 													PhotonTargets.Others, this.m_actMajin.NodePos.column, this.m_actMajin.NodePos.row, damage, current13.NodePos.column, current13.NodePos.row, true, (int)hitState3);
 										}
-										if ( this.m_actMajin.IsDefeated() == true && current13.Summoner == Battle.ESummonerType.eSelf ) {
+										if ( this.m_actMajin.IsDefeated() == true && current13.Summoner == Battle.ESummonerType.ePlayer ) {
 											AddKillScore( this.m_actMajin );
 										}
 									}
@@ -1169,7 +1169,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 										current13,
 										hitState3
 									);
-									if ( this.m_actMajin.Summoner == Battle.ESummonerType.eSelf ) {
+									if ( this.m_actMajin.Summoner == Battle.ESummonerType.ePlayer ) {
 										int damage = current13.GetPower(this.m_actMajin, hitState3);
 										PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendEnemyAttackDamage", 
 												PhotonTargets.Others, this.m_actMajin.NodePos.column, this.m_actMajin.NodePos.row, damage, current13.NodePos.column, current13.NodePos.row, false, (int)hitState3);
@@ -1179,7 +1179,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 											PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendAttackDamage", 
 													PhotonTargets.Others, this.m_actMajin.NodePos.column, this.m_actMajin.NodePos.row, damage, current13.NodePos.column, current13.NodePos.row, true, (int)hitState3);
 										}
-										if ( this.m_actMajin.IsDefeated() == true && current13.Summoner == Battle.ESummonerType.eSelf ) {
+										if ( this.m_actMajin.IsDefeated() == true && current13.Summoner == Battle.ESummonerType.ePlayer ) {
 											AddKillScore( this.m_actMajin );
 										}
 									}
@@ -1191,7 +1191,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 										current13,
 										hitState3
 									);
-								if ( this.m_actMajin.Summoner == Battle.ESummonerType.eSelf ) {
+								if ( this.m_actMajin.Summoner == Battle.ESummonerType.ePlayer ) {
 										int damage = current13.GetPower(this.m_actMajin, hitState3);
 										PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendAttackDamage", 
 												PhotonTargets.Others, 
@@ -1371,7 +1371,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 							// In a co-op rush, damage from the self or friend side is staged as
 							// rush damage and summed, then applied later in eRushDown.
 							if ( m_isCoopRengeki ) {
-								if ( battleMajin5.Summoner == Battle.ESummonerType.eSelf || battleMajin5.Summoner == Battle.ESummonerType.eFriend ) {
+								if ( battleMajin5.Summoner == Battle.ESummonerType.ePlayer || battleMajin5.Summoner == Battle.ESummonerType.eFriend ) {
 									if (linkedListNode3.Value.targetNode.Majin != null)
 									{
 										linkedListNode3.Value.targetNode.Majin.SetRushDamage(
@@ -1451,7 +1451,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 										int damage = battleMajin5.GetPower(damagedMajin, hitState4);
 										PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendAttackDamage", PhotonTargets.Others, linkedListNode3.Value.targetNode.NodePos.column, linkedListNode3.Value.targetNode.NodePos.row, damage, battleMajin5.NodePos.column, battleMajin5.NodePos.row, true, (int)hitState4);
 									    
-									    if ( damagedMajin.IsDefeated() == true && battleMajin5.Summoner == Battle.ESummonerType.eSelf ) {
+									    if ( damagedMajin.IsDefeated() == true && battleMajin5.Summoner == Battle.ESummonerType.ePlayer ) {
 											AddKillScore( damagedMajin );
 										}
 									} else {
@@ -1463,7 +1463,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 							}
 							
 							// Direct summoner damage is applied and sent only by the self side.
-							if ( battleMajin5.Summoner == Battle.ESummonerType.eSelf ) {
+							if ( battleMajin5.Summoner == Battle.ESummonerType.ePlayer ) {
 								BattleObjBase summoner = linkedListNode3.Value.targetNode.Summoner;
 								if ( summoner != null ) {
 									int damage = battleMajin5.GetDirectAttackPower( summoner );
@@ -1499,7 +1499,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 								
 							}
 							
-							if ( battleMajin5.Summoner == Battle.ESummonerType.eSelf ) {
+							if ( battleMajin5.Summoner == Battle.ESummonerType.ePlayer ) {
 								damagedMajin = linkedListNode3.Value.targetNode.Summoner;
 								if ( damagedMajin != null ) {
 									int damage = battleMajin5.GetDirectAttackPower( damagedMajin ) ;
@@ -1716,7 +1716,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 				if (GameStateManager.IsCoopPlay && m_isCoopRengeki)
 				{
 					if (this.m_actMajin != null) {
-						if ( this.m_actMajin.Summoner == Battle.ESummonerType.eSelf ) {
+						if ( this.m_actMajin.Summoner == Battle.ESummonerType.ePlayer ) {
 							foreach (SNodePos current17 in this.m_actMajin.AttackData.Range)
 							{
 								BattleGridNode gridNode7 = this.m_gridMng.GetGridNode(Battle.GetDirectionNode(this.m_actMajin.NodePos, current17, this.m_actMajin.Direction));
@@ -1742,7 +1742,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
                 // it. The flag is cleared only once no event holds the step.
                 if (this.m_isDirectAttacked)
 				{
-					if (this.m_curCtrl.m_summonerType == Battle.ESummonerType.eSelf)
+					if (this.m_curCtrl.m_summonerType == Battle.ESummonerType.ePlayer)
 					{
 					}
 					else if (this.m_eventManager.ExecEnemyDirectAttackEvent(this.m_actMajin))
@@ -1778,7 +1778,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
                 //行動表示終了
 				if (this.m_actMajin != null)
 				{
-					if ( GameStateManager.IsCoopPlay && m_actMajin.Summoner == Battle.ESummonerType.eSelf ) {
+					if ( GameStateManager.IsCoopPlay && m_actMajin.Summoner == Battle.ESummonerType.ePlayer ) {
  					 	PhotonDataBase.GetInst().GetMyPhotonView().RPC("SetActIcon", PhotonTargets.Others, 
                          this.m_actMajin.NodePos.column, this.m_actMajin.NodePos.row);
 					}
@@ -1816,7 +1816,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 					}
 					this.SetMainStep(Battle.EMainStep.eResult);
 				}
-				else if (this.m_curCtrl.m_controlType == EControlType.eManual && this.m_actListNode == null || (this.m_curCtrl.m_summonerType == Battle.ESummonerType.eSelf && this.CheckAllMajinMoveEnd(this.m_playerMajins.First) || this.m_isTurnSkip))
+				else if (this.m_curCtrl.m_controlType == EControlType.eManual && this.m_actListNode == null || (this.m_curCtrl.m_summonerType == Battle.ESummonerType.ePlayer && this.CheckAllMajinMoveEnd(this.m_playerMajins.First) || this.m_isTurnSkip))
 				{
 					if ( GameStateManager.IsCoopPlay || GameStateManager.IsPvP ) {
 						string waitMessageID = "BATTLE_WAIT_INFO_04";
@@ -1826,7 +1826,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 						    waitMessageID = "MULTI_WAIT_INFO_04";						
 						}
 
-						if ( m_curCtrl.m_summonerType == Battle.ESummonerType.eSelf ) {
+						if ( m_curCtrl.m_summonerType == Battle.ESummonerType.ePlayer ) {
 							if ( GameStateManager.IsPvP ){
 								waitMessageID = "MULTI_WAIT_INFO_01";	
 							} else {
@@ -1990,7 +1990,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 			case BattleMain.EBattleStep.eRushCounter:
 				foreach (BattleMajin battleMajin6 in this.m_rushCounterMajin.GetRushAttackedMajinList())
 				{
-					if (battleMajin6.Summoner == Battle.ESummonerType.eSelf && this.IsDamageByMajin(this.m_rushCounterMajin, battleMajin6, null, null))
+					if (battleMajin6.Summoner == Battle.ESummonerType.ePlayer && this.IsDamageByMajin(this.m_rushCounterMajin, battleMajin6, null, null))
 					{
 						bool flag17 = battleMajin6.IsHitAttack(this.m_rushCounterMajin.GetAvoid());
 						GameDefine.EHitState hitState5 = GameDefine.EHitState.eNormalHit;

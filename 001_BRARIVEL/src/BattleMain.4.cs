@@ -280,7 +280,7 @@ public partial class BattleMain : MonoBehaviour
    if( m_inputMng.TouchPhase == TouchPhase.Began )
    {	// 魔人選択
     bool isShit = false;
-    int selectedDir = (int)Battle.EDirection.eNone;
+    int selectedDir = (int)Battle.EDirection.cNum;
 
     // 下か上攻撃の場合.
     if( 

@@ -3,7 +3,6 @@ using LitJson;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SRPG;
 
 public partial class BattleMain : MonoBehaviour
 {

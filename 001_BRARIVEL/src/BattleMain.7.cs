@@ -368,7 +368,7 @@ public partial class BattleMain : MonoBehaviour
 						// 状態異常エフェクトを出させない場合
 						// 現在の状態異常エフェクト処理がされてない
 						// Trueの場合は、エフェクト表示
-						if (temp.m_buffData.m_buffKind != BuffKind.eDebuffRecover ) { continue; }
+						if (temp.m_buffData.m_buffKind != BuffData.eBuffKind.eDebuff ) { continue; }
 
 						// 行動か攻撃時の判定チェック
 						if (temp.m_trigger == SkillBase.eTrigger.eAction || temp.m_trigger == SkillBase.eTrigger.eAttack)

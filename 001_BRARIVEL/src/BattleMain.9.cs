@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using GlobalDefine;
-using Utility;
 using BRARIVEL;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
@@ -13,6 +11,8 @@ using BRARIVEL.Net.Classes.Quest;
 using BRARIVEL.Net.Classes.Indep;
 using BRARIVEL.Net.Classes.PvP;
 using SpecialMission.Map;
+using Weapon = BRARIVEL.Net.Classes.Quest.Weapon;
+using Demon = BRARIVEL.Net.Classes.Quest.Demon;
 
 /// <summary>
 /// バトルを統括するクラス

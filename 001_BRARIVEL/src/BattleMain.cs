@@ -1,7 +1,7 @@
 using UnityEngine;
 using BRARIVEL;
-using Battle;
-using GameDefine;
+using static Battle;
+using static GameDefine;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
 using System;

@@ -42,7 +42,7 @@ public class BattleMajin : BattleObjBase
 	public UILabel					m_labBadStateConunt;   // 状態異常カウントテキスト
 
 	private Battle.MajinData		m_btlData;
-	private GameDefine.EMajinType	m_moveType		= GameDefine.EMajinType.eNone;		// 歩く時の種類
+	private GameDefine.EMajinType	m_moveType		= GameDefine.EMajinType.cNum;		// 歩く時の種類
 
 	/* 複数体 動作エフェクト */
 	public GameObject				m_fxOverlap;
@@ -105,7 +105,8 @@ public class BattleMajin : BattleObjBase
 
 	public int SummonIndex { get; set; }
 
-	public int AIType { get; set; }
+	public enum EAIType { ATTACK, DEFENCE }
+	public EAIType AIType { get; set; }
 
 	public bool IsEndSummon { get; set; }
 
@@ -172,7 +173,7 @@ public class BattleMajin : BattleObjBase
 		// 召喚者
 		SetSummoner(summoner);
 		// 上=0 下=1
-		Direction = (Battle.EDirection)((summoner == Battle.ESummonerType.eEnemy ? Battle.EDirection.eUpToDown : Battle.EDirection.eDownToUp));
+		Direction = (Battle.EDirection)((summoner == Battle.ESummonerType.eEnemy ? Battle.EDirection.eDown : Battle.EDirection.eUp));
 		// HPの初期化
 		SetMaxHP(majin.MaxHP);
 
@@ -275,7 +276,7 @@ public class BattleMajin : BattleObjBase
 	 *	@brief	対応攻撃力を取得
 	*/
 	//=========================================================================
-	public override int GetPower(BattleObjBase targetObj, GameDefine.EHitState hitState = GameDefine.EHitState.eHit )
+	public override int GetPower(BattleObjBase targetObj, GameDefine.EHitState hitState = GameDefine.EHitState.eNormalHit )
 	{
 		// The element bonus is computed here, but the shown GetPower overload ignores both it and
 		// the target position.
@@ -640,7 +641,7 @@ public class BattleMajin : BattleObjBase
 	 *	@brief	追撃ダメージ登録
 	*/
 	//=========================================================================
-	public override void SetChaseDamage(int damage, BattleMajin regMajin, GameDefine.EHitState hitState = GameDefine.EHitState.eHit)
+	public override void SetChaseDamage(int damage, BattleMajin regMajin, GameDefine.EHitState hitState = GameDefine.EHitState.eNormalHit)
 	{
 		// 登録された悪魔を保存
 		if(regMajin != null)
@@ -682,7 +683,7 @@ public class BattleMajin : BattleObjBase
 	 *	@brief	ダメージ登録
 	*/
 	//=========================================================================
-	public override void SetDamage(int damage, BattleObjBase atkObjBase = null, GameDefine.EHitState hitState = GameDefine.EHitState.eHit)
+	public override void SetDamage(int damage, BattleObjBase atkObjBase = null, GameDefine.EHitState hitState = GameDefine.EHitState.eNormalHit)
 	{
 		// Non-positive raw damage is reported as a miss before armor is applied.
 		if(damage <= 0)

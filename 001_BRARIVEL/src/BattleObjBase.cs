@@ -2514,7 +2514,7 @@ public abstract class BattleObjBase : MonoBehaviour {
 	/// <param name="drop"></param>
 	/// <param name="bonus"></param>
 	/// <returns></returns>
-	protected bool ChooseItemDrop(BRARIVEL.Net.ResBattle.EnemyDeck.Drop drop, float bonus)
+	protected bool ChooseItemDrop(BRARIVEL.Net.ResBattle.EnemyDeck.Drop drop, float bonus = 1f)
 	{
 		//ドロップしない設定の場合
 		if (drop.RATE == 0)
@@ -3036,7 +3036,7 @@ public abstract class BattleObjBase : MonoBehaviour {
 		}
 
 		//自分自身を対象にするスキルの場合、targetを自分自身にする
-		if( skill.m_target == SkillBase.eTarget.eOnlyMe )
+		if( skill.m_target == SkillBase.eTarget.eMine )
 		{
 			// Self-only skills target the skill owner, whatever target was passed in.
 			target = skill.m_myObjBase;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GameDefine;
+using static GameDefine;
 
 /// <summary>
 /// Player-side commander piece. Mirrors every HP change into the battle user data and the HP label,

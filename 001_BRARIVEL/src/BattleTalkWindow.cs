@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using System.Collections;
 
-using SimpleJSON;
 using BRARIVEL.Net.Master;
 
 /// <summary>

@@ -2,10 +2,10 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using GameDefine;
+using static GameDefine;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Classes;
-using BRARIVEL.Net.ResBattle;
+using static BRARIVEL.Net.ResBattle;
 
 /// <summary>
 /// オブジェクト：武器
@@ -360,7 +360,7 @@ public class BattleWeapons : BattleObjBase {
 	/// <summary>
 	/// 進行具合エリアのアニメを実行するか否か
 	/// </summary>
-	public void SetMoveEnbaleAnim( bool enable, Battle.ESummonerType summoner = Battle.ESummonerType.ePlayer, EMajinType type = EMajinType.eGrand ) {
+	public void SetMoveEnbaleAnim( bool enable, Battle.ESummonerType summoner = Battle.ESummonerType.ePlayer, EMajinType type = EMajinType.eBiped ) {
 		// The blocked-area effect is hidden only for WormWeapon movement. Every other move type
 		// shows it. Flying pieces read the sky move types and others read the ground ones.
 		if (enable == true) {
@@ -372,7 +372,7 @@ public class BattleWeapons : BattleObjBase {
 					moveType = m_weaponsData.EnemySkyMoveType;
 				}
 				//エフェクトを再生する
-				if (moveType == EWeaponMoveType.WormWeapon) {
+				if (moveType == EWeaponMoveType.OnWeapon) {
 					m_prfMoveUnableObjEffect.SetActive(false);
 				}
 				else {
@@ -387,7 +387,7 @@ public class BattleWeapons : BattleObjBase {
 					moveType = m_weaponsData.EnemyGrandMoveType;
 				}
 				//エフェクトを再生する
-				if (moveType == EWeaponMoveType.WormWeapon) {
+				if (moveType == EWeaponMoveType.OnWeapon) {
 					m_prfMoveUnableObjEffect.SetActive(false);
 				}
 				else {
@@ -415,7 +415,7 @@ public class BattleWeapons : BattleObjBase {
 				moveType = m_weaponsData.EnemySkyMoveType;
 			}
 			//通れるかどうかを返す
-			if (moveType == EWeaponMoveType.WormWeapon) {
+			if (moveType == EWeaponMoveType.OnWeapon) {
 				return true;
 			} else {
 				return false;
@@ -429,7 +429,7 @@ public class BattleWeapons : BattleObjBase {
 				moveType = m_weaponsData.EnemyGrandMoveType;
 			}
 			//通れるかどうかを返す
-			if (moveType == EWeaponMoveType.WormWeapon) {
+			if (moveType == EWeaponMoveType.OnWeapon) {
 				return true;
 			} else {
 				return false;
@@ -554,7 +554,7 @@ public class BattleWeapons : BattleObjBase {
 				//回復効果であれば返す
 				if (PlayerWeaponsData.BRARIVELWeaponData.Skills != null && PlayerWeaponsData.BRARIVELWeaponData.Skills.Length > 0) {
 					// Only the first skill decides the effect. Skills after it are ignored.
-					Skill skill = PlayerWeaponsData.BRARIVELWeaponData.Skills[0];
+					BRARIVEL.Net.Classes.Skill skill = PlayerWeaponsData.BRARIVELWeaponData.Skills[0];
 					if (skill != null)
 					{
 						switch (skill.SKILL_CN)
@@ -656,7 +656,7 @@ public class BattleWeapons : BattleObjBase {
 			//回復効果であれば回復する
 			if (PlayerWeaponsData.BRARIVELWeaponData.Skills != null &&
 				PlayerWeaponsData.BRARIVELWeaponData.Skills.Length > 0) {
-				Skill skill = PlayerWeaponsData.BRARIVELWeaponData.Skills[0];
+				BRARIVEL.Net.Classes.Skill skill = PlayerWeaponsData.BRARIVELWeaponData.Skills[0];
 				if (skill != null) {
 					switch( skill.SKILL_CN )
 					{
@@ -723,7 +723,7 @@ public class BattleWeapons : BattleObjBase {
 			PlayerWeaponsData.BRARIVELWeaponData.Skills.Length <= 0 ) {
 			return false;
 		}
-		Skill skill = PlayerWeaponsData.BRARIVELWeaponData.Skills[ 0 ];
+		BRARIVEL.Net.Classes.Skill skill = PlayerWeaponsData.BRARIVELWeaponData.Skills[ 0 ];
 		if( skill == null ) {
 			return false;
 		}
@@ -811,7 +811,7 @@ public class BattleWeapons : BattleObjBase {
 						NodePos.column, NodePos.row, true);
 
 					//効果が入っているなら入れる
-					if (majin.AttackData.Effects != EEffType.None) {
+					if (majin.AttackData.Effects != ESpecialEffects.eNone) {
 						PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendBuffData",
 							PhotonTargets.Others, majin.NodePos.column, majin.NodePos.row, (int)AttackData.Effects, true);
 					}
@@ -822,7 +822,7 @@ public class BattleWeapons : BattleObjBase {
 						NodePos.column, NodePos.row, true, 0);
 
 					//効果が入っているなら入れる
-					if (majin.AttackData.Effects != EEffType.None) {
+					if (majin.AttackData.Effects != ESpecialEffects.eNone) {
 						PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendBuffData",
 							PhotonTargets.Others, majin.NodePos.column, majin.NodePos.row, (int)AttackData.Effects, true);
 					}
@@ -838,7 +838,7 @@ public class BattleWeapons : BattleObjBase {
 						Battle.cGridColumnNum - 1 - NodePos.column, NodePos.row, false,0);
 
 					//効果が入っているなら入れる
-					if (majin.AttackData.Effects != EEffType.None) {
+					if (majin.AttackData.Effects != ESpecialEffects.eNone) {
 						PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendBuffData",
 							PhotonTargets.Others, Battle.cGridColumnNum - 1 - majin.NodePos.column, majin.NodePos.row, (int)AttackData.Effects,false);
 					}
@@ -971,7 +971,7 @@ public class BattleWeapons : BattleObjBase {
 		if (PlayerWeaponsData.BRARIVELWeaponData != null) {
 			if (PlayerWeaponsData.BRARIVELWeaponData.Skills != null &&
 				PlayerWeaponsData.BRARIVELWeaponData.Skills.Length > 0) {
-				Skill skill = PlayerWeaponsData.BRARIVELWeaponData.Skills[0];
+				BRARIVEL.Net.Classes.Skill skill = PlayerWeaponsData.BRARIVELWeaponData.Skills[0];
 				if (skill != null) {
 					switch( skill.SKILL_CN )
 					{

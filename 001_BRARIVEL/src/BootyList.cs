@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using BRARIVEL;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Classes;
-using BRARIVEL.Net.ResQuest;
+using static BRARIVEL.Net.ResQuest;
 
 /// <summary>
 /// Grid of loot icons built from server containers; entries of the same kind are merged into one

@@ -123,6 +123,7 @@ public class BuffData {
 		m_time		= time;
 		m_timeMax	= time;
 	}
+	public void SetTime( float time ) { SetTime( (int)time ); }
 
 	//ターン計算とかで必要
 	public int GetTime()

@@ -96,7 +96,7 @@ public class CommonTalkLab : MonoBehaviour
 	/// <param name="orgTalk">	表示対象セリフ</param>
 	/// <param name="isDisp">		有無</param>
 	/// <returns>なし</returns>
-	public void SetTalkText( string orgTalk, bool isDisp )
+	public void SetTalkText( string orgTalk, bool isDisp = true )
 	{
 		// 一時変数
 		m_mainTalk = string.Empty;

@@ -6,7 +6,6 @@ using BRARIVEL;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Classes.Tactics;
 using BRARIVEL.Net.Master;
-using BRARIVELDefine;
 
 // *******************************************************************************
 // 協力クエストプレイ管理クラス
@@ -1285,7 +1284,7 @@ public class CoopPlayManager : MonoBehaviour {
         // The correction is a percentage around 100. Example: 110 gives +10 (upward), 95 gives -5
         // (downward), and exactly 100 means no announcement.
         int upDownValue = contCorrection - 100;
-        return upDownValue < 0 ? EContCorrectionType.eDownward : upDownValue > 0 ? EContCorrectionType.eUpward : EContCorrectionType.eNone;
+        return upDownValue < 0 ? EContCorrectionType.eDownward : upDownValue > 0 ? EContCorrectionType.eUpward : EContCorrectionType.eNo;
 	}
 
     private void Attack()

@@ -1,9 +1,7 @@
 using UnityEngine;
 using BradeRel.Unity;
 using BRARIVEL.Net.Classes;
-using Live2D;
 using Ionic.Zlib;
-using PG.SecuritySupport;
 
 public class CoopUserInfo : UIBase
 {

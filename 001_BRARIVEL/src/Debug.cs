@@ -68,6 +68,15 @@ public static class Debug
         UnityEngine.Debug.LogWarning(msg.ToString(), context);
     }
 
+    [Conditional("_CS_ENABLE_CONSOLE_LOG_")]
+    public static void Assert(bool condition)
+    {
+        if (!condition)
+        {
+            UnityEngine.Debug.LogError("Assertion failed");
+        }
+    }
+
     /// <summary>
     /// Break and DrawLine carry no Conditional attribute, so they stay in every build.
     /// </summary>

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using BRARIVEL;
+using Text = UnityEngine.UI.Text;
 
 
 public class Debug_Node : UIBase

@@ -1,7 +1,6 @@
 using System;
 using BRARIVEL;
 using UnityEngine;
-using Debug = BRARIVEL.Debug;
 
 /// <summary>
 /// One deck slot; its unit is looked up by slot index each time rather than cached, so it always

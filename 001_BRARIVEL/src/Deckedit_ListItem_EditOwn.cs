@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BRARIVEL;
 using UnityEngine;
-using Debug = BRARIVEL.Debug;
 
 /// <summary>
 /// One owned unit in the own list; it keeps its data directly, unlike the deck slots.

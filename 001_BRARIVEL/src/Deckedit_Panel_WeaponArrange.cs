@@ -56,7 +56,7 @@ public class Deckedit_Panel_WeaponArrange : UIBase
 		Deckedit_ListItem_WeaponArrange[] gridList = GetComponentsInChildren<Deckedit_ListItem_WeaponArrange>(true);
 
 		SNodePos basePoint = new SNodePos(gridX, gridY);
-		AttackData attackData = Attack.GetAttackData(weapon.AttackID);
+		Attack attackData = Attack.GetAttackData(weapon.AttackID);
         
 		foreach(SNodePos posCell in attackData.Range) {
 			// Range offsets are relative to the base cell; results outside the battle grid or the

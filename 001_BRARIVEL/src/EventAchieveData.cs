@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.ResQuest;
+using static BRARIVEL.Net.ResQuest;
 
 /// <summary>
 /// Joins one master quest goal with its progress, taken from the cached server quest whose CN was

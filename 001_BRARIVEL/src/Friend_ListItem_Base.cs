@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using BRARIVEL.Net;
-using BRARIVEL.Net.ResFriend;
+using static BRARIVEL.Net.ResFriend;
 using BRARIVEL.Net.Classes.Friend;
 
 /// <summary>

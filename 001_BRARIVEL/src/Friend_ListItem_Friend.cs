@@ -1,4 +1,4 @@
-using BRARIVEL.Net.ResFriend;
+using static BRARIVEL.Net.ResFriend;
 
 /// <summary>
 /// Row for an existing friend: end friendship, message, and open details.

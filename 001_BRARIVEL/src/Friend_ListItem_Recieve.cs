@@ -1,4 +1,4 @@
-using BRARIVEL.Net.ResFriend;
+using static BRARIVEL.Net.ResFriend;
 
 /// <summary>
 /// Row for an incoming request: refuse, accept, and open details.

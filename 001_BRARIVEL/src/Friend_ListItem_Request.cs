@@ -1,5 +1,5 @@
 using System;
-using BRARIVEL.Net.ResFriend;
+using static BRARIVEL.Net.ResFriend;
 
 /// <summary>
 /// Row for a sent request. Only the retract button is wired, so tapping the row body opens nothing.

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using BRARIVEL.Net;
-using BRARIVEL.Net.ResFriend;
+using static BRARIVEL.Net.ResFriend;
 
 /// <summary>
 /// Main friend screen. It switches between four tabs, builds the rows from BRARIVELApp.FriendData,

@@ -42,7 +42,7 @@ public class Friend_View_Apply : UIBase {
 		// The invite code is copied to the clipboard before the feed opens, so the player can
 		// paste it into the post.
 		PasteBoardPlugin.Set( BRARIVELApp.UserData.InviteCode );
-		BRARIVEL.Facebook.Feed("http://game-landing.example/lp");
+		BRARIVEL.Facebook.Feed("http://game-landing.example/lp", null);
 	}
 
 	private void DidTapFriendSearch()

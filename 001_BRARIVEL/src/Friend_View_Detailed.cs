@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 using BRARIVEL.Net;
-using BRARIVEL.Net.ResFriend;
+using static BRARIVEL.Net.ResFriend;
 
 /// <summary>
 /// Detail panel for one friend; the owner subscribes to the events, and each tap only raises one

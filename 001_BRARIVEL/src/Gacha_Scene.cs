@@ -2,9 +2,9 @@ using UnityEngine;
 using System.Collections;
 
 using BRARIVEL.Net;
-using BRARIVEL.Net.ResGacha;
+using static BRARIVEL.Net.ResGacha;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.Master.MstGacha;
+using static BRARIVEL.Net.Master.MstGacha;
 using BRARIVEL;
 
 public class Gacha_Scene : SceneBase
@@ -265,6 +265,15 @@ public class GachaData
 	public Stepup StepupData
 	{
 		get { return m_data as Stepup; }
+	}
+
+	// ステップ一覧（同じCNのステップアップ）
+	public System.Collections.Generic.List<Stepup> StepList
+	{
+		get
+		{
+			return new System.Collections.Generic.List<Stepup>(System.Array.FindAll(MasterDataManager.SharedInstance.Cache.GACHA.STEPUP, (Stepup step) => { return step.CN == StepupData.CN; }));
+		}
 	}
 	
 	// 名称

@@ -1,7 +1,7 @@
 using BRARIVEL;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.ResGacha;
+using static BRARIVEL.Net.ResGacha;
 using UnityEngine;
 
 public class Gacha_Screen_ResultList : UIBase

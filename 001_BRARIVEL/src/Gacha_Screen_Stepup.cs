@@ -13,7 +13,7 @@ public class Gacha_Screen_Stepup : UIBase
 	public GameObject SSR;
 
 	private GachaData					m_gacha;
-	private Majin						m_majin;
+	private UIBase						m_majin;
 	private System.Action				m_didEnd;
 
 	protected override void OnDestroy()
@@ -102,9 +102,9 @@ public class Gacha_Screen_Stepup : UIBase
 							break;
 						}
 					}
-					m_majin = GetScript<Majin>("Majin");
+					m_majin = GetScript<UIBase>("Majin");
 					m_majin.gameObject.SetActive(true);
-					GetScript<Majin_Model>("Demon_Bottom2").Initialize(1, MajinData.GetData(stepup.MajinID));
+					GetScript<Majin_Model>("Demon_Bottom2").Initialize(1, new DemonData(stepup.MajinID));
 					ChangeColorOfGameObject(m_majin.gameObject, new UnityEngine.Color(0,0,0,1));
 
 					anim.Play();

@@ -208,6 +208,8 @@ public static class GameDefine
         eCriticalHit,       // 会心の一撃
 
         eCoopEnemySupport,  // 敵エントリー時の効果音
+
+        eHit = eNormalHit,
     }
 
     public enum ELocationType
@@ -237,7 +239,10 @@ public static class GameDefine
         eArmor,
         eWeight,
         eExcise,
-        eMulti
+        eMulti,
+
+        eWalk = eExcise,
+        eOver = eMulti,
     }
 
     public enum ECoopMissionDif
@@ -708,6 +713,12 @@ public static class GameDefine
         eDebuffArmor,        //防御ダウン
     }
 
+    // 攻撃属性（1から、ヒットエフェクトの種類と同じ並び）
+    public enum EAttribute
+    {
+        CANNON = 1, RIFLE, BLOWS, BOMB, SLASH, MACHINEGUN,
+    }
+
     public enum EItemType
     {
         /// <summary>
@@ -779,6 +790,21 @@ public static class GameDefine
         eWing,     //羽
 
         cNum,
+
+        eNone = eBody,
+        eArea = eBody,
+        body = eBody,
+        uperArmR = eRightArm,
+        uperArmL = eLeftArm,
+        lowerBody = eLeg,
+        ePelvis = eLeg,
+        legFront = eFrontFoot,
+        eForeLeg = eFrontFoot,
+        legBack = eHindFoot,
+        eHindLeg = eHindFoot,
+        wing = eWing,
+        num = cNum,
+        eMajinPart_TypeNum = cNum,
     }
 
     public enum EMajinType
@@ -788,6 +814,21 @@ public static class GameDefine
         eWinged,    //飛行型
 
         cNum,
+        eHumanoid = eBiped,
+        eGrand = eBiped,    // 地上(飛行型以外)
+        eNone = -1,
+    };
+
+    // DiagramParamの並び（HP, 免疫, 装甲, 移動, 攻撃, 速度）
+    public enum EDiagramParam
+    {
+        eSpd = 5,
+    };
+
+    // テンプレートIDの上位16ビット
+    public enum EMecaType
+    {
+        eItem = 0x600000,
     };
 
     public enum EMajinRace
@@ -813,7 +854,8 @@ public static class GameDefine
     {
         OnWeapon,           //その武器に乗る
         ThroughWeapon,      //そのまま通過
-        DontThroughWeapon   //その武器を通過しない
+        DontThroughWeapon,  //その武器を通過しない
+        WormWeapon = ThroughWeapon,
     };
 
     /// <summary>
@@ -823,6 +865,36 @@ public static class GameDefine
     {
         ON_GROUND = 0,      // 地上
         UNDERGROUND,        // 地下
+        eKANJO = ON_GROUND,
+    }
+
+    /// <summary>
+    /// 属性 (the element power arrays are indexed by these, slot 0 unused)
+    /// </summary>
+    public enum EElement
+    {
+        WOOD = 1,   //木
+        FIRE,       //火
+        EARTH,      //土
+        METAL,      //金
+        WATER,      //水
+        MAX,
+    }
+
+    /// <summary>
+    /// 戦闘ログの種類 (PlayerPiece.eMessageKind)
+    /// </summary>
+    public enum BATTLE_LOG_CODE
+    {
+        JOIN_FIGHT = (int)PlayerPiece.eMessageKind.MULTI_CHAT_JOIN_BATTLE,
+    }
+
+    /// <summary>
+    /// スポットの戦闘終了判定 (ESpotState)
+    /// </summary>
+    public enum KindOfSpotClearJudgement
+    {
+        WIN = (int)ESpotState.eOccupy,
     }
 
     public static readonly int cHomeLive2DChara = 2;        // ホーム画面　1体目

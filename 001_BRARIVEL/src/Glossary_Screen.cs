@@ -1,7 +1,6 @@
 using UnityEngine;
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.UI.Score;
 using BRARIVEL.Net.Master;
 
 public class Glossary_Screen : UIBase

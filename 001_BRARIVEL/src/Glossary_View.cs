@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.UI.Score;
 using BRARIVEL.Net.Master;
 using System.Linq;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BRARIVEL.Net;
-using BRARIVEL.Net.TransferClass.ACTV;
-using BRARIVEL.Net.TransferClass.FREI;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BRARIVEL.AssetLoader;
 using BradeRel.Unity;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
@@ -24,11 +23,11 @@ public class Home_Scene : SceneBase
 		var list = new List<IEnumerator>();
 		// クエストリスト受信を同期的にやらないと、トロフィー等を取得した時にIDが引っかからない		
 
-		list.Add( APIHelper.ReqCommon (
+		list.Add( APIHelper.ReqCommon ( new ReqBase[] {
 			new ReqQuestList (), // クエストの解放などをチェックする
 			new ReqUserStatus (), // ピックアップチケ更新限定ガチャ終了日時
 			new ReqInventoryListItem (), // 戦術の最大戦術保有数をチェック
-			new ReqTacticsRecruitList())); // マッチング詳細は最後に評価する　
+			new ReqTacticsRecruitList() })); // マッチング詳細は最後に評価する　
 		
 		// LoginbonusTime is read before the null check, so UserData must already exist here.
 		var loginbonusTime = BRARIVELApp.UserData.LoginbonusTime;

@@ -389,14 +389,14 @@ public class Home_Screen : UIBase
             
             // ホーム画面での起動状況によってはシナリオが終わったタイミングでアチーブメントが取得されるバグがでる為
             // 当画面が非アクティブの時は見送る.
-            if (m_firstAchivementFlag && this.IsActive)
+            if (m_firstAchivementFlag && this.gameObject.activeInHierarchy)
             {
                 // 初起動後にのみ作成する.
                 m_achivementSet = new HashSet<AchieveData>();
                 m_firstAchivementFlag = false;
                 foreach (var value in BRARIVELApp.UserData.AchieveCNs)
                 {
-                    if(null != value.PreAchieveData && value.PreAchieveData.AchieveStatus)
+                    if(null != value.PreAchieveData && value.PreAchieveData.IsComplete)
                         m_achivementSet.Add((AchieveData) value);
                 }
             }

@@ -49,13 +49,13 @@ public class IconStringMaker
     }
 
     /// <summary>
-    /// Type uses one digit, e.g. type 1 gives "icon_player_1_mj_1"; Mail gets a trailing "0", so it
+    /// Type uses one digit, e.g. type 1 gives "icon_player_1_mj_1"; eBiped (type 0) gets a trailing "0", so it
     /// has two.
     /// </summary>
     public static string MakeTypeIconString(Majin majin)
     {
         var type = string.Format(MAJIN_RACE_ICON_PREFIX + "{0:D1}", (int)majin.Type);
-        if (majin.Type == MajinBreeds.Type.Mail)
+        if (majin.Type == GameDefine.EMajinType.eBiped)
         {
             type += "0";
         }

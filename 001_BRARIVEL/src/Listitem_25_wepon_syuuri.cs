@@ -206,7 +206,7 @@ public class Listitem_25_wepon_syuuri : UIBase
 				ITEM_CN =  iid
 			} };
 
-		var coroutine = BRARIVEL.APIHelper.ReqInventoryRepairWeapon(data);
+		var coroutine = APIHelper.ReqInventoryRepairWeapon(data);
 		yield return StartCoroutine(coroutine);
 
 		if (!(bool)coroutine.Current)
@@ -217,7 +217,7 @@ public class Listitem_25_wepon_syuuri : UIBase
 
 		// The weapon list is re-fetched so the inventory reflects the repaired state before the
 		// caller is notified.
-		var coroutine2 = BRARIVEL.APIHelper.ReqCommon<BRARIVEL.Net.ReqInventoryListWeapon>(false);
+		var coroutine2 = APIHelper.ReqCommon<BRARIVEL.Net.ReqInventoryListWeapon>(false);
 		yield return StartCoroutine(coroutine2);
 		LockInputManager.SharedInstance.IsLock = false;
 		if (!(bool)coroutine2.Current)

@@ -197,7 +197,7 @@ public class Majin : MajinBase
 		{
 			// The eNone (body) slot is ignored here. The result is true only when every other
 			// filled slot holds the requested part. A unit with no such parts returns false.
-			if (parts == null || parts.Part == GameDefine.EMajinPart.eNone)
+			if (parts == null || parts.Part == GameDefine.EMajinPart.eBody)
 			{
 				continue;
 			}
@@ -224,7 +224,7 @@ public class Majin : MajinBase
 	/// </summary>
 	public string GetUnitType()
 	{
-		string unitType = GameDefine.cUnitType[(int)GameDefine.EUnitType.eOver];
+		string unitType = GameDefine.cUnitType[(int)GameDefine.EUnitType.eMulti];
 		// A category is chosen only when one stat is strictly greater than the other three. Ties
 		// fall through to eOver.
 		if (Speed > Armor && Speed > Weight && Speed > MoveRange)
@@ -241,7 +241,7 @@ public class Majin : MajinBase
 		}
 		else if (MoveRange > Speed && MoveRange > Armor && MoveRange > Weight)
 		{
-			unitType = GameDefine.cUnitType[(int)GameDefine.EUnitType.eWalk];
+			unitType = GameDefine.cUnitType[(int)GameDefine.EUnitType.eExcise];
 		}
 		return unitType;
 	}
@@ -254,7 +254,7 @@ public class Majin : MajinBase
 	public bool ExistsParts(GameDefine.EMajinPart parts)
 	{
 		// 胴体は必ずある想定
-		if (parts == GameDefine.EMajinPart.eNone) return true;
+		if (parts == GameDefine.EMajinPart.eBody) return true;
 
 		switch (this.Type)
 		{
@@ -597,7 +597,7 @@ public class Majin : MajinBase
 		part.SetBaseParam();
 
 		// 身体パーツはデフォルトで設定する
-		result.m_majinPartsArray[(int)GameDefine.EMajinPart.eNone] = part;
+		result.m_majinPartsArray[(int)GameDefine.EMajinPart.eBody] = part;
 
 		// パーツセット
 		int[] majinParts = { majin_info.part01, majin_info.part02, majin_info.part03, majin_info.part04, majin_info.part05 };

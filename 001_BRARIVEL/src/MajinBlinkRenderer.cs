@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameDefine;
+using static GameDefine;
 
 /// <summary>
 /// Pulses the rim light of renderers for one body part while that part is the selected one.

@@ -220,10 +220,10 @@ public class MajinEvolutionTree_ScrollView_MaterialSelect : UIBase
 
 	void Update () {
 		//リストスクロール矢印
-		GetScript<UISprite>("Btn_left/Check").gameObject.SetActive(GetScript<BRARIVEL.ScrollListArrowControl>(name).IsLeftEnd);
-		GetScript<UISprite>("Btn_left/Background").gameObject.SetActive(!GetScript<BRARIVEL.ScrollListArrowControl>(name).IsLeftEnd);
-		GetScript<UISprite>("Btn_right/Check").gameObject.SetActive(GetScript<BRARIVEL.ScrollListArrowControl>(name).IsRightEnd);
-		GetScript<UISprite>("Btn_right/Background").gameObject.SetActive(!GetScript<BRARIVEL.ScrollListArrowControl>(name).IsRightEnd);
+		GetScript<UISprite>("Btn_left/Check").gameObject.SetActive(GetScript<ScrollListArrowControl>(name).IsLeftEnd);
+		GetScript<UISprite>("Btn_left/Background").gameObject.SetActive(!GetScript<ScrollListArrowControl>(name).IsLeftEnd);
+		GetScript<UISprite>("Btn_right/Check").gameObject.SetActive(GetScript<ScrollListArrowControl>(name).IsRightEnd);
+		GetScript<UISprite>("Btn_right/Background").gameObject.SetActive(!GetScript<ScrollListArrowControl>(name).IsRightEnd);
 	}
 
 	void DidTapSort()

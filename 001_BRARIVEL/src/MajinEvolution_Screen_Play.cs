@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GameDefine;
+using static GameDefine;
 
 /// <summary>
 /// Plays the part-swap animation after an evolution: a sound, a camera zoom, the attach/detach part

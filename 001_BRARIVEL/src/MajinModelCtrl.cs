@@ -68,7 +68,7 @@ public class MajinModelCtrl : MajinPartsCtrl
 		BuildBone(form);
 		SetAnimClip(form);
 
-		PlayAnim(MajinPartsCtrl.EMajinMotionType.eWait2, 0.0f, false);
+		PlayAnim(EMajinMotionType.eWait2, 0.0f, false);
 	}
 	
 	

@@ -19,10 +19,10 @@ public class MajinPartsCtrl : MonoBehaviour
 	protected List<OffsetInfo>      m_offsetList = new List<OffsetInfo>();
 	
 	// 決められた部位番号に対応するモデルや動き
-	protected MajinPart[]           m_partResources = new MajinPart[(int)GameDefine.EMajinPart.num];
+	protected MajinPart[]           m_partResources = new MajinPart[(int)GameDefine.EMajinPart.cNum];
 
 	// ジョイントのモーションルート
-	protected Transform[] m_jointNodeList = new Transform[(int)GameDefine.EMajinPart.num];
+	protected Transform[] m_jointNodeList = new Transform[(int)GameDefine.EMajinPart.cNum];
 
 	// 基本モーションに近いもの
 	protected readonly int[] cMotionBaseParts = new int[]{ 0, 4, 6 };
@@ -35,7 +35,7 @@ public class MajinPartsCtrl : MonoBehaviour
 	/// </summary>
 	public Transform GetCompositionJoint(GameDefine.EMajinPart part)
 	{
-		if(part == GameDefine.EMajinPart.body){
+		if(part == GameDefine.EMajinPart.eBody){
 			return null;
 		}
 		return m_jointNodeList[(int)part];
@@ -91,7 +91,7 @@ public class MajinPartsCtrl : MonoBehaviour
 			resource.ID    = majinID;
 			resource.model = model;
 
-			if (part == GameDefine.EMajinPart.body)
+			if (part == GameDefine.EMajinPart.eBody)
 			{
 				// 身体オフセット追加
 				m_partsOffset = model.GetComponent<MajinPartsOffset> ();
@@ -157,10 +157,10 @@ public class MajinPartsCtrl : MonoBehaviour
 
 	private void BuildBone_Biped()
 	{
-		MajinPart partsBody = m_partResources [(int)GameDefine.EMajinPart.body];
-		MajinPart partsLowerBody = m_partResources [(int)GameDefine.EMajinPart.lowerBody];
-		MajinPart partsUperArmL = m_partResources [(int)GameDefine.EMajinPart.uperArmL];
-		MajinPart partsUperArmR = m_partResources [(int)GameDefine.EMajinPart.uperArmR];
+		MajinPart partsBody = m_partResources [(int)GameDefine.EMajinPart.eBody];
+		MajinPart partsLowerBody = m_partResources [(int)GameDefine.EMajinPart.eLeg];
+		MajinPart partsUperArmL = m_partResources [(int)GameDefine.EMajinPart.eLeftArm];
+		MajinPart partsUperArmR = m_partResources [(int)GameDefine.EMajinPart.eRightArm];
 
 		if (partsBody.model != null && partsLowerBody.model != null)
 		{
@@ -205,10 +205,10 @@ public class MajinPartsCtrl : MonoBehaviour
 
 			// Clips play on the lower body's Animation, so the body bones moved under the pelvis
 			// follow it.
-			m_animation			  = m_partResources[(int)GameDefine.EMajinPart.lowerBody].model.GetComponent<Animation> ();
-			m_jointNodeList[(int)GameDefine.EMajinPart.uperArmR]     = upperArmR;
-			m_jointNodeList[(int)GameDefine.EMajinPart.uperArmL]     = upperArmL;
-			m_jointNodeList[(int)GameDefine.EMajinPart.lowerBody]	 = spine;
+			m_animation			  = m_partResources[(int)GameDefine.EMajinPart.eLeg].model.GetComponent<Animation> ();
+			m_jointNodeList[(int)GameDefine.EMajinPart.eRightArm]     = upperArmR;
+			m_jointNodeList[(int)GameDefine.EMajinPart.eLeftArm]     = upperArmL;
+			m_jointNodeList[(int)GameDefine.EMajinPart.eLeg]	 = spine;
 		}
 	}
 
@@ -217,10 +217,10 @@ public class MajinPartsCtrl : MonoBehaviour
 	 */ 
 	private void BuildBone_4Legged()
 	{
-		MajinPart partsBody = m_partResources [(int)GameDefine.EMajinPart.body];
+		MajinPart partsBody = m_partResources [(int)GameDefine.EMajinPart.eBody];
 		// The front legs fill the arm role and the back legs fill the leg role.
-		MajinPart partsArm  = m_partResources [(int)GameDefine.EMajinPart.legFront];	// armがないので便宜上前足を上腕と置き換える
-		MajinPart partsLeg  = m_partResources [(int)GameDefine.EMajinPart.legBack];	// legがないので便宜上後ろ足を脚と置き換える左右共通
+		MajinPart partsArm  = m_partResources [(int)GameDefine.EMajinPart.eFrontFoot];	// armがないので便宜上前足を上腕と置き換える
+		MajinPart partsLeg  = m_partResources [(int)GameDefine.EMajinPart.eHindFoot];	// legがないので便宜上後ろ足を脚と置き換える左右共通
 
 		// ボーンビルド
 		if (partsBody == null)
@@ -283,19 +283,19 @@ public class MajinPartsCtrl : MonoBehaviour
 			m_offsetList.Add (Info);
 
 			// A four-legged form has no lower body, so the body model carries the Animation.
-			m_animation = m_partResources [(int)GameDefine.EMajinPart.body].model.GetComponent<Animation> ();
-			m_jointNodeList [(int)GameDefine.EMajinPart.legFront] = parentPelvis;
-			m_jointNodeList [(int)GameDefine.EMajinPart.legBack] = parentPelvis;
+			m_animation = m_partResources [(int)GameDefine.EMajinPart.eBody].model.GetComponent<Animation> ();
+			m_jointNodeList [(int)GameDefine.EMajinPart.eFrontFoot] = parentPelvis;
+			m_jointNodeList [(int)GameDefine.EMajinPart.eHindFoot] = parentPelvis;
 		}
 	}
 
 	private void BuildBone_Winged()
 	{
-		MajinPart partsBody     = m_partResources [(int)GameDefine.EMajinPart.body];
-		MajinPart partsLowerBody = m_partResources [(int)GameDefine.EMajinPart.lowerBody];
-		MajinPart partsUperArmL = m_partResources [(int)GameDefine.EMajinPart.uperArmL];
-		MajinPart partsUperArmR = m_partResources [(int)GameDefine.EMajinPart.uperArmR];
-		MajinPart partsWing     = m_partResources [(int)GameDefine.EMajinPart.wing];
+		MajinPart partsBody     = m_partResources [(int)GameDefine.EMajinPart.eBody];
+		MajinPart partsLowerBody = m_partResources [(int)GameDefine.EMajinPart.eLeg];
+		MajinPart partsUperArmL = m_partResources [(int)GameDefine.EMajinPart.eLeftArm];
+		MajinPart partsUperArmR = m_partResources [(int)GameDefine.EMajinPart.eRightArm];
+		MajinPart partsWing     = m_partResources [(int)GameDefine.EMajinPart.eWing];
 
 		if (partsBody.model != null && partsLowerBody.model != null) {
 			// パーツ取得
@@ -342,11 +342,11 @@ public class MajinPartsCtrl : MonoBehaviour
 				partsWing.moveBorn.Add (wing);
 
 			}	
-			m_animation = m_partResources[(int)GameDefine.EMajinPart.lowerBody].model.GetComponent<Animation> ();
-			m_jointNodeList[(int)GameDefine.EMajinPart.uperArmR]     = upperArmR;
-			m_jointNodeList[(int)GameDefine.EMajinPart.uperArmL]     = upperArmL;
-			m_jointNodeList[(int)GameDefine.EMajinPart.lowerBody]	 = parentSpine;
-			m_jointNodeList[(int)GameDefine.EMajinPart.wing]		 = wing;
+			m_animation = m_partResources[(int)GameDefine.EMajinPart.eLeg].model.GetComponent<Animation> ();
+			m_jointNodeList[(int)GameDefine.EMajinPart.eRightArm]     = upperArmR;
+			m_jointNodeList[(int)GameDefine.EMajinPart.eLeftArm]     = upperArmL;
+			m_jointNodeList[(int)GameDefine.EMajinPart.eLeg]	 = parentSpine;
+			m_jointNodeList[(int)GameDefine.EMajinPart.eWing]		 = wing;
 		
 		}
 	}
@@ -445,7 +445,7 @@ public class MajinPartsCtrl : MonoBehaviour
 	 */
 	public void PlayAnim(EMajinMotionType motion, float blend = 0.0f, bool force = false)
 	{
-		if(m_animation == null || (int)motion >= (int)EMajinMotionType.num){
+		if(m_animation == null || (int)motion >= (int)EMajinMotionType.cNum){
 			return;
 		}
 		// Blends of 0.0001 or less count as zero and play at once instead of cross-fading.
@@ -587,7 +587,7 @@ public class MajinPartsCtrl : MonoBehaviour
 					// モデルの登録
 					MajinPart part = m_partResources [partsData.Category-1];
 					part.model = obj;
-					if (partsData.Category-1 == (int)GameDefine.EMajinPart.body) {
+					if (partsData.Category-1 == (int)GameDefine.EMajinPart.eBody) {
 						// 身体オフセット追加
 						m_partsOffset = obj.GetComponent<MajinPartsOffset> ();
 					}
@@ -624,7 +624,7 @@ public class MajinPartsCtrl : MonoBehaviour
                     // モデルの登録
 					MajinPart part = m_partResources [partsData.Category-1];
                     part.model = obj;
-					if (partsData.Category-1 == (int)GameDefine.EMajinPart.body) {
+					if (partsData.Category-1 == (int)GameDefine.EMajinPart.eBody) {
 	                    // 身体オフセット追加
 						m_partsOffset = obj.GetComponent<MajinPartsOffset> ();
 	                }
@@ -868,9 +868,9 @@ public class MajinPartsCtrl : MonoBehaviour
 
 				if(shaderName == "Custom/Majin/SurfLimSpecular" || shaderName == "Custom/Majin/Diffuse_Cutout" || shaderName == "Custom/Majin/Diffuse")
 				{
-					mat.SetInt("_RColor", colorParam.colorToRed);
-					mat.SetInt("_GColor", colorParam.colorToGreen);
-					mat.SetInt("_BColor", colorParam.colorToBlue);
+					mat.SetInt("_RColor", (int)colorParam.colorToRed);
+					mat.SetInt("_GColor", (int)colorParam.colorToGreen);
+					mat.SetInt("_BColor", (int)colorParam.colorToBlue);
 					
 					mat.SetFloat("_RRate", colorParam.redRate);
 					mat.SetFloat("_GRate", colorParam.greenRate);

@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using BRARIVELApp;
-using BRARIVELApp.Define;
-using Live2D;
+using static BRARIVELApp;
 
 public class MajinReinforcementManager : MonoBehaviour {
 

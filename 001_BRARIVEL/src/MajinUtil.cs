@@ -17,6 +17,9 @@ public class MajinUtil
 		eRightArm,			// 右腕
 		eLeftArm,			// 左腕
 		eWing,				// 羽
+		// Names of the rearrange and reinforcement screens; parts the model lacks are -1 and match no box.
+		LEG = eLeg, LEGS = eLeg, LEFTARM = eLeftArm, LWEAPONS = eLeftArm, RIGHTARM = eRightArm, RWEAPONS = eRightArm,
+		WING = eWing, WINGS = eWing, BODY = -1, HEAD = -1, BOOSTER = -1,
 	};
 	
 	// 装着ボタンのセットパターン
@@ -64,6 +67,12 @@ public class MajinUtil
 		eRightArm,		// 右腕
 		eLeftArm,		// 左腕
 		eWing,			// 羽
+		BODY = eBody, LEG = eLeg, LEFTARM = eLeftArm, RIGHTARM = eRightArm, WING = eWing, HEAD = -1, BOOSTER = -1,
+	};
+
+	// ステータスの種類（基本、組み換え情報, 合成素材）
+	public enum eMajinData{
+		COMPOUNT_MATERIAL = 2,
 	};
 
 	// マジン状態

@@ -1,7 +1,6 @@
 using BRARIVEL;
 using System;
 using UnityEngine;
-using UnitySDK;
 
 /// <summary>
 /// Shared base for creature screens: owns the capsule, the monitors and the creature/material
@@ -28,7 +27,7 @@ public class Majin_Screen_Base : UIBase
     public void InitCapsule()
     {
         m_capsule = this.InstantiatePrefab(gameObject, "Majin_View_Capsule").GetComponent<MajinCapsule>();
-        m_capsule.PlayAnim("capsule_Idling");
+        m_capsule.PlayAnim("capsule_Idling", null);
     }
 
     public void InitMainMonitor(string name)

@@ -1,5 +1,4 @@
 using BRARIVEL;
-using BRARIVEL.User;
 using System;
 using UnityEngine;
 

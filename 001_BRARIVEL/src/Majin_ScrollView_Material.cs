@@ -1,6 +1,5 @@
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.User;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -530,6 +530,10 @@ public class SpotData
 		SupplyBase,
 		FieldArtilleryBase,
         EnemyBase,
+		PlayerBase,
+		EnemyAirBase,
+		PlayerAirBase,
+		SituationSpot,
 
 
 	}

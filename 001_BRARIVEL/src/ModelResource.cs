@@ -59,7 +59,7 @@ public class ModelResource
 		m_animList.Clear ();	// クリップリストクリア
 		
 		// アニメをアセットからとってくる
-		for(int i = 0 ; i < (int)EMajinMotionType.num ; ++i)
+		for(int i = 0 ; i < (int)EMajinMotionType.cNum ; ++i)
 		{
 			path = "Motion/" + GameDefine.cMajinModelFileName [majinID] + "/" + GameDefine.cMotionTypeName [i];
 			// Each motion clip must exist; a missing one makes Instantiate throw, which stops the

@@ -734,7 +734,7 @@ public class Multiplay_Result : UIBase
         if (item != null)
         {
             Sound_Manager.SE.PlaySE(ESEKind.eENTER, false, 0f);
-            PopupItemDetail popupItemDetail = PopupManager.Create<PopupItemDetail>(PopupManager.Type.PopupItemDetail.ToString());
+            PopupItemDetail popupItemDetail = PopupManager.Create<PopupItemDetail>("PopupItemDetail");
             popupItemDetail.Init(item.ItemData, null, false);
         }
     }

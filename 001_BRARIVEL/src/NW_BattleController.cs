@@ -465,7 +465,7 @@ public class NW_BattleController : Photon.MonoBehaviour
 	public void SendLogJoinBattle()
     {
         int index = PhotonDataBase.GetListIndexByOwnerId(PhotonDataBase.GetInst().GetMyPhotonView().ownerId);
-        PhotonDataBase.GetInst().PhotonView.RPC("SetBattleLogLabel_SameSpot", PhotonTargets.Others, index, (int)GameDefine.BATTLE_LOG_CODE.JOIN_FIGHT, string.Empty);
+        PhotonDataBase.GetInst().PhotonView.RPC("SetBattleLogLabel_SameSpot", PhotonTargets.Others, index, (int)PlayerPiece.eMessageKind.MULTI_CHAT_JOIN_BATTLE, string.Empty);
     }
 
 	/// <summary>
@@ -1269,7 +1269,7 @@ public class NW_BattleController : Photon.MonoBehaviour
             return;
         }
 
-        if ( pSend.PlayerNum != playerNum ) {
+        if ( pSend.PlayerNum != (PhotonDataBase.ePlayerNum)playerNum ) {
             return;
         }
 

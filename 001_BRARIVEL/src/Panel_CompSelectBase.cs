@@ -38,7 +38,7 @@ public class Panel_CompSelectBase : UIBase {
 		
 		m_labNoMajin.SetActive(false);
 		
-		if( type == ECompSelectType.eBaseMajin ){
+		if( type == ECompSelectType.eBase ){
 			SetBaseMajinList( selectMajin );
 		}
 		else{
@@ -180,7 +180,7 @@ public class Panel_CompSelectBase : UIBase {
 		// action.
 		if( m_selectMajin != null ){
 			// 選択データを保存しておく　パネル画面は参照するのみなので。
-			if( m_panelType == ECompSelectType.eBaseMajin ){
+			if( m_panelType == ECompSelectType.eBase ){
 				Screen_Majin_Comp.SharedInstance.SetBaseMajin( m_selectMajin.MajinInfo );
 			}
 			else{

@@ -595,7 +595,7 @@ public class PhotonDataBase : Photon.MonoBehaviour
 	{
 		foreach (PhotonUserData userData in m_photonUserList)
 		{
-			userData.Ready = (int)PhotonUserData.Ready_Step.NONE;
+			userData.Ready = (int)PhotonUserData.eReadyStep.eInit;
 		}
 	}
 

@@ -12,7 +12,8 @@ public class PhotonUserData : Photon.MonoBehaviour {
 		e1stMoveEnd,		//移動終了時ステップ（移動コスト1回） 7
 		e2ndMoveEnd,		//移動終了時ステップ（移動コスト1回以上） 8
 		eBattleFinish,		//バトル終了ステップ 9
-		eFinish				//次のターン開始時 10
+		eFinish,				//次のターン開始時 10
+		eResultReady = eFinish,
 	};
 	public static eReadyStep[] sc_nextReadyStep =
 	{

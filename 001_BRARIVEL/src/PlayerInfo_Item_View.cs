@@ -308,7 +308,7 @@ public class PlayerInfo_Item_View : UIBase
 	private void DidTapMap()
 	{
 		Sound_Manager.SE.PlaySE(ESEKind.eENTER);
-		PopupManager.Create<PopupItemMap>("PopupItemMap").Init();
+		PopupManager.Create<PopupItemMap>("PopupItemMap").Init(null);
 	}
 
 	/// <summary>

@@ -121,7 +121,7 @@ public class PlayerInfo_View_Page01 : UIBase {
 		// duplicate listeners.
 		EventDelegate.Set(GetScript<UIButton>("Btn_item").onClick, DidTapItem);
 		EventDelegate.Set(GetScript<UIButton>("Btn_Medal").onClick, DidTapMedal);
-		EventDelegate.Set(GetScript<UIButton>("Btn_set_up").onClick, DidTapSetup);
+		EventDelegate.Set(GetScript<UIButton>("Btn_set_up").onClick, () => DidTapSetup());
 		EventDelegate.Set(GetScript<UIButton>("Btn_friend").onClick, DidTapFriend);
 		EventDelegate.Set(GetScript<UIButton>("Btn_info_top").onClick, DidTapTop);
 		EventDelegate.Set(GetScript<UIButton>("btn_Change_name").onClick, DidTapChangeName);

@@ -1,6 +1,6 @@
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.Net.ResFriend;
+using static BRARIVEL.Net.ResFriend;
 using System;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using BRARIVEL;
-using BRARIVEL.Main;
 using BRARIVEL.Net;
-using BRARIVEL.Net.ResShop;
+using static BRARIVEL.Net.ResShop;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,9 +3,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BRARIVEL.Net;
-using BRARIVEL.Net.ResPurchase;
+using static BRARIVEL.Net.ResPurchase;
 using BradeRel.Unity;
-using BRARIVEL.Net.ResMasters;
 using System.Linq;
 
 public class PurchaseItemInfo

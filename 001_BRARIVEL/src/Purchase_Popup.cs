@@ -1,7 +1,6 @@
 using BRARIVEL;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Classes;
-using Entity.DefineData;
 using BradeRel;
 using BradeRel.Unity;
 using System;
@@ -184,7 +183,7 @@ public class Purchase_Popup : UIBase
 
 	void UpdateDisp()
 	{
-		GetScript<UILabel>("lab_score").text = BRARIVEL.BRARIVELApp.InventoryData.Sephirah.ToString();
+		GetScript<UILabel>("lab_score").text = BRARIVELApp.InventoryData.Sephirah.ToString();
 	}
 	void DidTapWebView()
 	{

@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
 using BRARIVEL.UI;
+using BRARIVEL;
 
 
 // シーン変更処理

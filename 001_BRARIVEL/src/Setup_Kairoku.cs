@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using BRARIVEL;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.ResQuest;
 using BRARIVEL.UI;
 using UnityEngine;
 

@@ -84,6 +84,16 @@ public class Sound_Se : Sound_Base {
 		return Play( path, bLoop, fDelay );
 	}
 
+	/// <summary>
+	/// Plays the sound effect and runs, one frame per step, until it has stopped.
+	/// </summary>
+	public System.Collections.IEnumerator PlaySESequenceWithWaiting( string path ){
+		GameObject go = PlaySE( path );
+		while( null != go && go.GetComponent<AudioSource>().isPlaying ){
+			yield return null;
+		}
+	}
+
 	public GameObject	PlayJingle( string path, bool bLoop = false, float fDelay = 0.0f ){
 
 		// 一時的な再生オブジェクトを作成

@@ -21,7 +21,7 @@ public class TestMajinPart : TestNetworkBoot
 	/// One model id per body part; all are set to the selected entry's id, so every part comes from
 	/// the same model.
 	/// </summary>
-	public int[] 					m_PartMajinIDList = new int[(int)GameDefine.EMajinPart.eMajinPart_TypeNum];
+	public int[] 					m_PartMajinIDList = new int[(int)GameDefine.EMajinPart.cNum];
 
 	protected TestResourceCtrl		m_resource;
 
@@ -88,7 +88,7 @@ public class TestMajinPart : TestNetworkBoot
 		m_partsCtrl.InitParts();
 		
 		//パーツ生成
-		for (int i = 0; i < (int)GameDefine.EMajinPart.eMajinPart_TypeNum; ++i)
+		for (int i = 0; i < (int)GameDefine.EMajinPart.cNum; ++i)
 		{
 			int id = m_PartMajinIDList[i];
 			// Parts this body type cannot carry are skipped, based on the enable table indexed by

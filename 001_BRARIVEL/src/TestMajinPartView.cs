@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GameDefine;
+using static GameDefine;
 using BRARIVEL;
 
 /// <summary>

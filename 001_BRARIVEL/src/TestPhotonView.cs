@@ -34,7 +34,7 @@ public class TestPhotonView : MonoBehaviour {
         //ルーム参加時にPhoton通信エラーが発生したらm_isJoiningRoomをfalseにする。
         //(Photonがエラーをどのタイミングで捌いているか不明なので無理やり対処)
 
-        if (m_isJoiningRoom && m_photonLobby.PhotonErr != PhotonLobby.EPhotonErr.None)
+        if (m_isJoiningRoom && m_photonLobby.PhotonErr != PhotonLobby.EPhotonErr.eNone)
         {
             // Clears the joining state on any error so the room list comes back and the user can
             // try again.
@@ -79,7 +79,7 @@ public class TestPhotonView : MonoBehaviour {
         }
 
         //Photon通信でエラーが出たらエラーコードを表示
-        if (m_photonLobby.PhotonErr != PhotonLobby.EPhotonErr.None)
+        if (m_photonLobby.PhotonErr != PhotonLobby.EPhotonErr.eNone)
         {
             // The error enum value is used as the index into the message table, so the two must
             // stay in the same order.

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using GameDefine;
+using static GameDefine;
 
 //魔神モデル読み込みテスト用クラス
 public class TestResourceCtrl : MonoBehaviour
@@ -77,7 +77,7 @@ public class TestResourceCtrl : MonoBehaviour
 			
 
 			// eArea is stored as the body part.
-			Object resource = ModelPartsResource.LoadResource(majinID, (int)type, (int)EMajinPart.eArea);
+			Object resource = ModelPartsResource.LoadResource(majinID, (int)type, (int)EMajinPart.eBody);
 			if (resource != null)
 			{        
 				tmp = this.GetPartInstance(resource);
@@ -105,7 +105,7 @@ public class TestResourceCtrl : MonoBehaviour
 			yield return true;
 
 			
-			resource = ModelPartsResource.LoadResource(majinID, (int)type, (int)EMajinPart.ePelvis);
+			resource = ModelPartsResource.LoadResource(majinID, (int)type, (int)EMajinPart.eLeg);
 			if (resource != null)
 			{
 				tmp = this.GetPartInstance(resource);
@@ -114,7 +114,7 @@ public class TestResourceCtrl : MonoBehaviour
 			}
 
 
-			resource = ModelPartsResource.LoadResource(majinID, (int)type, (int)EMajinPart.eForeLeg);
+			resource = ModelPartsResource.LoadResource(majinID, (int)type, (int)EMajinPart.eFrontFoot);
 			if (resource != null)
 			{
 				tmp = this.GetPartInstance(resource);
@@ -123,7 +123,7 @@ public class TestResourceCtrl : MonoBehaviour
 			yield return true;
 
 
-			resource = ModelPartsResource.LoadResource(majinID, (int)type, (int)EMajinPart.eHindLeg);
+			resource = ModelPartsResource.LoadResource(majinID, (int)type, (int)EMajinPart.eHindFoot);
 			if (resource != null)
 			{
 				tmp = this.GetPartInstance(resource);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BRARIVEL;
-using GameDefine;
+using static GameDefine;
 
 public class Title_Scene : SceneBase 
 {

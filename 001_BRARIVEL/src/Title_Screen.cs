@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.Net.Server;
 using BRARIVEL.Net.Master;
 using BradeRel.Unity;
 

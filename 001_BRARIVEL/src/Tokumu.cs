@@ -1,6 +1,6 @@
 using UnityEngine;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.ResActv;
+using static BRARIVEL.Net.ResActv;
 using BRARIVEL.UI.Utility;
 using System;
 using BRARIVEL;

@@ -500,7 +500,7 @@ public partial class TutorialController : UIBase
 				ArrowCreate("btn_yes", Vector3.zero, new Vector3(0,0,180), "タップ");
 				// The yes-button arrow is placed on the background layer, apparently so it renders
 				// with the confirmation popup that is open at this step.
-				ArrowLayer((int)Def.LAYERS.BackGround);
+				ArrowLayer((int)Layers.LayerName.BackGround);
 				SetUIButtonEnable(true, "btn_yes");
 				yield return StartCoroutine(PointWait("HOME_JIHEN_LISTITEM_TAP"));	
 		}

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using UnityEngine.SceneManagement;
-using BRARIVEL.Net.ResQuest;
 using BRARIVEL;
 using BRARIVEL.Net;
 
@@ -660,7 +659,7 @@ public partial class TutorialController : UIBase
 	/// Only one arrow or swipe hint exists at a time, because both use m_arrow. A new one replaces
 	/// the old.
 	/// </summary>
-	void ArrowCreate(GameObject root, Vector3 pos, Vector3 rot, string label = "タップ")
+	void ArrowCreate(GameObject root, Vector3 pos = default(Vector3), Vector3 rot = default(Vector3), string label = "タップ")
 	{
 		if (m_arrow != null)
 			Destroy(m_arrow);
@@ -679,7 +678,7 @@ public partial class TutorialController : UIBase
 		}
 	}
 
-	void ArrowCreate(string name, Vector3 pos, Vector3 rot, string label = "タップ")
+	void ArrowCreate(string name, Vector3 pos = default(Vector3), Vector3 rot = default(Vector3), string label = "タップ")
 	{
 		// Does nothing if no active object has this name.
 		var obj = FindObjectFromName<Transform>(name);
@@ -880,7 +879,7 @@ public partial class TutorialController : UIBase
 	/// Affects only buttons under root, including inactive ones. A null name means all of them, and
 	/// buttons without a tweenTarget are left as they are.
 	/// </summary>
-	void SetUIButtonEnable(GameObject root, bool flag, string name = null)
+	void SetUIButtonEnable(GameObject root, bool flag = true, string name = null)
 	{
 		foreach (var comp in root.GetComponentsInChildren<UIButton>(true))
 		{
@@ -906,7 +905,7 @@ public partial class TutorialController : UIBase
 	/// Scene-wide version. FindObjectsOfType returns only active objects, so buttons created or
 	/// activated later keep their state.
 	/// </summary>
-	void SetUIButtonEnable(bool flag, string name = null)
+	void SetUIButtonEnable(bool enable, string name = null)
 	{
 		foreach (UIButton ubtn in FindObjectsOfType(typeof(UIButton)))
 		{
@@ -916,11 +915,11 @@ public partial class TutorialController : UIBase
 				continue;
 			if (name == null)
 			{
-				ubtn.isEnabled = flag;
+				ubtn.isEnabled = enable;
 			}
 			else if (name == ubtn.gameObject.name)
 			{
-				ubtn.isEnabled = flag;
+				ubtn.isEnabled = enable;
 			}
 			else
 			{

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 public static class Util
 {
 	// 文字列を数値に変換(失敗時は既定値)
-	public static int GetIntToString( string data, int iDefault )
+	public static int GetIntToString( this string data, int iDefault = 0 )
 	{
 		int result;
 		if( !int.TryParse( data, out result ) )

@@ -76,7 +76,7 @@ public class View_Comp : UIBase
 	private void DidTapCompOK()
 	{
 		//ユーザー円が足りるかのチェック
-		if(TelviZa.InventoryData.Yen < Screen_Majin_Comp.cDefaultCost)
+		if(BRARIVELApp.InventoryData.Yen < Screen_Majin_Comp.cDefaultCost)
 		{
 			//足りていない
 			PopupManager.Create<PopupOK>("PopupOK").Init(
@@ -120,10 +120,10 @@ public class View_Comp : UIBase
 	/// </summary>
 	public void InitDispYen()
 	{
-		m_labUserYen.text		= TelviZa.InventoryData.Yen.ToString();
+		m_labUserYen.text		= BRARIVELApp.InventoryData.Yen.ToString();
 		// Both labels carry the same amount; only the red one's visibility changes to signal
 		// shortfall.
-		m_labUserYenRed.text	= TelviZa.InventoryData.Yen.ToString();
+		m_labUserYenRed.text	= BRARIVELApp.InventoryData.Yen.ToString();
 		m_labCostYen.text		= "0";
 		m_labUserYenRed.gameObject.SetActive(false);
 	}
@@ -134,7 +134,7 @@ public class View_Comp : UIBase
 	private void DispCost()
 	{
 		//表示更新
-		bool isOver = (TelviZa.InventoryData.Yen < Screen_Majin_Comp.cDefaultCost);
+		bool isOver = (BRARIVELApp.InventoryData.Yen < Screen_Majin_Comp.cDefaultCost);
 		m_labUserYen.gameObject.SetActive(!isOver);
 		m_labUserYenRed.gameObject.SetActive(isOver);
 

@@ -3,7 +3,6 @@
 using UnityEngine;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.ResTacticsList;
 using ExitGames.Client.Photon;
 
 /// <summary>

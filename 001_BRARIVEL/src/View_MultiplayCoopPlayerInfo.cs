@@ -41,7 +41,7 @@ public class View_MultiplayCoopPlayerInfo : UIBase
 		, string playerName
 		, int rank
 		, int bukou
-		, BRARIVEL.Net.ResFriendDeck.Deck frienddeck
+		, BRARIVEL.Net.ResFriendDeck.Deck frienddeck = null
 		, bool bPvP = false
 		)
 	{

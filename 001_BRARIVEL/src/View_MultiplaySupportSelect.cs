@@ -180,7 +180,7 @@ public class View_MultiplaySupportSelect : UIBase
 		req.OnFinishEvent += ( bool bError ) =>
 			{
 				if( bError == true ||
-				   NetworkManager.IsMultiplayCancel == true )
+				   BRARIVEL.Net.NetworkManager.IsMultiplayCancel == true )
 				{
 					return;
 				}
@@ -206,7 +206,7 @@ public class View_MultiplaySupportSelect : UIBase
 			};
 
 		// 通信開始
-		NetworkManager.ConnectBy( req );
+		BRARIVEL.Net.NetworkManager.ConnectBy( req );
 	}
 	
 	// --------------------------------------

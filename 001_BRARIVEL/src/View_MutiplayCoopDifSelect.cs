@@ -1,5 +1,4 @@
 using UnityEngine;
-using BRARIVEL.Net.User.Response;
 
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.Net.Classes.Shop.List;
 using BradeRel.Unity;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.Net.Classes.Grant;
 using BRARIVEL.Net.Classes.Shop.Buy;
 using BradeRel.Unity;
 
@@ -291,7 +290,7 @@ public class View_ShopBuy : View_ShopBase
 		}
 
 		{
-			GetShopData.Response data = NetworkManager.RecentResponseCache.GET;
+			ResGet data = NetworkManager.RecentResponseCache.GET;
 
 			// チュートリアル
 			if (data != null && data.IsPresent())

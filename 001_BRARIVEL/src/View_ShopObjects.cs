@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Live2D;
 
 /// <summary>
 /// Shop画面お画面遷移・変化に対応したオブジェクトの操作

@@ -34,9 +34,9 @@ public class View_ShopSell : View_ShopBase
         base.Init();
 
         this.objects.Init(false);
-        // Appended with Delegate.Combine, so any handler already on the decide button stays and
+        // Appended with +=, so any handler already on the decide button stays and
         // this one runs after it.
-        this.objects.OnTapDecideButtonEvent = (Action)Delegate.Combine(this.objects.OnTapDecideButtonEvent, new Action(this.OnTapSellButton));
+        this.objects.OnTapDecideButtonEvent += this.OnTapSellButton;
 
         itemList = this.MakeList();
 
@@ -91,7 +91,7 @@ public class View_ShopSell : View_ShopBase
             this.objects.ScrollList.Add(item);
         }
 
-        this.SortAndFilter();
+        this.SortAndFilter(false);
         // The empty message is decided after filtering, from what the scroll list actually holds.
         this.objects.ItemNoneMsgLabel.gameObject.SetActive(this.objects.ScrollList.GetList().Length <= 0);
     }
@@ -316,12 +316,12 @@ public class View_ShopSell : View_ShopBase
                 this.objects.ScrollList.Remove(i);
             }
             // Sort and the empty message are only redone when rows were removed.
-            this.SortAndFilter();
+            this.SortAndFilter(false);
             this.objects.ItemNoneMsgLabel.gameObject.SetActive(this.objects.ScrollList.GetList().Length <= 0);
         }
 
         this.objects.receiptSell.ResetLabels();
-        this.objects.MoneySet.Set(BRARIVELApp.InventoryData.Sephirah, BRARIVELApp.InventoryData.Yen, BRARIVELApp.InventoryData.ScrapIron);
+        this.objects.MoneySet.Set(BRARIVELApp.InventoryData.Sephirah, BRARIVELApp.InventoryData.Yen, BRARIVELApp.InventoryData.ScrapIron, true);
         this.objects.MoneySet.SetActive("03_support", false);
         this.objects.MoneySet.SetActive("04_steel", true);
         TutorialController.UpdatePoint("SHOP_SELLFINISH");

@@ -22,6 +22,8 @@ public class Warp_Scene : SceneBase
 	{
 		eMansyu,
 		eTeito,
+		TAP,
+		MISSION,
 		eNone,
 	}
 	public enum EPreWarp

@@ -82,7 +82,7 @@ public class WeaponDetails_View_Page01 : UIBase
       this.GetScript<UISprite>("Circle_flightstop").gameObject.SetActive(false);
       this.GetScript<UISprite>("Circle_flightpassing").gameObject.SetActive(true);
     }
-    else if (weapon.EnemySkyMoveType == GameDefine.EWeaponMoveType.NotMove)
+    else if (weapon.EnemySkyMoveType == GameDefine.EWeaponMoveType.DontThroughWeapon)
     {
       this.GetScript<UISprite>("Circle_flightstop").gameObject.SetActive(true);
       this.GetScript<UISprite>("Circle_flightpassing").gameObject.SetActive(true);
@@ -97,7 +97,7 @@ public class WeaponDetails_View_Page01 : UIBase
       this.GetScript<UISprite>("Circle_grandstop").gameObject.SetActive(false);
       this.GetScript<UISprite>("Circle_grandpassing").gameObject.SetActive(true);
     }
-    else if (weapon.EnemyGrandMoveType == GameDefine.EWeaponMoveType.NotMove)
+    else if (weapon.EnemyGrandMoveType == GameDefine.EWeaponMoveType.DontThroughWeapon)
     {
       this.GetScript<UISprite>("Circle_grandstop").gameObject.SetActive(true);
       this.GetScript<UISprite>("Circle_grandpassing").gameObject.SetActive(true);

@@ -2,8 +2,8 @@ using System;
 using BRARIVEL;
 using BRARIVEL.Net.Classes;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.NetworkManager;
-using BRARIVEL.Net.ResLibrary;
+using static BRARIVEL.Net.NetworkManager;
+using Weapon = BRARIVEL.Net.ResLibrary.Weapon;
 
 public class WeaponDictionaryData : WeaponData
 {

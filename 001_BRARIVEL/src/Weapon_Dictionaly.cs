@@ -93,7 +93,7 @@ public class Weapon_Dictionaly : UIBase
 	}
 	private void DidTapClose()
 	{
-		Sound_Manager.SE.PlaySE(BRARIVEL.ESEKind.eCANCEL);
+		Sound_Manager.SE.PlaySE(ESEKind.eCANCEL);
 
 		if(null != m_didTapClose)
 			m_didTapClose();

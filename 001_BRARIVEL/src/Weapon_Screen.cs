@@ -5,10 +5,8 @@ using UnityEngine;
 using BRARIVEL;
 using LitJson;
 using Adv2;
-using Adv;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
-using BRARIVEL.Net.Client;
 using BRARIVEL.Net.Classes;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.Master;
 using UnityEngine;
 
 // IA基地 / 武器売却

@@ -233,17 +233,17 @@ public class weapon_develop : UIBase
 		WeaponDevelopTreeData weaponDevelopTreeData = m_currentNode.conditionData;
 		if (weaponDevelopTreeData.PriceForDevelop > BRARIVELApp.InventoryData.Yen)
 		{
-			BRARIVELApp.InventoryData.ShortagePopupFromList(new ItemData(30004, 1));
+			BRARIVELApp.InventoryData.ShortagePopupFromList(new object[]{ new ItemData(30004, 1) });
 			return;
 		}
 		if (weaponDevelopTreeData.ItemForDevelop > BRARIVELApp.InventoryData.ScrapIron)
 		{
-			BRARIVELApp.InventoryData.ShortagePopupFromList(new ItemData(30005, 1));
+			BRARIVELApp.InventoryData.ShortagePopupFromList(new object[]{ new ItemData(30005, 1) });
 			return;
 		}
 		if (weaponDevelopTreeData.SephiraForDevelop > BRARIVELApp.InventoryData.Sephirah)
 		{
-			BRARIVELApp.InventoryData.ShortagePopupFromList(new ItemData(30001, 1));
+			BRARIVELApp.InventoryData.ShortagePopupFromList(new object[]{ new ItemData(30001, 1) });
 			return;
 		}
 		WeaponData w = dp.WeaponData;
@@ -323,7 +323,7 @@ public class weapon_develop : UIBase
 		string text = m_currentNode.conditionData.Name;
 		PopupManager.Create<PopupOK>("PopupOK").Init(text + Localization.Get("WEAPON_DEVELOP_DONE"), delegate
 		{
-			NetworkManager.SharedInstance.OpenWaitingPopup(0);
+			NetworkManager.SharedInstance.OpenWaitingPopup(0, null);
 			TutorialController.UpdatePoint("WEAPON_DEVELOP_FINISH");
 		}, true);
 		m_currentNode.UpdateNode();

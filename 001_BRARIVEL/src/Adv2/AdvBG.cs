@@ -101,6 +101,23 @@ namespace Adv2
 			});
 		}
 
+		/// <summary>
+		/// Loads the named background; the battle-in texture and the default sky are loaded with
+		/// it when asked.
+		/// </summary>
+		public void ChangeBackGround(string bgName, bool isBattleIn, bool isDefaultSky)
+		{
+			SetBGTexture(bgName);
+			if (isBattleIn)
+			{
+				SetBattleInTexture();
+			}
+			if (isDefaultSky)
+			{
+				SetSkyTexture(cDefaultSkyIndex);
+			}
+		}
+
 		public void SetBattleInTexture()
 		{
 			if (m_texNega != null)

@@ -17,7 +17,7 @@ namespace Adv2
 		#endregion // メンバ変数
 
 		// プロパティ :::::::::::::::::::::::::::::::::::
-		public Texture2D	BGTexture { get { return m_texBG; } }
+		public Texture2D	BGTexture { get { return m_texBG; } set { m_texBG = value; } }
 		public Camera		Cam { get { return m_camera; } }
 		// :::::::::::::::::::::::::::::::::::::::::::::
 

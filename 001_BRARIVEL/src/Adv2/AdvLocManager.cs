@@ -36,7 +36,7 @@ namespace Adv2
 		public AdvUIManager m_UIMng;
 
 		//演出用カメラリスト
-		public AdvEventCamera[] m_listEvCamera;
+		public List<AdvEventCamera> m_listEvCamera = new List<AdvEventCamera>();
 
 		public GameObject m_prfEvCamera;
 
@@ -97,7 +97,7 @@ namespace Adv2
 			SetInactiveEvCamera();
 
 			//範囲外指標ならデフォルトのカメラを返す
-			if( idx >= m_listEvCamera.Length  || idx < 0 ) {
+			if( idx >= m_listEvCamera.Count  || idx < 0 ) {
 				//終了処理から飛んでくる可能性があるのでアクティブかします。
 				m_objCamera.gameObject.SetActive( true );
 				m_curCamera = m_objCamera;
@@ -642,7 +642,7 @@ namespace Adv2
 
 		public void SetInactiveEvCamera()
 		{
-			for( int i = 0 ; i < this.m_listEvCamera.Length ; i++ ) {
+			for( int i = 0 ; i < this.m_listEvCamera.Count ; i++ ) {
 				if( this.m_listEvCamera[ i ] != null ) {
 					this.m_listEvCamera[ i ].gameObject.SetActive( false );
 				}

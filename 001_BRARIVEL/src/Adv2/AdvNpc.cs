@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using BRARIVEL;
-using SGNetwork.Message.Response;
 
 namespace Adv2{
 	/// <summary>
@@ -103,6 +102,15 @@ namespace Adv2{
 	    //  callback methods.
 	    //========================================================================
 	    
+	    /// <summary>
+	    /// Called after loading from location data; id is the record's resource type, number the
+	    /// NPC number that scripts and the mission use.
+	    /// </summary>
+	    public void Initialize(int id, int number)
+	    {
+	    	Number = number;
+	    }
+
 	    public IEnumerator SetMotion(string chara)
 	    {	
 	    	// An existing AdvCharaMotion is reused, so repeated calls do not add more components.

@@ -338,7 +338,7 @@ namespace Adv2
 		{
 			bool flag = false;
 			float num = 1f;
-			List<UserInfo.UranaiEffectData> invokedUranaiEffect = GameStateManager.UserData.GetInvokedUranaiEffect();
+			UserInfo.UranaiEffectData[] invokedUranaiEffect = GameStateManager.UserData.GetInvokedUranaiEffect();
 			// Only the first invoked effect targeting Yen counts; any later Yen effects are
 			// ignored because of the break. With no such effect the multiplier stays 1 and the
 			// badge is hidden.

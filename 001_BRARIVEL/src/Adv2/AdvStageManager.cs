@@ -174,6 +174,7 @@ namespace Adv2
                 cam.fieldOfView = info.fov;
                 cam.farClipPlane = info.fFar;
                 cam.nearClipPlane = info.fNear;
+                m_locMng.m_listEvCamera.Add(obj.GetComponent<AdvEventCamera>());
 
                 string tabName = AdvUtility.GetBGTabName(info.bgName);
                 // Background textures come from asset bundles or directories; only the bundle path
@@ -186,7 +187,7 @@ namespace Adv2
                         {
                             return;
                         }
-                        cam.GetComponent<AdvEventCamera>().BGTexture = assetObj as Texture;
+                        cam.GetComponent<AdvEventCamera>().BGTexture = assetObj as Texture2D;
                         cam.GetComponent<AdvEventCamera>().BGTexture.wrapMode = TextureWrapMode.Clamp;
                     }));
                 }

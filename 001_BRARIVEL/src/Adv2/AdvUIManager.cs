@@ -212,7 +212,7 @@ namespace Adv2 {
         /// <summary>
         /// 輧ヵ鉢籽弆
         /// </summary>
-        public void AddLog(string log_str, ParamVoScript paramVO) {
+        public void AddLog(string log_str, ParamVoScript paramVO = null) {
             m_logWindow.SetLog(log_str, paramVO);
         }
 

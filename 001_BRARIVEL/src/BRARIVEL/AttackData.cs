@@ -1,5 +1,4 @@
 using UnityEngine;
-using BRARIVEL.DataClasses;
 using System.Collections.Generic;
 #pragma warning disable
 using BRARIVEL;

@@ -5,16 +5,24 @@ namespace BRARIVEL
     using System.Collections.Generic;
     using UnityEngine;
     using BRARIVEL.Net;
-    using BRARIVEL.Net.ResInventory;
+    using static BRARIVEL.Net.ResInventory;
     using BRARIVEL.Net.Master;
     using BRARIVEL.Net.Classes;
-    using GameDefine;
+    using static GameDefine;
 
     /// <summary>
     /// 悪魔のステータスを取り扱うデータクラス.
     /// </summary>
     public class DemonData
     {
+        /// <summary>
+        /// Rarity CNs (MstRarity) above SSR (500).
+        /// </summary>
+        public enum RarityType
+        {
+            SSS = 600,
+        }
+
         /// <summary>
         /// Filled only by the inventory-record constructor; demons built from a CN alone keep 0.
         /// </summary>

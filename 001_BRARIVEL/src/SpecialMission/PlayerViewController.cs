@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using SM.Gs;
 using BRARIVEL.Net;
-using BRARIVEL.Net.NetGs;
 using Master = BRARIVEL.Net.Master;
 
 

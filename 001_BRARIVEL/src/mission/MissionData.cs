@@ -237,6 +237,15 @@ public class	NpcData
 		get{ return m_eventList; }
 	}
 
+	/** 生成したNPC */
+	public UnityEngine.GameObject	resource;
+
+	public string	fname		{ get{ return m_header.modelName; } }
+	public UnityEngine.Vector3	position	{ get{ return m_header.position; } }
+	public float	eulerRot	{ get{ return m_header.eulerRot; } }
+	public int		id			{ get{ return m_header.resType; } }
+	public int		number		{ get{ return m_header.npcNumber; } }
+
 	/**
 	* 
 	* @brief	バイナリ化

@@ -1,7 +1,7 @@
 using LitJson;
 using BradeRel.Unity;
 
-using Define = NetSysDefine;
+using Define = BRARIVEL.Net.NetSysDefine;
 
 namespace BRARIVEL.Net
 {

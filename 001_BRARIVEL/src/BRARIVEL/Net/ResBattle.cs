@@ -1,4 +1,3 @@
-using MNDataTable;
 using System;
 using UnityEngine;
 using BRARIVEL.Net.Classes;

@@ -4,6 +4,7 @@ using BRARIVEL.Net.Classes;
 
 namespace BRARIVEL.Net
 {
+    using Deck = BRARIVEL.Net.Classes.Deck;
     /// <summary>
     /// デッキレスポンス
     /// </summary>

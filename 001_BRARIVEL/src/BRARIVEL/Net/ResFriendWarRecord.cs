@@ -1,4 +1,3 @@
-using MNDataTable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 
 using BRARIVEL.Net.Classes;
-using Define = NetSysDefine;
+using Define = BRARIVEL.Net.NetSysDefine;
 
 //=============================================================================
 /**

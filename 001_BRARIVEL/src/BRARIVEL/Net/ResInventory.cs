@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 
-using Define = NetSysDefine;
+using Define = BRARIVEL.Net.NetSysDefine;
 
 using BRARIVEL.Net.Classes;
 //=============================================================================

@@ -1,6 +1,6 @@
 using LitJson;
 
-using Define = NetSysDefine;
+using Define = BRARIVEL.Net.NetSysDefine;
 //=============================================================================
 /**
 	<pre>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 
-using Define = NetSysDefine;
+using Define = BRARIVEL.Net.NetSysDefine;
 
 namespace BRARIVEL.Net
 {

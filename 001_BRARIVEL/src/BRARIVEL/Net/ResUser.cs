@@ -1,7 +1,7 @@
 using System;
 using LitJson;
 
-using Define = NetSysDefine;
+using Define = BRARIVEL.Net.NetSysDefine;
 
 namespace BRARIVEL.Net
 {

@@ -4,9 +4,9 @@ using System;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 namespace BradeRel.Unity
 {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// Methods marked Conditional are kept only in calling files that define
     /// _CS_ENABLE_CONSOLE_LOG_. The define at the top of this file covers only calls made here.

@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using BRARIVEL.Net;
-using BRARIVEL.Net.ResActv;
 
 namespace SpecialMission.Map
 {

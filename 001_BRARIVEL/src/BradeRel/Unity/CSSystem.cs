@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+
+namespace BradeRel.Unity
+{
+    /// <summary>
+    /// Device paths and clock. The paths are the permanent and caches directories of ClientDefine.
+    /// </summary>
+    public static class CSSystem
+    {
+        public static string PermanentDirectoryPath
+        {
+            get { return ClientDefine.PermanentDirectoryPath; }
+        }
+
+        public static string CachesDirectoryPath
+        {
+            get { return ClientDefine.CachesDirectoryPath; }
+        }
+
+        /// <summary>
+        /// Starts the debug log hook and makes sure both directories exist.
+        /// </summary>
+        public static void Init()
+        {
+            CSDebug.Init();
+            Directory.CreateDirectory(PermanentDirectoryPath);
+            Directory.CreateDirectory(CachesDirectoryPath);
+        }
+
+        /// <summary>
+        /// Seconds since 1970-01-01 UTC.
+        /// </summary>
+        public static long GetUnixTimeNow()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public enum EFxLifeSpan
+{
+	eInfinity = 0,
+	eAnimEnd,
+}

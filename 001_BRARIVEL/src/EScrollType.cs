@@ -1,0 +1,4 @@
+public enum EScrollType
+{
+	eUp = 0,
+}

@@ -1,0 +1,4 @@
+public enum EWeaponsID
+{
+	eWeapons_A = 0,
+}

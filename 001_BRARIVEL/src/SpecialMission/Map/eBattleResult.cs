@@ -1,0 +1,9 @@
+namespace SpecialMission.Map
+{
+	public enum eBattleResult
+	{
+		None = 0,
+		Win,
+		Lose,
+	}
+}

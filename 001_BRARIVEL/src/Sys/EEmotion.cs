@@ -1,0 +1,10 @@
+namespace Sys
+{
+	/// <summary>
+	/// Index into Live2DCharaModel.m_asFaceMotionFiles; scripts give other indices as numbers.
+	/// </summary>
+	public enum EEmotion
+	{
+		eWait = 0,
+	}
+}

@@ -1,0 +1,35 @@
+/// <summary>
+/// Party Track custom events; the value is the event ID sent.
+/// </summary>
+public enum TrackingKind
+{
+	story_000 = 0,
+	story_001 = 1,
+	story_002 = 2,
+	story_003 = 3,
+	story_004 = 4,
+	story_005 = 5,
+	story_006 = 6,
+	story_007 = 7,
+	story_008 = 8,
+	story_009 = 9,
+	story_010 = 10,
+	story_011 = 11,
+	story_012 = 12,
+	story_013 = 13,
+	tutorial_gacha = 14,
+	tutorial_unit_edit = 15,
+	tutorial_reinforcement = 16,
+	tutorial_evolution = 17,
+	tutorial_menu = 18,
+	battle_000_001 = 19,
+	battle_000_002 = 20,
+	battle_001_001 = 21,
+	battle_001_002 = 22,
+	battle_002_001 = 23,
+	battle_002_002 = 24,
+	battle_003_001 = 25,
+	battle_003_002 = 26,
+	battle_003_003 = 27,
+	battle_003_004 = 28,
+}

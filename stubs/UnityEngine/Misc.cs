@@ -1,0 +1,278 @@
+// Stand-in for the Unity engine (UnityEngine): audio, animation, particles, GUI, attributes, device bridges, social, asset bundles; they hold values.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+	public partial class AudioClip : Object
+	{
+		public float length;
+		public int samples, channels = 1, frequency = 44100;
+	}
+
+	public partial class AudioSource : Behaviour
+	{
+		float start;
+		bool playing;
+		public AudioClip clip;
+		public bool loop, mute, playOnAwake = true;
+		public float volume = 1f, pitch = 1f;
+		public bool isPlaying => playing && clip != null && (loop || Time.time - start < clip.length);
+		public float time { get => playing ? Time.time - start : 0f; set => start = Time.time - value; }
+		public void Play() { playing = true; start = Time.time; }
+		public void Play(ulong delay) => PlayDelayed(delay / 44100f);
+		public void PlayDelayed(float delay) { playing = true; start = Time.time + delay; }
+		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
+		public void Pause() => playing = false;
+		public void UnPause() => playing = true;
+		public void Stop() => playing = false;
+	}
+
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	public partial class AnimationClip : Object
+	{
+		public float length;
+		public float frameRate = 30f;
+		public WrapMode wrapMode;
+		public bool legacy = true;
+		public AnimationEvent[] events = new AnimationEvent[0];
+		public void AddEvent(AnimationEvent evt) { List<AnimationEvent> l = new List<AnimationEvent>(events) { evt }; l.Sort((a, b) => a.time.CompareTo(b.time)); events = l.ToArray(); }
+	}
+
+	public partial class AnimationEvent
+	{
+		public string functionName, stringParameter;
+		public float floatParameter, time;
+		public int intParameter;
+		public Object objectReferenceParameter;
+	}
+
+	public partial class AnimationState
+	{
+		internal float start;
+		internal bool playing;
+		public AnimationClip clip;
+		public string name;
+		public bool enabled { get => playing; set { if (value && !playing) start = Time.time; playing = value; } }
+		public float speed = 1f, weight;
+		public WrapMode wrapMode;
+		public float length => clip != null ? clip.length : 0f;
+		public float time { get => playing ? (Time.time - start) * speed : 0f; set => start = Time.time - value / (speed == 0 ? 1 : speed); }
+		public float normalizedTime { get => length > 0 ? time / length : 1f; set => time = value * length; }
+		internal bool Running => playing && ((wrapMode == WrapMode.Default ? clip.wrapMode : wrapMode) == WrapMode.Loop || time < length);
+	}
+
+	public partial class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> states = new List<AnimationState>();
+		AnimationClip defaultClip;
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+		public AnimationCullingType cullingType;
+		public AnimationClip clip { get => defaultClip; set { defaultClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
+		public AnimationState this[string name] => states.Find(s => s.name == name);
+		public bool isPlaying => states.Exists(s => s.Running);
+		public bool IsPlaying(string name) => this[name]?.Running ?? false;
+		public int GetClipCount() => states.Count;
+		public void AddClip(AnimationClip c, string newName) { RemoveClip(newName); states.Add(new AnimationState { clip = c, name = newName }); }
+		public void RemoveClip(string name) => states.RemoveAll(s => s.name == name);
+		public AnimationClip GetClip(string name) => this[name]?.clip;
+		public bool Play() => defaultClip != null && Play(defaultClip.name);
+		public bool Play(PlayMode mode) => Play();
+		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
+		{
+			AnimationState s = this[animation];
+			if (s == null) return false;
+			foreach (AnimationState o in states) o.playing = false;
+			s.enabled = true;
+			s.time = 0;
+			return true;
+		}
+		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(animation, mode);
+		public void CrossFade(string animation) => Play(animation);
+		public void Stop() { foreach (AnimationState s in states) s.playing = false; }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.playing = false; }
+		public void Sample() { }
+		public IEnumerator GetEnumerator() => states.ToArray().GetEnumerator();
+	}
+
+	public partial class AnimationCurve
+	{
+		public Keyframe[] keys;
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		public float Evaluate(float time)
+		{
+			if (keys.Length == 0) return 0;
+			if (time <= keys[0].time) return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+			{
+				Keyframe a = keys[i - 1], b = keys[i];
+				if (time > b.time) continue;
+				float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
+				return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * dt * a.outTangent + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * dt * b.inTangent;
+			}
+			return keys[keys.Length - 1].value;
+		}
+	}
+
+	public partial struct Keyframe
+	{
+		public float time, value, inTangent, outTangent;
+		public Keyframe(float time, float value) : this(time, value, 0, 0) { }
+		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+	}
+
+	public partial class ParticleSystem : Component
+	{
+		float start;
+		bool playing, paused;
+		public float duration = 5f;
+		public bool loop = true;
+		public float startSize = 1f, startSpeed = 5f, startLifetime = 5f, playbackSpeed = 1f;
+		public Color startColor = Color.white;
+		public bool isPlaying => playing && !paused && (loop || Time.time - start < duration);
+		public bool isStopped => !playing || (!loop && Time.time - start >= duration);
+		public bool isPaused => paused;
+		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.paused = false; p.start = Time.time; } }
+		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) p.playing = false; }
+		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) p.paused = true; }
+		public void Clear(bool withChildren = true) { }
+		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
+		ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public abstract class PropertyAttribute : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+	}
+	public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public partial class GUIStyleState { public Color textColor; public Texture2D background; }
+	public partial class GUIStyle
+	{
+		public TextAnchor alignment;
+		public int fontSize;
+		public GUIStyleState normal = new GUIStyleState();
+		public GUIStyle() { }
+		public GUIStyle(GUIStyle other) { alignment = other.alignment; fontSize = other.fontSize; normal = other.normal; }
+	}
+	public partial class GUISkin : Object
+	{
+		readonly System.Collections.Generic.Dictionary<string, GUIStyle> styles = new System.Collections.Generic.Dictionary<string, GUIStyle>();
+		public GUIStyle GetStyle(string styleName) => styles.TryGetValue(styleName, out GUIStyle s) ? s : styles[styleName] = new GUIStyle();
+	}
+	public static partial class GUI
+	{
+		public delegate void WindowFunction(int id);
+		public static GUISkin skin = new GUISkin();
+		public static Color color = Color.white;
+		public static bool enabled = true;
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Box(Rect position, string text) { }
+		public static bool Button(Rect position, string text) => false;
+		public static string TextField(Rect position, string text) => text;
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;
+		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) => selected;
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => clientRect;
+		public static void DragWindow() { }
+		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
+		public static void EndScrollView() { }
+	}
+
+	public partial class AndroidJavaException : Exception { public AndroidJavaException(string message) : base(message) { } }
+	public partial class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args) { }
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) => default;
+		public void CallStatic(string methodName, params object[] args) { }
+		public T CallStatic<T>(string methodName, params object[] args) => default;
+		public T Get<T>(string fieldName) => default;
+		public T GetStatic<T>(string fieldName) => default;
+		public void Dispose() { }
+	}
+	public partial class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
+
+	public partial class AssetBundle : Object
+	{
+		public Object mainAsset;
+		public static AssetBundle LoadFromFile(string path) { Debug.LogError("Unable to open archive file: " + path); return null; }
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { assetBundle = LoadFromFile(path), isDone = true, progress = 1f };
+		public void Unload(bool unloadAllLoadedObjects) { }
+	}
+	public partial class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
+
+	public static partial class Social
+	{
+		public static ISocialPlatform Active { get; set; } = new Local();
+		public static ILocalUser localUser => Active.localUser;
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
+		public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
+	}
+
+	public static partial class Handheld
+	{
+		public static void Vibrate() { }
+	}
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface ILocalUser
+	{
+		bool authenticated { get; }
+		void Authenticate(Action<bool> callback);
+	}
+	public interface ISocialPlatform
+	{
+		ILocalUser localUser { get; }
+		void ReportProgress(string achievementID, double progress, Action<bool> callback);
+		void ShowAchievementsUI();
+	}
+	public partial class Local : ISocialPlatform, ILocalUser
+	{
+		public ILocalUser localUser => this;
+		public bool authenticated => false;
+		public void Authenticate(Action<bool> callback) => callback?.Invoke(false);
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
+		public void ShowAchievementsUI() { }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public partial class Image : Behaviour { public Color color = Color.white; public Sprite sprite; }
+}
+
+namespace UnityEngine.Profiling
+{
+	public static partial class Profiler { public static uint usedHeapSize => (uint)GC.GetTotalMemory(false); }
+}
+
+namespace UnityEngine.iOS
+{
+	public partial class RemoteNotification { public string alertBody; public IDictionary userInfo; }
+}
