@@ -85,7 +85,7 @@ public class BattleGridMng : MonoBehaviour {
 	/// <param name="obj">Object.</param>
 	/// <param name="column">Column.</param>
 	/// <param name="row">Row.</param>
-	public void SetObjectOnNode( BattleObjBase obj, int column, int row, bool isPre )
+	public void SetObjectOnNode( BattleObjBase obj, int column, int row, bool isPre = false )
 	{
 		BattleGridNode gridNode = this.GetGridNode( column, row );
 		this.SetObjectOnNode( obj, gridNode, isPre );

@@ -605,7 +605,7 @@ public class BattleWeapons : BattleObjBase {
 	/// <summary>
 	/// ドロップアイテムをセットする
 	/// </summary>
-	public void SetDropItem( int no, bool isFroce ) {
+	public void SetDropItem( int no, bool isFroce = false ) {
 
 		// Drops are never set in PvP.
 		if (GameStateManager.IsPvP)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Text;
+using UnityEngine.Profiling;
 
 public class Debug_DispMemoryInfo : MonoBehaviour
 {

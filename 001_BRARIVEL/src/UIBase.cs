@@ -28,16 +28,21 @@ public class UIBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The name is a child name at any depth, or a path such as "Set/label_01" below any child.
+	/// The name is this object's own name, a child name at any depth, or a path such as
+	/// "Set/label_01" below any child. Inactive objects count too.
 	/// </summary>
 	public T GetScript<T>(string name) where T : Component
 	{
-		Transform t = FindChild(transform, name);
+		Transform t = Find(transform, name);
 		return (t != null) ? t.GetComponent<T>() : null;
 	}
 
-	static Transform FindChild(Transform parent, string name)
+	static Transform Find(Transform parent, string name)
 	{
+		if (parent.name == name)
+		{
+			return parent;
+		}
 		Transform t = parent.Find(name);
 		if (t != null)
 		{
@@ -45,7 +50,7 @@ public class UIBase : MonoBehaviour
 		}
 		foreach (Transform child in parent)
 		{
-			t = FindChild(child, name);
+			t = Find(child, name);
 			if (t != null)
 			{
 				return t;

@@ -104,8 +104,7 @@ public partial class GameServer
 				string text;
 				using (var r = new StreamReader(c.Request.InputStream, Encoding.UTF8)) text = r.ReadToEnd();
 				var f = HttpUtility.ParseQueryString(text);
-				string res;
-				lock (State) res = Call(path.Substring(9), f["json_ses"], f["json_req"], f["json_chk"]);
+				string res = Call(path.Substring(9), f["json_ses"], f["json_req"], f["json_chk"]);
 				body = Encoding.UTF8.GetBytes(res);
 				rs.ContentType = "application/json; charset=utf-8";
 			}
@@ -124,6 +123,11 @@ public partial class GameServer
 	}
 
 	public string Call(string api, string jsonSes, string jsonReq, string jsonChk)
+	{
+		lock (State) return Handle(api, jsonSes, jsonReq, jsonChk);
+	}
+
+	string Handle(string api, string jsonSes, string jsonReq, string jsonChk)
 	{
 		var res = new JsonObject
 		{

@@ -27,10 +27,9 @@ public partial class GameServer
 			["user/Login"] = Login,
 			["user/Transfer"] = c =>
 			{
-				var u = Users.Select(p => p.Value.AsObject()).FirstOrDefault(v => S(v["USER"]["TRS_CODE"]) == S(c["TRS_ID"]) && S(c["TRS_ID"]) != null) ?? throw new Refuse("TRS", "This transfer code is not known.");
-				if (string.IsNullOrEmpty(S(c["GUID"]))) throw new Refuse("GUID", "No device id.");
-				u["GUID"] = S(c["GUID"]);
-				Drop(I(u["USER"]["ID"]));
+				var u = All().FirstOrDefault(v => S(c["TRS_ID"]) != null && S(v["USER"]["TRS_CODE"]) == S(c["TRS_ID"])) ?? throw new Refuse("TRS", "Unknown transfer code.");
+				u["GUID"] = S(c["GUID"]) ?? throw new Refuse("GUID", "No device id.");
+				Drop(Id(u));
 				c.Out["USER"] = UserRes(u);
 			},
 			["user/Status"] = c => c.Out["USER"] = UserRes(c.U),
@@ -47,64 +46,32 @@ public partial class GameServer
 			["deck/List"] = c => c.Out["DECK"] = C(c.U["DECK"]),
 			["deck/Formation"] = Formation,
 			["library/List"] = c => c.Out["LIBRARY"] = C(c.U["LIBRARY"]),
-			["inventory/ListAll"] = c => c.Out["INVENTORY"] = Inv(c.U, Inventory),
 			["inventory/ListItem"] = c => c.Out["INVENTORY"] = Inv(c.U, "ITEM", "LIMIT"),
 			["inventory/ListDemon"] = c => c.Out["INVENTORY"] = Inv(c.U, "DEMON", "DEMON_PARTS"),
 			["inventory/ListWeapon"] = c => c.Out["INVENTORY"] = Inv(c.U, "WEAPON"),
 			["inventory/ListMaterial"] = c => c.Out["INVENTORY"] = Inv(c.U, "MATERIAL"),
 			["inventory/ListJunk"] = c => c.Out["INVENTORY"] = Inv(c.U, "JUNK"),
-			["inventory/CustodyDemon"] = c => { foreach (var e in A(c["DEMON"])) Own(c.U, "DEMON", L(e["ID"]))["CUSTODY"] = I(e["CUSTODY"]); c.Out["INVENTORY"] = Inv(c.U, "DEMON"); },
-			["inventory/CustodyWeapon"] = c => { foreach (var e in A(c["WEAPON"])) Own(c.U, "WEAPON", L(e["ID"]))["CUSTODY"] = I(e["CUSTODY"]); c.Out["INVENTORY"] = Inv(c.U, "WEAPON"); },
-			["inventory/VendDemon"] = c => Vend(c, ("DEMON", "DEMON", "LIST"), ("DEMON_PARTS", "DEMON", "PARTS")),
-			["inventory/VendWeapon"] = c => Vend(c, ("WEAPON", "WEAPON", "LIST")),
-			["inventory/VendInventory"] = c =>
-			{
-				var get = NewGet();
-				foreach (var e in A(c["ITEM"]))
-				{
-					Take(c.U, I(e["CN"]), I(e["COUNT"]));
-					Grant(c.U, Row("VEND", "LIST", I(Row("ITEM", "LIST", I(e["CN"]))?["VEND"])), get, I(e["COUNT"]));
-				}
-				Vend(c, get, ("JUNK", "JUNK", "LIST"), ("MATERIAL", "MATERIAL", "LIST"));
-			},
-			["inventory/CreateWeapon"] = c =>
-			{
-				var get = NewGet();
-				foreach (var e in A(c["WEAPON"]))
-				{
-					Pay(c.U, I((Row("WEAPON", "LIST", I(e["CN"])) ?? throw new Refuse("CN", "No such weapon."))["PRICE_CN"]), Math.Max(1, I(e["COUNT"])));
-					Grant(c.U, new JsonObject { ["WEAPON"] = new JsonArray(C(e)) }, get);
-				}
-				Answer(c, get, Inventory);
-			},
-			["inventory/RepairWeapon"] = c =>
-			{
-				foreach (var e in A(c["REPAIR"]))
-				{
-					var w = Own(c.U, "WEAPON", L(e["WEAPON_ID"]));
-					Pay(c.U, I(Row("WEAPON", "LIST", I(w["CN"]))?["REPAIR_PRICE_CN"]), 1, I(e["ITEM_CN"]));
-					w["REPAIR"] = "";
-				}
-				c.Out["INVENTORY"] = Inv(c.U, "WEAPON", "ITEM");
-			},
-			["inventory/ForgeDemon"] = Forge,
-			["quest/List"] = c => c.Out["QUEST"] = C(c.U["QUEST"]),
+			["inventory/CustodyDemon"] = c => Custody(c, "DEMON"),
+			["inventory/CustodyWeapon"] = c => Custody(c, "WEAPON"),
+			["inventory/VendDemon"] = c => Vend(c, "DEMON", "DEMON_PARTS"),
+			["inventory/VendWeapon"] = c => Vend(c, "WEAPON"),
+			["quest/List"] = Quest,
 			["quest/QuestStart"] = QuestStart,
-			["quest/QuestGiveUp"] = c => { Suspend(c); c.U["QUEST"].AsObject().Remove("SUSPEND"); c.Out["QUEST"] = C(c.U["QUEST"]); },
-			["quest/SectionStart"] = c => { Section(c, "SECTION_NO")["CHAL"] = I(Section(c, "SECTION_NO")["CHAL"]) + 1; Suspend(c)["SECTION_NO"] = I(c["SECTION_NO"]); c.Out["QUEST"] = C(c.U["QUEST"]); },
-			["quest/SectionFinish"] = c => { Section(c, "SECTION_NO")["CLEAR"] = I(Section(c, "SECTION_NO")["CLEAR"]) + 1; c.Out["QUEST"] = C(c.U["QUEST"]); },
+			["quest/QuestGiveUp"] = c => { Suspend(c); c.U["QUEST"].AsObject().Remove("SUSPEND"); Quest(c); },
+			["quest/SectionStart"] = c => { Add(Section(c), "CHAL", 1); Suspend(c)["SECTION_NO"] = I(c["SECTION_NO"]); Quest(c); },
+			["quest/SectionFinish"] = c => { Add(Section(c), "CLEAR", 1); Quest(c); },
 			["quest/BattleStart"] = c =>
 			{
 				var b = Battle(c, out var p);
 				if (Find(c.U["DECK"]["LIST"], "NO", I(c["DECK_NO"])) == null) throw new Refuse("DECK", "No such deck.");
-				p["CHAL"] = I(p["CHAL"]) + 1;
+				Add(p, "CHAL", 1);
 				Suspend(c)["SECTION_NO"] = I(c["SECTION_NO"]);
 				Suspend(c)["BATTLE_NO"] = I(c["BATTLE_NO"]);
 				c.Out["BATTLE"] = C(b);
-				c.Out["QUEST"] = C(c.U["QUEST"]);
+				Quest(c);
 			},
 			["quest/BattleFinish"] = BattleFinish,
-			["quest/BattleGiveUp"] = c => { Battle(c, out _); c.Out["QUEST"] = C(c.U["QUEST"]); },
+			["quest/BattleGiveUp"] = c => { Battle(c, out _); Quest(c); },
 			["quest/BattleContinue"] = c =>
 			{
 				Battle(c, out _);
@@ -116,50 +83,40 @@ public partial class GameServer
 			{
 				int cn = I(Suspend(c)["QUEST_CN"]);
 				var q = Row("QUEST", "LIST", cn);
-				var pr = Progress(c.U, cn);
-				pr["CLEAR"] = I(pr["CLEAR"]) + 1;
+				Add(Progress(c.U, cn), "CLEAR", 1);
 				c.U["QUEST"].AsObject().Remove("SUSPEND");
 				var get = Grant(c.U, q["REWARD"]);
 				AddExp(c.U, I(q["RANK_EXP"]));
 				get["EXP"]["RANK"] = I(q["RANK_EXP"]);
 				c.Out["USER"] = UserRes(c.U);
-				Answer(c, get, Inventory);
-				c.Out["QUEST"] = C(c.U["QUEST"]);
+				Answer(c, get);
+				Quest(c);
 			},
 			["tutorial/List"] = c => c.Out["TUTORIAL"] = new JsonObject { ["LIST"] = C(c.U["TUTORIAL"]) },
 			["tutorial/Regist"] = c =>
 			{
 				var t = Find(c.U["TUTORIAL"], "CN", I(c["CN"]));
-				if (t == null) Arr(c.U, "TUTORIAL").Add(new JsonObject { ["CN"] = I(c["CN"]), ["CLEAR_COUNT"] = 1 });
-				else t["CLEAR_COUNT"] = I(t["CLEAR_COUNT"]) + 1;
+				if (t == null) Arr(c.U, "TUTORIAL").Add(t = new JsonObject { ["CN"] = I(c["CN"]) });
+				Add(t, "CLEAR_COUNT", 1);
 				c.Out["TUTORIAL"] = new JsonObject { ["LIST"] = C(c.U["TUTORIAL"]) };
 			},
 			["notice/List"] = c => c.Out["NOTICE"] = Subst(State["notice"]),
 			["event/List"] = c => c.Out["ACTV"] = Subst(State["event"]),
 			["achieve/List"] = c => c.Out["ACHIEVE"] = Achieve(c.U),
-			["achieve/Regist"] = c =>
-			{
-				var m = Row("ACHIEVE", "LIST", I(c["CN"])) ?? throw new Refuse("CN", "No such achievement.");
-				var a = Find(c.U["ACHIEVE"]["LIST"], "CN", I(c["CN"]));
-				if (a == null) Arr(c.U["ACHIEVE"].AsObject(), "LIST").Add(a = new JsonObject { ["CN"] = I(c["CN"]), ["PROGRESS"] = 0, ["CLEAR_DATE"] = "", ["REWARD_DATE"] = "" });
-				a["PROGRESS"] = Math.Max(I(a["PROGRESS"]), I(c["PROGRESS"]));
-				if (I(a["PROGRESS"]) >= I(m["GOAL_COUNT"]) && S(a["CLEAR_DATE"]) == "") a["CLEAR_DATE"] = T(Now);
-				c.Out["ACHIEVE"] = Achieve(c.U);
-			},
 			["achieve/CollectReward"] = c =>
 			{
 				var get = NewGet();
-				var ach = c.U["ACHIEVE"];
-				foreach (var (list, rows) in new[] { (ach["LIST"], Master["ACHIEVE"]["LIST"]), (ach["QUEST"]["STORY"], Master["ACHIEVE"]["QUEST"]["STORY"]), (ach["QUEST"]["CHAPTER"], Master["ACHIEVE"]["QUEST"]["CHAPTER"]) })
-					foreach (var a in A(list).Where(a => S(a["CLEAR_DATE"]) != "" && S(a["REWARD_DATE"]) == ""))
+				var a = c.U["ACHIEVE"];
+				var m = Master["ACHIEVE"];
+				foreach (var (list, rows) in new[] { (a["LIST"], m["LIST"]), (a["QUEST"]["STORY"], m["QUEST"]["STORY"]), (a["QUEST"]["CHAPTER"], m["QUEST"]["CHAPTER"]) })
+					foreach (var e in A(list).Where(Collectable))
 					{
-						Grant(c.U, Find(rows, "CN", I(a["CN"]))?["REWARD"], get);
-						a["REWARD_DATE"] = T(Now);
+						Grant(c.U, Find(rows, "CN", I(e["CN"]))?["REWARD"], get);
+						e["REWARD_DATE"] = T(Now);
 					}
 				c.Out["ACHIEVE"] = Achieve(c.U);
-				Answer(c, get, Inventory);
+				Answer(c, get);
 			},
-			["loginbonus/Status"] = c => c.Out["LOGINBONUS"] = LoginBonus(c.U),
 			["loginbonus/Collect"] = LoginCollect,
 			["shop/List"] = c => c.Out["SHOP"] = Shop(c.U),
 			["shop/Buy"] = c =>
@@ -169,16 +126,16 @@ public partial class GameServer
 				{
 					var r = Row("SHOP", "LIST", I(e["COM_CN"])) ?? throw new Refuse("CN", "No such goods.");
 					int n = Math.Max(1, I(e["COUNT"]));
-					var s = c.U["SHOP"][I(r["CN"]).ToString()] as JsonObject;
-					if (s == null) c.U["SHOP"][I(r["CN"]).ToString()] = s = new JsonObject { ["BOUGHT"] = 0 };
-					if (P(r["OPEN_DATE"]) > Now || P(r["CLOSE_DATE"]) < Now) throw new Refuse("CLOSED", "This goods is not on sale.");
+					string cn = I(r["CN"]).ToString();
+					var s = c.U["SHOP"][cn] ?? (c.U["SHOP"][cn] = new JsonObject());
+					if (P(r["OPEN_DATE"]) > Now || P(r["CLOSE_DATE"]) < Now) throw new Refuse("CLOSED", "Not on sale.");
 					if (I(r["STOCK_MAX"]) > 0 && I(s["BOUGHT"]) + n > I(r["STOCK_MAX"])) throw new Refuse("STOCK", "Sold out.");
 					Pay(c.U, I(r["PRICE_CN"]), n, I(e["USE_ITEM_CN"]));
 					Grant(c.U, r["CONTAINER"], get, n);
-					s["BOUGHT"] = I(s["BOUGHT"]) + n;
+					Add(s, "BOUGHT", n);
 					s["LAST"] = T(Now);
 				}
-				Answer(c, get, Inventory);
+				Answer(c, get);
 				c.Out["SHOP"] = Shop(c.U);
 			},
 			["gacha/Status"] = c => c.Out["GACHA"] = new JsonObject(),
@@ -187,11 +144,10 @@ public partial class GameServer
 				var g = Row("GACHA", "BASIC", I(c["GACHA_CN"])) ?? throw new Refuse("CN", "No such gacha.");
 				int n = I(c["GACHA_COUNT"]) == 10 ? 10 : 1;
 				var pool = A(g["POOL"]).ToList();
-				if (pool.Count == 0) throw new Refuse("POOL", "This gacha is empty.");
 				Pay(c.U, I(g["PRICE"][n == 10 ? "PRICE_10" : "PRICE_1"]), 1, I(c["USE_ITEM_CN"]));
 				var get = NewGet();
-				for (int i = 0; i < n; i++) Grant(c.U, new JsonObject { ["DEMON"] = new JsonArray(new JsonObject { ["CN"] = I(pool[rng.Next(pool.Count)]), ["COUNT"] = 1 }) }, get);
-				Answer(c, get, Inventory);
+				for (int i = 0; i < n && pool.Count > 0; i++) Grant(c.U, new JsonObject { ["DEMON"] = new JsonArray(new JsonObject { ["CN"] = I(pool[rng.Next(pool.Count)]), ["COUNT"] = 1 }) }, get);
+				Answer(c, get);
 				c.Out["LIBRARY"] = C(c.U["LIBRARY"]);
 			},
 			["letter/List"] = c => c.Out["LETTER"] = Letters(c.U, I(c["OFFSET"]), I(c["LIMIT"])),
@@ -200,7 +156,7 @@ public partial class GameServer
 			["letter/Send"] = c =>
 			{
 				var v = User(I(c["USER_ID"])) ?? throw new Refuse("USER", "No such user.");
-				var send = new JsonObject { ["DATE"] = T(Now), ["USER_ID"] = C(c.U["USER"]["ID"]), ["USER_NAME"] = C(c.U["USER"]["NAME"]) };
+				var send = new JsonObject { ["DATE"] = T(Now), ["USER_ID"] = Id(c.U), ["USER_NAME"] = S(c.U["USER"]["NAME"]) ?? "" };
 				Arr(v, "LETTER").Insert(0, new JsonObject { ["ID"] = NewId(), ["TITLE"] = S(c["TITLE"]) ?? "", ["MESSAGE"] = S(c["TEXT"]) ?? "", ["OPENED"] = 0, ["SEND"] = send });
 			},
 			["present/List"] = c => c.Out["PRESENT"] = Presents(c.U, I(c["OFFSET"]), I(c["LIMIT"])),
@@ -212,16 +168,8 @@ public partial class GameServer
 				OpenPresents(c, (I(c["LIMIT"]) > 0 ? list.Take(I(c["LIMIT"])) : list).Cast<JsonObject>().ToArray());
 			},
 			["friend/List"] = c => c.Out["FRIEND"] = Friends(c.U, I(c["OFFSET"]), I(c["LIMIT"])),
-			["friend/Candidate"] = c =>
-			{
-				var list = Users.Select(p => p.Value.AsObject()).Where(v => v != c.U && Rel(c.U, Id(v)) == 0).Take(I(c["LIMIT"]) > 0 ? I(c["LIMIT"]) : 10);
-				c.Out["FRIEND"] = new JsonObject { ["CANDIDATE"] = new JsonArray(list.Select(v => (JsonNode)Friend(c.U, v)).ToArray()) };
-			},
-			["friend/SearchCode"] = c =>
-			{
-				var v = Users.Select(p => p.Value.AsObject()).FirstOrDefault(x => x != c.U && S(x["USER"]["INV_CODE"]) == S(c["CODE"])) ?? throw new Refuse("CODE", "No user has this code.");
-				c.Out["FRIEND"] = new JsonObject { ["CANDIDATE"] = new JsonArray(Friend(c.U, v)) };
-			},
+			["friend/Candidate"] = c => Candidates(c, All().Where(v => v != c.U && Rel(c.U, Id(v)) == 0).Take(I(c["LIMIT"]) > 0 ? I(c["LIMIT"]) : 10)),
+			["friend/SearchCode"] = c => Candidates(c, new[] { All().FirstOrDefault(v => v != c.U && S(v["USER"]["INV_CODE"]) == S(c["CODE"])) ?? throw new Refuse("CODE", "No user has this code.") }),
 			["friend/Request"] = c => FriendChange(c, (u, v) =>
 			{
 				if (u == v || Rel(u, Id(v)) != 0) throw new Refuse("FRIEND", "A request cannot be sent to this user.");
@@ -230,29 +178,28 @@ public partial class GameServer
 			}),
 			["friend/HandShake"] = c => FriendChange(c, (u, v) =>
 			{
-				if (Rel(u, Id(v)) != 3) throw new Refuse("FRIEND", "This user has sent no request.");
+				if (Rel(u, Id(v)) != 3) throw new Refuse("FRIEND", "This user sent no request.");
 				Unlink(u, v);
 				Arr(u, "FRIEND").Add(Id(v));
 				Arr(v, "FRIEND").Add(Id(u));
 			}),
 			["friend/Refuse"] = c => FriendChange(c, Unlink),
-			["friend/ShowDeck"] = c => c.Out["FRIEND_DECK"] = new JsonObject { ["LIST"] = new JsonArray(A(c["LIST"]).Select(e => (JsonNode)ShowDeck(e)).ToArray()) },
+			["friend/ShowDeck"] = c => c.Out["FRIEND_DECK"] = new JsonObject { ["LIST"] = J(A(c["LIST"]).Select(ShowDeck)) },
 			["friend/ShowHistory"] = c => c.Out["FRIEND_WAR_RECORD"] = new JsonObject
 			{
-				["LIST"] = new JsonArray(A(c["LIST"]).Select(e => (JsonNode)new JsonObject { ["USER_ID"] = I(e["USER_ID"]), ["WAR_RECORD"] = C((User(I(e["USER_ID"])) ?? throw new Refuse("USER", "No such user."))["USER"]["WAR_RECORD"]) }).ToArray())
+				["LIST"] = J(A(c["LIST"]).Select(e => new JsonObject { ["USER_ID"] = I(e["USER_ID"]), ["WAR_RECORD"] = C((User(I(e["USER_ID"])) ?? throw new Refuse("USER", "No such user."))["USER"]["WAR_RECORD"]) }))
 			},
-			["history/List"] = c => c.Out["HISTORY"] = new JsonObject { ["WAR_RECORD"] = C(c.U["USER"]["WAR_RECORD"]) },
 			["purchase/Master"] = c => c.Out["PURCHASE"] = Subst(State["purchase"]),
 			["purchase/Commit"] = c =>
 			{
 				var p = Find(State["purchase"]["LIST"], "CN", I(c["PURCHASE_CN"])) ?? throw new Refuse("CN", "No such product.");
 				string receipt = S(c["PURCHASE_RECEIPT"]) ?? "";
-				if (A(c.U["RECEIPTS"]).Any(r => S(r) == receipt)) throw new Refuse("DONE", "This purchase is already committed.", 0) { Status = 2 };
+				if (A(c.U["RECEIPTS"]).Any(r => S(r) == receipt)) throw new Refuse("DONE", "Already committed.", 0) { Status = 2 };
 				if (!PaidReceipts.Contains(receipt)) throw new Refuse("PAY", "This purchase is not paid.");
 				Arr(c.U, "RECEIPTS").Add(receipt);
 				var box = new JsonObject { ["ITEM"] = C(p["ITEM"]), ["MATERIAL"] = C(p["MATERIAL"]) };
 				Arr(c.U, "HISTORY").Insert(0, new JsonObject { ["DATE"] = T(Now), ["CONTAINER"] = C(box) });
-				Answer(c, Grant(c.U, box), "ITEM", "MATERIAL");
+				Answer(c, Grant(c.U, box));
 			},
 			["purchase/History"] = c => c.Out["PURCHASE"] = new JsonObject { ["HISTORY"] = Page(c.U["HISTORY"], I(c["OFFSET"]), I(c["LIMIT"])) },
 			["campaign/SerialcodeInput"] = c =>
@@ -275,27 +222,29 @@ public partial class GameServer
 				c.Out["USER"] = UserRes(c.U);
 				c.Out["INVENTORY"] = Inv(c.U, "ITEM", "JUNK");
 			},
-			["terminology/List"] = c => c.Out["TERMINOLOGY"] = Terms(Need(c)),
 			["terminology/Read"] = c =>
 			{
-				var u = Need(c);
+				var u = c.U ?? throw new Refuse("USER", "No such user.", 5);
 				foreach (var e in A(c["READ"]))
 				{
 					if (Row("TERMINOLOGY", "LIST", I(e["CN"])) == null) throw new Refuse("CN", "No such term.");
 					if (Find(u["LIBRARY"]["TERMINOLOGY"], "CN", I(e["CN"])) == null) Arr(u["LIBRARY"].AsObject(), "TERMINOLOGY").Add(new JsonObject { ["CN"] = I(e["CN"]), ["READ"] = T(Now) });
 				}
-				c.Out["TERMINOLOGY"] = Terms(u);
+				c.Out["TERMINOLOGY"] = new JsonObject { ["LIST"] = J(A(u["LIBRARY"]["TERMINOLOGY"]).Select(t => new JsonObject { ["CN"] = I(t["CN"]), ["READ"] = 1 })) };
 				c.Out["LIBRARY"] = C(u["LIBRARY"]);
 			},
 			["tactics/RecruitList"] = c => c.Out["TACTICS_RECRUIT"] = new JsonObject { ["LIST"] = new JsonArray() },
 		};
 	}
 
-	JsonObject Need(Ctx c) { return c.U ?? throw new Refuse("USER", "No such user.", 5); }
+	static JsonArray J(IEnumerable<JsonNode> list) { return new JsonArray(list.ToArray()); }
 	static int Id(JsonObject u) { return I(u["USER"]["ID"]); }
-	JsonObject ByGuid(string guid) { return Users.Select(p => p.Value.AsObject()).FirstOrDefault(u => guid != null && S(u["GUID"]) == guid); }
+	static void Add(JsonNode o, string k, int n) { o[k] = I(o[k]) + n; }
+	IEnumerable<JsonObject> All() { return Users.Select(p => p.Value.AsObject()); }
+	JsonObject ByGuid(string guid) { return All().FirstOrDefault(u => guid != null && S(u["GUID"]) == guid); }
 	void Drop(int user) { foreach (var k in Sessions.Where(p => I(p.Value["USER"]) == user).Select(p => p.Key).ToList()) Sessions.Remove(k); }
 	JsonNode Subst(JsonNode n) { return JsonNode.Parse(n.ToJsonString().Replace("{base}", BaseUrl)); }
+	void Quest(Ctx c) { c.Out["QUEST"] = C(c.U["QUEST"]); }
 
 	static void Merge(JsonObject t, JsonObject tpl)
 	{
@@ -323,15 +272,14 @@ public partial class GameServer
 		u["USER"]["STATUS"]["AP"]["RECV_LAST"] = T(Now);
 		Grant(u, State["start"]);
 		var deck = A(u["DECK"]["LIST"]).FirstOrDefault() as JsonObject;
-		if (deck == null) return;
-		foreach (var d in A(u["DEMON"]).Take(1)) Arr(deck, "DEMON").Add(new JsonObject { ["ID"] = I(d["ID"]), ["DISP"] = 1 });
-		foreach (var w in A(u["WEAPON"]).Take(1)) Arr(deck, "WEAPON").Add(new JsonObject { ["ID"] = I(w["ID"]), ["POSITION_X"] = 0, ["POSITION_Y"] = 0, ["DISP"] = 1, ["CUSTODY"] = 0 });
+		foreach (var d in A(u["DEMON"]).Take(deck == null ? 0 : 1)) Arr(deck, "DEMON").Add(new JsonObject { ["ID"] = I(d["ID"]), ["DISP"] = 1 });
+		foreach (var w in A(u["WEAPON"]).Take(deck == null ? 0 : 1)) Arr(deck, "WEAPON").Add(new JsonObject { ["ID"] = I(w["ID"]), ["DISP"] = 1 });
 	}
 
 	void Login(Ctx c)
 	{
 		var u = ByGuid(S(c["GUID"]));
-		if (u == null || (c.Ses["USER_ID"] != null && I(c.Ses["USER_ID"]) != Id(u))) throw new Refuse("USER", "This account is not known.", 5);
+		if (u == null || c.Ses["USER_ID"] != null && I(c.Ses["USER_ID"]) != Id(u)) throw new Refuse("USER", "This account is not known.", 5);
 		var lk = u["USER"]["ACCOUNT_LOCK"];
 		if (lk != null && (I(lk["TYPE"]) == 1 || I(lk["TYPE"]) == 2 && P(lk["EXPIRE"]) > Now)) throw new Refuse("LOCK", "This account is locked.", 5);
 		Drop(Id(u));
@@ -354,15 +302,14 @@ public partial class GameServer
 		var ap = u["USER"]["STATUS"]["AP"];
 		int now = I(ap["NOW"]), max = I(ap["MAX"]);
 		long itv = Math.Max(1000, L(ap["RECV_ITV"]));
-		var t = Now;
 		var last = P(ap["RECV_LAST"]);
 		if (now < max)
 		{
-			long k = (long)((t - last).TotalMilliseconds / itv);
+			long k = (long)((Now - last).TotalMilliseconds / itv);
 			now = (int)Math.Min(max, now + k);
-			last = now >= max ? t : last.AddMilliseconds(k * itv);
+			last = last.AddMilliseconds(k * itv);
 		}
-		else last = t;
+		if (now >= max) last = Now;
 		ap["NOW"] = now;
 		ap["RECV_VAL"] = 1;
 		ap["RECV_LAST"] = T(last);
@@ -373,7 +320,7 @@ public partial class GameServer
 	JsonObject AddExp(JsonObject u, int exp)
 	{
 		var st = u["USER"]["STATUS"];
-		st["RANK_EXP"] = I(st["RANK_EXP"]) + exp;
+		Add(st, "RANK_EXP", exp);
 		for (JsonObject r; (r = Row("USER", "RANK", I(st["RANK"]) + 1, "RANK")) != null && I(st["RANK_EXP"]) >= I(r["EXP"]);)
 		{
 			Ap(u);
@@ -390,90 +337,83 @@ public partial class GameServer
 
 	static JsonObject NewGet()
 	{
-		var g = new JsonObject();
+		var g = new JsonObject { ["EXP"] = new JsonObject { ["RANK"] = 0, ["TACTICS"] = 0 } };
 		foreach (var k in new[] { "ITEM", "DEMON", "PARTS", "WEAPON", "MATERIAL", "JUNK", "PRESENT" }) g[k] = new JsonArray();
-		g["EXP"] = new JsonObject { ["RANK"] = 0, ["TACTICS"] = 0 };
 		return g;
-	}
-
-	static string Table(string kind, out string list)
-	{
-		list = kind == "DEMON_PARTS" ? "PARTS" : "LIST";
-		return kind == "DEMON_PARTS" ? "DEMON" : kind;
 	}
 
 	JsonObject Grant(JsonObject u, JsonNode box, JsonObject get = null, int times = 1)
 	{
 		get = get ?? NewGet();
-		if (box == null) return get;
-		foreach (var k in Kinds)
+		foreach (var k in box == null ? new string[0] : Kinds)
 			foreach (var e in A(box[k]))
 			{
 				int cn = I(e["CN"]), n = I(e["COUNT"]) * times;
-				var m = Row(Table(k, out var list), list, cn) ?? throw new Refuse("CN", "No master data for " + k + " " + cn + ".");
-				string gk = k == "DEMON_PARTS" ? "PARTS" : k;
+				var m = Mst(k, cn) ?? throw new Refuse("CN", "No master data for " + k + " " + cn + ".");
+				var g = Arr(get, k == "DEMON_PARTS" ? "PARTS" : k);
 				if (k == "ITEM")
 				{
 					var it = Find(u["ITEM"], "CN", cn);
 					if (it == null) Arr(u, "ITEM").Add(it = new JsonObject { ["CN"] = cn, ["COUNT"] = 0 });
-					it["COUNT"] = I(it["COUNT"]) + n;
-					Arr(get, gk).Add(new JsonObject { ["CN"] = cn, ["COUNT"] = n, ["NEW"] = 0, ["TYPE"] = 0 });
+					Add(it, "COUNT", n);
+					g.Add(new JsonObject { ["CN"] = cn, ["COUNT"] = n });
 					continue;
 				}
 				for (int i = 0; i < n; i++)
 				{
 					int id = NewId();
-					var unit = new JsonObject { ["ID"] = id, ["CN"] = cn };
+					var x = new JsonObject { ["ID"] = id, ["CN"] = cn };
 					if (k == "DEMON")
 					{
-						unit["LEVEL"] = new JsonObject { ["EXP"] = 0, ["LEVEL"] = 1, ["CAP"] = I(m["LEVEL"]?["CAP_DEF"]), ["CAP_BREAK"] = 0 };
-						unit["MASS"] = new JsonArray(A(m["MASS"]).Select(x => (JsonNode)new JsonObject { ["CATEGORY"] = I(Row("DEMON", "PARTS", I(x["PARTS_CN"]))?["CATEGORY"]), ["PARTS_CN"] = I(x["PARTS_CN"]) }).ToArray());
+						x["LEVEL"] = new JsonObject { ["EXP"] = 0, ["LEVEL"] = 1, ["CAP"] = I(m["LEVEL"]?["CAP_DEF"]), ["CAP_BREAK"] = 0 };
+						x["MASS"] = J(A(m["MASS"]).Select(p => new JsonObject { ["CATEGORY"] = I(Mst("DEMON_PARTS", I(p["PARTS_CN"]))?["CATEGORY"]), ["PARTS_CN"] = I(p["PARTS_CN"]) }));
 					}
-					if (k == "WEAPON") unit["REPAIR"] = "";
-					if (k == "DEMON" || k == "WEAPON") { unit["EQUIP_JUNK"] = 0; unit["CUSTODY"] = 0; }
-					unit["GET"] = T(Now);
-					Arr(u, k).Add(unit);
-					Arr(get, gk).Add(new JsonObject { ["ID"] = id, ["CN"] = cn, ["COUNT"] = 1, ["NEW"] = Library(u, k, cn) ? 1 : 0, ["TYPE"] = 0 });
+					if (k == "WEAPON") x["REPAIR"] = "";
+					if (k == "DEMON" || k == "WEAPON") { x["EQUIP_JUNK"] = 0; x["CUSTODY"] = 0; }
+					x["GET"] = T(Now);
+					Arr(u, k).Add(x);
+					g.Add(new JsonObject { ["ID"] = id, ["CN"] = cn, ["COUNT"] = 1, ["NEW"] = Library(u, k, cn) ? 1 : 0 });
 				}
 			}
 		return get;
+	}
+
+	JsonObject Mst(string kind, int cn)
+	{
+		return kind == "DEMON_PARTS" ? Row("DEMON", "PARTS", cn) : Row(kind, "LIST", cn);
 	}
 
 	bool Library(JsonObject u, string kind, int cn)
 	{
 		if (kind != "DEMON" && kind != "WEAPON") return false;
 		var e = Find(u["LIBRARY"][kind], "CN", cn);
-		if (e != null) { e["COUNT"] = I(e["COUNT"]) + 1; return false; }
-		e = new JsonObject { ["CN"] = cn, ["FIRST"] = T(Now), ["COUNT"] = 1 };
-		if (kind == "WEAPON") e["DEVELOPED"] = 0;
-		Arr(u["LIBRARY"].AsObject(), kind).Add(e);
-		return true;
+		if (e != null) Add(e, "COUNT", 1);
+		else Arr(u["LIBRARY"].AsObject(), kind).Add(new JsonObject { ["CN"] = cn, ["FIRST"] = T(Now), ["COUNT"] = 1 });
+		return e == null;
 	}
 
 	int Count(JsonObject u, int cn)
 	{
 		int n = 0;
-		for (int i = 0; cn != 0 && i < 10; i++, cn = I(Row("ITEM", "LIST", cn)?["ALIAS_CN"])) n += I(Find(u["ITEM"], "CN", cn)?["COUNT"]);
+		for (int i = 0; cn != 0 && i < 10; i++, cn = I(Mst("ITEM", cn)?["ALIAS_CN"])) n += I(Find(u["ITEM"], "CN", cn)?["COUNT"]);
 		return n;
 	}
 
 	void Take(JsonObject u, int cn, int n)
 	{
-		if (n <= 0) return;
 		if (Count(u, cn) < n) throw new Refuse("ITEM", "Not enough items.");
-		for (int i = 0; n > 0 && i < 10; i++, cn = I(Row("ITEM", "LIST", cn)?["ALIAS_CN"]))
+		for (int i = 0; n > 0 && i < 10; i++, cn = I(Mst("ITEM", cn)?["ALIAS_CN"]))
 		{
 			var it = Find(u["ITEM"], "CN", cn);
 			int k = Math.Min(n, I(it?["COUNT"]));
-			if (k > 0) it["COUNT"] = I(it["COUNT"]) - k;
+			if (k > 0) Add(it, "COUNT", -k);
 			n -= k;
 		}
 	}
 
 	void Pay(JsonObject u, int price, int times, int use = 0)
 	{
-		var row = Row("PRICE", "LIST", price);
-		var items = A(row?["ITEM"]).OrderBy(e => I(e["PRIORITY"])).ToList();
+		var items = A(Row("PRICE", "LIST", price)?["ITEM"]).OrderBy(e => I(e["PRIORITY"])).ToList();
 		if (items.Count == 0) return;
 		var pick = items.FirstOrDefault(e => (use == 0 || I(e["CN"]) == use) && Count(u, I(e["CN"])) >= I(e["COUNT"]) * times) ?? throw new Refuse("ITEM", "Not enough items to pay.");
 		Take(u, I(pick["CN"]), I(pick["COUNT"]) * times);
@@ -481,7 +421,7 @@ public partial class GameServer
 
 	JsonObject Own(JsonObject u, string kind, long id)
 	{
-		return Find(u[kind], "ID", id) ?? throw new Refuse("ID", "No such " + kind.ToLowerInvariant() + " " + id + ".");
+		return Find(u[kind], "ID", id) ?? throw new Refuse("ID", "No such " + kind + " " + id + ".");
 	}
 
 	JsonObject Inv(JsonObject u, params string[] kinds)
@@ -489,50 +429,37 @@ public partial class GameServer
 		var o = new JsonObject();
 		foreach (var k in kinds)
 		{
-			if (k == "LIMIT") { o[k] = C(u["LIMIT"]); continue; }
-			var s = new JsonObject { ["LIST"] = C(u[k] ?? new JsonArray()) };
+			var s = k == "LIMIT" ? C(u[k]) : new JsonObject { ["LIST"] = C(u[k]) };
 			if (k == "DEMON" || k == "WEAPON") s["LIMIT"] = I(u["LIMIT"][k]);
 			o[k] = s;
 		}
 		return o;
 	}
 
-	void Answer(Ctx c, JsonObject get, params string[] kinds)
+	void Answer(Ctx c, JsonObject get)
 	{
 		c.Out["GET"] = get;
-		c.Out["INVENTORY"] = Inv(c.U, kinds);
+		c.Out["INVENTORY"] = Inv(c.U, Inventory);
 	}
 
-	void Vend(Ctx c, params (string kind, string table, string list)[] kinds) { Vend(c, NewGet(), kinds); }
-
-	void Vend(Ctx c, JsonObject get, params (string kind, string table, string list)[] kinds)
+	void Custody(Ctx c, string kind)
 	{
-		foreach (var (kind, table, list) in kinds)
+		foreach (var e in A(c[kind])) Own(c.U, kind, L(e["ID"]))["CUSTODY"] = I(e["CUSTODY"]);
+		c.Out["INVENTORY"] = Inv(c.U, kind);
+	}
+
+	void Vend(Ctx c, params string[] kinds)
+	{
+		var get = NewGet();
+		foreach (var kind in kinds)
 			foreach (var e in A(c[kind]))
 			{
-				var unit = Own(c.U, kind, L(e["ID"]));
+				var x = Own(c.U, kind, L(e["ID"]));
 				if (A(c.U["DECK"]["LIST"]).Any(d => Find(d[kind], "ID", L(e["ID"])) != null)) throw new Refuse("DECK", "This one is in a deck.");
-				c.U[kind].AsArray().Remove(unit);
-				Grant(c.U, Row("VEND", "LIST", I(Row(table, list, I(unit["CN"]))?["VEND"])), get);
+				c.U[kind].AsArray().Remove(x);
+				Grant(c.U, Row("VEND", "LIST", I(Mst(kind, I(x["CN"]))?["VEND"])), get);
 			}
-		Answer(c, get, Inventory);
-	}
-
-	void Forge(Ctx c)
-	{
-		var d = Own(c.U, "DEMON", L(c["DEMON_ID"]));
-		int exp = 0;
-		foreach (var id in A(c["MATERIAL_LIST"]))
-		{
-			var m = Own(c.U, "MATERIAL", L(id));
-			c.U["MATERIAL"].AsArray().Remove(m);
-			exp += I(Row("MATERIAL", "LIST", I(m["CN"]))?["EXP"]);
-		}
-		var lv = d["LEVEL"];
-		lv["EXP"] = I(lv["EXP"]) + exp;
-		var levels = A(Row("RARITY", "LIST", I(Row("DEMON", "LIST", I(d["CN"]))?["RARITY"]))?["DEMON"]?["LEVEL"]);
-		lv["LEVEL"] = Math.Min(Math.Max(1, I(lv["CAP"])), levels.Where(l => I(l["EXP"]) <= I(lv["EXP"])).Select(l => I(l["LEVEL"])).DefaultIfEmpty(1).Max());
-		c.Out["INVENTORY"] = Inv(c.U, "DEMON", "MATERIAL");
+		Answer(c, get);
 	}
 
 	void RecoveryAp(Ctx c)
@@ -542,15 +469,16 @@ public partial class GameServer
 		var junk = A(c["JUNK_LIST"]).ToList();
 		if (items.Count + junk.Count == 0) throw new Refuse("ITEM", "Nothing was used.");
 		foreach (var cn in items)
-			Take(c.U, I(cn), I(acts.SelectMany(a => A(a["ITEM"])).FirstOrDefault(e => I(e["CN"]) == I(cn))?["COUNT"] ?? throw new Refuse("ITEM", "This item does not recover AP.")));
+			Take(c.U, I(cn), I(acts.SelectMany(a => A(a["ITEM"])).FirstOrDefault(e => I(e["CN"]) == I(cn))?["COUNT"] ?? throw new Refuse("ITEM", "This item does not restore AP.")));
 		foreach (var id in junk)
 		{
 			var j = Own(c.U, "JUNK", L(id));
-			if (!acts.SelectMany(a => A(a["JUNK"])).Any(e => I(e["CN"]) == I(j["CN"]))) throw new Refuse("ITEM", "This item does not recover AP.");
+			if (!acts.SelectMany(a => A(a["JUNK"])).Any(e => I(e["CN"]) == I(j["CN"]))) throw new Refuse("ITEM", "This item does not restore AP.");
 			c.U["JUNK"].AsArray().Remove(j);
 		}
 		Ap(c.U);
-		c.U["USER"]["STATUS"]["AP"]["NOW"] = Math.Max(I(c.U["USER"]["STATUS"]["AP"]["NOW"]), I(c.U["USER"]["STATUS"]["AP"]["MAX"]));
+		var ap = c.U["USER"]["STATUS"]["AP"];
+		ap["NOW"] = Math.Max(I(ap["NOW"]), I(ap["MAX"]));
 		c.Out["USER"] = UserRes(c.U);
 		c.Out["INVENTORY"] = Inv(c.U, "ITEM", "JUNK");
 	}
@@ -559,7 +487,7 @@ public partial class GameServer
 	{
 		string s = S(n) ?? "";
 		if (!empty && s.Trim() == "") throw new Refuse("WORD", "Please enter a name.");
-		if (A(Master["NGWORD"]?["LIST"]).Any(w => S(w["WORD"]) is string x && x != "" && s.IndexOf(x, StringComparison.OrdinalIgnoreCase) >= 0)) throw new Refuse("NGWORD", "This text contains a word that is not allowed.");
+		if (A(Master["NGWORD"]?["LIST"]).Any(w => S(w["WORD"]) is string x && x != "" && s.IndexOf(x, StringComparison.OrdinalIgnoreCase) >= 0)) throw new Refuse("NGWORD", "This text has a word that is not allowed.");
 		return s;
 	}
 
@@ -570,14 +498,13 @@ public partial class GameServer
 		foreach (var d in A(c["LIST"]))
 		{
 			var old = Find(decks, "NO", I(d["NO"])) ?? throw new Refuse("DECK", "No such deck.");
-			var nd = new JsonObject
+			decks[decks.IndexOf(old)] = new JsonObject
 			{
 				["NO"] = I(d["NO"]), ["NAME"] = S(d["NAME"]) ?? S(old["NAME"]),
-				["DEMON"] = new JsonArray(A(d["DEMON"]).Select(m => (JsonNode)new JsonObject { ["ID"] = I(Own(u, "DEMON", L(m["ID"]))["ID"]), ["DISP"] = I(m["DISP"]) }).ToArray()),
-				["WEAPON"] = new JsonArray(A(d["WEAPON"]).Select(m => (JsonNode)new JsonObject { ["ID"] = I(Own(u, "WEAPON", L(m["ID"]))["ID"]), ["POSITION_X"] = I(m["POSITION_X"]), ["POSITION_Y"] = I(m["POSITION_Y"]), ["DISP"] = I(m["DISP"]), ["CUSTODY"] = I(m["CUSTODY"]) }).ToArray()),
+				["DEMON"] = J(A(d["DEMON"]).Select(m => new JsonObject { ["ID"] = I(Own(u, "DEMON", L(m["ID"]))["ID"]), ["DISP"] = I(m["DISP"]) })),
+				["WEAPON"] = J(A(d["WEAPON"]).Select(m => new JsonObject { ["ID"] = I(Own(u, "WEAPON", L(m["ID"]))["ID"]), ["POSITION_X"] = I(m["POSITION_X"]), ["POSITION_Y"] = I(m["POSITION_Y"]), ["DISP"] = I(m["DISP"]), ["CUSTODY"] = I(m["CUSTODY"]) })),
 				["TREND"] = C(d["TREND"] ?? old["TREND"])
 			};
-			decks[decks.IndexOf(old)] = nd;
 			u["DECK"]["LAST_DECK_NO"] = I(d["NO"]);
 		}
 		foreach (var (list, kind, key) in new[] { (c["EQUIP_DEMON"], "DEMON", "DEMON_ID"), (c["EQUIP_WEAPON"], "WEAPON", "WEAPON_ID") })
@@ -602,28 +529,23 @@ public partial class GameServer
 		var p = Find(u["QUEST"]["LIST"], "CN", cn);
 		if (p != null) return p;
 		var q = Row("QUEST", "LIST", cn) ?? throw new Refuse("QUEST", "No such quest.");
-		var sec = A(q["SECTION"]).Select(s => (JsonNode)new JsonObject
-		{
-			["NO"] = I(s["NO"]), ["CHAL"] = 0, ["CLEAR"] = 0, ["RANK"] = 0,
-			["BATTLE"] = new JsonArray(A(s["BATTLE"]).Select(b => (JsonNode)new JsonObject { ["CHAL"] = 0, ["CLEAR"] = 0 }).ToArray())
-		});
-		Arr(u["QUEST"].AsObject(), "LIST").Add(p = new JsonObject { ["CN"] = cn, ["CLEAR"] = 0, ["SECTION"] = new JsonArray(sec.ToArray()), ["ACHIEVE"] = new JsonArray() });
+		var sec = A(q["SECTION"]).Select(s => new JsonObject { ["NO"] = I(s["NO"]), ["CHAL"] = 0, ["CLEAR"] = 0, ["RANK"] = 0, ["BATTLE"] = J(A(s["BATTLE"]).Select(b => new JsonObject { ["CHAL"] = 0, ["CLEAR"] = 0 })) });
+		Arr(u["QUEST"].AsObject(), "LIST").Add(p = new JsonObject { ["CN"] = cn, ["CLEAR"] = 0, ["SECTION"] = J(sec), ["ACHIEVE"] = new JsonArray() });
 		return p;
 	}
 
-	JsonObject Section(Ctx c, string key)
+	JsonObject Section(Ctx c)
 	{
-		return Find(Progress(c.U, I(Suspend(c)["QUEST_CN"]))["SECTION"], "NO", I(c[key])) ?? throw new Refuse("QUEST", "No such section.");
+		return Find(Progress(c.U, I(Suspend(c)["QUEST_CN"]))["SECTION"], "NO", I(c["SECTION_NO"])) ?? throw new Refuse("QUEST", "No such section.");
 	}
 
 	JsonObject Battle(Ctx c, out JsonObject progress)
 	{
-		int cn = I(Suspend(c)["QUEST_CN"]);
-		var sec = Find(Row("QUEST", "LIST", cn)["SECTION"], "NO", I(c["SECTION_NO"])) ?? throw new Refuse("QUEST", "No such section.");
+		var sec = Find(Row("QUEST", "LIST", I(Suspend(c)["QUEST_CN"]))["SECTION"], "NO", I(c["SECTION_NO"])) ?? throw new Refuse("QUEST", "No such section.");
 		var list = A(sec["BATTLE"]).ToList();
 		int i = list.FindIndex(b => I(b["NO"]) == I(c["BATTLE_NO"]));
 		if (i < 0) throw new Refuse("QUEST", "No such battle.");
-		progress = A(Section(c, "SECTION_NO")["BATTLE"]).ElementAt(i).AsObject();
+		progress = A(Section(c)["BATTLE"]).ElementAt(i).AsObject();
 		return Row("BATTLE", "LIST", I(list[i]["CN"])) ?? throw new Refuse("BATTLE", "No battle data.");
 	}
 
@@ -631,27 +553,24 @@ public partial class GameServer
 	{
 		int cn = I(c["QUEST_CN"]);
 		var q = Row("QUEST", "LIST", cn) ?? throw new Refuse("QUEST", "No such quest.");
-		var un = Row("UNLOCK", "LIST", I(q["UNLOCK_CN"]));
-		if (un != null && A(un["QUEST"]).Any(t => I(Find(c.U["QUEST"]["LIST"], "CN", I(t["CN"]))?["CLEAR"]) < 1)) throw new Refuse("LOCKED", "This quest is locked.");
+		if (A(Row("UNLOCK", "LIST", I(q["UNLOCK_CN"]))?["QUEST"]).Any(t => I(Find(c.U["QUEST"]["LIST"], "CN", I(t["CN"]))?["CLEAR"]) < 1)) throw new Refuse("LOCKED", "This quest is locked.");
 		Ap(c.U);
 		var ap = c.U["USER"]["STATUS"]["AP"];
 		if (I(ap["NOW"]) < I(q["AP"])) throw new Refuse("AP", "Not enough AP.");
-		ap["NOW"] = I(ap["NOW"]) - I(q["AP"]);
+		Add(ap, "NOW", -I(q["AP"]));
 		Pay(c.U, I(q["PRICE_CN"]), 1);
 		Progress(c.U, cn);
-		c.U["QUEST"]["SUSPEND"] = new JsonObject
-		{
-			["QUEST_CN"] = cn, ["SECTION_NO"] = 1, ["BATTLE_NO"] = 0, ["BENEDICTION"] = new JsonArray(), ["BATTLE_CLEARED"] = new JsonArray(),
-			["BATTLE_DROP"] = new JsonObject { ["DEMON"] = new JsonArray(), ["WEAPON"] = new JsonArray() }, ["LOCATION_CLEARED"] = new JsonArray(), ["LOCATION_NO"] = 0, ["GET_CONTAINER"] = new JsonArray()
-		};
+		var e = new JsonObject { ["QUEST_CN"] = cn, ["SECTION_NO"] = 1, ["BATTLE_DROP"] = new JsonObject { ["DEMON"] = new JsonArray(), ["WEAPON"] = new JsonArray() } };
+		foreach (var k in new[] { "BENEDICTION", "BATTLE_CLEARED", "LOCATION_CLEARED", "GET_CONTAINER" }) e[k] = new JsonArray();
+		c.U["QUEST"]["SUSPEND"] = e;
 		c.Out["USER"] = UserRes(c.U);
-		c.Out["QUEST"] = C(c.U["QUEST"]);
+		Quest(c);
 	}
 
 	void BattleFinish(Ctx c)
 	{
 		var b = Battle(c, out var p);
-		p["CLEAR"] = I(p["CLEAR"]) + 1;
+		Add(p, "CLEAR", 1);
 		Arr(Suspend(c), "BATTLE_CLEARED").Add(I(c["BATTLE_NO"]));
 		var get = NewGet();
 		foreach (var k in new[] { "DEMON", "WEAPON" })
@@ -659,60 +578,54 @@ public partial class GameServer
 				Grant(c.U, Find(b["DROP"]?[k], "NO", I(no))?["CONTAINER"], get);
 		var exp = AddExp(c.U, I(b["RANK_EXP"]));
 		get["EXP"]["RANK"] = I(b["RANK_EXP"]);
-		var drop = new JsonObject();
-		foreach (var (k, bk) in new[] { ("ITEM", "ITEM"), ("DEMON", "DEMON"), ("PARTS", "PARTS"), ("WEAPON", "WEAPONS"), ("JUNK", "JUNK"), ("MATERIAL", "MATERIAL") })
-			drop[bk] = new JsonArray(A(get[k]).Select(e => (JsonNode)new JsonObject { ["CN"] = I(e["CN"]), ["COUNT"] = I(e["COUNT"]), ["BONUS"] = new JsonObject { ["POWER"] = 0, ["BEFORE"] = I(e["COUNT"]) } }).ToArray());
-		var none = new JsonObject { ["EXP"] = 0, ["POWER"] = 0, ["BEFORE"] = 0 };
+		JsonObject Bonus(bool full)
+		{
+			var o = new JsonObject();
+			foreach (var k in new[] { "ITEM", "DEMON", "PARTS", "WEAPON", "JUNK", "MATERIAL" })
+				o[k == "WEAPON" ? "WEAPONS" : k] = J(A(full ? get[k] : null).Select(e => new JsonObject { ["CN"] = I(e["CN"]), ["COUNT"] = I(e["COUNT"]), ["BONUS"] = new JsonObject { ["POWER"] = 0, ["BEFORE"] = I(e["COUNT"]) } }));
+			return o;
+		}
 		c.Out["USER"] = UserRes(c.U);
-		Answer(c, get, Inventory);
-		c.Out["BONUS"] = new JsonObject { ["DROP"] = drop, ["REWARD"] = C(drop), ["EXP"] = new JsonObject { ["RANK"] = exp, ["TACTICS"] = none } };
-		foreach (var a in c.Out["BONUS"]["REWARD"].AsObject()) a.Value.AsArray().Clear();
-		c.Out["QUEST"] = C(c.U["QUEST"]);
+		Answer(c, get);
+		c.Out["BONUS"] = new JsonObject { ["DROP"] = Bonus(true), ["REWARD"] = Bonus(false), ["EXP"] = new JsonObject { ["RANK"] = exp, ["TACTICS"] = new JsonObject { ["EXP"] = 0 } } };
+		Quest(c);
 	}
+
+	static bool Collectable(JsonNode e) { return S(e["CLEAR_DATE"]) != "" && S(e["REWARD_DATE"]) == ""; }
 
 	JsonObject Achieve(JsonObject u)
 	{
 		var a = C(u["ACHIEVE"]).AsObject();
-		a["NC"] = new[] { a["LIST"], a["QUEST"]["STORY"], a["QUEST"]["CHAPTER"] }.SelectMany(A).Count(e => S(e["CLEAR_DATE"]) != "" && S(e["REWARD_DATE"]) == "");
+		a["NC"] = new[] { a["LIST"], a["QUEST"]["STORY"], a["QUEST"]["CHAPTER"] }.SelectMany(A).Count(Collectable);
 		return a;
-	}
-
-	JsonObject LoginBonus(JsonObject u)
-	{
-		var lb = u["LOGIN"];
-		var next = new DateTimeOffset(Now.Date.AddDays(1), Now.Offset);
-		lb["NEXT_DATE"] = T(next);
-		var m = Subst(State["loginbonus"]).AsObject();
-		m["MONTH"] = Now.Month;
-		m["OPEN_DATA"] = T(new DateTimeOffset(Now.Year, Now.Month, 1, 0, 0, 0, Now.Offset));
-		m["CLOSE_DATA"] = T(new DateTimeOffset(Now.Year, Now.Month, 1, 0, 0, 0, Now.Offset).AddMonths(1).AddSeconds(-1));
-		return new JsonObject { ["STATUS"] = C(lb), ["MONTHLY"] = m };
 	}
 
 	void LoginCollect(Ctx c)
 	{
 		var lb = c.U["LOGIN"];
 		var get = NewGet();
+		var days = A(State["loginbonus"]["NORMAL"]).ToList();
 		lb["COLLECT"] = 0;
-		if (!(S(lb["LAST_DATE"]) ?? "").StartsWith(Now.ToString("yyyy/MM/dd")))
+		if (!(S(lb["LAST_DATE"]) ?? "").StartsWith(Now.ToString("yyyy/MM/dd")) && days.Count > 0)
 		{
-			var days = A(State["loginbonus"]["NORMAL"]).ToList();
-			int n = I(lb["COUNT"]) + 1;
-			if (n > days.Count) { n = 1; lb["COMPLETE_COUNT"] = I(lb["COMPLETE_COUNT"]) + 1; }
-			lb["COUNT"] = n;
+			Add(lb, "COUNT", 1);
+			if (I(lb["COUNT"]) > days.Count) { lb["COUNT"] = 1; Add(lb, "COMPLETE_COUNT", 1); }
 			lb["COLLECT"] = 1;
 			lb["LAST_DATE"] = T(Now);
-			var box = days.Count > 0 ? days[n - 1]["CONTAINER"] : null;
-			if (box != null)
-			{
-				AddPresent(c.U, "Login bonus", box);
-				var g = new JsonObject();
-				foreach (var k in Kinds)
-					g[k == "DEMON_PARTS" ? "PARTS" : k] = new JsonArray(A(box[k]).Select(e => (JsonNode)new JsonObject { ["ID"] = 0, ["CN"] = I(e["CN"]), ["COUNT"] = I(e["COUNT"]), ["NEW"] = 0, ["TYPE"] = 0 }).ToArray());
-				get["PRESENT"].AsArray().Add(g);
-			}
+			var box = days[I(lb["COUNT"]) - 1]["CONTAINER"];
+			AddPresent(c.U, "Login bonus", box);
+			var g = new JsonObject();
+			foreach (var k in Kinds) g[k == "DEMON_PARTS" ? "PARTS" : k] = C(box[k]);
+			get["PRESENT"].AsArray().Add(g);
 		}
-		c.Out["LOGINBONUS"] = LoginBonus(c.U);
+		var now = Now;
+		var month = new DateTimeOffset(now.Year, now.Month, 1, 0, 0, 0, now.Offset);
+		lb["NEXT_DATE"] = T(new DateTimeOffset(now.Date.AddDays(1), now.Offset));
+		var m = Subst(State["loginbonus"]).AsObject();
+		m["MONTH"] = now.Month;
+		m["OPEN_DATA"] = T(month);
+		m["CLOSE_DATA"] = T(month.AddMonths(1).AddSeconds(-1));
+		c.Out["LOGINBONUS"] = new JsonObject { ["STATUS"] = C(lb), ["MONTHLY"] = m };
 		c.Out["GET"] = get;
 		c.Out["PRESENT"] = Presents(c.U, 0, 0);
 	}
@@ -732,7 +645,7 @@ public partial class GameServer
 			c.U["PRESENT"].AsArray().Remove(p);
 			Grant(c.U, p["CONTAINER"], get);
 		}
-		Answer(c, get, Inventory);
+		Answer(c, get);
 		c.Out["PRESENT"] = Presents(c.U, 0, 0);
 		c.Out["LIBRARY"] = C(c.U["LIBRARY"]);
 	}
@@ -740,7 +653,7 @@ public partial class GameServer
 	static JsonArray Page(JsonNode list, int offset, int limit)
 	{
 		var l = A(list).Skip(Math.Max(0, offset));
-		return new JsonArray((limit > 0 ? l.Take(limit) : l).Select(C).ToArray());
+		return J((limit > 0 ? l.Take(limit) : l).Select(C));
 	}
 
 	JsonObject Presents(JsonObject u, int offset, int limit)
@@ -755,17 +668,14 @@ public partial class GameServer
 
 	JsonObject Shop(JsonObject u)
 	{
-		var list = A(Master["SHOP"]["LIST"]).Select(r =>
+		return new JsonObject
 		{
-			var s = u["SHOP"][I(r["CN"]).ToString()];
-			return (JsonNode)new JsonObject { ["CN"] = I(r["CN"]), ["STOCK"] = I(r["STOCK_MAX"]) - I(s?["BOUGHT"]), ["PURCHASE_LAST"] = S(s?["LAST"]) ?? "", ["SUPPLEMENT_LAST"] = "" };
-		});
-		return new JsonObject { ["LIST"] = new JsonArray(list.ToArray()) };
-	}
-
-	JsonObject Terms(JsonObject u)
-	{
-		return new JsonObject { ["LIST"] = new JsonArray(A(u["LIBRARY"]["TERMINOLOGY"]).Select(t => (JsonNode)new JsonObject { ["CN"] = I(t["CN"]), ["READ"] = 1 }).ToArray()) };
+			["LIST"] = J(A(Master["SHOP"]["LIST"]).Select(r =>
+			{
+				var s = u["SHOP"][I(r["CN"]).ToString()];
+				return new JsonObject { ["CN"] = I(r["CN"]), ["STOCK"] = I(r["STOCK_MAX"]) - I(s?["BOUGHT"]), ["PURCHASE_LAST"] = S(s?["LAST"]) ?? "", ["SUPPLEMENT_LAST"] = "" };
+			}))
+		};
 	}
 
 	static bool Has(JsonObject u, string k, int id) { return A(u[k]).Any(x => I(x) == id); }
@@ -778,7 +688,7 @@ public partial class GameServer
 				foreach (var x in A(a[k]).Where(x => I(x) == Id(b)).ToList()) a[k].AsArray().Remove(x);
 	}
 
-	JsonObject Friend(JsonObject u, JsonObject v)
+	static JsonObject Friend(JsonObject u, JsonObject v)
 	{
 		var s = v["USER"];
 		return new JsonObject
@@ -788,9 +698,11 @@ public partial class GameServer
 		};
 	}
 
+	void Candidates(Ctx c, IEnumerable<JsonObject> list) { c.Out["FRIEND"] = new JsonObject { ["CANDIDATE"] = J(list.Select(v => Friend(c.U, v))) }; }
+
 	JsonObject Friends(JsonObject u, int offset, int limit)
 	{
-		JsonArray List(string k) { return new JsonArray(A(u[k]).Select(x => User(I(x))).Where(v => v != null).Select(v => (JsonNode)Friend(u, v)).ToArray()); }
+		JsonArray List(string k) { return J(A(u[k]).Select(x => User(I(x))).Where(v => v != null).Select(v => Friend(u, v))); }
 		int lim = I(Row("USER", "RANK", I(u["USER"]["STATUS"]["RANK"]), "RANK")?["FRIEND"]?["LIMIT"]);
 		return new JsonObject
 		{
@@ -809,13 +721,20 @@ public partial class GameServer
 	JsonObject ShowDeck(JsonNode e)
 	{
 		var v = User(I(e["USER_ID"])) ?? throw new Refuse("USER", "No such user.");
-		var nos = A(e["DECK"]).Select(d => I(d["NO"])).DefaultIfEmpty(I(v["DECK"]["LAST_DECK_NO"]));
-		var decks = nos.Select(no => Find(v["DECK"]["LIST"], "NO", no)).Where(d => d != null).Select(d => (JsonNode)new JsonObject
+		JsonObject Unit(JsonNode m, string kind, params string[] keys)
+		{
+			var x = C(Own(v, kind, L(m["ID"]))).AsObject();
+			x.Remove("CUSTODY");
+			x.Remove("GET");
+			foreach (var k in keys) x[k] = I(m[k]);
+			return x;
+		}
+		var decks = A(e["DECK"]).Select(d => I(d["NO"])).DefaultIfEmpty(I(v["DECK"]["LAST_DECK_NO"])).Select(no => Find(v["DECK"]["LIST"], "NO", no)).Where(d => d != null).Select(d => new JsonObject
 		{
 			["NO"] = I(d["NO"]), ["NAME"] = S(d["NAME"]) ?? "",
-			["DEMON"] = new JsonArray(A(d["DEMON"]).Select(m => { var x = C(Own(v, "DEMON", L(m["ID"]))).AsObject(); x.Remove("CUSTODY"); x.Remove("GET"); x["DISP"] = I(m["DISP"]); return (JsonNode)x; }).ToArray()),
-			["WEAPON"] = new JsonArray(A(d["WEAPON"]).Select(m => { var x = C(Own(v, "WEAPON", L(m["ID"]))).AsObject(); x.Remove("CUSTODY"); x.Remove("GET"); x["POSITION_X"] = I(m["POSITION_X"]); x["POSITION_Y"] = I(m["POSITION_Y"]); x["DISP"] = I(m["DISP"]); return (JsonNode)x; }).ToArray())
+			["DEMON"] = J(A(d["DEMON"]).Select(m => Unit(m, "DEMON", "DISP"))),
+			["WEAPON"] = J(A(d["WEAPON"]).Select(m => Unit(m, "WEAPON", "POSITION_X", "POSITION_Y", "DISP")))
 		});
-		return new JsonObject { ["USER_ID"] = Id(v), ["DECK"] = new JsonArray(decks.ToArray()) };
+		return new JsonObject { ["USER_ID"] = Id(v), ["DECK"] = J(decks) };
 	}
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 public class EventDelegate
@@ -32,12 +33,14 @@ public class EventDelegate
 		mParameters = Array.ConvertAll(mMethod.GetParameters(), p => new Parameter());
 	}
 
-	public Parameter[] parameters { get { return mParameters ?? (mParameters = new Parameter[0]); } }
+	public Parameter[] parameters { get { return mParameters; } }
 
 	void Execute()
 	{
 		if (mCallback != null) mCallback();
-		else if (mTarget != null) mMethod.Invoke(mMethod.IsStatic ? null : mTarget, Array.ConvertAll(mParameters, p => p.value));
+		else if (mTarget != null)
+			try { mMethod.Invoke(mMethod.IsStatic ? null : mTarget, Array.ConvertAll(mParameters, p => p.value)); }
+			catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 	}
 
 	bool Same(Callback call) { return mCallback != null && mCallback.Equals(call); }

@@ -42,7 +42,7 @@ public abstract class UITweener : MonoBehaviour
 			mDelayLeft = 0f;
 		}
 		mFactor += (mForward ? Step : -Step) * dt;
-		if (style == Style.Loop && mFactor > 1f) mFactor -= (float)Math.Floor(mFactor);
+		if (style == Style.Loop && (mFactor > 1f || mFactor < 0f)) mFactor -= (float)Math.Floor(mFactor);
 		else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
 		{
 			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;

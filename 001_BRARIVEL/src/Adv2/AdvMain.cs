@@ -178,7 +178,7 @@ namespace Adv2
 			m_UIMng.AddOnTapLogBtn( new EventDelegate( OnTapLog ) );
 			m_UIMng.AddOnTapSkipBtn( new EventDelegate( OnTapSkip ) );
 			m_UIMng.AddTapClockBtnEvent( new EventDelegate( OnTapClock ) );
-			m_UIMng.AddTapLogCloseBtnEvent( () => SwitchDispLog( false ) );
+			m_UIMng.AddTapLogCloseBtnEvent( () => SetDispLog( false ) );
 			m_UIMng.m_advMenu.Init( OnTapSkip, OnTapMenu );
 			m_collSkipMovie.onClick.Add( new EventDelegate( OnTapScreen ) );
 			SetActiveCollSkipMovie( false );
@@ -475,10 +475,11 @@ namespace Adv2
 				return;
 			}
 			m_UIMng.OpenLogWindow();
-			SwitchDispLog( true );
+			SetDispLog( true );
 		}
 
-		private void SwitchDispLog( bool sw )
+		// ログ表示の切替を実行中のコマンドとLive2Dキャラに知らせる
+		private void SetDispLog( bool sw )
 		{
 			gameObject.SendMessage( "SwitchDispLog", sw, SendMessageOptions.DontRequireReceiver );
 			m_chara.gameObject.SendMessage( "SwitchDispLog", sw, SendMessageOptions.DontRequireReceiver );

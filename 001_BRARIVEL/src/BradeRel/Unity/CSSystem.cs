@@ -1,10 +1,10 @@
 using System;
-using System.IO;
 
 namespace BradeRel.Unity
 {
     /// <summary>
-    /// Device paths and clock. The paths are the permanent and caches directories of ClientDefine.
+    /// Device paths and clock. The paths are the permanent and caches directories of ClientDefine,
+    /// which makes them on first use.
     /// </summary>
     public static class CSSystem
     {
@@ -19,13 +19,11 @@ namespace BradeRel.Unity
         }
 
         /// <summary>
-        /// Starts the debug log hook and makes sure both directories exist.
+        /// Starts the debug log hook.
         /// </summary>
         public static void Init()
         {
             CSDebug.Init();
-            Directory.CreateDirectory(PermanentDirectoryPath);
-            Directory.CreateDirectory(CachesDirectoryPath);
         }
 
         /// <summary>

@@ -93,11 +93,12 @@ namespace BRARIVEL.Net.Master
 		}
 
 		/// <summary>
-		/// The activity of every race on the day of date; empty when the day is not listed.
+		/// The activity of every race on the day of date; empty when the day is not listed or the
+		/// table has no CYCLE.
 		/// </summary>
 		public MstDemon.Race[] GetCycleListFromDate(DateTime date)
 		{
-			MstDemon.Cycle cycle = Array.Find<MstDemon.Cycle>(this.CYCLE, (MstDemon.Cycle i) => {
+			MstDemon.Cycle cycle = this.CYCLE == null ? null : Array.Find<MstDemon.Cycle>(this.CYCLE, (MstDemon.Cycle i) => {
 				return DateTime.Parse(i.DATE).Date == date.Date;
 			});
 			return cycle == null ? new MstDemon.Race[0] : cycle.RACE;

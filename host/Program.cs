@@ -1,0 +1,108 @@
+// The start: plays the engine's part. It builds each scene's root components from a table (scenes and prefabs are
+// engine data that is not written), creates the persistent _System managers that BootStrap would load, boots
+// Boot_Scene and runs the player loop.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	static readonly string[] SystemManagers = { "BRARIVELApp", "BRARIVEL.Net.BRARIVELNetwork", "PopupManager", "Sound_Manager", "LockInputManager", "TutorialController", "PurchaseSelector", "URLSchemeListener" };
+
+	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
+	{
+		["boot"] = new[] { "Boot_Scene" },
+		["logo"] = new[] { "Logo_Screen" },
+		["title"] = new[] { "Title_Scene" },
+		["home"] = new[] { "Home_Scene" },
+		["areamap"] = new[] { "AreaMapManager" },
+		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
+		["stage"] = new[] { "Adv2.AdvMain" },
+		["coop_lobby"] = new[] { "CoopPlayManager" },
+		["majin_top"] = new[] { "MajinTop_Scene" },
+		["majin_rearrange"] = new[] { "MajinRearrangeManager" },
+		["majin_reinforcement"] = new[] { "MajinReinforcementManager" },
+		["majin_composition"] = new[] { "MajinCompositionManager" },
+		["majin_sell"] = new[] { "MajinSell_Scene" },
+		["majin_dictionaly"] = new[] { "MajinDictionaly_Scene" },
+		["majin_mylist"] = new[] { "MajinMyList_Scene" },
+		["majin_exchange"] = new[] { "MajinExchange_Scene" },
+		["weapon_test"] = new[] { "Weapon_Scene" },
+		["formation_test"] = new string[0],
+		["shop"] = new[] { "Screen_Shop" },
+		["gacha"] = new[] { "Gacha_Scene" },
+		["multiplay"] = new[] { "Scene_Multiplay" },
+		["mail"] = new[] { "Screen_Mail" },
+		["areamap_move"] = new[] { "AreaMap_MoveManager" },
+		["deckedit"] = new[] { "Deckedit_Scene" },
+		["dummy_battle"] = new[] { "DummyBattle" },
+		["reboot"] = new[] { "RebootController" },
+		["majin_buildup"] = new[] { "MajinBuildup_Scene" },
+		["majin_evolution"] = new[] { "MajinEvolution_Scene" },
+		["majin_limitbreak"] = new[] { "MajinLimitbreak_Scene" },
+		["sortie"] = new[] { "Sortie_Screen" },
+		["friend"] = new[] { "Friend_Scene" },
+		["warpgate"] = new[] { "Warp_Scene" },
+		["mission_movie"] = new[] { "MissionMovie_Scene" },
+		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController" },
+		["credit"] = new[] { "Credit_Scene" },
+	};
+
+	static Type Find(string name)
+	{
+		Type t = typeof(Boot_Scene).Assembly.GetType(name);
+		if (t == null) Debug.LogError("The class named " + name + " could not be found.");
+		return t;
+	}
+
+	public static void BuildScene(string scene)
+	{
+		if (!SceneTable.TryGetValue(scene, out string[] roots)) { Debug.LogError("Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings."); return; }
+		foreach (string name in roots)
+		{
+			Type t = Find(name);
+			if (t != null) new GameObject(t.Name).AddComponent(t);
+		}
+	}
+
+	public static void Boot(string server, string data)
+	{
+		Engine.Reset();
+		Engine.Configure(data);
+		if (server != null) BRARIVEL.Net.NetworkManager.CurrentServerURL = server;
+		Engine.SceneBuilder = BuildScene;
+		GameObject system = new GameObject("_System");
+		UnityEngine.Object.DontDestroyOnLoad(system);
+		foreach (string name in SystemManagers)
+		{
+			Type t = Find(name);
+			if (t == null) continue;
+			GameObject go = new GameObject(t.Name);
+			go.transform.parent = system.transform;
+			go.AddComponent(t);
+		}
+		BuildScene("boot");
+	}
+
+	public static int Main(string[] args)
+	{
+		string server = null, data = Path.Combine(Path.GetTempPath(), "brarivel");
+		double seconds = 60;
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			if (args[i] == "--server") server = args[i + 1];
+			else if (args[i] == "--data") data = args[i + 1];
+			else if (args[i] == "--seconds") seconds = double.Parse(args[i + 1], System.Globalization.CultureInfo.InvariantCulture);
+		}
+		Boot(server, data);
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		for (long f = 0; f < seconds * 30 && !Engine.QuitRequested; f++)
+		{
+			Engine.Step();
+			int wait = (int)((f + 1) * 1000 / 30 - clock.ElapsedMilliseconds);
+			if (wait > 0) System.Threading.Thread.Sleep(wait);
+		}
+		return 0;
+	}
+}
