@@ -66,7 +66,7 @@ public static class Program
 		}
 	}
 
-	public static void Boot(string server, string data)
+	public static void Boot(string server, string data, string scene = "boot")
 	{
 		Engine.Reset();
 		Engine.Configure(data);
@@ -82,7 +82,7 @@ public static class Program
 			go.transform.parent = system.transform;
 			go.AddComponent(t);
 		}
-		BuildScene("boot");
+		if (scene != null) BuildScene(scene);
 	}
 
 	public static int Main(string[] args)

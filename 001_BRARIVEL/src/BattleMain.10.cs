@@ -344,7 +344,7 @@ public partial class BattleMain : MonoBehaviour
 			m_playerContScore[2]++;
 		}
 
-		BattleController bc = PhotonDataBase.GetInst().GetMyBattleController();
+		NW_BattleController bc = PhotonDataBase.GetInst().GetMyBattleController();
 		bc.AddKillScore(obj);
 	}
 
@@ -356,7 +356,7 @@ public partial class BattleMain : MonoBehaviour
 		// Index 4 holds the chain-attack count. The same event is also sent to this player's
 		// BattleController.
 		m_playerContScore[4]++;
-		BattleController bc = PhotonDataBase.GetInst().GetMyBattleController();
+		NW_BattleController bc = PhotonDataBase.GetInst().GetMyBattleController();
 		bc.AddRengekiScore();
 	}
 

@@ -1884,8 +1884,8 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 				this.RefleshSpeedUI();
 		        this.m_gridMng.SetAllNodeStateIdle();
 				this.m_damageMajin.Clear();
-				// Results are only checked here while the main step is before eAttack.
-				if (this.m_mainStep < Battle.EMainStep.eAttack && (this.WinConditions() || this.m_playerSummoner.IsDefeated() || this.m_playerCtrl.GetAliveMajinNum() <= 0))
+				// Results are only checked here while the main step is before eResult.
+				if (this.m_mainStep < Battle.EMainStep.eResult && (this.WinConditions() || this.m_playerSummoner.IsDefeated() || this.m_playerCtrl.GetAliveMajinNum() <= 0))
 				{
 					this.SetMainStep(Battle.EMainStep.eResult);
 				}
@@ -2030,7 +2030,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 					this.m_battleOrder = BattleMain.EBattleOrder.eSecond;
 					this.m_subStep = 1;
 				}
-				if (this.m_mainStep < Battle.EMainStep.eAttack && (this.WinConditions() || this.m_playerSummoner.IsDefeated() || this.m_playerCtrl.GetAliveMajinNum() <= 0))
+				if (this.m_mainStep < Battle.EMainStep.eResult && (this.WinConditions() || this.m_playerSummoner.IsDefeated() || this.m_playerCtrl.GetAliveMajinNum() <= 0))
 				{
 					this.SetMainStep(Battle.EMainStep.eResult);
 				}

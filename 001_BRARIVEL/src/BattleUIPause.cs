@@ -69,12 +69,12 @@ public class BattleUIPause : UIBase
 		
 		// Pausing is only allowed from the command-wait step up to, but not including, the timing
 		// step; this depends on the EMainStep order.
-		if((int)BattleMain.GetInst().m_mainStep < (int)BattleMain.EMainStep.ePLAYER_TAKEOUT_WAIT_COMMAND) {
+		if((int)BattleMain.GetInst().m_mainStep < (int)Battle.EMainStep.eSummon) {
 			//体力とかが減ってる途中はポーズしない
 			return;
 		}	
 		
-		if((int)BattleMain.GetInst().m_mainStep >= (int)BattleMain.EMainStep.eWAIT_TIMING) {
+		if((int)BattleMain.GetInst().m_mainStep >= (int)Battle.EMainStep.eResult) {
 			//タイミング叫ぼうとしてたり、叫んでたらポーズしない
 			
 			return;

@@ -93,6 +93,14 @@ public class Gacha_Scene : SceneBase
 /// </summary>
 public class GachaData
 {
+	// ガチャの種類（Typeの値）
+	public enum GACHA_TYPE
+	{
+		eStep = 2,
+		eMythology = 3,
+		eMajin = 4,
+	}
+
 	// BasicData, StepupDataのどっちかを格納します
 	object m_data;
 	

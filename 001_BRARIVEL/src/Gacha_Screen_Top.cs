@@ -91,7 +91,7 @@ public class Gacha_Screen_Top : UIBase
 			}
 			else {
 				// ステップアップガチャがあればチュートリアルがある
-				if (data.Type == (int)EGACHATYPE.eSTEPUP){
+				if (data.Type == (int)GachaData.GACHA_TYPE.eStep){
 					isExistStepUp = true;
 				}
 				m_gachaList.Add(data);

@@ -13,6 +13,10 @@ public class MissionInfo
     /// <summary>
     /// 状態.
     /// </summary>
+    public static class EType
+    {
+        public const int Diary = 9001;     // 日記ミッションのクエストCN.
+    }
     public enum EState
     {
         eNone,      // なし.

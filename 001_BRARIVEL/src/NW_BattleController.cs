@@ -924,7 +924,7 @@ public class NW_BattleController : Photon.MonoBehaviour
 		if ( BattleMain.GetInst() == null ) {
 			return;
 		}
-		if ( BattleMain.GetInst().m_mainStep == BattleMain.MAIN_STEP.BATTLE_WAIT ) {
+		if ( BattleMain.GetInst().m_mainStep == Battle.EMainStep.eInit ) {
 			return;
 		}
 

@@ -620,7 +620,7 @@ public class PhotonDataBase : Photon.MonoBehaviour
 	/// </summary>
 	public void CheckPlayerNumOnPvP()
 	{
-		if (GameStateManager.IsPvP && BattleMain.GetInst() != null && (int)BattleMain.GetInst().m_mainStep < (int)BattleMain.eMainStep.BATTLE_FINISH_WAIT)
+		if (GameStateManager.IsPvP && BattleMain.GetInst() != null && (int)BattleMain.GetInst().m_mainStep < (int)Battle.EMainStep.eResult)
 		{
 			if (PhotonNetwork.room == null || PhotonNetwork.room.playerCount < 2)
 			{

@@ -1,4 +1,4 @@
-#if (!UNITY_EDITOR)
+#if (UNITY_ANDROID && !UNITY_EDITOR)
 using System.Collections.Generic;
 
 using UnityEngine;

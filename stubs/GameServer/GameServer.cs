@@ -34,7 +34,7 @@ public partial class GameServer
 	readonly string assetDir;
 	readonly Dictionary<string, Action<Ctx>> handlers;
 	long seq;
-	public JsonObject State { get; private set; }
+	public JsonObject State { get; }
 	public JsonObject Master { get { return State["master"].AsObject(); } }
 	public JsonObject Users { get { return State["users"].AsObject(); } }
 	public JsonObject Sessions { get { return State["sessions"].AsObject(); } }
@@ -162,8 +162,10 @@ public partial class GameServer
 			}
 			foreach (var k in c.Out.Select(p => p.Key).ToList()) { var v = c.Out[k]; c.Out.Remove(k); res[k] = v; }
 		}
-		catch (Refuse r)
+		catch (Exception e)
 		{
+			var r = e as Refuse ?? new Refuse("SERVER", "Server error: " + e.Message);
+			if (!(e is Refuse)) Console.Error.WriteLine(e);
 			State["users"] = snapshot;
 			res["API"]["STATUS"] = r.Status;
 			res["API"]["ERROR_CODE"] = r.Code;

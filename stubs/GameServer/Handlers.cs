@@ -51,8 +51,6 @@ public partial class GameServer
 			["inventory/ListWeapon"] = c => c.Out["INVENTORY"] = Inv(c.U, "WEAPON"),
 			["inventory/ListMaterial"] = c => c.Out["INVENTORY"] = Inv(c.U, "MATERIAL"),
 			["inventory/ListJunk"] = c => c.Out["INVENTORY"] = Inv(c.U, "JUNK"),
-			["inventory/CustodyDemon"] = c => Custody(c, "DEMON"),
-			["inventory/CustodyWeapon"] = c => Custody(c, "WEAPON"),
 			["inventory/VendDemon"] = c => Vend(c, "DEMON", "DEMON_PARTS"),
 			["inventory/VendWeapon"] = c => Vend(c, "WEAPON"),
 			["quest/List"] = Quest,
@@ -211,16 +209,6 @@ public partial class GameServer
 				AddPresent(c.U, "Serial code", box);
 				c.Out["PRESENT"] = Presents(c.U, 0, 0);
 				c.Out["POPUP"] = Popup("Serial code", "The reward was sent to the present box.", "", 0);
-			},
-			["benediction/Buy"] = c =>
-			{
-				var b = Row("BENEDICTION", "LIST", I(c["BENEDICTION_CN"])) ?? throw new Refuse("CN", "No such benediction.");
-				var junk = A(c["USE"]?["JUNK"]).ToList();
-				foreach (var j in junk) c.U["JUNK"].AsArray().Remove(Own(c.U, "JUNK", L(j["ID"])));
-				if (junk.Count == 0) Take(c.U, 30004, I(b["PRICE"]));
-				c.U["USER"]["BENEDICTION"] = new JsonObject { ["CN"] = I(b["CN"]), ["REMAIN"] = I(b["REMAIN"]) };
-				c.Out["USER"] = UserRes(c.U);
-				c.Out["INVENTORY"] = Inv(c.U, "ITEM", "JUNK");
 			},
 			["terminology/Read"] = c =>
 			{
@@ -440,12 +428,6 @@ public partial class GameServer
 	{
 		c.Out["GET"] = get;
 		c.Out["INVENTORY"] = Inv(c.U, Inventory);
-	}
-
-	void Custody(Ctx c, string kind)
-	{
-		foreach (var e in A(c[kind])) Own(c.U, kind, L(e["ID"]))["CUSTODY"] = I(e["CUSTODY"]);
-		c.Out["INVENTORY"] = Inv(c.U, kind);
 	}
 
 	void Vend(Ctx c, params string[] kinds)

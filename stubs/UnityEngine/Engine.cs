@@ -27,14 +27,12 @@ namespace UnityEngine
 		static bool quitSent;
 		static float fixedTime;
 
-		internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
 		public static void Configure(string dataDir)
 		{
 			Application.persistentDataPath = Path.Combine(dataDir, "persistent");
-			Application.temporaryCachePath = Path.Combine(dataDir, "cache");
 			Application.dataPath = Path.Combine(dataDir, "data");
-			Application.streamingAssetsPath = Path.Combine(dataDir, "data", "StreamingAssets");
 		}
 
 		public static void Step()
@@ -42,8 +40,8 @@ namespace UnityEngine
 			Time.frameCount++;
 			if (Time.frameCount > 1)
 			{
-				Time.unscaledTime += Time.unscaledDeltaTime;
-				Time.time += Time.deltaTime;
+				Time.unscaled += Time.unscaledDeltaTime;
+				Time.scaled += Time.deltaTime;
 			}
 			for (int i = 0; i < startQueue.Count; i++)
 			{
@@ -65,7 +63,7 @@ namespace UnityEngine
 			{
 				if (Object.IsNull(i.owner)) { invokes.Remove(i); continue; }
 				if (i.at > Time.time) continue;
-				if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+				invokes.Remove(i);
 				Invoke(i.owner, i.method, null, out bool found);
 				if (!found) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
 			}
@@ -76,7 +74,7 @@ namespace UnityEngine
 			inEndOfFrame = false;
 			for (int i = 0; i < destroyQueue.Count; i++)
 				if (destroyQueue[i].at <= Time.time) { Object o = destroyQueue[i].obj; destroyQueue.RemoveAt(i--); DestroyNow(o); }
-			if (pendingScene != null && (pendingOp == null || pendingOp.allowSceneActivation)) LoadPending();
+			if (pendingScene != null) LoadPending();
 			if (QuitRequested && !quitSent)
 			{
 				quitSent = true;
@@ -240,32 +238,21 @@ namespace UnityEngine
 	{
 		public static float deltaTime => unscaledDeltaTime * timeScale;
 		public static float unscaledDeltaTime => 1f / 30f;
-		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time;
+		internal static double scaled, unscaled;
+		public static float time => (float)scaled;
+				public static float realtimeSinceStartup => (float)unscaled;
 		public static int frameCount { get; internal set; }
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
-		internal static void Reset() { time = unscaledTime = 0; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
+		internal const float fixedDeltaTime = 0.02f;
+		internal static void Reset() { scaled = unscaled = 0; frameCount = 0; timeScale = 1f; }
 	}
 
 	public class YieldInstruction { }
 	public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-	public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 	public sealed partial class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public sealed partial class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < until;
-	}
-	public abstract partial class CustomYieldInstruction : IEnumerator
+	public abstract partial class CustomYieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
 	}
 	public sealed partial class WaitUntil : CustomYieldInstruction
 	{

@@ -9,7 +9,6 @@ namespace UnityEngine
 	public partial class AudioClip : Object
 	{
 		public float length;
-		public int samples, channels = 1, frequency = 44100;
 	}
 
 	public partial class AudioSource : Behaviour
@@ -17,41 +16,34 @@ namespace UnityEngine
 		float start;
 		bool playing;
 		public AudioClip clip;
-		public bool loop, mute, playOnAwake = true;
-		public float volume = 1f, pitch = 1f;
+		public bool loop, mute;
+		public float volume = 1f;
 		public bool isPlaying => playing && clip != null && (loop || Time.time - start < clip.length);
-		public float time { get => playing ? Time.time - start : 0f; set => start = Time.time - value; }
 		public void Play() { playing = true; start = Time.time; }
 		public void Play(ulong delay) => PlayDelayed(delay / 44100f);
 		public void PlayDelayed(float delay) { playing = true; start = Time.time + delay; }
-		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
 		public void Pause() => playing = false;
-		public void UnPause() => playing = true;
 		public void Stop() => playing = false;
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+	public enum AnimationCullingType { AlwaysAnimate }
+	
 	public partial class AnimationClip : Object
 	{
 		public float length;
-		public float frameRate = 30f;
 		public WrapMode wrapMode;
-		public bool legacy = true;
 		public AnimationEvent[] events = new AnimationEvent[0];
-		public void AddEvent(AnimationEvent evt) { List<AnimationEvent> l = new List<AnimationEvent>(events) { evt }; l.Sort((a, b) => a.time.CompareTo(b.time)); events = l.ToArray(); }
 	}
 
 	public partial class AnimationEvent
 	{
-		public string functionName, stringParameter;
-		public float floatParameter, time;
+		public string stringParameter;
+		public float time;
 		public int intParameter;
-		public Object objectReferenceParameter;
 	}
 
+	[Serializable]
 	public partial class AnimationState
 	{
 		internal float start;
@@ -59,12 +51,10 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public string name;
 		public bool enabled { get => playing; set { if (value && !playing) start = Time.time; playing = value; } }
-		public float speed = 1f, weight;
-		public WrapMode wrapMode;
+		public float speed = 1f;
 		public float length => clip != null ? clip.length : 0f;
 		public float time { get => playing ? (Time.time - start) * speed : 0f; set => start = Time.time - value / (speed == 0 ? 1 : speed); }
-		public float normalizedTime { get => length > 0 ? time / length : 1f; set => time = value * length; }
-		internal bool Running => playing && ((wrapMode == WrapMode.Default ? clip.wrapMode : wrapMode) == WrapMode.Loop || time < length);
+		internal bool Running => playing && (clip?.wrapMode == WrapMode.Loop || time < length);
 	}
 
 	public partial class Animation : Behaviour, IEnumerable
@@ -72,19 +62,15 @@ namespace UnityEngine
 		readonly List<AnimationState> states = new List<AnimationState>();
 		AnimationClip defaultClip;
 		public bool playAutomatically = true;
-		public WrapMode wrapMode;
 		public AnimationCullingType cullingType;
 		public AnimationClip clip { get => defaultClip; set { defaultClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
 		public AnimationState this[string name] => states.Find(s => s.name == name);
 		public bool isPlaying => states.Exists(s => s.Running);
 		public bool IsPlaying(string name) => this[name]?.Running ?? false;
-		public int GetClipCount() => states.Count;
-		public void AddClip(AnimationClip c, string newName) { RemoveClip(newName); states.Add(new AnimationState { clip = c, name = newName }); }
-		public void RemoveClip(string name) => states.RemoveAll(s => s.name == name);
+		public void AddClip(AnimationClip c, string newName) { states.RemoveAll(s => s.name == newName); states.Add(new AnimationState { clip = c, name = newName }); }
 		public AnimationClip GetClip(string name) => this[name]?.clip;
 		public bool Play() => defaultClip != null && Play(defaultClip.name);
-		public bool Play(PlayMode mode) => Play();
-		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
+		public bool Play(string animation)
 		{
 			AnimationState s = this[animation];
 			if (s == null) return false;
@@ -93,8 +79,7 @@ namespace UnityEngine
 			s.time = 0;
 			return true;
 		}
-		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(animation, mode);
-		public void CrossFade(string animation) => Play(animation);
+		public void CrossFade(string animation, float fadeLength) => Play(animation);
 		public void Stop() { foreach (AnimationState s in states) s.playing = false; }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.playing = false; }
 		public void Sample() { }
@@ -130,17 +115,14 @@ namespace UnityEngine
 	public partial class ParticleSystem : Component
 	{
 		float start;
-		bool playing, paused;
+		bool playing;
 		public float duration = 5f;
 		public bool loop = true;
-		public float startSize = 1f, startSpeed = 5f, startLifetime = 5f, playbackSpeed = 1f;
-		public Color startColor = Color.white;
-		public bool isPlaying => playing && !paused && (loop || Time.time - start < duration);
+		public float startSize = 1f, startSpeed = 5f;
+		public bool isPlaying => playing && (loop || Time.time - start < duration);
 		public bool isStopped => !playing || (!loop && Time.time - start >= duration);
-		public bool isPaused => paused;
-		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.paused = false; p.start = Time.time; } }
+		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.start = Time.time; } }
 		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) p.playing = false; }
-		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) p.paused = true; }
 		public void Clear(bool withChildren = true) { }
 		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
 		ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
@@ -151,32 +133,21 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
-	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
-	public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public partial class GUIStyleState { public Color textColor; public Texture2D background; }
+	public partial class GUIStyleState { public Color textColor; }
 	public partial class GUIStyle
 	{
 		public TextAnchor alignment;
 		public int fontSize;
 		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { alignment = other.alignment; fontSize = other.fontSize; normal = other.normal; }
 	}
 	public partial class GUISkin : Object
 	{
@@ -187,8 +158,6 @@ namespace UnityEngine
 	{
 		public delegate void WindowFunction(int id);
 		public static GUISkin skin = new GUISkin();
-		public static Color color = Color.white;
-		public static bool enabled = true;
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, string text) { }
@@ -202,7 +171,7 @@ namespace UnityEngine
 		public static void EndScrollView() { }
 	}
 
-	public partial class AndroidJavaException : Exception { public AndroidJavaException(string message) : base(message) { } }
+	public partial class AndroidJavaException : Exception { }
 	public partial class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
@@ -210,7 +179,6 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) => default;
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) => default;
-		public T Get<T>(string fieldName) => default;
 		public T GetStatic<T>(string fieldName) => default;
 		public void Dispose() { }
 	}
@@ -231,11 +199,6 @@ namespace UnityEngine
 		public static ILocalUser localUser => Active.localUser;
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
 		public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
-	}
-
-	public static partial class Handheld
-	{
-		public static void Vibrate() { }
 	}
 }
 
@@ -262,9 +225,26 @@ namespace UnityEngine.SocialPlatforms
 	}
 }
 
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public partial class UnityEvent
+	{
+		UnityAction calls;
+		public void AddListener(UnityAction call) => calls += call;
+	}
+}
+
 namespace UnityEngine.UI
 {
-	public partial class Image : Behaviour { public Color color = Color.white; public Sprite sprite; }
+	public partial class Graphic : Behaviour { public Color color = Color.white; }
+	public partial class Image : Graphic { }
+	public partial class Text : Graphic { public string text = ""; }
+	public partial class Button : Behaviour
+	{
+		public class ButtonClickedEvent : Events.UnityEvent { }
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+	}
 }
 
 namespace UnityEngine.Profiling
@@ -274,5 +254,5 @@ namespace UnityEngine.Profiling
 
 namespace UnityEngine.iOS
 {
-	public partial class RemoteNotification { public string alertBody; public IDictionary userInfo; }
+	public partial class RemoteNotification { }
 }

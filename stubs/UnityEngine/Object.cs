@@ -6,15 +6,12 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public partial class Object
 	{
 		internal bool destroyed;
 		string objName;
 		static int nextId;
 		int id = ++nextId;
-		public HideFlags hideFlags;
 
 		public string name
 		{
@@ -22,7 +19,6 @@ namespace UnityEngine
 			set { if (this is Component c) c.gameObject.name = value; else objName = value; }
 		}
 
-		public int GetInstanceID() => id;
 		public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 		public override int GetHashCode() => id;
@@ -39,7 +35,6 @@ namespace UnityEngine
 			Engine.destroyQueue.Add((obj, Time.time + t));
 		}
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -53,7 +48,7 @@ namespace UnityEngine
 			return a.Length > 0 ? a[0] : null;
 		}
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
+		public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> r = new List<Object>();
@@ -68,12 +63,8 @@ namespace UnityEngine
 			return a as Object[] ?? r.ToArray();
 		}
 
-		public static Object Instantiate(Object original) => Clone(original, null);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Place(Clone(original, null), position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Place(Clone(original, null), position, rotation);
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Place(Clone(original), position, rotation);
 
 		static Object Place(Object o, Vector3 p, Quaternion r)
 		{
@@ -82,7 +73,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		static Object Clone(Object original, Transform parent)
+		static Object Clone(Object original)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -97,7 +88,6 @@ namespace UnityEngine
 			GameObject root = CloneTree(src, map);
 			root.name = src.name + "(Clone)";
 			foreach (KeyValuePair<Object, Object> kv in map) if (kv.Value is Component c) Remap(c, map);
-			root.transform.SetParentRaw(parent);
 			if (root.activeInHierarchy) Engine.ChangeActive(root, true);
 			return map[original];
 		}
@@ -129,36 +119,50 @@ namespace UnityEngine
 			return g;
 		}
 
-		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+		static readonly string[] libraries = { "UnityEngine", "NGUI", "Photon", "Live2D", "Plugins" };
+		static readonly Dictionary<Type, (FieldInfo f, bool fresh)[]> fieldCache = new Dictionary<Type, (FieldInfo, bool)[]>();
 		static void Remap(Component c, Dictionary<Object, Object> map)
 		{
 			if (c is Transform) return;
 			Type type = c.GetType();
-			if (!fieldCache.TryGetValue(type, out FieldInfo[] fields))
+			if (!fieldCache.TryGetValue(type, out var fields))
 			{
-				List<FieldInfo> l = new List<FieldInfo>();
-				for (Type t = type; t != typeof(Component); t = t.BaseType)
+				List<(FieldInfo, bool)> l = new List<(FieldInfo, bool)>();
+				for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsArray || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))) l.Add(f);
+						l.Add((f, typeof(Delegate).IsAssignableFrom(f.FieldType) || Array.IndexOf(libraries, t.Assembly.GetName().Name) < 0 && (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || !Serializable(f.FieldType))));
 				fieldCache[type] = fields = l.ToArray();
 			}
-			foreach (FieldInfo f in fields)
+			object fresh = Array.Exists(fields, x => x.fresh) ? Activator.CreateInstance(type, true) : null;
+			foreach ((FieldInfo f, bool isFresh) in fields) f.SetValue(c, isFresh ? f.GetValue(fresh) : Copy(f.GetValue(c), map, 0));
+		}
+
+		static bool Serializable(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType && t.Namespace == "UnityEngine"
+			|| (t.IsArray ? t.GetArrayRank() == 1 && Serializable(t.GetElementType()) : t.IsGenericType ? t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0])
+			: !t.IsAbstract && !t.IsInterface && t.IsSerializable && t.Namespace?.StartsWith("System") != true);
+		static readonly MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+		static object Copy(object v, Dictionary<Object, Object> map, int depth)
+		{
+			if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
+			if (v is Array a && a.Rank == 1)
 			{
-				object v = f.GetValue(c);
-				if (v is Object o) { if (map.TryGetValue(o, out Object n)) f.SetValue(c, n); }
-				else if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
-				{
-					Array b = (Array)a.Clone();
-					for (int i = 0; i < b.Length; i++) if (b.GetValue(i) is Object e && map.TryGetValue(e, out Object n)) b.SetValue(n, i);
-					f.SetValue(c, b);
-				}
-				else if (v is IList list && !(v is Array) && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
-				{
-					IList b = (IList)Activator.CreateInstance(v.GetType());
-					foreach (object e in list) b.Add(e is Object eo && map.TryGetValue(eo, out Object n) ? n : e);
-					f.SetValue(c, b);
-				}
+				Array b = (Array)a.Clone();
+				if (!a.GetType().GetElementType().IsPrimitive) for (int i = 0; i < b.Length; i++) b.SetValue(Copy(b.GetValue(i), map, depth + 1), i);
+				return b;
 			}
+			if (v == null || depth > 7 || v is string || v is Delegate) return v;
+			Type t = v.GetType();
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList b = (IList)Activator.CreateInstance(t);
+				foreach (object e in (IList)v) b.Add(Copy(e, map, depth + 1));
+				return b;
+			}
+			if (!t.IsClass || !t.IsSerializable || t.Namespace?.StartsWith("System") == true) return v;
+			object c = memberwise.Invoke(v, null);
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(c, Copy(f.GetValue(c), map, depth + 1));
+			return c;
 		}
 
 		internal virtual void Fresh() { destroyed = false; id = ++nextId; }

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public static partial class PlayerPrefs
 	{
-		public class Store { public Dictionary<string, int> Ints { get; set; } = new(); public Dictionary<string, float> Floats { get; set; } = new(); public Dictionary<string, string> Strings { get; set; } = new(); }
+		internal sealed class Store { public Dictionary<string, int> Ints { get; set; } = new(); public Dictionary<string, float> Floats { get; set; } = new(); public Dictionary<string, string> Strings { get; set; } = new(); }
 		static Store store;
 		static string file => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 		static Store S => store ??= File.Exists(file) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(file)) : new Store();
@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static void Save() => File.WriteAllText(file, JsonSerializer.Serialize(S));
 		public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key);
 		public static void DeleteKey(string key) { S.Ints.Remove(key); S.Floats.Remove(key); S.Strings.Remove(key); }
-		public static void DeleteAll() => store = new Store();
 		public static void SetInt(string key, int value) { DeleteKey(key); S.Ints[key] = value; }
 		public static void SetFloat(string key, float value) { DeleteKey(key); S.Floats[key] = value; }
 		public static void SetString(string key, string value) { DeleteKey(key); S.Strings[key] = value; }

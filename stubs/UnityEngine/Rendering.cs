@@ -4,11 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum RenderTextureFormat { ARGB32, Depth, Default = 7 }
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum TextureFormat { RGBA32 = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 
 	public partial class Texture : Object
 	{
@@ -17,7 +16,6 @@ namespace UnityEngine
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode;
 		public float mipMapBias;
-		public int anisoLevel;
 	}
 
 	public partial class Texture2D : Texture
@@ -25,37 +23,34 @@ namespace UnityEngine
 		Color[] pixels;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
+		public bool LoadImage(byte[] data)
+		{
+			if (data == null || data.Length < 24) return false;
+			if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+			{
+				width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+				height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+				pixels = new Color[width * height];
+				return true;
+			}
+			return data[0] == 0xFF && data[1] == 0xD8;
+		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear;
-		public Color[] GetPixels() => (Color[])pixels.Clone();
 		public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-		public byte[] EncodeToPNG() => new byte[0];
 	}
 
 	public partial class RenderTexture : Texture
 	{
 		public int depth;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
-		public static RenderTexture active;
-		public bool Create() => true;
-		public void Release() { }
 	}
 
-	public partial class Sprite : Object
-	{
-		public Texture2D texture;
-		public Rect rect;
-	}
+	public partial class Sprite : Object { }
 
 	public partial class Shader : Object
 	{
 		public static Shader Find(string name) => new Shader { name = name };
-		public static int PropertyToID(string name) => name.GetHashCode();
 	}
 
 	public partial class Material : Object
@@ -65,33 +60,21 @@ namespace UnityEngine
 		public Shader shader;
 		public int renderQueue = 2000;
 		public Material(Shader shader) { this.shader = shader; name = shader?.name; }
-		public Material(Material source) { shader = source.shader; renderQueue = source.renderQueue; props = new Dictionary<string, object>(source.props); name = source.name; }
 		T Get<T>(string n, T d) => props.TryGetValue(n, out object v) && v is T t ? t : d;
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-		public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-		public Vector2 mainTextureScale { get => Get("_MainTex_ST", Vector2.one); set => props["_MainTex_ST"] = value; }
-		public bool HasProperty(string n) => props.ContainsKey(n);
+		public Color color { get => Get("_Color", Color.white); set => SetColor("_Color", value); }
+		public Texture mainTexture { get => Get<Texture>("_MainTex", null); set => SetTexture("_MainTex", value); }
 		public void SetColor(string n, Color c) => props[n] = c;
-		public Color GetColor(string n) => Get(n, Color.white);
 		public void SetFloat(string n, float v) => props[n] = v;
-		public float GetFloat(string n) => Get(n, 0f);
 		public void SetInt(string n, int v) => props[n] = (float)v;
-		public int GetInt(string n) => (int)Get(n, 0f);
 		public void SetTexture(string n, Texture t) => props[n] = t;
-		public Texture GetTexture(string n) => Get<Texture>(n, null);
 		public void SetTextureOffset(string n, Vector2 o) => props[n + "_Offset"] = o;
 		public Vector2 GetTextureOffset(string n) => Get(n + "_Offset", Vector2.zero);
-		public void SetVector(string n, Vector4 v) => props[n] = v;
-		public Vector4 GetVector(string n) => Get(n, Vector4.zero);
 	}
 
 	public partial class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];
-		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
-		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds;
 		public void RecalculateBounds()
@@ -102,57 +85,35 @@ namespace UnityEngine
 			bounds = b;
 		}
 		public void RecalculateNormals() { }
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
 	}
 
 	public partial class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
 	}
 
 	public partial class Renderer : Component
 	{
 		Material[] mats = new Material[0];
-		public bool enabled = true;
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 		public string sortingLayerName = "Default";
 		public int sortingOrder;
-		public int sortingLayerID;
 		public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set => mats = new[] { value }; }
-		public Material[] sharedMaterials { get => mats; set => mats = value; }
 		public Material material { get => sharedMaterial; set => sharedMaterial = value; }
 		public Material[] materials { get => mats; set => mats = value; }
 		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 	public partial class MeshRenderer : Renderer { }
 	public partial class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; public bool updateWhenOffscreen; }
-	public partial class LineRenderer : Renderer
-	{
-		public Vector3[] points = new Vector3[0];
-		public void SetVertexCount(int count) => Array.Resize(ref points, count);
-		public void SetPosition(int index, Vector3 position) => points[index] = position;
-	}
+	public partial class LineRenderer : Renderer { }
 
 	public partial class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1f;
 	}
 
 	public partial class Camera : Behaviour
 	{
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject g in Engine.objects)
-					if (!g.destroyed && g.tag == "MainCamera" && g.activeInHierarchy) { Camera c = g.GetComponent<Camera>(); if (c != null && c.enabled) return c; }
-				return null;
-			}
-		}
-		public static Camera current => main;
-		public static Camera[] allCameras => Array.FindAll(FindObjectsOfType<Camera>(), c => c.enabled);
 		public Color backgroundColor;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public int cullingMask = -1;
@@ -167,7 +128,6 @@ namespace UnityEngine
 		public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
 		public int pixelWidth => (int)(Screen.width * rect.width);
 		public int pixelHeight => (int)(Screen.height * rect.height);
-		public void Render() { }
 
 		float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 		public Vector3 WorldToViewportPoint(Vector3 p)
@@ -190,16 +150,12 @@ namespace UnityEngine
 			Vector3 a = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
 			return new Ray(a, orthographic ? transform.forward : a - transform.position);
 		}
-		public Ray ViewportPointToRay(Vector3 v) => ScreenPointToRay(ViewportToScreenPoint(v));
 	}
 
 	public partial struct Ray
 	{
-		Vector3 dir;
-		public Vector3 origin;
-		public Vector3 direction { get => dir; set => dir = value.normalized; }
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + dir * distance;
+		public Vector3 origin, direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 
 	public partial struct RaycastHit
@@ -207,15 +163,12 @@ namespace UnityEngine
 		public Vector3 point;
 		public float distance;
 		public Collider collider { get; internal set; }
-		public Transform transform => collider?.transform;
 	}
 
 	public partial class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		internal virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.zero);
-		public Bounds bounds { get { Bounds b = LocalBounds; return new Bounds(transform.TransformPoint(b.center), Vector3.Scale(b.size, transform.lossyScale)); } }
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default;
@@ -246,31 +199,18 @@ namespace UnityEngine
 
 	public static partial class Physics
 	{
-		public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, float.PositiveInfinity);
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask = -1)
+		public static RaycastHit[] RaycastAll(Ray ray)
 		{
 			List<RaycastHit> l = new List<RaycastHit>();
-			foreach (Collider c in Object.FindObjectsOfType<Collider>())
-				if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out RaycastHit h, maxDistance)) l.Add(h);
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
+				if (c.Raycast(ray, out RaycastHit h, float.PositiveInfinity)) l.Add(h);
 			return l.ToArray();
-		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1)
-		{
-			hitInfo = default;
-			RaycastHit[] a = RaycastAll(ray, maxDistance, layerMask);
-			if (a.Length == 0) return false;
-			hitInfo = a[0];
-			foreach (RaycastHit h in a) if (h.distance < hitInfo.distance) hitInfo = h;
-			return true;
 		}
 	}
 
 	public partial struct LayerMask
 	{
 		static readonly List<string> layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string layerName)
 		{
 			int i = layers.IndexOf(layerName);
@@ -279,7 +219,5 @@ namespace UnityEngine
 			layers.Add(layerName);
 			return layers.Count - 1;
 		}
-		public static string LayerToName(int layer) => layer >= 0 && layer < layers.Count ? layers[layer] : "";
-		public static int GetMask(params string[] layerNames) { int m = 0; foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority;
-		public bool allowSceneActivation = true;
 	}
 
 	public partial class ResourceRequest : AsyncOperation
@@ -23,7 +21,6 @@ namespace UnityEngine
 	{
 		byte[] data = new byte[0];
 		public TextAsset() { }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 		public byte[] bytes => data;
 		public string text => new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF');
@@ -61,34 +58,17 @@ namespace UnityEngine
 			return parts.Length > 0 ? dir : null;
 		}
 
-		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-		public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { asset = Load(path, type), isDone = true, progress = 1f };
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> l = new List<T>();
-			string dir = Path.Combine(Root, path);
-			if (Directory.Exists(dir))
-				foreach (string f in Directory.GetFiles(dir))
-					if (Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), typeof(T)) is T t) l.Add(t);
-			return l.ToArray();
-		}
+		public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path), isDone = true, progress = 1f };
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1f };
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
-
 	public partial struct Scene
 	{
 		public string name { get; internal set; }
 		public int buildIndex { get; internal set; }
-		public bool isLoaded => true;
-		public bool IsValid() => name != null;
-		public GameObject[] GetRootGameObjects() => Engine.objects.FindAll(g => !g.destroyed && g.transform.parentT == null).ToArray();
 	}
 
 	public static partial class SceneManager
@@ -96,16 +76,9 @@ namespace UnityEngine.SceneManagement
 		internal static Scene active = new Scene { name = "" };
 		public static Scene GetActiveScene() => active;
 		public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
-		public static void LoadScene(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex);
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			if (sceneBuildIndex >= 0 && sceneBuildIndex < Engine.Scenes.Count) return LoadSceneAsync(Engine.Scenes[sceneBuildIndex]);
-			Debug.LogError("Scene with build index: " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-			return null;
-		}
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
-			if (!Engine.Scenes.Contains(sceneName))
+			if (Engine.Scenes.Count > 0 && !Engine.Scenes.Contains(sceneName))
 			{
 				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
 				return null;

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): WWW / WWWForm doing real HTTP through HttpClient, asynchronously.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -13,10 +12,9 @@ namespace UnityEngine
 	public partial class WWWForm
 	{
 		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-		internal readonly List<(string name, byte[] data, string file, string mime)> files = new List<(string, byte[], string, string)>();
+		internal readonly List<(string name, byte[] data)> files = new List<(string, byte[])>();
 		public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) => files.Add((fieldName, contents, fileName, mimeType));
+		public void AddBinaryData(string fieldName, byte[] contents) => files.Add((fieldName, contents));
 
 		internal HttpContent Content()
 		{
@@ -26,8 +24,8 @@ namespace UnityEngine
 			foreach (var f in files)
 			{
 				ByteArrayContent b = new ByteArrayContent(f.data);
-				b.Headers.TryAddWithoutValidation("Content-Type", f.mime ?? "application/octet-stream");
-				m.Add(b, f.name, f.file ?? f.name + ".dat");
+				b.Headers.TryAddWithoutValidation("Content-Type", "application/octet-stream");
+				m.Add(b, f.name, f.name + ".dat");
 			}
 			return m;
 		}
@@ -40,12 +38,10 @@ namespace UnityEngine
 		readonly Task task;
 		byte[] data;
 		string err;
-		Dictionary<string, string> headers = new Dictionary<string, string>();
-		public string url { get; }
+		readonly string url;
 
 		public WWW(string url) : this(url, (HttpContent)null) { }
 		public WWW(string url, WWWForm form) : this(url, form.Content()) { }
-		public WWW(string url, byte[] postData) : this(url, postData == null ? null : new ByteArrayContent(postData)) { }
 		WWW(string url, HttpContent body)
 		{
 			this.url = url;
@@ -57,11 +53,7 @@ namespace UnityEngine
 			try
 			{
 				using HttpResponseMessage r = body == null ? await client.GetAsync(url, cancel.Token) : await client.PostAsync(url, body, cancel.Token);
-				Dictionary<string, string> h = new Dictionary<string, string>();
-				foreach (var kv in r.Headers.Concat(r.Content.Headers)) h[kv.Key.ToUpperInvariant()] = string.Join(", ", kv.Value);
-				h["STATUS"] = "HTTP/" + r.Version + " " + (int)r.StatusCode + " " + r.ReasonPhrase;
 				data = await r.Content.ReadAsByteArrayAsync();
-				headers = h;
 				if ((int)r.StatusCode >= 400) err = (int)r.StatusCode + " " + r.ReasonPhrase;
 			}
 			catch (Exception e) { err = e is OperationCanceledException ? "Aborted" : e.InnerException?.Message ?? e.Message; }
@@ -70,15 +62,11 @@ namespace UnityEngine
 		public bool isDone => task.IsCompleted;
 		public override bool keepWaiting => !isDone;
 		public float progress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
 		public string error => isDone ? err : null;
 		public byte[] bytes => isDone ? data ?? new byte[0] : new byte[0];
 		public string text => isDone && data != null ? Encoding.UTF8.GetString(data) : "";
-		public Dictionary<string, string> responseHeaders => isDone ? headers : new Dictionary<string, string>();
-		public Texture2D texture => new Texture2D(2, 2);
 		public void Dispose() { if (!isDone) cancel.Cancel(); }
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-		public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
 	}
 }

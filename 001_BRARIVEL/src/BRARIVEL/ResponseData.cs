@@ -56,6 +56,8 @@ namespace Net {
 
         public ResCaptureLocation CAPTURE_LOCATION { get; set; }
 
+        public ResStepLot StepLot { get; set; }
+
         /// <summary>
         /// Names listed here are never overwritten by Apply.
         /// </summary>
