@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly string[] SystemManagers = { "BRARIVELApp", "BRARIVEL.Net.BRARIVELNetwork", "PopupManager", "Sound_Manager", "LockInputManager", "TutorialController", "PurchaseSelector", "URLSchemeListener" };
+	static readonly string[] SystemManagers = { "BRARIVELApp", "BRARIVEL.Net.BRARIVELNetwork", "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "LoadingManager", "WebViewManager", "PopupManager", "Sound_Manager", "LockInputManager", "TutorialController", "PurchaseSelector", "URLSchemeListener" };
 
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{

@@ -54,6 +54,7 @@ namespace UnityEngine
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Object.Defaults(c);
 			Attach(c);
 			if (c is MonoBehaviour m && activeInHierarchy) Engine.Activate(m);
 			return c;

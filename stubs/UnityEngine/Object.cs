@@ -125,6 +125,23 @@ namespace UnityEngine
 		{
 			if (c is Transform) return;
 			Type type = c.GetType();
+			var fields = Fields(type);
+			object fresh = Array.Exists(fields, x => x.fresh) ? Activator.CreateInstance(type, true) : null;
+			foreach ((FieldInfo f, bool isFresh) in fields) f.SetValue(c, isFresh ? f.GetValue(fresh) : Copy(f.GetValue(c), map, 0));
+		}
+
+		// As the engine's serializer does for a new component: serialized arrays, lists, strings and classes are never null.
+		internal static void Defaults(Component c)
+		{
+			if (c is Transform) return;
+			foreach ((FieldInfo f, bool fresh) in Fields(c.GetType()))
+				if (!fresh && f.GetValue(c) == null && Array.IndexOf(libraries, f.DeclaringType.Assembly.GetName().Name) < 0 && !typeof(Object).IsAssignableFrom(f.FieldType))
+					try { f.SetValue(c, f.FieldType == typeof(string) ? "" : f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType, true)); }
+					catch (MissingMethodException) { }
+		}
+
+		static (FieldInfo f, bool fresh)[] Fields(Type type)
+		{
 			if (!fieldCache.TryGetValue(type, out var fields))
 			{
 				List<(FieldInfo, bool)> l = new List<(FieldInfo, bool)>();
@@ -133,8 +150,7 @@ namespace UnityEngine
 						l.Add((f, typeof(Delegate).IsAssignableFrom(f.FieldType) || Array.IndexOf(libraries, t.Assembly.GetName().Name) < 0 && (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || !Serializable(f.FieldType))));
 				fieldCache[type] = fields = l.ToArray();
 			}
-			object fresh = Array.Exists(fields, x => x.fresh) ? Activator.CreateInstance(type, true) : null;
-			foreach ((FieldInfo f, bool isFresh) in fields) f.SetValue(c, isFresh ? f.GetValue(fresh) : Copy(f.GetValue(c), map, 0));
+			return fields;
 		}
 
 		static bool Serializable(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType && t.Namespace == "UnityEngine"
