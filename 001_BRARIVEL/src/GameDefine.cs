@@ -208,8 +208,6 @@ public static class GameDefine
         eCriticalHit,       // 会心の一撃
 
         eCoopEnemySupport,  // 敵エントリー時の効果音
-
-        eHit = eNormalHit,
     }
 
     public enum ELocationType
@@ -239,10 +237,7 @@ public static class GameDefine
         eArmor,
         eWeight,
         eExcise,
-        eMulti,
-
-        eWalk = eExcise,
-        eOver = eMulti,
+        eMulti
     }
 
     public enum ECoopMissionDif
@@ -790,21 +785,6 @@ public static class GameDefine
         eWing,     //羽
 
         cNum,
-
-        eNone = eBody,
-        eArea = eBody,
-        body = eBody,
-        uperArmR = eRightArm,
-        uperArmL = eLeftArm,
-        lowerBody = eLeg,
-        ePelvis = eLeg,
-        legFront = eFrontFoot,
-        eForeLeg = eFrontFoot,
-        legBack = eHindFoot,
-        eHindLeg = eHindFoot,
-        wing = eWing,
-        num = cNum,
-        eMajinPart_TypeNum = cNum,
     }
 
     public enum EMajinType
@@ -815,8 +795,6 @@ public static class GameDefine
 
         cNum,
         eHumanoid = eBiped,
-        eGrand = eBiped,    // 地上(飛行型以外)
-        eNone = -1,
     };
 
     // DiagramParamの並び（HP, 免疫, 装甲, 移動, 攻撃, 速度）
@@ -854,8 +832,7 @@ public static class GameDefine
     {
         OnWeapon,           //その武器に乗る
         ThroughWeapon,      //そのまま通過
-        DontThroughWeapon,  //その武器を通過しない
-        WormWeapon = ThroughWeapon,
+        DontThroughWeapon   //その武器を通過しない
     };
 
     /// <summary>
@@ -866,27 +843,6 @@ public static class GameDefine
         ON_GROUND = 0,      // 地上
         UNDERGROUND,        // 地下
         eKANJO = ON_GROUND,
-    }
-
-    /// <summary>
-    /// 属性 (the element power arrays are indexed by these, slot 0 unused)
-    /// </summary>
-    public enum EElement
-    {
-        WOOD = 1,   //木
-        FIRE,       //火
-        EARTH,      //土
-        METAL,      //金
-        WATER,      //水
-        MAX,
-    }
-
-    /// <summary>
-    /// 戦闘ログの種類 (PlayerPiece.eMessageKind)
-    /// </summary>
-    public enum BATTLE_LOG_CODE
-    {
-        JOIN_FIGHT = (int)PlayerPiece.eMessageKind.MULTI_CHAT_JOIN_BATTLE,
     }
 
     /// <summary>
