@@ -1,6 +1,7 @@
-// The start: plays the engine's part. It builds each scene's root components from a table (scenes and prefabs are
-// engine data that is not written), creates the persistent _System managers that BootStrap would load, boots
-// Boot_Scene and runs the player loop.
+// The start: plays the engine's part. It builds each scene's root objects from a table (scenes and prefabs are
+// engine data that is not written; "A+B" is one object carrying both components, their references to each other set
+// as the inspector would), creates the persistent _System managers that BootStrap would load, boots Boot_Scene and
+// runs the player loop.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,13 +9,13 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly string[] SystemManagers = { "BRARIVELApp", "BRARIVEL.Net.BRARIVELNetwork", "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "LoadingManager", "WebViewManager", "PopupManager", "Sound_Manager", "LockInputManager", "TutorialController", "PurchaseSelector", "URLSchemeListener" };
+	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "LoadingManager", "WebViewManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController", "PurchaseSelector", "URLSchemeListener" };
 
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{
 		["boot"] = new[] { "Boot_Scene" },
 		["logo"] = new[] { "Logo_Screen" },
-		["title"] = new[] { "Title_Scene" },
+		["title"] = new[] { "Title_Scene", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork" },
 		["home"] = new[] { "Home_Scene" },
 		["areamap"] = new[] { "AreaMapManager" },
 		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
@@ -56,14 +57,27 @@ public static class Program
 		return t;
 	}
 
+	static GameObject Create(string spec, Transform parent)
+	{
+		List<Component> parts = new List<Component>();
+		GameObject go = null;
+		foreach (string name in spec.Split('+'))
+		{
+			Type t = Find(name);
+			if (t == null) continue;
+			if (go == null) { go = new GameObject(t.Name); go.transform.parent = parent; }
+			parts.Add(go.AddComponent(t));
+		}
+		foreach (Component c in parts)
+			foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+				if (f.GetValue(c) == null && parts.Find(f.FieldType.IsInstanceOfType) is Component other) f.SetValue(c, other);
+		return go;
+	}
+
 	public static void BuildScene(string scene)
 	{
 		if (!SceneTable.TryGetValue(scene, out string[] roots)) { Debug.LogError("Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings."); return; }
-		foreach (string name in roots)
-		{
-			Type t = Find(name);
-			if (t != null) new GameObject(t.Name).AddComponent(t);
-		}
+		foreach (string spec in roots) Create(spec, null);
 	}
 
 	public static void Boot(string server, string data, string scene = "boot")
@@ -74,14 +88,7 @@ public static class Program
 		Engine.SceneBuilder = BuildScene;
 		GameObject system = new GameObject("_System");
 		UnityEngine.Object.DontDestroyOnLoad(system);
-		foreach (string name in SystemManagers)
-		{
-			Type t = Find(name);
-			if (t == null) continue;
-			GameObject go = new GameObject(t.Name);
-			go.transform.parent = system.transform;
-			go.AddComponent(t);
-		}
+		foreach (string spec in SystemManagers) Create(spec, system.transform);
 		if (scene != null) BuildScene(scene);
 	}
 

@@ -397,7 +397,7 @@ public class MajinSell_Screen_Top : UIBase
 		InventoryCountList itemData = GetExchangeItemList();
 		
 		// The confirmation popup uses this value as the money gained from the sale.
-		InventoryCountData data = itemData.GetDataFromCN(4);
+		InventoryCountData data = itemData.GetDataFromCN(30004);
 		if( data == null )
 		{
 			return 0;

@@ -54,7 +54,9 @@ public partial class GameServer
 		if (!Directory.Exists(assetDir)) assetDir = Path.Combine(AppContext.BaseDirectory, "assets");
 		if (State["sessions"] == null) State["sessions"] = new JsonObject();
 		Fill(State);
-		handlers = Build();
+		Social(handlers = Build());
+		Trade(handlers);
+		Majin(handlers);
 		foreach (var u in Users.Select(p => p.Value.AsObject()).ToList()) InitUser(u);
 	}
 
@@ -143,12 +145,13 @@ public partial class GameServer
 			if (jsonChk == null || !jsonChk.Equals(Sha1(jsonReq + Salt), StringComparison.OrdinalIgnoreCase)) throw new Refuse("CHK", "The request check does not match.", 5);
 			c.Req = Obj(jsonReq); c.Ses = Obj(jsonSes);
 			if (!handlers.TryGetValue(api, out var h)) throw new Refuse("API", "Unknown API " + api + ".");
+			if (State["popup"] is JsonObject pop && (S(pop["API"]) ?? api) == api) throw new Refuse(S(pop["CODE"]) ?? "POPUP", S(pop["MESSAGE"]) ?? "", I(pop["ACTION"]));
 			long cnt = L(c.Ses["SES_CNT"]);
-			if (c.Ses["SES_ID"] != null && api != "user/Login")
+			if (c.Ses["SES_ID"] != null && api != "user/Login" && (Sessions[S(c.Ses["SES_ID"])] != null || !NoSession.Contains(api)))
 			{
 				s = Sessions[S(c.Ses["SES_ID"])] as JsonObject;
-				if (s == null) throw new Refuse("SES", "The session has expired.", 5, -1);
-				if (cnt != L(s["CNT"]) + 1) throw new Refuse("CNT", "The session counter is out of step.", 5, -2);
+				if (s == null) throw new Refuse("SES", "The session has expired.", 4, -1);
+				if (cnt != L(s["CNT"]) + 1) throw new Refuse("CNT", "The session counter is out of step.", 4, -2);
 				c.U = User(I(s["USER"]));
 			}
 			else if (!NoSession.Contains(api)) throw new Refuse("SES", "Not logged in.", 5, -1);

@@ -29,6 +29,7 @@ public partial class GameServer
 			{
 				var u = All().FirstOrDefault(v => S(c["TRS_ID"]) != null && S(v["USER"]["TRS_CODE"]) == S(c["TRS_ID"])) ?? throw new Refuse("TRS", "Unknown transfer code.");
 				u["GUID"] = S(c["GUID"]) ?? throw new Refuse("GUID", "No device id.");
+				foreach (var v in All().Where(v => v != u && S(v["GUID"]) == S(u["GUID"])).ToList()) { v.Remove("GUID"); Drop(Id(v)); }
 				Drop(Id(u));
 				c.Out["USER"] = UserRes(u);
 			},
@@ -136,10 +137,11 @@ public partial class GameServer
 				Answer(c, get);
 				c.Out["SHOP"] = Shop(c.U);
 			},
-			["gacha/Status"] = c => c.Out["GACHA"] = new JsonObject(),
+			["gacha/Status"] = c => { c.Out["GACHA"] = new JsonObject(); c.Out["StepLot"] = Steps(c.U); },
 			["gacha/Lot"] = c =>
 			{
 				var g = Row("GACHA", "BASIC", I(c["GACHA_CN"])) ?? throw new Refuse("CN", "No such gacha.");
+				if ((I(g["TYPE"]) == 2 || I(g["TYPE"]) == 3) && !EventHas("GACHA", I(g["CN"]))) throw new Refuse("CLOSED", "This gacha is closed.");
 				int n = I(c["GACHA_COUNT"]) == 10 ? 10 : 1;
 				var pool = A(g["POOL"]).ToList();
 				Pay(c.U, I(g["PRICE"][n == 10 ? "PRICE_10" : "PRICE_1"]), 1, I(c["USE_ITEM_CN"]));
@@ -149,7 +151,7 @@ public partial class GameServer
 				c.Out["LIBRARY"] = C(c.U["LIBRARY"]);
 			},
 			["letter/List"] = c => c.Out["LETTER"] = Letters(c.U, I(c["OFFSET"]), I(c["LIMIT"])),
-			["letter/Open"] = c => { Own(c.U, "LETTER", I(c["LETTER_ID"]))["OPENED"] = 1; c.Out["LETTER"] = Letters(c.U, 0, 0); },
+			["letter/Open"] = c => { foreach (var l in I(c["LETTER_ID"]) == 0 ? A(c.U["LETTER"]) : new[] { Own(c.U, "LETTER", I(c["LETTER_ID"])) }) l["OPENED"] = 1; c.Out["LETTER"] = Letters(c.U, 0, 0); },
 			["letter/Delete"] = c => { c.U["LETTER"].AsArray().Remove(Own(c.U, "LETTER", I(c["LETTER_ID"]))); c.Out["LETTER"] = Letters(c.U, 0, 0); },
 			["letter/Send"] = c =>
 			{
@@ -182,7 +184,7 @@ public partial class GameServer
 				Arr(v, "FRIEND").Add(Id(u));
 			}),
 			["friend/Refuse"] = c => FriendChange(c, Unlink),
-			["friend/ShowDeck"] = c => c.Out["FRIEND_DECK"] = new JsonObject { ["LIST"] = J(A(c["LIST"]).Select(ShowDeck)) },
+			["friend/ShowDeck"] = c => c.Out["FRIEND_DECK"] = new JsonObject { ["LIST"] = J(A(c["LIST"]).Where(e => e != null).Select(ShowDeck)) },
 			["friend/ShowHistory"] = c => c.Out["FRIEND_WAR_RECORD"] = new JsonObject
 			{
 				["LIST"] = J(A(c["LIST"]).Select(e => new JsonObject { ["USER_ID"] = I(e["USER_ID"]), ["WAR_RECORD"] = C((User(I(e["USER_ID"])) ?? throw new Refuse("USER", "No such user."))["USER"]["WAR_RECORD"]) }))
@@ -221,7 +223,6 @@ public partial class GameServer
 				c.Out["TERMINOLOGY"] = new JsonObject { ["LIST"] = J(A(u["LIBRARY"]["TERMINOLOGY"]).Select(t => new JsonObject { ["CN"] = I(t["CN"]), ["READ"] = 1 })) };
 				c.Out["LIBRARY"] = C(u["LIBRARY"]);
 			},
-			["tactics/RecruitList"] = c => c.Out["TACTICS_RECRUIT"] = new JsonObject { ["LIST"] = new JsonArray() },
 		};
 	}
 
@@ -356,7 +357,6 @@ public partial class GameServer
 						x["LEVEL"] = new JsonObject { ["EXP"] = 0, ["LEVEL"] = 1, ["CAP"] = I(m["LEVEL"]?["CAP_DEF"]), ["CAP_BREAK"] = 0 };
 						x["MASS"] = J(A(m["MASS"]).Select(p => new JsonObject { ["CATEGORY"] = I(Mst("DEMON_PARTS", I(p["PARTS_CN"]))?["CATEGORY"]), ["PARTS_CN"] = I(p["PARTS_CN"]) }));
 					}
-					if (k == "WEAPON") x["REPAIR"] = "";
 					if (k == "DEMON" || k == "WEAPON") { x["EQUIP_JUNK"] = 0; x["CUSTODY"] = 0; }
 					x["GET"] = T(Now);
 					Arr(u, k).Add(x);
@@ -401,7 +401,7 @@ public partial class GameServer
 
 	void Pay(JsonObject u, int price, int times, int use = 0)
 	{
-		var items = A(Row("PRICE", "LIST", price)?["ITEM"]).OrderBy(e => I(e["PRIORITY"])).ToList();
+		var items = A(Row("PRICE", "LIST", price)?["ITEM"]).OrderByDescending(e => I(e["PRIORITY"])).ToList();
 		if (items.Count == 0) return;
 		var pick = items.FirstOrDefault(e => (use == 0 || I(e["CN"]) == use) && Count(u, I(e["CN"])) >= I(e["COUNT"]) * times) ?? throw new Refuse("ITEM", "Not enough items to pay.");
 		Take(u, I(pick["CN"]), I(pick["COUNT"]) * times);
@@ -437,7 +437,8 @@ public partial class GameServer
 			foreach (var e in A(c[kind]))
 			{
 				var x = Own(c.U, kind, L(e["ID"]));
-				if (A(c.U["DECK"]["LIST"]).Any(d => Find(d[kind], "ID", L(e["ID"])) != null)) throw new Refuse("DECK", "This one is in a deck.");
+				if (Busy(c.U, kind, x)) throw new Refuse("DECK", "This one is in a deck or locked.");
+				if (I(x["CUSTODY"]) == 1 || Repairing(x)) throw new Refuse("LOCK", "This one is locked or under repair.");
 				c.U[kind].AsArray().Remove(x);
 				Grant(c.U, Row("VEND", "LIST", I(Mst(kind, I(x["CN"]))?["VEND"])), get);
 			}
@@ -622,7 +623,7 @@ public partial class GameServer
 	void OpenPresents(Ctx c, JsonObject[] list)
 	{
 		var get = NewGet();
-		foreach (var p in list)
+		foreach (var p in list.Where(p => new[] { "DEMON", "WEAPON" }.All(k => A(c.U[k]).Count() + A(p["CONTAINER"][k]).Sum(e => I(e["COUNT"])) <= I(c.U["LIMIT"][k]))))
 		{
 			c.U["PRESENT"].AsArray().Remove(p);
 			Grant(c.U, p["CONTAINER"], get);

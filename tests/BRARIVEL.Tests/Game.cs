@@ -12,7 +12,7 @@ public sealed class Game : IDisposable
 	public readonly GameServer Server = new GameServer();
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "brarivel-test-" + Guid.NewGuid().ToString("N"));
 
-	public Game(string scene = null)
+	public Game(string scene = "title")
 	{
 		Server.Start();
 		Program.Boot(Server.Url, Data, scene);
@@ -46,7 +46,7 @@ public sealed class Game : IDisposable
 	// The start-up that Title_Screen.GameStart runs, step by step through its own coroutines, then the list batch it sends.
 	public Title_Screen Login()
 	{
-		Title_Screen title = Title_Screen.SharedInstance ?? new GameObject("Title_Screen").AddComponent<Title_Screen>();
+		Title_Screen title = Title_Screen.SharedInstance != null ? Title_Screen.SharedInstance : new GameObject("Title_Screen").AddComponent<Title_Screen>();
 		ReqServerGetPath path = new ReqServerGetPath { PLATFORM = NetSysDefine.PlatformID };
 		ReqUrlList urls = new ReqUrlList { PLATFORM = NetSysDefine.PlatformID };
 		Assert(Step(title, "ReqCommon", path) && Step(title, "ReqCommon", urls), "server/GetPath or url/List failed");

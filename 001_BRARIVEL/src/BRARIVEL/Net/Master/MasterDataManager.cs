@@ -311,6 +311,11 @@ namespace BRARIVEL.Net.Master
         /// </summary>
         public void DebugDeleteAllMasterData()
         {
+            foreach (MasterData.ID ID in System.Enum.GetValues(typeof(MasterData.ID)))
+            {
+                if (ExistsLocalFile(ID)) System.IO.File.Delete(GetFilePath(ID));
+            }
+            dataVersion.DebugRemoveAll();
         }
     }
 
@@ -343,6 +348,8 @@ namespace BRARIVEL.Net.Master
 
         public void DebugRemoveAll()
         {
+            Data.Clear();
+            Save();
         }
     }
 }   // BRARIVEL.Net.Master
