@@ -57,6 +57,7 @@ public partial class GameServer
 		Social(handlers = Build());
 		Trade(handlers);
 		Majin(handlers);
+		Indep(handlers);
 		foreach (var u in Users.Select(p => p.Value.AsObject()).ToList()) InitUser(u);
 	}
 

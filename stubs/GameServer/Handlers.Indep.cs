@@ -1,0 +1,81 @@
+// Stand-in for the game's server: the special-mission ("indep") quest, location and battle handlers, answering from the users' state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public partial class GameServer
+{
+	void Indep(Dictionary<string, Action<Ctx>> h)
+	{
+		h["indep/QuestStart"] = c =>
+		{
+			int type = I(Row("QUEST", "LIST", I(c["QUEST_CN"]))?["TYPE"]);
+			if (type < 401 || type > 404) throw new Refuse("QUEST", "This is not a special mission.");
+			QuestStart(c);
+		};
+		h["indep/LocationStart"] = c => { Loc(c); Suspend(c)["LOCATION_NO"] = I(c["LOCATION_NO"]); Quest(c); };
+		h["indep/BattleStart"] = c =>
+		{
+			var b = LocBattle(c);
+			if (Find(c.U["DECK"]["LIST"], "NO", I(c["DECK_NO"])) == null) throw new Refuse("DECK", "No such deck.");
+			c.Out["BATTLE"] = C(b);
+			Quest(c);
+		};
+		h["indep/BattleFinish"] = c =>
+		{
+			var b = LocBattle(c);
+			Arr(Suspend(c), "BATTLE_CLEARED").Add(I(b["CN"]));
+			var get = NewGet();
+			foreach (var k in new[] { "DEMON", "WEAPON" })
+				foreach (var no in A(c["DROP"]?[k]))
+					Grant(c.U, Find(b["DROP"]?[k], "NO", I(no))?["CONTAINER"], get);
+			AddExp(c.U, I(b["RANK_EXP"]));
+			get["EXP"]["RANK"] = I(b["RANK_EXP"]);
+			c.Out["USER"] = UserRes(c.U);
+			Answer(c, get);
+			Achieved(c);
+		};
+		h["indep/BattleGiveUp"] = c => { LocBattle(c); Achieved(c); };
+		h["indep/LocationFinish"] = c =>
+		{
+			var l = Loc(c);
+			if (I(l["BATTLE_CN"]) != 0 && !A(Suspend(c)["BATTLE_CLEARED"]).Any(x => I(x) == I(l["BATTLE_CN"]))) throw new Refuse("LOCATION", "The battle here is not won.");
+			var cleared = Arr(Suspend(c), "LOCATION_CLEARED");
+			if (!cleared.Any(x => I(x) == I(l["NO"]))) cleared.Add(I(l["NO"]));
+			c.Out["CAPTURE_LOCATION"] = new JsonObject { ["EXP"] = new JsonObject { ["RANK"] = 0, ["TACTICS"] = 0 } };
+			Achieved(c);
+		};
+		h["indep/QuestFinish"] = c =>
+		{
+			int cn = I(Suspend(c)["QUEST_CN"]);
+			var q = Row("QUEST", "LIST", cn);
+			if (A(q["MAP"]?["LOCATION"]).Any(l => I(l["TYPE"]) == 1 && !A(Suspend(c)["LOCATION_CLEARED"]).Any(x => I(x) == I(l["NO"])))) throw new Refuse("QUEST", "The goal is not taken.");
+			Add(Progress(c.U, cn), "CLEAR", 1);
+			c.U["QUEST"].AsObject().Remove("SUSPEND");
+			var get = Grant(c.U, q["REWARD"]);
+			AddExp(c.U, I(q["RANK_EXP"]));
+			get["EXP"]["RANK"] = I(q["RANK_EXP"]);
+			c.Out["USER"] = UserRes(c.U);
+			Answer(c, get);
+			Achieved(c);
+		};
+		h["indep/QuestGiveUp"] = c => { Suspend(c); c.U["QUEST"].AsObject().Remove("SUSPEND"); Achieved(c); };
+	}
+
+	JsonObject Loc(Ctx c)
+	{
+		return Find(Row("QUEST", "LIST", I(Suspend(c)["QUEST_CN"]))["MAP"]?["LOCATION"], "NO", I(c["LOCATION_NO"])) ?? throw new Refuse("LOCATION", "No such location.");
+	}
+
+	JsonObject LocBattle(Ctx c)
+	{
+		return Row("BATTLE", "LIST", I(Loc(c)["BATTLE_CN"])) ?? throw new Refuse("BATTLE", "No battle at this location.");
+	}
+
+	void Achieved(Ctx c)
+	{
+		c.Out["INDEP_ACHIEVE"] = new JsonObject { ["LIST"] = new JsonArray() };
+		Quest(c);
+	}
+}
