@@ -1,0 +1,530 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using BRARIVEL.Net;
+using UnityEngine;
+using Xunit;
+using SM = SpecialMission.Map;
+
+[Collection("Engine")]
+public class BattleTests
+{
+	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+
+	static object Call(object target, string method, params object[] args) =>
+		(target as System.Type ?? target.GetType()).GetMethod(method, Any).Invoke(target is System.Type ? null : target, args);
+
+	// Login as Title_Screen's start-up, to its bundle file list. Stands for the engine data of _System: the connecting icon
+	// (NetworkManager.connectingIconPrefab: Center, BottomRight and the tips SceneChanger shows before a battle; the network
+	// object wakes again with it) and the boot bundle System/AttackManager with one attack range, which the parts name. The
+	// static special-mission flag an earlier test left is cleared, as a fresh start has it.
+	static Game Boot(System.Action<GameServer> data = null)
+	{
+		GameStateManager.IsSpecialMission = false;
+		Game game = new Game();
+		GameObject icon = new GameObject("ConnectingIcon");
+		icon.SetActive(false);
+		foreach (string n in new[] { "Center", "BottomRight", "tips" }) new GameObject(n).transform.parent = icon.transform;
+		new GameObject("Lab_percent").AddComponent<UILabel>().transform.parent = icon.transform;
+		foreach (string n in new[] { "PGM_tips_title", "PGM_tips_body" })
+		{
+			GameObject label = new GameObject(n);
+			label.transform.parent = icon.transform.Find("tips");
+			label.AddComponent<UILabel>();
+			label.AddComponent<TipsEffect>().Label = label;
+		}
+		typeof(NetworkManager).GetField("connectingIconPrefab", Any).SetValue(NetworkManager.SharedInstance, icon);
+		Call(NetworkManager.SharedInstance, "Awake");
+		TextAsset range = (TextAsset)typeof(TextAsset).GetConstructor(Any, new[] { typeof(byte[]) }).Invoke(new object[] { System.Text.Encoding.UTF8.GetBytes("攻撃マス,0,-1\r\n攻撃マス,0,-2\r\n") });
+		range.name = "atk_front";
+		GameObject store = new GameObject("Prefabs"), attacks = new GameObject("AttackManager");
+		store.SetActive(false);
+		attacks.transform.parent = store.transform;
+		attacks.AddComponent<TextAssets>().AssetList = new[] { range };
+		attacks.AddComponent<AttackManager>();
+		BRARIVELApp.SharedInstance.InstantiateSingleton(attacks);
+		foreach (JsonNode row in game.Server.Master["DEMON"]["PARTS"].AsArray().Concat(game.Server.Master["WEAPON"]["LIST"].AsArray())) row["ATK_RANGE_PATH"] = "atk_front";
+		data?.Invoke(game.Server);
+		Assert.True(game.Step(game.Login(), "DownloadAssetBundleFileList"));
+		return game;
+	}
+
+	// The quest and section are started as MissionManager does, the battle chosen as ScriptBattle does, then the scene changes.
+	static BattleMain EnterBattle(Game game, int quest, int battle)
+	{
+		GameStateManager.Mission = new MissionInfo();
+		GameStateManager.Mission.SetFrom(quest);
+		Assert.True((bool)game.Do(APIHelper.ReqCommon(new ReqBase[] { new ReqQuestQuestStart { QUEST_CN = quest } })));
+		Assert.True((bool)game.Do(MissionManager.NetSectionStart()));
+		GameStateManager.Mission.State = MissionInfo.EState.eStarted;
+		GameStateManager.BattleSetUp = battle;
+		Scenes.Change(ESceneID.eBATTLE);
+		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
+		return BattleMain.GetInst();
+	}
+
+	static JsonNode User(Game game) => game.Server.Users.Last().Value;
+
+	// SceneChanger sends quest/BattleStart before it loads battle_2D (Battle_Screen_Prefab is not written, so BattleMain
+	// stops in its Start); the enemy deck is set up from that answer as BattleController does, a defeated enemy's drop is
+	// noted as BattleMajin's defeat does, and BattleMain's finish sends quest/BattleFinish and quest/SectionFinish.
+	[Fact]
+	public void J12_BattleStartsBeforeTheSceneAndItsFinishIsSent()
+	{
+		using (Game game = Boot())
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			Assert.Equal(new[] { "quest/QuestStart", "quest/SectionStart", "quest/BattleStart" }, game.Server.Requests.Skip(game.Server.Requests.Count - 3));
+			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
+			Assert.Equal(1, (int)User(game)["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CHAL"]);
+			Assert.NotNull(Battle_Scene.SharedInstance);
+
+			BattleController enemy = Enemies(main);
+			Assert.Equal(150, enemy.MajinList.Single().BaseData.MaxHP);
+			Assert.Equal(1, enemy.MajinList[0].DropId);
+
+			main.AddItemDropDemon(enemy.MajinList[0].DropId);
+			game.Do((IEnumerator)Call(main, "OnFinishBattle"));
+			Assert.True((bool)typeof(BattleMain).GetField("m_NetBattleFinished", Any).GetValue(main));
+			Assert.Equal(new[] { "quest/BattleFinish", "quest/SectionFinish" }, game.Server.Requests.Skip(game.Server.Requests.Count - 2));
+			Assert.Equal(1, (int)User(game)["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CLEAR"]);
+			Assert.Equal(3, BRARIVELApp.InventoryData.MaterialList.Count(m => m.CN == 5001));
+			Assert.Equal(20, NetworkManager.ResponseCache.USER.STATUS.RANK_EXP);
+			Assert.False(GameStateManager.Mission.IsSectionStarted);
+		}
+	}
+
+	// Stands for the battle's majin piece prefab (BattleMain.m_majinPrefab): the labels and marks that SetMajinData fills in.
+	static BattleMajin Piece(Battle.ESummonerType side, Majin data)
+	{
+		GameObject go = new GameObject("Majin");
+		go.SetActive(false);
+		go.AddComponent<UIPanel>();
+		BattleMajin m = go.AddComponent<BattleMajin>();
+		T Part<T>() where T : Component { T c = new GameObject(typeof(T).Name).AddComponent<T>(); c.transform.parent = go.transform; return c; }
+		NumberSprite Number() { NumberSprite n = Part<NumberSprite>(); n.m_one = Part<UISprite>(); n.m_ten = Part<UISprite>(); return n; }
+		m.m_fxOverlap = Part<Transform>().gameObject;
+		m.m_labBadStateConunt = Part<UILabel>();
+		m.m_labRangeLimit = Number();
+		m.m_labMovement = Number();
+		m.m_labChargeTurn = Part<UILabel>();
+		m.m_labChargeMaxTurn = Part<UILabel>();
+		m.m_chargeMaxAnimation = Part<TweenAlpha>();
+		m.m_objTargetRoot = Part<Transform>().gameObject;
+		foreach (FieldInfo f in new[] { "m_prfBuffEffect", "m_prfDebuffEffect", "m_prfSkillIcon" }.Select(n => typeof(BattleObjBase).GetField(n, Any)))
+		{
+			GameObject prefab = new GameObject(f.Name);
+			prefab.SetActive(false);
+			prefab.AddComponent<BattleSkillIcon>();
+			f.SetValue(m, prefab);
+		}
+		go.SetActive(true);
+		Battle.MajinData btl = new Battle.MajinData { BaseData = data };
+		btl.InitParam();
+		m.SetMajinData(side, btl);
+		return m;
+	}
+
+	static BattleController Enemies(BattleMain main)
+	{
+		BattleController enemies = main.gameObject.AddComponent<BattleController>();
+		enemies.m_summonerType = Battle.ESummonerType.eEnemy;
+		enemies.ResetParam();
+		return enemies;
+	}
+
+	static BattleMajin Player() => Piece(Battle.ESummonerType.ePlayer, Majin.GetMajinDataByDemonData(BRARIVELApp.InventoryData.DemonList[0]));
+
+	// Issue 6: a chase hit as the battle step eChase registers it (BattleMain.3): the attacker's hit roll against the
+	// target's avoid, its power, the target's armor (CalcDamage), GameDefine's element bonus of the wood attacker against
+	// the target's element, and the charge rate on a critical hit.
+	[Theory]
+	[InlineData("EARTH", GameDefine.EHitState.eNormalHit, 20)]
+	[InlineData("METAL", GameDefine.EHitState.eNormalHit, 13)]
+	[InlineData("FIRE", GameDefine.EHitState.eNormalHit, 17)]
+	[InlineData("EARTH", GameDefine.EHitState.eCriticalHit, 30)]
+	public void J12_ChaseHitTakesArmorAndTheElementBonus(string element, GameDefine.EHitState state, int damage)
+	{
+		using (Game game = Boot(server => server.Master["BATTLE"]["LIST"][0]["DEMON"][0]["ELEMENTAL"] = new JsonObject { [element] = 1 }))
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
+
+			Assert.True(player.IsHitAttack(enemy.GetAvoid()));
+			enemy.SetChaseDamage(player.GetPower(enemy, state), player, state);
+			Assert.Equal(damage, ((List<int>)typeof(BattleObjBase).GetField("m_chaseDamageList", Any).GetValue(enemy)).Single());
+		}
+	}
+
+	// The summon skill of the table (Data/Skill/SkillList: 2 "Attack up", +20 % for 3 turns) as BattleMain fires it and
+	// updates the buffs; the turn-end count takes it off again. Sleep takes avoid to 1 and stops moving.
+	[Fact]
+	public void J12_SummonSkillBuffsAttackForItsTurnsAndSleepStopsTheTarget()
+	{
+		using (Game game = Boot(server => server.Master["BATTLE"]["LIST"][0]["DEMON"][0]["SKILL"] = new JsonArray(new JsonObject { ["CN"] = 2 })))
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
+			Call(main, "AddMajinListFastOrder", typeof(BattleMain).GetField("m_enemyMajins", Any).GetValue(main), enemy);
+
+			enemy.SkillEffect(SkillBase.eTrigger.eSummon);
+			main.UpdateAllMajinsBuff();
+			Assert.Equal(36, enemy.GetPower(player));
+			main.UpdateAllMajinBuffCount();
+			main.UpdateAllMajinBuffCount();
+			Assert.Equal(36, enemy.GetPower(player));
+			main.UpdateAllMajinBuffCount();
+			Assert.Equal(30, enemy.GetPower(player));
+
+			Assert.Equal(15, enemy.GetAvoid());
+			enemy.AddBuffData(new BuffData { m_buffKind = BuffData.eBuffKind.eCC, m_ccKind = BuffData.eCCKind.eSleep });
+			Assert.Equal(1, enemy.GetAvoid());
+			Assert.False(enemy.IsAction(BuffData.eCCCheckActionList.eMove));
+		}
+	}
+
+	// Turn order: each side acts fastest first (AddMajinListFastOrder) and the side speed that decides who opens a half
+	// is the sum of its living majins' speeds (CalcSpeedMajins).
+	[Fact]
+	public void J12_TurnOrderPutsTheFasterFirstAndCountsOnlyTheLiving()
+	{
+		using (Game game = Boot())
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
+			LinkedList<BattleMajin> order = new LinkedList<BattleMajin>();
+			Call(main, "AddMajinListFastOrder", order, player);
+			Call(main, "AddMajinListFastOrder", order, enemy);
+			Assert.Equal(new[] { enemy, player }, order);
+			Assert.Equal(15 + player.MajinData.Speed, main.CalcSpeedMajins(order));
+			enemy.HP = 0;
+			Assert.Equal(player.MajinData.Speed, main.CalcSpeedMajins(order));
+		}
+	}
+
+	// A continue spends the action master's item (quest/BattleContinue) and runs the after-step; without the item the
+	// server refuses and the error step runs instead. Giving up sends quest/BattleGiveUp and still ends the battle.
+	[Fact]
+	public void J12_ContinueSpendsTheItemOrFailsWithoutItAndGiveUpEndsTheBattle()
+	{
+		using (Game game = Boot())
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			string done = null;
+			game.Do((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
+			Assert.Equal("continued", done);
+			Assert.Equal(2, BRARIVELApp.InventoryData.GetItemDataFromCN(10001).Count);
+			Assert.Equal(2, (int)User(game)["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"]);
+
+			User(game)["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"] = 0;
+			done = null;
+			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
+			Assert.Equal("No continue item.", TapServerPopup(game));
+			Assert.True(game.Run(() => done != null));
+			Assert.Equal("refused", done);
+
+			game.Do(main.OnGameOver(null));
+			Assert.Equal("quest/BattleGiveUp", game.Server.Requests.Last());
+			Assert.True((bool)typeof(BattleMain).GetField("m_NetBattleFinished", Any).GetValue(main));
+		}
+	}
+
+	// Stands for the engine's popup prefab "Popup/PopupServerResponse" (a message and one button); waits until the client
+	// opens it and taps its button; gives the message shown.
+	static string TapServerPopup(Game game)
+	{
+		GameObject store = new GameObject("Prefabs"), prefab = new GameObject("PopupServerResponse"), grid = new GameObject("Grid"), button = new GameObject("Btn_00");
+		store.SetActive(false);
+		Object.DontDestroyOnLoad(store);
+		prefab.transform.parent = store.transform;
+		grid.transform.parent = prefab.transform;
+		button.transform.parent = grid.transform;
+		ServerResponsePopup script = prefab.AddComponent<ServerResponsePopup>();
+		typeof(ServerResponsePopup).GetField("messageLabel", Any).SetValue(script, prefab.AddComponent<UILabel>());
+		typeof(ServerResponsePopup).GetField("buttonRoot", Any).SetValue(script, grid.AddComponent<UIGrid>());
+		button.AddComponent<UIButton>();
+		button.AddComponent<SrvRespPopupButton>();
+		Resources.Prefabs["Popup/PopupServerResponse"] = prefab;
+		ServerResponsePopup popup = null;
+		Assert.True(game.Run(() => (popup = Object.FindObjectOfType<ServerResponsePopup>()) != null));
+		popup.GetComponentInChildren<UIButton>().gameObject.SendMessage("OnClick");
+		return popup.GetComponent<UILabel>().text;
+	}
+
+	static IEnumerator Wait(Coroutine c) { yield return c; }
+
+	// Runs one state of the special map's state machine on the map controller until it ends (or stops where it needs a prefab).
+	static void State(Game game, SM.MainViewController map, string state) => game.Do(Wait(map.StartCoroutine((IEnumerator)Call(map, state))));
+
+	// Waits for the special mission map; the map controller gets the root of its "View_HUD" prefab.
+	static SM.MainViewController Map(Game game)
+	{
+		SM.MainViewController map = null;
+		Assert.True(game.Run(() => (map = Object.FindObjectOfType<SM.MainViewController>()) != null && !SceneChanger.Instance.IsExec));
+		typeof(SM.MainViewController).GetField("hudVC", Any).SetValue(map, map.gameObject.AddComponent<SM.HUDViewController>());
+		return map;
+	}
+
+	static bool Scene(Game game, string name) => game.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == name && !SceneChanger.Instance.IsExec);
+
+	// A red-tag mission (quest 401: start 1, spot 2, goal 4, and a longer way through 3, which holds battle 1) as Home starts
+	// it and the map's states run it. State_BattleFinish stops at the map view (prefab), after it has taken the spot; the goal's
+	// success, which it would set from that view's spot, is set as it would.
+	[Fact]
+	public void J14_SpecialMissionTakesItsLocationsAlongTheRouteAndFinishes()
+	{
+		using (Game game = Boot())
+		{
+			MissionInfo mission = new MissionInfo();
+			mission.SetFrom(401);
+			Assert.True(mission.IsAkahuda);
+			Assert.True((bool)game.Do(APIHelper.ReqIndepQuestStart(401)));
+			Assert.Equal(15, (int)User(game)["USER"]["STATUS"]["AP"]["NOW"]);
+			SM.Manager.GoSpecialMission(mission);
+			SM.MainViewController map = Map(game);
+			List<int> route = SM.Manager.MapData.SearchRoute(SM.Manager.CurrentSpotId, SM.Manager.MapData.GetSpotsWithType(1)[0].SpotId, null, false);
+			Assert.Equal(new[] { 1, 2, 4 }, route);
+
+			foreach (int spot in route.Skip(1))
+			{
+				SM.Manager.CurrentSpotId = spot;
+				State(game, map, "State_LocationStart");
+				Assert.Equal(spot, (int)User(game)["QUEST"]["SUSPEND"]["LOCATION_NO"]);
+				State(game, map, "State_Battle");
+				Assert.Equal(SM.eMapState.BattleFinish, SM.Manager.MapState);
+				if (spot == 4) SM.Manager.QuestResult = SM.eQuestResult.Success;
+				State(game, map, "State_BattleFinish");
+				Assert.True(SM.Manager.IsOccupied(spot));
+				State(game, map, "State_LocationFinish");
+			}
+			Assert.Equal(new[] { 2, 4 }, User(game)["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Equal(SM.eMapState.QuestFinish, SM.Manager.MapState);
+			int yen = BRARIVELApp.InventoryData.GetItemDataFromCN(30004).Count;
+			State(game, map, "State_QuestFinish");
+			Assert.Equal("indep/QuestFinish", game.Server.Requests.Last());
+			Assert.Null(User(game)["QUEST"]["SUSPEND"]);
+			Assert.Equal(yen + 300, BRARIVELApp.InventoryData.GetItemDataFromCN(30004).Count);
+			Assert.Equal(SM.eMapState.QuestResult, SM.Manager.MapState);
+		}
+	}
+
+	// Starts quest 401 as Home does and opens its map.
+	static SM.MainViewController StartMission(Game game)
+	{
+		MissionInfo mission = new MissionInfo();
+		mission.SetFrom(401);
+		Assert.True((bool)game.Do(APIHelper.ReqIndepQuestStart(401)));
+		SM.Manager.GoSpecialMission(mission);
+		return Map(game);
+	}
+
+	// The map's route search over quest 401's map (start 1 to goal 4: 1-2-4 is 2 long, 1-3-4 is 4): the shortest way, around
+	// an ignored spot or a hidden road, and none when every way is blocked.
+	[Theory]
+	[InlineData(new int[0], false, true, new[] { 1, 2, 4 })]
+	[InlineData(new[] { 2 }, false, true, new[] { 1, 3, 4 })]
+	[InlineData(new int[0], true, true, new[] { 1, 3, 4 })]
+	[InlineData(new int[0], true, false, new[] { 1, 2, 4 })]
+	[InlineData(new[] { 2, 3 }, false, true, new int[0])]
+	public void J14_RouteSearchTakesTheShortestOpenWay(int[] ignore, bool hideRoad, bool checkVisible, int[] route)
+	{
+		GameStateManager.IsSpecialMission = true;
+		CoopMapData map = new CoopMapData();
+		map.Init(LitJson.JsonMapper.ToObject<BRARIVEL.Net.Master.MstQuest.Map>(new GameServer().Master["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 401)["MAP"].ToJsonString()));
+		GameStateManager.IsSpecialMission = false;
+		if (hideRoad) map.GetRoadWithSpotId(1, 2).SetVisible(false);
+		Assert.Equal(route, map.SearchRoute(1, 4, ignore.ToList(), checkVisible));
+	}
+
+	// A spot's battle (battle 1 on spot 3) is started by the scene change to the battle (indep/BattleStart) and won through
+	// BattleMain's finish (indep/BattleFinish); the won spot is then taken (indep/LocationFinish).
+	[Fact]
+	public void J14_SpotBattleIsStartedByTheSceneChangeAndWonTakesTheSpot()
+	{
+		using (Game game = Boot())
+		{
+			SM.MainViewController map = StartMission(game);
+			SM.Manager.CurrentSpotId = 3;
+			State(game, map, "State_LocationStart");
+			Scenes.Change(ESceneID.eBATTLE);
+			Assert.True(Scene(game, "battle_2D"));
+			Assert.Equal("indep/BattleStart", game.Server.Requests.Last());
+			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
+			BattleMain main = BattleMain.GetInst();
+			Assert.True((bool)game.Do((IEnumerator)Call(main, "OnFinishBattleSpecialMisison", true)));
+			Assert.NotNull(SM.Manager.IndepAchieve);
+			Assert.Equal(new[] { 1 }, User(game)["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Equal(20, (int)User(game)["USER"]["STATUS"]["RANK_EXP"]);
+			Call(main, "SceneChangeSpecialMissionMap");
+			State(game, Map(game), "State_LocationFinish");
+			Assert.Equal(new[] { 3 }, User(game)["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
+		}
+	}
+
+	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a lost battle sends
+	// indep/BattleGiveUp and a failed quest is given up (indep/QuestGiveUp).
+	[Fact]
+	public void J14_LostMissionIsGivenUpAndRefusedStepsStayWhereTheyAre()
+	{
+		using (Game game = Boot())
+		{
+			SM.MainViewController map = StartMission(game);
+			SM.Manager.CurrentSpotId = 9;
+			SM.Manager.MapState = SM.eMapState.LocationStart;
+			map.StartCoroutine((IEnumerator)Call(map, "State_LocationStart"));
+			Assert.Equal("No such location.", TapServerPopup(game));
+			Assert.True(game.Run(() => !NetworkManager.IsExec));
+			Assert.Equal(SM.eMapState.LocationStart, SM.Manager.MapState);
+
+			SM.Manager.CurrentSpotId = 3;
+			State(game, map, "State_LocationStart");
+			Scenes.Change(ESceneID.eBATTLE);
+			Assert.True(Scene(game, "battle_2D"));
+			Assert.True((bool)game.Do((IEnumerator)Call(BattleMain.GetInst(), "OnFinishBattleSpecialMisison", false)));
+			Assert.Equal("indep/BattleGiveUp", game.Server.Requests.Last());
+			Assert.Empty(User(game)["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray());
+
+			Call(BattleMain.GetInst(), "SceneChangeSpecialMissionMap");
+			map = Map(game);
+			SM.Manager.QuestResult = SM.eQuestResult.Failed;
+			int failures = BRARIVELApp.LocalEventData.FailureCount;
+			State(game, map, "State_QuestFinish");
+			Assert.Equal("indep/QuestGiveUp", game.Server.Requests.Last());
+			Assert.Null(User(game)["QUEST"]["SUSPEND"]);
+			Assert.Equal(failures + 1, BRARIVELApp.LocalEventData.FailureCount);
+			Assert.Equal(SM.eMapState.QuestResult, SM.Manager.MapState);
+		}
+	}
+
+	// The event windows of ResActv, read from event/List at the server's time (Wednesday 2016/04/06 12:00): an event is open
+	// when one of its once, daily or weekly entries (on its weekday) holds the time, and its quest also needs its own window.
+	[Theory]
+	[InlineData("ONCE", 0, "2016/04/01 00:00:00", "2016/04/30 23:59:59", true)]
+	[InlineData("ONCE", 0, "2016/05/01 00:00:00", "2016/05/31 23:59:59", false)]
+	[InlineData("DAILY", 0, "2016/04/06 10:00:00", "2016/04/06 13:00:00", true)]
+	[InlineData("WEEKLY", 3, "2016/04/01 00:00:00", "2016/04/30 23:59:59", true)]
+	[InlineData("WEEKLY", 7, "2016/04/01 00:00:00", "2016/04/30 23:59:59", false)]
+	public void J14_EventIsOpenInsideItsScheduleWindow(string kind, int weekday, string open, string close, bool isOpen)
+	{
+		using (Game game = new Game())
+		{
+			game.Server.Clock = () => new System.DateTimeOffset(2016, 4, 6, 12, 0, 0, System.TimeSpan.FromHours(9));
+			JsonNode events = game.Server.State["event"]["DATA"]["EVENT"];
+			foreach (string k in new[] { "ONCE", "DAILY", "WEEKLY" }) events[k] = new JsonArray();
+			events[kind].AsArray().Add(new JsonObject { ["NO"] = 1, ["CN"] = 1, ["WEEKDAY"] = weekday, ["OPEN"] = open, ["CLOSE"] = close });
+			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqEventList>()));
+			ResActv actv = NetworkManager.ResponseCache.ACTV;
+			Assert.Equal(isOpen, actv.IsOpen(1));
+			Assert.Equal(isOpen, actv.IsOpenQuest(401));
+			events["LIST"][0]["QUEST"].AsArray().Single(q => (int)q["CN"] == 401)["CLOSE_DATE"] = "2016/04/06 11:59:59";
+			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqEventList>()));
+			Assert.False(NetworkManager.ResponseCache.ACTV.IsOpenQuest(401));
+		}
+	}
+
+	// The event drop-bonus mark (CommonIcon's PGM_event, the demon details' event button) shows for a demon an open event's
+	// DROP_BONUS names, with its bonus, and goes once the server's time is past the event's window.
+	[Fact]
+	public void J15_DropBonusShowsForTheEventsDemonWhileTheEventIsOpen()
+	{
+		using (Game game = Boot())
+		{
+			ResActv actv = NetworkManager.ResponseCache.ACTV;
+			Assert.True(actv.IsOpenDropBonus(1001));
+			Assert.False(actv.IsOpenDropBonus(1002));
+			Assert.Equal(50, actv.GetDropBonusData(1001).Single().DROP_ADD);
+
+			game.Server.Clock = () => new System.DateTimeOffset(2100, 1, 1, 0, 0, 0, System.TimeSpan.FromHours(9));
+			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqEventList>()));
+			Assert.False(NetworkManager.ResponseCache.ACTV.IsOpenDropBonus(1001));
+			Assert.Empty(NetworkManager.ResponseCache.ACTV.GetDropBonusData(1001));
+		}
+	}
+
+	static JsonArray Rows(IEnumerable<int> cns, string count) =>
+		new JsonArray(cns.Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, [count] = 1 }).ToArray());
+
+	// The new account has cleared the tutorial steps (tutorial/List) and the tutorial missions (quest/List) named, and stands
+	// for the engine data the unlock popups need: the sound manager's players and the prefab "Popup/PopupOK".
+	static Game Tutorial(params int[] cleared)
+	{
+		Game game = Boot(server =>
+		{
+			server.State["newUser"]["TUTORIAL"] = Rows(cleared, "CLEAR_COUNT");
+			server.State["newUser"]["QUEST"]["LIST"] = Rows(new[] { 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 39, 40, 41, 98, 99 }, "CLEAR");
+		});
+		Sound_Manager sound = Object.FindObjectOfType<Sound_Manager>();
+		sound.m_sMusic = sound.gameObject.AddComponent<Sound_Music_Manager>();
+		sound.m_sSe = sound.gameObject.AddComponent<Sound_Se>();
+		sound.m_sVo = sound.gameObject.AddComponent<Sound_Vo>();
+		GameObject store = new GameObject("Prefabs"), prefab = new GameObject("PopupOK");
+		store.SetActive(false);
+		Object.DontDestroyOnLoad(store);
+		prefab.transform.parent = store.transform;
+		prefab.AddComponent<PopupOK>();
+		new GameObject("Lab_popup").AddComponent<UILabel>().transform.parent = prefab.transform;
+		new GameObject("btn_close").AddComponent<UIButton>().transform.parent = prefab.transform;
+		Resources.Prefabs["Popup/PopupOK"] = prefab;
+		return game;
+	}
+
+	static PopupOK Popup(Game game)
+	{
+		PopupOK popup = null;
+		Assert.True(game.Run(() => (popup = Object.FindObjectOfType<PopupOK>()) != null));
+		return popup;
+	}
+
+	static void Tap(PopupOK popup) => popup.GetScript<UIButton>("btn_close").gameObject.SendMessage("OnClick");
+
+	static int Cleared(Game game, int cn) => (int)(User(game)["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
+
+	// The main tutorial as Title_Screen starts it: every cleared step and tutorial mission is skipped while the home buttons
+	// are opened in their order; the first step not cleared (UnlockWeapon) plays its unlock popup and is registered
+	// (tutorial/Regist), then the main tutorial itself; at its end every home button is open.
+	[Fact]
+	public void J40_MainTutorialSkipsClearedStepsPlaysTheNextAndOpensTheHome()
+	{
+		using (Game game = Tutorial(2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 16))
+		{
+			TutorialController.TutorialPlay(BRARIVEL.TutorialDefine.Main);
+			Assert.True(game.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "home"));
+			TutorialController.UpdatePoint("HOME_TOP");
+			PopupOK popup = Popup(game);
+			Assert.True(TutorialController.IsTutorial);
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Weapon));
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Shop));
+			Assert.False(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
+
+			Tap(popup);
+			Assert.True(game.Run(() => !TutorialController.IsTutorial && TutorialController.IsClear(BRARIVEL.TutorialDefine.Main)));
+			Assert.Equal(1, Cleared(game, 15));
+			Assert.Equal(1, Cleared(game, 1));
+			Assert.True(TutorialController.IsClear(BRARIVEL.TutorialDefine.UnlockWeapon));
+			Assert.All((TutorialHomeUnlockManager.HomeButton[])System.Enum.GetValues(typeof(TutorialHomeUnlockManager.HomeButton)), b => Assert.True(TutorialHomeUnlockManager.IsUnlock(b)));
+			Assert.True(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
+		}
+	}
+
+	// A "first time" step plays only while tutorial/List has it not cleared: then it runs, is registered and calls its end;
+	// once cleared it starts nothing and sends nothing.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void J40_StepPlaysOnlyUntilItIsRegistered(bool cleared)
+	{
+		using (Game game = Tutorial(cleared ? new[] { 5 } : new int[0]))
+		{
+			int sent = game.Server.Requests.Count;
+			bool started = false, ended = false;
+			TutorialController.TutorialPlay(BRARIVEL.TutorialDefine.UnlockGacha, () => started = true, () => ended = true);
+			if (!cleared) Tap(Popup(game));
+			Assert.Equal(!cleared, game.Run(() => ended, 1));
+			Assert.Equal(!cleared, started);
+			Assert.Equal(cleared ? new string[0] : new[] { "tutorial/Regist" }, game.Server.Requests.Skip(sent));
+			Assert.Equal(1, Cleared(game, 5));
+		}
+	}
+}
