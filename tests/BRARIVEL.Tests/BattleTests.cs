@@ -7,36 +7,19 @@ using BRARIVEL.Net;
 using UnityEngine;
 using Xunit;
 using SM = SpecialMission.Map;
+using static Game;
 
 [Collection("Engine")]
 public class BattleTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 
-	static object Call(object target, string method, params object[] args) =>
-		(target as System.Type ?? target.GetType()).GetMethod(method, Any).Invoke(target is System.Type ? null : target, args);
-
 	// Login as Title_Screen's start-up, to its bundle file list. Stands for the engine data of _System: the connecting icon
-	// (NetworkManager.connectingIconPrefab: Center, BottomRight and the tips SceneChanger shows before a battle; the network
-	// object wakes again with it) and the boot bundle System/AttackManager with one attack range, which the parts name. The
-	// static special-mission flag an earlier test left is cleared, as a fresh start has it.
+	// and the boot bundle System/AttackManager with one attack range, which the parts name.
 	static Game Boot(System.Action<GameServer> data = null)
 	{
-		GameStateManager.IsSpecialMission = false;
 		Game game = new Game();
-		GameObject icon = new GameObject("ConnectingIcon");
-		icon.SetActive(false);
-		foreach (string n in new[] { "Center", "BottomRight", "tips" }) new GameObject(n).transform.parent = icon.transform;
-		new GameObject("Lab_percent").AddComponent<UILabel>().transform.parent = icon.transform;
-		foreach (string n in new[] { "PGM_tips_title", "PGM_tips_body" })
-		{
-			GameObject label = new GameObject(n);
-			label.transform.parent = icon.transform.Find("tips");
-			label.AddComponent<UILabel>();
-			label.AddComponent<TipsEffect>().Label = label;
-		}
-		typeof(NetworkManager).GetField("connectingIconPrefab", Any).SetValue(NetworkManager.SharedInstance, icon);
-		Call(NetworkManager.SharedInstance, "Awake");
+		ConnectingIcon();
 		TextAsset range = (TextAsset)typeof(TextAsset).GetConstructor(Any, new[] { typeof(byte[]) }).Invoke(new object[] { System.Text.Encoding.UTF8.GetBytes("攻撃マス,0,-1\r\n攻撃マス,0,-2\r\n") });
 		range.name = "atk_front";
 		GameObject store = new GameObject("Prefabs"), attacks = new GameObject("AttackManager");
@@ -56,7 +39,7 @@ public class BattleTests
 	{
 		GameStateManager.Mission = new MissionInfo();
 		GameStateManager.Mission.SetFrom(quest);
-		Assert.True((bool)game.Do(APIHelper.ReqCommon(new ReqBase[] { new ReqQuestQuestStart { QUEST_CN = quest } })));
+		Assert.True(game.Send(new ReqQuestQuestStart { QUEST_CN = quest }));
 		Assert.True((bool)game.Do(MissionManager.NetSectionStart()));
 		GameStateManager.Mission.State = MissionInfo.EState.eStarted;
 		GameStateManager.BattleSetUp = battle;
@@ -64,8 +47,6 @@ public class BattleTests
 		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
 		return BattleMain.GetInst();
 	}
-
-	static JsonNode User(Game game) => game.Server.Users.Last().Value;
 
 	// SceneChanger sends quest/BattleStart before it loads battle_2D (Battle_Screen_Prefab is not written, so BattleMain
 	// stops in its Start); the enemy deck is set up from that answer as BattleController does, a defeated enemy's drop is
@@ -78,7 +59,7 @@ public class BattleTests
 			BattleMain main = EnterBattle(game, 1, 1);
 			Assert.Equal(new[] { "quest/QuestStart", "quest/SectionStart", "quest/BattleStart" }, game.Server.Requests.Skip(game.Server.Requests.Count - 3));
 			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
-			Assert.Equal(1, (int)User(game)["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CHAL"]);
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CHAL"]);
 			Assert.NotNull(Battle_Scene.SharedInstance);
 
 			BattleController enemy = Enemies(main);
@@ -87,9 +68,9 @@ public class BattleTests
 
 			main.AddItemDropDemon(enemy.MajinList[0].DropId);
 			game.Do((IEnumerator)Call(main, "OnFinishBattle"));
-			Assert.True((bool)typeof(BattleMain).GetField("m_NetBattleFinished", Any).GetValue(main));
+			Assert.True((bool)Get(main, "m_NetBattleFinished"));
 			Assert.Equal(new[] { "quest/BattleFinish", "quest/SectionFinish" }, game.Server.Requests.Skip(game.Server.Requests.Count - 2));
-			Assert.Equal(1, (int)User(game)["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CLEAR"]);
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CLEAR"]);
 			Assert.Equal(3, BRARIVELApp.InventoryData.MaterialList.Count(m => m.CN == 5001));
 			Assert.Equal(20, NetworkManager.ResponseCache.USER.STATUS.RANK_EXP);
 			Assert.False(GameStateManager.Mission.IsSectionStarted);
@@ -154,7 +135,7 @@ public class BattleTests
 
 			Assert.True(player.IsHitAttack(enemy.GetAvoid()));
 			enemy.SetChaseDamage(player.GetPower(enemy, state), player, state);
-			Assert.Equal(damage, ((List<int>)typeof(BattleObjBase).GetField("m_chaseDamageList", Any).GetValue(enemy)).Single());
+			Assert.Equal(damage, ((List<int>)Get(enemy, "m_chaseDamageList")).Single());
 		}
 	}
 
@@ -167,7 +148,7 @@ public class BattleTests
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
 			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
-			Call(main, "AddMajinListFastOrder", typeof(BattleMain).GetField("m_enemyMajins", Any).GetValue(main), enemy);
+			Call(main, "AddMajinListFastOrder", Get(main, "m_enemyMajins"), enemy);
 
 			enemy.SkillEffect(SkillBase.eTrigger.eSummon);
 			main.UpdateAllMajinsBuff();
@@ -216,41 +197,19 @@ public class BattleTests
 			game.Do((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
 			Assert.Equal("continued", done);
 			Assert.Equal(2, BRARIVELApp.InventoryData.GetItemDataFromCN(10001).Count);
-			Assert.Equal(2, (int)User(game)["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"]);
+			Assert.Equal(2, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"]);
 
-			User(game)["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"] = 0;
+			game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"] = 0;
 			done = null;
 			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
-			Assert.Equal("No continue item.", TapServerPopup(game));
+			Assert.Equal("No continue item.", game.TapServerPopup());
 			Assert.True(game.Run(() => done != null));
 			Assert.Equal("refused", done);
 
 			game.Do(main.OnGameOver(null));
 			Assert.Equal("quest/BattleGiveUp", game.Server.Requests.Last());
-			Assert.True((bool)typeof(BattleMain).GetField("m_NetBattleFinished", Any).GetValue(main));
+			Assert.True((bool)Get(main, "m_NetBattleFinished"));
 		}
-	}
-
-	// Stands for the engine's popup prefab "Popup/PopupServerResponse" (a message and one button); waits until the client
-	// opens it and taps its button; gives the message shown.
-	static string TapServerPopup(Game game)
-	{
-		GameObject store = new GameObject("Prefabs"), prefab = new GameObject("PopupServerResponse"), grid = new GameObject("Grid"), button = new GameObject("Btn_00");
-		store.SetActive(false);
-		Object.DontDestroyOnLoad(store);
-		prefab.transform.parent = store.transform;
-		grid.transform.parent = prefab.transform;
-		button.transform.parent = grid.transform;
-		ServerResponsePopup script = prefab.AddComponent<ServerResponsePopup>();
-		typeof(ServerResponsePopup).GetField("messageLabel", Any).SetValue(script, prefab.AddComponent<UILabel>());
-		typeof(ServerResponsePopup).GetField("buttonRoot", Any).SetValue(script, grid.AddComponent<UIGrid>());
-		button.AddComponent<UIButton>();
-		button.AddComponent<SrvRespPopupButton>();
-		Resources.Prefabs["Popup/PopupServerResponse"] = prefab;
-		ServerResponsePopup popup = null;
-		Assert.True(game.Run(() => (popup = Object.FindObjectOfType<ServerResponsePopup>()) != null));
-		popup.GetComponentInChildren<UIButton>().gameObject.SendMessage("OnClick");
-		return popup.GetComponent<UILabel>().text;
 	}
 
 	static IEnumerator Wait(Coroutine c) { yield return c; }
@@ -263,11 +222,9 @@ public class BattleTests
 	{
 		SM.MainViewController map = null;
 		Assert.True(game.Run(() => (map = Object.FindObjectOfType<SM.MainViewController>()) != null && !SceneChanger.Instance.IsExec));
-		typeof(SM.MainViewController).GetField("hudVC", Any).SetValue(map, map.gameObject.AddComponent<SM.HUDViewController>());
+		Set(map, "hudVC", map.gameObject.AddComponent<SM.HUDViewController>());
 		return map;
 	}
-
-	static bool Scene(Game game, string name) => game.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == name && !SceneChanger.Instance.IsExec);
 
 	// A red-tag mission (quest 401: start 1, spot 2, goal 4, and a longer way through 3, which holds battle 1) as Home starts
 	// it and the map's states run it. State_BattleFinish stops at the map view (prefab), after it has taken the spot; the goal's
@@ -281,7 +238,7 @@ public class BattleTests
 			mission.SetFrom(401);
 			Assert.True(mission.IsAkahuda);
 			Assert.True((bool)game.Do(APIHelper.ReqIndepQuestStart(401)));
-			Assert.Equal(15, (int)User(game)["USER"]["STATUS"]["AP"]["NOW"]);
+			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 			SM.Manager.GoSpecialMission(mission);
 			SM.MainViewController map = Map(game);
 			List<int> route = SM.Manager.MapData.SearchRoute(SM.Manager.CurrentSpotId, SM.Manager.MapData.GetSpotsWithType(1)[0].SpotId, null, false);
@@ -291,7 +248,7 @@ public class BattleTests
 			{
 				SM.Manager.CurrentSpotId = spot;
 				State(game, map, "State_LocationStart");
-				Assert.Equal(spot, (int)User(game)["QUEST"]["SUSPEND"]["LOCATION_NO"]);
+				Assert.Equal(spot, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
 				State(game, map, "State_Battle");
 				Assert.Equal(SM.eMapState.BattleFinish, SM.Manager.MapState);
 				if (spot == 4) SM.Manager.QuestResult = SM.eQuestResult.Success;
@@ -299,12 +256,12 @@ public class BattleTests
 				Assert.True(SM.Manager.IsOccupied(spot));
 				State(game, map, "State_LocationFinish");
 			}
-			Assert.Equal(new[] { 2, 4 }, User(game)["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Equal(new[] { 2, 4 }, game.User["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
 			Assert.Equal(SM.eMapState.QuestFinish, SM.Manager.MapState);
 			int yen = BRARIVELApp.InventoryData.GetItemDataFromCN(30004).Count;
 			State(game, map, "State_QuestFinish");
 			Assert.Equal("indep/QuestFinish", game.Server.Requests.Last());
-			Assert.Null(User(game)["QUEST"]["SUSPEND"]);
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
 			Assert.Equal(yen + 300, BRARIVELApp.InventoryData.GetItemDataFromCN(30004).Count);
 			Assert.Equal(SM.eMapState.QuestResult, SM.Manager.MapState);
 		}
@@ -349,17 +306,17 @@ public class BattleTests
 			SM.Manager.CurrentSpotId = 3;
 			State(game, map, "State_LocationStart");
 			Scenes.Change(ESceneID.eBATTLE);
-			Assert.True(Scene(game, "battle_2D"));
+			Assert.True(game.Run(() => Settled("battle_2D")));
 			Assert.Equal("indep/BattleStart", game.Server.Requests.Last());
 			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
 			BattleMain main = BattleMain.GetInst();
 			Assert.True((bool)game.Do((IEnumerator)Call(main, "OnFinishBattleSpecialMisison", true)));
 			Assert.NotNull(SM.Manager.IndepAchieve);
-			Assert.Equal(new[] { 1 }, User(game)["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
-			Assert.Equal(20, (int)User(game)["USER"]["STATUS"]["RANK_EXP"]);
+			Assert.Equal(new[] { 1 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["RANK_EXP"]);
 			Call(main, "SceneChangeSpecialMissionMap");
 			State(game, Map(game), "State_LocationFinish");
-			Assert.Equal(new[] { 3 }, User(game)["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Equal(new[] { 3 }, game.User["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
 		}
 	}
 
@@ -374,17 +331,17 @@ public class BattleTests
 			SM.Manager.CurrentSpotId = 9;
 			SM.Manager.MapState = SM.eMapState.LocationStart;
 			map.StartCoroutine((IEnumerator)Call(map, "State_LocationStart"));
-			Assert.Equal("No such location.", TapServerPopup(game));
+			Assert.Equal("No such location.", game.TapServerPopup());
 			Assert.True(game.Run(() => !NetworkManager.IsExec));
 			Assert.Equal(SM.eMapState.LocationStart, SM.Manager.MapState);
 
 			SM.Manager.CurrentSpotId = 3;
 			State(game, map, "State_LocationStart");
 			Scenes.Change(ESceneID.eBATTLE);
-			Assert.True(Scene(game, "battle_2D"));
+			Assert.True(game.Run(() => Settled("battle_2D")));
 			Assert.True((bool)game.Do((IEnumerator)Call(BattleMain.GetInst(), "OnFinishBattleSpecialMisison", false)));
 			Assert.Equal("indep/BattleGiveUp", game.Server.Requests.Last());
-			Assert.Empty(User(game)["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray());
+			Assert.Empty(game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray());
 
 			Call(BattleMain.GetInst(), "SceneChangeSpecialMissionMap");
 			map = Map(game);
@@ -392,7 +349,7 @@ public class BattleTests
 			int failures = BRARIVELApp.LocalEventData.FailureCount;
 			State(game, map, "State_QuestFinish");
 			Assert.Equal("indep/QuestGiveUp", game.Server.Requests.Last());
-			Assert.Null(User(game)["QUEST"]["SUSPEND"]);
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
 			Assert.Equal(failures + 1, BRARIVELApp.LocalEventData.FailureCount);
 			Assert.Equal(SM.eMapState.QuestResult, SM.Manager.MapState);
 		}
@@ -459,14 +416,7 @@ public class BattleTests
 		sound.m_sMusic = sound.gameObject.AddComponent<Sound_Music_Manager>();
 		sound.m_sSe = sound.gameObject.AddComponent<Sound_Se>();
 		sound.m_sVo = sound.gameObject.AddComponent<Sound_Vo>();
-		GameObject store = new GameObject("Prefabs"), prefab = new GameObject("PopupOK");
-		store.SetActive(false);
-		Object.DontDestroyOnLoad(store);
-		prefab.transform.parent = store.transform;
-		prefab.AddComponent<PopupOK>();
-		new GameObject("Lab_popup").AddComponent<UILabel>().transform.parent = prefab.transform;
-		new GameObject("btn_close").AddComponent<UIButton>().transform.parent = prefab.transform;
-		Resources.Prefabs["Popup/PopupOK"] = prefab;
+		Game.Popup<PopupOK>("PopupOK", "Lab_popup", "btn_close");
 		return game;
 	}
 
@@ -479,7 +429,7 @@ public class BattleTests
 
 	static void Tap(PopupOK popup) => popup.GetScript<UIButton>("btn_close").gameObject.SendMessage("OnClick");
 
-	static int Cleared(Game game, int cn) => (int)(User(game)["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
+	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
 
 	// The main tutorial as Title_Screen starts it: every cleared step and tutorial mission is skipped while the home buttons
 	// are opened in their order; the first step not cleared (UnlockWeapon) plays its unlock popup and is registered

@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using BRARIVEL;
 using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 [Collection("Engine")]
 public class DemonTests
@@ -35,7 +35,7 @@ public class DemonTests
 			screen.gameObject.SendMessage("DidTapOk");
 			Assert.True(game.Run(() => NetworkManager.ResponseCache.DECK.GetDeckListFromNo(2).DEMON.Length == 2));
 			Assert.Equal(new[] { 1, 2 }, NetworkManager.ResponseCache.DECK.GetDeckListFromNo(2).DEMON.Select(d => d.DISP));
-			Assert.Equal(BRARIVELApp.InventoryData.DemonList.Select(d => d.ID), User(game)["DECK"]["LIST"][1]["DEMON"].AsArray().Select(d => (int)d["ID"]));
+			Assert.Equal(BRARIVELApp.InventoryData.DemonList.Select(d => d.ID), game.User["DECK"]["LIST"][1]["DEMON"].AsArray().Select(d => (int)d["ID"]));
 			Assert.True(NetworkManager.ResponseCache.DECK.IsDeckJoin(BRARIVELApp.InventoryData.DemonList[1]));
 		}
 	}
@@ -80,7 +80,7 @@ public class DemonTests
 			Assert.Equal((3, 200, 188, 37), (forged.Level, forged.Exp, forged.HP, forged.Power));
 			Assert.Empty(BRARIVELApp.InventoryData.MaterialList);
 			Assert.Equal(10000 - 3, BRARIVELApp.InventoryData.Yen);
-			Assert.Equal(3, (int)User(game)["DEMON"][0]["LEVEL"]["LEVEL"]);
+			Assert.Equal(3, (int)game.User["DEMON"][0]["LEVEL"]["LEVEL"]);
 		}
 	}
 
@@ -112,7 +112,7 @@ public class DemonTests
 			DemonData broken = BRARIVELApp.InventoryData.GetDemonDataFromID(screen.BaseMajin.ID);
 			Assert.Equal((15, 1, true), (broken.LvLimit, broken.LimitBreakCount, broken.IsLimitBreak));
 			Assert.Single(BRARIVELApp.InventoryData.DemonList);
-			Assert.Equal(15, (int)User(game)["DEMON"][0]["LEVEL"]["CAP"]);
+			Assert.Equal(15, (int)game.User["DEMON"][0]["LEVEL"]["CAP"]);
 			Assert.Equal(10000 - price.Yen, BRARIVELApp.InventoryData.Yen);
 			Assert.False((bool)Call(LimitBreak(broken), "IsExecution"));
 		}
@@ -150,7 +150,7 @@ public class DemonTests
 			Assert.Null(BRARIVELApp.InventoryData.GetDemonDataFromID(pixie.ID));
 			Assert.Equal(10000 - 200, BRARIVELApp.InventoryData.Yen);
 			Assert.True(BRARIVELApp.LibraryData.IsDemonPartsEvolutionRegister(100102));
-			Assert.Equal(100102, (int)User(game)["DEMON"][0]["MASS"][0]["PARTS_CN"]);
+			Assert.Equal(100102, (int)game.User["DEMON"][0]["MASS"][0]["PARTS_CN"]);
 		}
 	}
 
@@ -186,7 +186,7 @@ public class DemonTests
 			screen.gameObject.SendMessage("SellPlay");
 			Assert.True(game.Run(() => BRARIVELApp.InventoryData.DemonList.Count == 1));
 			Assert.Equal(10000 + 200, BRARIVELApp.InventoryData.Yen);
-			Assert.Single(User(game)["DEMON"].AsArray());
+			Assert.Single(game.User["DEMON"].AsArray());
 		}
 	}
 
@@ -220,7 +220,7 @@ public class DemonTests
 			Assert.Equal((3, 1002, 30002, 10), (data.Stock, ((DemonData)data.ExchangeData).CN, price.CN, price.Count));
 			Assert.True(Send(game, new ReqShopBuy { LIST = new[] { new BRARIVEL.Net.Classes.Shop.Buy.List { COM_CN = offer.CN, COUNT = 2 } } }));
 			Assert.Equal(1, new MajinExchangeData(offer).Stock);
-			Assert.Equal(2, (int)User(game)["SHOP"]["41"]["BOUGHT"]);
+			Assert.Equal(2, (int)game.User["SHOP"]["41"]["BOUGHT"]);
 			Assert.Equal(100 - 2 * 10, BRARIVELApp.InventoryData.GetItemCountFromAliasCN(30002));
 			Assert.Equal(2, BRARIVELApp.InventoryData.DemonList.Count(d => d.CN == 1002));
 		}
@@ -260,7 +260,7 @@ public class DemonTests
 			Assert.Equal(new[] { 1001 }, BRARIVELApp.LibraryData.DEMON.Select(d => d.CN));
 			string[] names = MasterDataManager.SharedInstance.Cache.DEMON.FAMILY.OrderBy(f => f.CN).Select(f =>
 			{
-				MajinDictionaly_ListItem_Majin item = Ui<MajinDictionaly_ListItem_Majin>("UILabel Lab_number", "UISprite element", "UISprite frame", "UILabel Lab_name", "UITexture icon", "UIButton MajinDictionaly_ListItem_Majin");
+				MajinDictionaly_ListItem_Majin item = Ui<MajinDictionaly_ListItem_Majin>("Lab_number:UILabel", "element:UISprite", "frame:UISprite", "Lab_name:UILabel", "icon:UITexture", ":UIButton");
 				item.Init(f);
 				return item.GetScript<UISprite>("element").gameObject.activeSelf ? item.GetScript<UILabel>("Lab_name").text : null;
 			}).ToArray();
@@ -282,7 +282,7 @@ public class DemonTests
 				page.gameObject.SendMessage("ReqCustody", !locked);
 				Assert.True(game.Run(() => BRARIVELApp.InventoryData.GetDemonDataFromID(imp.ID) != shown));
 				Assert.Equal(locked, BRARIVELApp.InventoryData.GetDemonDataFromID(imp.ID).Custody);
-				Assert.Equal(locked ? 1 : 0, (int)User(game)["DEMON"][0]["CUSTODY"]);
+				Assert.Equal(locked ? 1 : 0, (int)game.User["DEMON"][0]["CUSTODY"]);
 			}
 		}
 	}
@@ -306,8 +306,6 @@ public class DemonTests
 		else e["COUNT"] = count;
 	}
 
-	static JsonNode User(Game game) => game.Server.Users.Last().Value;
-
 	static bool Send(Game game, ReqBase req)
 	{
 		bool? error = null;
@@ -325,7 +323,7 @@ public class DemonTests
 	// The deck edit screen as its Init leaves it before the first slot prefab, every owned unit placed as a drag would.
 	static Deckedit_Screen_Edit EditDeck(int no)
 	{
-		Deckedit_Screen_Edit screen = Ui<Deckedit_Screen_Edit>("UILabel PGM_deck_name");
+		Deckedit_Screen_Edit screen = Ui<Deckedit_Screen_Edit>("PGM_deck_name:UILabel");
 		screen.gameObject.SendMessage("Init", no);
 		for (DeckeditUnitData u; (u = screen.GetUnitDataFromDeckIndex(-1)) != null;) u.DeckIndex = screen.SearchFreeDeckIndex();
 		return screen;
@@ -345,32 +343,11 @@ public class DemonTests
 		return tree;
 	}
 
-	// A screen object with the named widgets ("Type name") its code reads; the engine's prefab for it is not written.
+	// A screen object with the named widgets its code reads, kept from starting; the engine's prefab for it is not written.
 	static T Ui<T>(params string[] widgets) where T : MonoBehaviour
 	{
-		GameObject go = new GameObject(typeof(T).Name);
-		foreach (string[] w in widgets.Select(w => w.Split(' ')))
-		{
-			GameObject child = w[1] == go.name ? go : new GameObject(w[1]);
-			if (child != go) child.transform.parent = go.transform;
-			child.AddComponent(typeof(UIButton).Assembly.GetType(w[0]));
-		}
-		T screen = go.AddComponent<T>();
+		T screen = Game.Ui<T>(widgets);
 		screen.enabled = false;
 		return screen;
-	}
-
-	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-	static object Call(object target, string method, params object[] args) => target.GetType().GetMethod(method, Any).Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
-
-	static void Set(object target, string member, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			if (t.GetField(member, Any) is FieldInfo f) { f.SetValue(target, value); return; }
-			if (t.GetProperty(member, Any) is PropertyInfo p) { p.SetValue(target, value); return; }
-		}
-		throw new MissingMemberException(member);
 	}
 }

@@ -9,41 +9,21 @@ using BRARIVEL.Net;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game;
 
 [Collection("Engine")]
 public class HomeTests
 {
 	static readonly DateTimeOffset Noon = new DateTimeOffset(2016, 5, 10, 12, 0, 0, TimeSpan.FromHours(9));
 
-	static JsonObject Me(Game g) => g.Server.Users[BRARIVELNetwork.UserAccount.UserID.ToString()].AsObject();
 	static int After(Game g, string api, int from) => g.Server.Requests.Skip(from).Count(r => r == api);
 	static void Home(Game g) { foreach (IEnumerator c in Home_Scene.GetRequestList()) Assert.True((bool)g.Do(c)); }
-	static MethodInfo M(object o, string name) => o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-	static IEnumerator Co(object o, string name, params object[] args) => (IEnumerator)M(o, name).Invoke(o, args);
+	static IEnumerator Co(object o, string name, params object[] args) => (IEnumerator)Call(o, name, args);
 
 	// Calls a screen's handler as a button would; an exception (a popup or view whose prefab is not written) is logged by the engine, not thrown.
 	static void Tap(object o, string name, params object[] args)
 	{
-		try { M(o, name).Invoke(o, args); } catch (TargetInvocationException e) { Console.WriteLine(e.InnerException); }
-	}
-
-	// Builds the named children a screen looks up (path segments; ":Type" adds that component), as its prefab holds them.
-	static T Ui<T>(params string[] paths) where T : Component
-	{
-		GameObject root = new GameObject(typeof(T).Name);
-		foreach (string path in paths)
-		{
-			Transform t = root.transform;
-			foreach (string seg in path.Split('/'))
-			{
-				string[] p = seg.Split(':');
-				Transform c = t.Find(p[0]);
-				if (c == null) { c = new GameObject(p[0]).transform; c.parent = t; }
-				if (p.Length > 1) c.gameObject.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(p[1])).First(x => x != null));
-				t = c;
-			}
-		}
-		return root.AddComponent<T>();
+		try { Call(o, name, args); } catch (TargetInvocationException e) { Console.WriteLine(e.InnerException); }
 	}
 
 	// The sound effect part of the _System sound manager (wired in its prefab), which every button handler plays.
@@ -54,7 +34,7 @@ public class HomeTests
 	static popup_input_set Typed(string text)
 	{
 		popup_input_set s = new GameObject("popup_input_set").AddComponent<popup_input_set>();
-		typeof(popup_input_set).GetField("m_input", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(s, text);
+		Set(s, "m_input", text);
 		return s;
 	}
 
@@ -149,7 +129,7 @@ public class HomeTests
 			Missions(game.Server);
 			game.Server.Clock = () => Noon;
 			game.Login();
-			foreach (int cn in new[] { 901, 902, 905 }) Me(game)["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = cn, ["CLEAR"] = 1, ["SECTION"] = new JsonArray(), ["ACHIEVE"] = new JsonArray() });
+			foreach (int cn in new[] { 901, 902, 905 }) game.User["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = cn, ["CLEAR"] = 1, ["SECTION"] = new JsonArray(), ["ACHIEVE"] = new JsonArray() });
 			Home(game);
 			Assert.Null(MissionInfo.CreateJihen());
 			Assert.Equal(903, Kurohuda.GetRecentUnlockKurohuda().CN);
@@ -166,12 +146,12 @@ public class HomeTests
 		{
 			game.Server.State["notice"]["BUNNER"] = JsonNode.Parse("[{\"TYPE\":1,\"ASSET_URL\":\"banner_01.png\",\"URL\":\"brow:{base}/web/event?id=3\"},{\"TYPE\":0,\"ASSET_URL\":\"banner_01.png\",\"URL\":\"mail\"}]");
 			game.Login();
-			Me(game)["USER"]["NAME"] = "Aoi";
+			game.User["USER"]["NAME"] = "Aoi";
 			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqUserStatus>()));
 			ScrollBanner banner = new GameObject("ScrollBanner").AddComponent<ScrollBanner>();
 			Tap(banner, "DidTapBanner");
 			Assert.Equal(new[] { game.Server.BaseUrl + "/web/event?id=3&cd=" + BRARIVELApp.UserData.InviteCode + "&hn=Aoi" }, Engine.OpenedURLs);
-			typeof(ScrollBanner).GetField("m_currentBanner", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(banner, 1);
+			Set(banner, "m_currentBanner", 1);
 			int n = game.Server.Requests.Count;
 			Tap(banner, "DidTapBanner");
 			Assert.True(game.Run(() => SceneManager.GetActiveScene().name == "mail"));
@@ -227,7 +207,7 @@ public class HomeTests
 			game.Server.Clock = () => now;
 			game.Login();
 			Days(game, ref now, 2);
-			Assert.Equal(3, Me(game)["PRESENT"].AsArray().Count(p => (string)p["TITLE"] == "Login bonus"));
+			Assert.Equal(3, game.User["PRESENT"].AsArray().Count(p => (string)p["TITLE"] == "Login bonus"));
 			Assert.Equal(3, BRARIVELApp.UserData.Loginbonus.Count);
 			Loginbonus_View view = Calendar();
 			view.Init(() => { });
@@ -273,7 +253,7 @@ public class HomeTests
 			Home_Screen home = new GameObject("Home_Screen").AddComponent<Home_Screen>();
 			Tap(home, "DisplayLoginbonus");
 			Assert.Equal(shown, NetworkManager.ResponseCache.LOGINBONUS != null);
-			Assert.Equal(shown ? 2 : 1, Me(game)["PRESENT"].AsArray().Count);
+			Assert.Equal(shown ? 2 : 1, game.User["PRESENT"].AsArray().Count);
 		}
 	}
 
@@ -291,7 +271,7 @@ public class HomeTests
 			home.StartCoroutine(Co(home, "DisplayMedal"));
 			Assert.True(game.Run(() => BRARIVELApp.InventoryData.FreeSephirah == free + 5));
 			Assert.Empty(BRARIVELApp.UserData.AchieveCNs);
-			Assert.NotEqual("", (string)Me(game)["ACHIEVE"]["LIST"][0]["REWARD_DATE"]);
+			Assert.NotEqual("", (string)game.User["ACHIEVE"]["LIST"][0]["REWARD_DATE"]);
 		}
 	}
 
@@ -305,7 +285,7 @@ public class HomeTests
 			m["QUEST"]["STORY"].AsArray().Add(JsonNode.Parse("{\"CN\":1,\"NAME\":\"Story Medal\",\"PROG_MAX\":1}"));
 			m["QUEST"]["CHAPTER"].AsArray().Add(JsonNode.Parse("{\"CN\":1,\"NAME\":\"Chapter Medal\",\"PROG_MAX\":1}"));
 			game.Login();
-			JsonNode a = Me(game)["ACHIEVE"];
+			JsonNode a = game.User["ACHIEVE"];
 			a["LIST"].AsArray().Add(JsonNode.Parse("{\"CN\":2,\"PROGRESS\":2,\"CLEAR_DATE\":\"\",\"REWARD_DATE\":\"\"}"));
 			a["QUEST"]["STORY"].AsArray().Add(JsonNode.Parse("{\"CN\":1,\"PROGRESS\":1,\"CLEAR_DATE\":\"2016/05/01 00:00:00\",\"REWARD_DATE\":\"\"}"));
 			a["QUEST"]["CHAPTER"].AsArray().Add(JsonNode.Parse("{\"CN\":1,\"PROGRESS\":1,\"CLEAR_DATE\":\"2016/05/01 00:00:00\",\"REWARD_DATE\":\"2016/05/01 00:00:00\"}"));
@@ -332,8 +312,8 @@ public class HomeTests
 
 	static void Ap(Game game, int ap)
 	{
-		Me(game)["USER"]["STATUS"]["AP"]["NOW"] = ap;
-		Me(game)["USER"]["STATUS"]["AP"]["RECV_LAST"] = "2016/05/10 12:00:00";
+		game.User["USER"]["STATUS"]["AP"]["NOW"] = ap;
+		game.User["USER"]["STATUS"]["AP"]["RECV_LAST"] = "2016/05/10 12:00:00";
 		Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqUserStatus>()));
 	}
 
@@ -351,8 +331,8 @@ public class HomeTests
 			ap.enabled = false;
 			ap.StartCoroutine(Co(ap, "RecoveryAP", new[] { BRARIVELApp.InventoryData.GetJunkDataFromCN(40014).ID }, null, null));
 			Assert.True(game.Run(() => BRARIVELApp.UserData.CurrentAP == 20));
-			Assert.Equal(20, (int)Me(game)["USER"]["STATUS"]["AP"]["NOW"]);
-			Assert.Single(Me(game)["JUNK"].AsArray());
+			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
+			Assert.Single(game.User["JUNK"].AsArray());
 			Assert.Equal(1, BRARIVELApp.InventoryData.GetJunkDataCountFromCN(40014));
 		}
 	}
@@ -386,7 +366,7 @@ public class HomeTests
 			game.Login();
 			Ap(game, 5);
 			long coffee = BRARIVELApp.InventoryData.GetJunkDataFromCN(40014).ID;
-			Me(game)["JUNK"].AsArray().Remove(Me(game)["JUNK"].AsArray().First(j => (int)j["ID"] == coffee));
+			game.User["JUNK"].AsArray().Remove(game.User["JUNK"].AsArray().First(j => (int)j["ID"] == coffee));
 			long seq = Seq;
 			APManager ap = new GameObject("APManager").AddComponent<APManager>();
 			ap.enabled = false;
@@ -394,7 +374,7 @@ public class HomeTests
 			Assert.True(game.Run(() => Seq > seq));
 			Assert.Equal(-1, NetworkManager.ResponseCache.API.STATUS);
 			Assert.Equal(5, BRARIVELApp.UserData.CurrentAP);
-			Assert.Equal(5, (int)Me(game)["USER"]["STATUS"]["AP"]["NOW"]);
+			Assert.Equal(5, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 		}
 	}
 
@@ -408,7 +388,7 @@ public class HomeTests
 			PlayerPrefs.SetString("URLScheme", "demonsgate://serialcampaign/?cid=welcome&scd=WELCOME2016");
 			Resume();
 			Assert.True(game.Run(() => NetworkManager.ResponseCache.PRESENT.COUNT == presents + 1));
-			Assert.Equal(new[] { "welcome:WELCOME2016" }, Me(game)["SERIALS"].AsArray().Select(k => (string)k));
+			Assert.Equal(new[] { "welcome:WELCOME2016" }, game.User["SERIALS"].AsArray().Select(k => (string)k));
 			Assert.False(PlayerPrefs.HasKey("URLScheme"));
 			PlayerPrefs.SetString("URLScheme", "demonsgate://serialcampaign/?cid=welcome&scd=WELCOME2016");
 			Resume();
@@ -422,14 +402,14 @@ public class HomeTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			int presents = Me(game)["PRESENT"].AsArray().Count;
+			int presents = game.User["PRESENT"].AsArray().Count;
 			long seq = Seq;
 			PlayerPrefs.SetString("URLScheme", "demonsgate://serialcampaign/?cid=welcome&scd=NOPE");
 			Resume();
 			Assert.True(game.Run(() => Seq > seq));
 			Assert.Equal("SERIAL", NetworkManager.ResponseCache.API.ERROR_CODE);
-			Assert.Equal(presents, Me(game)["PRESENT"].AsArray().Count);
-			Assert.Empty(Me(game)["SERIALS"].AsArray());
+			Assert.Equal(presents, game.User["PRESENT"].AsArray().Count);
+			Assert.Empty(game.User["SERIALS"].AsArray());
 		}
 	}
 
@@ -443,10 +423,9 @@ public class HomeTests
 			game.Login();
 			if (coop)
 			{
-				Me(game)["TUTORIAL"].AsArray().Add(new JsonObject { ["CN"] = (int)TutorialDefine.CoopCreate, ["CLEAR_COUNT"] = 1 });
+				game.User["TUTORIAL"].AsArray().Add(new JsonObject { ["CN"] = (int)TutorialDefine.CoopCreate, ["CLEAR_COUNT"] = 1 });
 				Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqTutorialList>()));
 			}
-			GameStateManager.CoopRoomIdFromURLScheme = 0;
 			int n = game.Server.Requests.Count;
 			PlayerPrefs.SetString("URLScheme", "demonsgate://coop/?room_id=" + room);
 			Resume();
@@ -467,9 +446,8 @@ public class HomeTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			Me(game)["TUTORIAL"].AsArray().Add(new JsonObject { ["CN"] = (int)TutorialDefine.CoopCreate, ["CLEAR_COUNT"] = 1 });
+			game.User["TUTORIAL"].AsArray().Add(new JsonObject { ["CN"] = (int)TutorialDefine.CoopCreate, ["CLEAR_COUNT"] = 1 });
 			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqTutorialList>()));
-			GameStateManager.CoopRoomIdFromURLScheme = 0;
 			int n = game.Server.Requests.Count;
 			PlayerPrefs.SetString("URLScheme", link);
 			Resume();
@@ -489,7 +467,7 @@ public class HomeTests
 			Tap(page, "DidTapChangeNameYes", Typed("アオイ"));
 			Assert.True(game.Run(() => page.GetScript<UILabel>("Lab_tuusyou/Lab_02").text == "アオイ"));
 			Assert.Equal("アオイ", BRARIVELApp.UserData.Name);
-			Assert.Equal("アオイ", (string)Me(game)["USER"]["NAME"]);
+			Assert.Equal("アオイ", (string)game.User["USER"]["NAME"]);
 		}
 	}
 
@@ -525,7 +503,7 @@ public class HomeTests
 			Assert.Equal(sent == 1, game.Run(() => Seq > seq, sent == 1 ? 20 : 1));
 			Assert.Equal(sent, After(game, "user/OneWordUpdate", n));
 			Assert.Equal(kept, BRARIVELApp.UserData.OneWord);
-			Assert.Equal(kept, (string)Me(game)["USER"]["STATUS"]["ONE_WORD"]);
+			Assert.Equal(kept, (string)game.User["USER"]["STATUS"]["ONE_WORD"]);
 			Assert.True(game.Run(() => page.GetScript<UILabel>("Lab_word/Lab_02").text == kept, 1));
 		}
 	}

@@ -2,36 +2,25 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using Adv2;
 using BRARIVEL.Net;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 [Collection("Engine")]
-public class MissionTests : IDisposable
+public class MissionTests
 {
-	// Statics that outlive a Game are left as a fresh start of the program has them.
-	public void Dispose() { GameStateManager.IsKairoku = false; MissionManager.Reboot(); }
-
-	const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 	static readonly string[] MissionScenes = { "home", "areamap", "stage", "mission_movie", "warpgate" };
 
 	// Engine data that is not written, given as the scenes and prefabs would hold it: the network object's connecting
-	// icon (Center, BottomRight and the tips panel; the object wakes again with it), the story bundles (after their real
-	// download the manager is handed the object each holds, built from the same path under Resources/), and a
-	// MissionManager in each scene that runs the mission script.
+	// icon, the story bundles (after their real download the manager is handed the object each holds, built from the same
+	// path under Resources/), and a MissionManager in each scene that runs the mission script.
 	static Game Begin()
 	{
 		Game game = new Game();
-		GameObject icon = new GameObject("ConnectingIcon");
-		icon.SetActive(false);
-		foreach (string n in new[] { "Center", "BottomRight" }) Part<Transform>(icon.transform, n);
-		Part<UILabel>(icon.transform, "Lab_percent");
-		foreach (string n in new[] { "tips/PGM_tips_title", "tips/PGM_tips_body" }) Part<TipsEffect>(icon.transform, n).Label = Part<UILabel>(icon.transform, n).gameObject;
-		typeof(NetworkManager).GetField("connectingIconPrefab", Private).SetValue(NetworkManager.SharedInstance, icon);
-		typeof(NetworkManager).GetMethod("Awake", Private).Invoke(NetworkManager.SharedInstance, null);
+		ConnectingIcon();
 		Title_Screen title = game.Login();
 		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
 		foreach (string path in new[] { "Adv2/Text/Mission", "Adv2/Text/Scripts", "Adv2/LocData/loc_test" })
@@ -41,8 +30,7 @@ public class MissionTests : IDisposable
 			UnityEngine.Object.DontDestroyOnLoad(held);
 			if (path.StartsWith("Adv2/LocData/")) held.AddComponent<TextAssetData>().TextData = Resources.Load<TextAsset>(path);
 			else held.AddComponent<TextAssets>().AssetList = Directory.GetFiles(Path.Combine(Resources.Root, path)).Select(f => Resources.Load<TextAsset>(path + "/" + Path.GetFileNameWithoutExtension(f))).ToArray();
-			object cache = typeof(AssetBundleManager).GetMethod("GetCache", Private).Invoke(AssetBundleManager.SharedInstance, new object[] { path });
-			cache.GetType().GetMethod("Add").Invoke(cache, new object[] { path, held });
+			Call(Call(AssetBundleManager.SharedInstance, "GetCache", path), "Add", path, held);
 		}
 		Action<string> build = Engine.SceneBuilder;
 		Engine.SceneBuilder = s =>
@@ -53,10 +41,8 @@ public class MissionTests : IDisposable
 		return game;
 	}
 
-	static JsonObject User(Game game) => (JsonObject)game.Server.Users.Last().Value;
 	static MissionInfo Quest(int cn) { MissionInfo mi = new MissionInfo(); mi.SetFrom(cn); return mi; }
 	static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-	static bool Settled(string scene) => Scene == scene && !SceneChanger.Instance.IsExec;
 
 	// The MissionManager of the current scene.
 	static MissionManager Manager() => UnityEngine.Object.FindObjectOfType<MissionManager>() ?? new GameObject("MissionManager").AddComponent<MissionManager>();
@@ -68,56 +54,14 @@ public class MissionTests : IDisposable
 		return game.Step(Manager(), "NetStartQuest");
 	}
 
-	// Runs one of the program's coroutines on its own object.
-	static bool Call(Game game, IEnumerator routine) => (bool)game.Do(routine);
-
-	// A child widget at a path below parent (scene/prefab data, not written).
-	static T Part<T>(Component parent, string path) where T : Component
-	{
-		Transform t = parent.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform c = t.Find(name);
-			if (c == null) { c = new GameObject(name).transform; c.parent = t; }
-			t = c;
-		}
-		return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
-	}
-
-	// A popup prefab, kept below an inactive object as prefabs are kept out of the scene: its component and the named
-	// widgets its Init looks up.
-	static T Popup<T>(string name, params string[] widgets) where T : Component
-	{
-		GameObject store = new GameObject("Prefabs");
-		store.SetActive(false);
-		UnityEngine.Object.DontDestroyOnLoad(store);
-		T popup = Part<T>(store.transform, name);
-		foreach (string w in widgets) { if (w.Contains("Lab")) Part<UILabel>(popup, w); else Part<UIButton>(popup, w); }
-		Resources.Prefabs["Popup/" + name] = popup.gameObject;
-		return popup;
-	}
-
-	// The server's error popup ("Popup/PopupServerResponse": a message and one button) is answered as the player does.
-	static string Refused(Game game)
-	{
-		ServerResponsePopup prefab = Popup<ServerResponsePopup>("PopupServerResponse", "Lab", "Grid/Btn_00");
-		typeof(ServerResponsePopup).GetField("messageLabel", Private).SetValue(prefab, Part<UILabel>(prefab, "Lab"));
-		typeof(ServerResponsePopup).GetField("buttonRoot", Private).SetValue(prefab, Part<UIGrid>(prefab, "Grid"));
-		Part<SrvRespPopupButton>(prefab, "Grid/Btn_00");
-		ServerResponsePopup popup = null;
-		Assert.True(game.Run(() => (popup = UnityEngine.Object.FindObjectOfType<ServerResponsePopup>()) != null));
-		popup.GetComponentInChildren<UIButton>().gameObject.SendMessage("OnClick");
-		return ((UILabel)typeof(ServerResponsePopup).GetField("messageLabel", Private).GetValue(popup)).text;
-	}
-
 	// A quest start that the server refuses: its error popup is answered and the start reports failure.
 	static string Refuse(Game game, int cn)
 	{
 		GameStateManager.Mission = Quest(cn);
 		MissionManager manager = Manager();
-		IEnumerator start = (IEnumerator)typeof(MissionManager).GetMethod("NetStartQuest", Private).Invoke(manager, null);
+		IEnumerator start = (IEnumerator)Call(manager, "NetStartQuest");
 		manager.StartCoroutine(start);
-		string message = Refused(game);
+		string message = game.TapServerPopup();
 		Assert.True(game.Run(() => start.Current is bool));
 		Assert.False((bool)start.Current);
 		return message;
@@ -147,8 +91,8 @@ public class MissionTests : IDisposable
 			Assert.Equal("quest/QuestStart", game.Server.Requests.Last(r => r.StartsWith("quest/")));
 			Assert.Equal(15, BRARIVELApp.UserData.CurrentAP);
 			Assert.Equal(11, NetworkManager.ResponseCache.QUEST.SUSPEND.QUEST_CN);
-			Assert.Equal(15, (int)User(game)["USER"]["STATUS"]["AP"]["NOW"]);
-			Assert.Equal(11, (int)User(game)["QUEST"]["SUSPEND"]["QUEST_CN"]);
+			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
+			Assert.Equal(11, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
 		}
 	}
 
@@ -160,19 +104,19 @@ public class MissionTests : IDisposable
 		using (Game game = Begin())
 		{
 			Assert.True(StartQuest(game, 21));
-			Assert.True(Call(game, MissionManager.NetSectionStart()) && Call(game, MissionManager.NetSectionFinish()) && Call(game, MissionManager.NetSectionStart()));
+			Assert.True((bool)game.Do(MissionManager.NetSectionStart()) && (bool)game.Do(MissionManager.NetSectionFinish()) && (bool)game.Do(MissionManager.NetSectionStart()));
 			GameStateManager.Init();
 			Popup<PopupYNResumption>("PopupYNResumption", "PGM_Lab_mission", "btn_yes", "btn_no", "PGM_close");
 			Press(new GameObject("Home_Screen").AddComponent<Home_Screen>().OnJihen);
 			Tap<PopupYNResumption>(resume ? "btn_yes" : "btn_no");
 			Assert.True(game.Run(() => resume ? GameStateManager.Mission.State == MissionInfo.EState.eStarted : NetworkManager.ResponseCache.QUEST.SUSPEND == null));
-			Assert.Equal(resume, User(game)["QUEST"]["SUSPEND"] != null);
+			Assert.Equal(resume, game.User["QUEST"]["SUSPEND"] != null);
 			Assert.Equal(resume, NetworkManager.ResponseCache.QUEST.SUSPEND != null);
 			Assert.Equal(resume ? MissionInfo.EState.eStarted : MissionInfo.EState.eNone, GameStateManager.Mission.State);
 			Assert.Equal(resume ? 21 : 0, GameStateManager.Mission.CN);
 			Assert.Equal(resume ? 1 : 0, GameStateManager.Mission.IndexMstSection);
 			Assert.Equal(resume, GameStateManager.Mission.IsSuspend);
-			Assert.Equal(17, (int)User(game)["USER"]["STATUS"]["AP"]["NOW"]);
+			Assert.Equal(17, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 		}
 	}
 
@@ -187,7 +131,7 @@ public class MissionTests : IDisposable
 			Assert.Null(NetworkManager.ResponseCache.QUEST.SUSPEND);
 			Assert.Null(PopupManager.SharedInstance.GetComponentInChildren<PopupYNResumption>());
 			Assert.DoesNotContain("quest/QuestGiveUp", game.Server.Requests);
-			Assert.Equal(32, (int)User(game)["QUEST"]["SUSPEND"]["QUEST_CN"]);
+			Assert.Equal(32, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
 		}
 	}
 
@@ -213,9 +157,9 @@ public class MissionTests : IDisposable
 		{
 			Assert.False(Quest(12).IsUnlock);
 			Assert.Equal("This quest is locked.", Refuse(game, 12));
-			Assert.Null(User(game)["QUEST"]["SUSPEND"]);
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
 			Assert.True(StartQuest(game, 11));
-			Assert.True(Call(game, APIHelper.ReqCommon(new ReqBase[] { new ReqQuestQuestFinish { QUEST_CN = 11 } })));
+			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 11 }));
 			Assert.True(Quest(11).IsClear && Quest(12).IsUnlock);
 			Assert.Equal(12, MissionInfo.CreateJihen().CN);
 			Assert.Equal(new[] { 31, 32, 33 }, Spot(7).Select(m => m.CN));
@@ -230,12 +174,12 @@ public class MissionTests : IDisposable
 		{
 			Popup<PopupOK>("PopupOK", "Lab_popup", "btn_close");
 			Home_Screen home = new GameObject("Home_Screen").AddComponent<Home_Screen>();
-			typeof(Home_Screen).GetMethod("AcceptTokumu", Private).Invoke(home, new object[] { Quest(35) });
+			Call(home, "AcceptTokumu", Quest(35));
 			Assert.Equal(Localization.Get("HOME_MAXAP_RUNOUT"), PopupManager.SharedInstance.GetComponentInChildren<PopupOK>().GetScript<UILabel>("Lab_popup").text);
 			Assert.NotEqual(MissionInfo.EState.eLoadScript, GameStateManager.Mission.State);
 			Assert.Equal("Not enough AP.", Refuse(game, 35));
-			Assert.Equal(20, (int)User(game)["USER"]["STATUS"]["AP"]["NOW"]);
-			Assert.Null(User(game)["QUEST"]["SUSPEND"]);
+			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
 		}
 	}
 
@@ -265,7 +209,7 @@ public class MissionTests : IDisposable
 			Assert.Equal(new[] { "quest/QuestStart", "quest/QuestFinish" }, game.Server.Requests.Where(r => r.StartsWith("quest/Quest")));
 			Assert.Equal(1, NetworkManager.ResponseCache.QUEST.LIST.Single(q => q.CN == 11).CLEAR);
 			Assert.Null(NetworkManager.ResponseCache.QUEST.SUSPEND);
-			Assert.Null(User(game)["QUEST"]["SUSPEND"]);
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
 		}
 	}
 
@@ -275,7 +219,7 @@ public class MissionTests : IDisposable
 		using (Game game = Begin())
 		{
 			Assert.True(StartQuest(game, 21));
-			Assert.True(Call(game, MissionManager.NetSectionStart()) && Call(game, MissionManager.NetSectionFinish()) && Call(game, MissionManager.NetSectionStart()));
+			Assert.True((bool)game.Do(MissionManager.NetSectionStart()) && (bool)game.Do(MissionManager.NetSectionFinish()) && (bool)game.Do(MissionManager.NetSectionStart()));
 			int requests = game.Server.Requests.Count;
 			MissionInfo mission = GameStateManager.Mission = new MissionInfo();
 			mission.SetFromSuspend(NetworkManager.ResponseCache.QUEST.SUSPEND);
@@ -379,7 +323,7 @@ public class MissionTests : IDisposable
 	{
 		AdvEventData data = null;
 		mission.EventData header = new mission.EventData { Header = new mission.SEventData { scriptName = script, isForce = true, isCheckPoint = (sbyte)(checkPoint ? 1 : 0) } };
-		game.Do((IEnumerator)typeof(AdvLocManager).GetMethod("AddEventData", Private).Invoke(main.GetComponent<AdvLocManager>(), new object[] { header, (Action<AdvEventData>)(d => data = d) }));
+		game.Do((IEnumerator)Call(main.GetComponent<AdvLocManager>(), "AddEventData", header, (Action<AdvEventData>)(d => data = d)));
 		AdvEvent ev = new GameObject(script).AddComponent<AdvEvent>();
 		ev.EventList = new[] { data };
 		Assert.Same(data, ev.GetForceEventData(GameStateManager.Mission.GetMissionProgress()));
@@ -415,7 +359,7 @@ public class MissionTests : IDisposable
 			Assert.True(GameStateManager.Mission.m_listStageInfo[1].isClear);
 			Assert.Contains("Go right", Log);
 			Assert.Equal(new[] { "quest/SectionStart", "quest/SectionFinish" }, game.Server.Requests.Where(r => r.StartsWith("quest/Section")));
-			JsonNode section = User(game)["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 11)["SECTION"][0];
+			JsonNode section = game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 11)["SECTION"][0];
 			Assert.Equal((1, 1), ((int)section["CHAL"], (int)section["CLEAR"]));
 		}
 	}
@@ -426,7 +370,7 @@ public class MissionTests : IDisposable
 		using (Game game = Begin())
 		{
 			Assert.True(StartQuest(game, 21));
-			Assert.True(Call(game, MissionManager.NetSectionStart()) && Call(game, MissionManager.NetSectionFinish()) && Call(game, MissionManager.NetSectionStart()));
+			Assert.True((bool)game.Do(MissionManager.NetSectionStart()) && (bool)game.Do(MissionManager.NetSectionFinish()) && (bool)game.Do(MissionManager.NetSectionStart()));
 			MissionInfo mission = GameStateManager.Mission = new MissionInfo();
 			mission.SetFromSuspend(NetworkManager.ResponseCache.QUEST.SUSPEND);
 			mission.CountCheckPoint = 1;
@@ -481,14 +425,14 @@ public class MissionTests : IDisposable
 		using (Game game = Begin())
 		{
 			Assert.True(StartQuest(game, 11));
-			Assert.True(Call(game, APIHelper.ReqCommon(new ReqBase[] { new ReqQuestQuestFinish { QUEST_CN = 11 } })));
+			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 11 }));
 			Assert.True(StartQuest(game, 21));
-			Assert.True(Call(game, APIHelper.ReqCommon(new ReqBase[] { new ReqQuestQuestFinish { QUEST_CN = 21 } })));
+			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 21 }));
 			GameStateManager.Init();
 			Setup_Kairoku kairoku = new GameObject("Setup_Kairoku").AddComponent<Setup_Kairoku>();
-			IEnumerable chapters = (IEnumerable)typeof(Setup_Kairoku).GetMethod("GetChapteList", Private).Invoke(kairoku, new object[] { true });
+			IEnumerable chapters = (IEnumerable)Call(kairoku, "GetChapteList", true);
 			Assert.Equal(new[] { 1 }, chapters.Cast<ChapterData>().Select(c => c.ChapterNumber));
-			Func<bool, int[]> list = tokumu => ((System.Collections.Generic.List<MissionInfo>)typeof(Setup_Kairoku).GetMethod("GetMissionList", Private).Invoke(kairoku, new object[] { tokumu, 1 })).Select(m => m.CN).ToArray();
+			Func<bool, int[]> list = tokumu => ((System.Collections.Generic.List<MissionInfo>)Call(kairoku, "GetMissionList", tokumu, 1)).Select(m => m.CN).ToArray();
 			Assert.Equal(new[] { 11 }, list(false));
 			Assert.Equal(new[] { 21 }, list(true));
 
@@ -498,11 +442,11 @@ public class MissionTests : IDisposable
 			foreach (string w in new[] { "Lab_01", "Lab_02" }) Part<UILabel>(button, "Setup_Story_Select_Button(Clone)/" + w);
 			button.Init(Quest(11), null);
 			int requests = game.Server.Requests.Count;
-			typeof(Setup_Kairoku).GetMethod("DidTapStoryNumber", Private).Invoke(kairoku, new object[] { button });
+			Call(kairoku, "DidTapStoryNumber", button);
 			Tap<Popupkairoku>("btn_yes");
 			Assert.True(GameStateManager.IsKairoku);
 			Assert.True(game.Run(() => Settled("areamap")));
-			Assert.True(Call(game, MissionManager.NetSectionStart()) && Call(game, MissionManager.NetSectionFinish()));
+			Assert.True((bool)game.Do(MissionManager.NetSectionStart()) && (bool)game.Do(MissionManager.NetSectionFinish()));
 			MissionManager.Resum();
 			Assert.True(game.Run(() => Scene == "home"));
 			Assert.Equal(MissionInfo.EState.eNone, GameStateManager.Mission.State);

@@ -11,43 +11,27 @@ using BRARIVEL.Net.Master;
 using UnityEngine;
 using Xunit;
 using Buy = BRARIVEL.Net.Classes.Shop.Buy.List;
+using static Game;
 
 [Collection("Engine")]
 public class ShopTests
 {
-	static JsonObject Me(Game g) => g.Server.Users[BRARIVELNetwork.UserAccount.UserID.ToString()].AsObject();
 	static int Held(JsonObject u, int cn) => (int?)u["ITEM"].AsArray().FirstOrDefault(i => (int)i["CN"] == cn)?["COUNT"] ?? 0;
 	static int Owned(JsonObject u, string kind, int cn) => u[kind].AsArray().Count(x => (int)x["CN"] == cn);
 	static bool Send(Game g, ReqBase r) => Ok(g, APIHelper.ReqCommon(new[] { r }));
 	static InventoryData Inv => BRARIVELApp.InventoryData;
-	static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
-
-	sealed class Runner : MonoBehaviour { }
-	static IEnumerator Wrap(IEnumerator co, Action end) { yield return co; end(); }
 
 	// Runs one of the program's request coroutines to its end; gives its last yielded value (success).
 	static bool Ok(Game g, IEnumerator co)
 	{
-		bool done = false;
-		new GameObject("Runner").AddComponent<Runner>().StartCoroutine(Wrap(co, () => done = true));
-		Assert.True(Until(g, () => done));
+		Assert.True(Until(g, g.Start(co)));
 		return (bool)co.Current;
 	}
 
-	// Steps the engine until cond; a server popup the client opens (engine prefab "Popup/PopupServerResponse": a label
-	// and one button) is tapped as the player would.
+	// Steps the engine until cond; a server popup the client opens is tapped as the player would.
 	static bool Until(Game g, Func<bool> cond)
 	{
-		if (!Resources.Prefabs.ContainsKey("Popup/PopupServerResponse"))
-		{
-			GameObject prefab = Prefab("Popup/PopupServerResponse"), grid = new GameObject("Grid"), button = new GameObject("Btn_00");
-			grid.transform.parent = prefab.transform; button.transform.parent = grid.transform;
-			ServerResponsePopup p = prefab.AddComponent<ServerResponsePopup>();
-			typeof(ServerResponsePopup).GetField("messageLabel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p, prefab.AddComponent<UILabel>());
-			typeof(ServerResponsePopup).GetField("buttonRoot", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p, grid.AddComponent<UIGrid>());
-			button.AddComponent<UIButton>();
-			button.AddComponent<SrvRespPopupButton>();
-		}
+		ServerPopup();
 		HashSet<ServerResponsePopup> tapped = new HashSet<ServerResponsePopup>();
 		return g.Run(() =>
 		{
@@ -55,17 +39,6 @@ public class ShopTests
 			if (p != null && tapped.Add(p)) p.GetComponentInChildren<UIButton>().gameObject.SendMessage("OnClick");
 			return cond();
 		});
-	}
-
-	// An engine prefab (not written) as a test builds it: kept inactive, loaded by its Resources path.
-	static GameObject Prefab(string path)
-	{
-		GameObject store = new GameObject("Prefabs"), prefab = new GameObject(System.IO.Path.GetFileName(path));
-		store.SetActive(false);
-		UnityEngine.Object.DontDestroyOnLoad(store);
-		prefab.transform.parent = store.transform;
-		Resources.Prefabs[path] = prefab;
-		return prefab;
 	}
 
 	// The components a prefab wires into a behaviour's serialized fields.
@@ -104,7 +77,7 @@ public class ShopTests
 			WeaponShopData rifle = new WeaponShopData(2002);
 			Assert.True(Ok(game, APIHelper.ReqInventoryCreateWeapon(new[] { new CollectCount { CN = 2002, COUNT = 2 } })));
 			Assert.Equal((9800 - 2 * rifle.PriceForBuy, 18 - 2 * rifle.ItemForBuy), (Inv.Yen, Inv.ScrapIron));
-			Assert.Equal((9700, 8), (Held(Me(game), 30004), Held(Me(game), 30005)));
+			Assert.Equal((9700, 8), (Held(game.User, 30004), Held(game.User, 30005)));
 			WeaponData[] rifles = Inv.WeaponList.Where(w => w.CN == 2002).ToArray();
 			Assert.Equal(2, rifles.Length);
 
@@ -114,7 +87,7 @@ public class ShopTests
 			Assert.True(Ok(game, APIHelper.ReqCommon<ReqInventoryListWeapon>(false)));
 			Assert.Equal(new[] { 2001, 2002 }, Inv.WeaponList.Select(w => w.CN).OrderBy(c => c));
 			Assert.Equal((9700 + 50, 8 + 1), (Inv.Yen, Inv.ScrapIron));
-			Assert.Equal(1, (int)Me(game)["WEAPON"].AsArray().Single(w => (int)w["CN"] == 2002)["CUSTODY"]);
+			Assert.Equal(1, (int)game.User["WEAPON"].AsArray().Single(w => (int)w["CN"] == 2002)["CUSTODY"]);
 		}
 	}
 
@@ -146,11 +119,11 @@ public class ShopTests
 		using (Game game = Workshop())
 		{
 			if (rootDeveloped) Assert.True(Develop(game, 2001));
-			if (broke) Me(game)["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"] = 100;
-			int scrap = Held(Me(game), 30005);
+			if (broke) game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"] = 100;
+			int scrap = Held(game.User, 30005);
 			Assert.False(Ok(game, APIHelper.ReqInventoryDevelopWeapon(from, 2002)));
 			Assert.False(new WeaponData(2002).IsDeveloped);
-			Assert.Equal(scrap, Held(Me(game), 30005));
+			Assert.Equal(scrap, Held(game.User, 30005));
 		}
 	}
 
@@ -160,7 +133,7 @@ public class ShopTests
 		using (Game game = Workshop())
 		{
 			game.Server.Clock = () => new DateTimeOffset(2016, 5, 10, 12, 0, 0, TimeSpan.FromHours(9));
-			Me(game)["WEAPON"][0]["REPAIR"] = "2016/05/10 13:00:00 +09:00";
+			game.User["WEAPON"][0]["REPAIR"] = "2016/05/10 13:00:00 +09:00";
 			Assert.True(Ok(game, APIHelper.ReqCommon<ReqInventoryListWeapon>(false)));
 			WeaponData musket = Inv.WeaponList.Single();
 			Assert.True(musket.IsRepairing);
@@ -228,8 +201,8 @@ public class ShopTests
 			ResGet.GetCatalogItem demon = NetworkManager.ResponseCache.GET.GetDemonList().Single();
 			Assert.Contains(demon.CN, new[] { 1001, 1002 });
 			Assert.Equal(0, Inv.GetItemCountFromAliasCN(20001));
-			Assert.Equal(0, Held(Me(game), 20001));
-			Assert.Equal(2, Me(game)["DEMON"].AsArray().Count);
+			Assert.Equal(0, Held(game.User, 20001));
+			Assert.Equal(2, game.User["DEMON"].AsArray().Count);
 			Assert.Contains(NetworkManager.ResponseCache.LIBRARY.DEMON, d => d.CN == demon.CN);
 		}
 	}
@@ -245,12 +218,12 @@ public class ShopTests
 			Assert.Equal((2, 3, 3), (open.BasicData.CN, open.Type, open.Rank));
 			Assert.False(closed.IsOpen);
 			Assert.False(Send(game, new ReqGachaLot { GACHA_CN = 3, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
-			Assert.Equal(1, Held(Me(game), 20001));
+			Assert.Equal(1, Held(game.User, 20001));
 
 			Assert.True(Send(game, new ReqGachaLot { GACHA_CN = 2, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
 			Assert.True(Price(top, open.BasicData.PRICE.PRICE_1).Count > Inv.GetItemCountFromAliasCN(20001));
 			Assert.False(Send(game, new ReqGachaLot { GACHA_CN = 2, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
-			Assert.Equal(2, Me(game)["DEMON"].AsArray().Count);
+			Assert.Equal(2, game.User["DEMON"].AsArray().Count);
 		}
 	}
 
@@ -275,7 +248,7 @@ public class ShopTests
 			}
 			Assert.Equal(40, Inv.Sephirah);
 			Assert.False(Send(game, new ReqGachaStepLot { GACHASTEP_CN = 10, USE_ITEM_CN = price.CN }));
-			Assert.Equal(40, Held(Me(game), 30002));
+			Assert.Equal(40, Held(game.User, 30002));
 			Assert.True(Send(game, new ReqGachaStatus()));
 			Assert.Equal(new[] { 101, 102, 103 }, NetworkManager.ResponseCache.StepLot.PROGRESS);
 		}
@@ -303,7 +276,7 @@ public class ShopTests
 			Assert.True(Ok(game, APIHelper.ReqShopBuy(new List<Buy> { new Buy { COM_CN = 3, USE_ITEM_CN = charm.UseItemCN, COUNT = 2 }, new Buy { COM_CN = 4, USE_ITEM_CN = ticket.UseItemCN, COUNT = 1 } })));
 			Assert.Equal((9400, 50, 2), (Inv.Yen, Inv.Sephirah, Inv.GetItemCountFromAliasCN(20001)));
 			Assert.Equal(2, Inv.JunkList.Count(j => j.CN == 40015));
-			Assert.Equal((9400, 50, 2), (Held(Me(game), 30004), Held(Me(game), 30002), Owned(Me(game), "JUNK", 40015)));
+			Assert.Equal((9400, 50, 2), (Held(game.User, 30004), Held(game.User, 30002), Owned(game.User, "JUNK", 40015)));
 		}
 	}
 
@@ -320,7 +293,7 @@ public class ShopTests
 			Assert.True(Ok(game, APIHelper.ReqCommon<ReqShopList>(false)));
 			Assert.DoesNotContain(Goods(), s => s.IsOpen && s.ShopItem.CN > 4);
 			Assert.False(Ok(game, APIHelper.ReqShopBuy(new List<Buy> { new Buy { COM_CN = 5, USE_ITEM_CN = 30004, COUNT = 1 } })));
-			Assert.Equal((10000, 2), (Held(Me(game), 30004), Owned(Me(game), "JUNK", 40014)));
+			Assert.Equal((10000, 2), (Held(game.User, 30004), Owned(game.User, "JUNK", 40014)));
 		}
 	}
 
@@ -346,7 +319,7 @@ public class ShopTests
 			};
 			Assert.True(Send(game, req));
 			Assert.Equal((10120, 2, 1, 1), (Inv.Yen, Inv.GetItemCountFromAliasCN(10001), Inv.JunkList.Count, Inv.MaterialList.Count));
-			Assert.Equal((10120, 1), (Held(Me(game), 30004), Owned(Me(game), "MATERIAL", 5001)));
+			Assert.Equal((10120, 1), (Held(game.User, 30004), Owned(game.User, "MATERIAL", 5001)));
 
 			receipt.AddGetMoney(99999999);
 			Assert.Equal(120, receipt.TotalGetMoney);
@@ -355,7 +328,7 @@ public class ShopTests
 			buy.AddNeedMoney(99999999); buy.AddNeedMoney(1);
 			Assert.Equal(99999999, buy.NeedMoney);
 			buy.AddNeedMoney(-99999999);
-			Assert.False(((UIButton)typeof(ShopReceiptBuy).GetField("BuyButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(buy)).isEnabled);
+			Assert.False(((UIButton)Get(buy, "BuyButton")).isEnabled);
 		}
 	}
 
@@ -375,11 +348,11 @@ public class ShopTests
 			Assert.True(Send(game, req));
 			Assert.Equal((1, "More drops for a while."), (BRARIVELApp.UserData.BenedictionCN, BRARIVELApp.UserData.BenedictionDetail));
 			Assert.DoesNotContain(Inv.JunkList, j => j.CN == 40015);
-			Assert.Equal((1, 3), ((int)Me(game)["USER"]["BENEDICTION"]["CN"], (int)Me(game)["USER"]["BENEDICTION"]["REMAIN"]));
+			Assert.Equal((1, 3), ((int)game.User["USER"]["BENEDICTION"]["CN"], (int)game.User["USER"]["BENEDICTION"]["REMAIN"]));
 
 			req.USE.JUNK[0].ID = (int)Inv.JunkList.First(j => j.CN == 40014).ID;
 			Assert.False(Send(game, req));
-			Assert.Equal(2, Owned(Me(game), "JUNK", 40014));
+			Assert.Equal(2, Owned(game.User, "JUNK", 40014));
 		}
 	}
 
@@ -392,26 +365,17 @@ public class ShopTests
 		{
 			game.Server.Clock = () => new DateTimeOffset(y, m, d, 12, 0, 0, TimeSpan.FromHours(9));
 			game.Login();
-			GameObject root = new GameObject("CommonAgeMoon_Button");
-			foreach (string n in new[] { "PGM_sprite_moon_00", "PGM_sprite_moon_01", "PGM_sprite_moon_02" }) { GameObject c = new GameObject(n); c.transform.parent = root.transform; c.AddComponent<UISprite>(); }
-			GameObject b = new GameObject("PGM_age_moon"); b.transform.parent = root.transform; b.AddComponent<UIButton>();
-			CommonAgeMoon_Button moon = root.AddComponent<CommonAgeMoon_Button>();
+			CommonAgeMoon_Button moon = Ui<CommonAgeMoon_Button>("PGM_sprite_moon_00:UISprite", "PGM_sprite_moon_01:UISprite", "PGM_sprite_moon_02:UISprite", "PGM_age_moon:UIButton");
 			Engine.Step();
 			Assert.Equal(new[] { yesterday, today, tomorrow }, new[] { "00", "01", "02" }.Select(n => moon.GetScript<UISprite>("PGM_sprite_moon_" + n).spriteName));
 		}
 	}
 
-	// A fresh process: the store receiver's static events hold only this game's listener.
-	static void FreshStore()
-	{
-		foreach (FieldInfo f in typeof(IABReceiver).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))) f.SetValue(null, null);
-		if (GameObject.Find("IABReceiver") == null) new GameObject("IABReceiver").AddComponent<IABReceiver>();
-	}
-
+	// Logs in with the billing plugin's receiver object (engine data, not written) in the scene.
 	static Game Store()
 	{
 		Game g = new Game();
-		FreshStore();
+		if (GameObject.Find("IABReceiver") == null) new GameObject("IABReceiver").AddComponent<IABReceiver>();
 		g.Login();
 		Assert.True(IABEventListener.IsCanPayment);
 		return g;
@@ -450,7 +414,7 @@ public class ShopTests
 			Assert.True(Until(game, () => paid != null));
 			IABReceiver.purchaseSucceededEvent -= pay;
 			Assert.True(paid);
-			Assert.Equal((160, 60), (Inv.Sephirah, Held(Me(game), 30001)));
+			Assert.Equal((160, 60), (Inv.Sephirah, Held(game.User, 30001)));
 			Assert.False(QueryInventory(game));
 			Assert.True(Ok(game, APIHelper.ReqCommon<ReqPurchaseHistory>(true)));
 			Assert.Equal(60, NetworkManager.ResponseCache.PURCHASE.HISTORY.Single().CONTAINER.ITEM.Single().COUNT);
@@ -462,10 +426,7 @@ public class ShopTests
 	{
 		using (Game game = Store())
 		{
-			PopupOK popup = Prefab("Popup/PopupOK").AddComponent<PopupOK>();
-			GameObject label = new GameObject("Lab_popup"), close = new GameObject("btn_close");
-			label.transform.parent = close.transform.parent = popup.transform;
-			label.AddComponent<UILabel>(); close.AddComponent<UIButton>();
+			PopupOK popup = Popup<PopupOK>("PopupOK", "Lab_popup", "btn_close");
 			IabPurchase bought = null;
 			bool? paid = null;
 			Action<IabPurchase> seen = p => bought = p;
@@ -477,7 +438,7 @@ public class ShopTests
 			Assert.EndsWith("(6)", popup.GetScript<UILabel>("Lab_popup").text);
 			EventDelegate.Execute(popup.GetScript<UIButton>("btn_close").onClick);
 			Assert.False(paid);
-			Assert.Equal((IabPurchase.PurchaseStateKind.Purchased, 0), (bought.PurchaseState, Held(Me(game), 30001)));
+			Assert.Equal((IabPurchase.PurchaseStateKind.Purchased, 0), (bought.PurchaseState, Held(game.User, 30001)));
 
 			game.Server.PaidReceipts.Add(bought.OriginalJson);
 			IabPurchase consumed = null;
@@ -486,7 +447,7 @@ public class ShopTests
 			Assert.True(QueryInventory(game));
 			Assert.True(Until(game, () => consumed != null));
 			IABReceiver.consumePurchaseSucceededEvent -= gone;
-			Assert.Equal((330, bought.OrderId), (Held(Me(game), 30001), consumed.OrderId));
+			Assert.Equal((330, bought.OrderId), (Held(game.User, 30001), consumed.OrderId));
 			Assert.False(QueryInventory(game));
 			Assert.Equal(2, game.Server.Requests.Count(r => r == "purchase/Commit"));
 		}
@@ -506,9 +467,9 @@ public class ShopTests
 			Assert.True(Ok(game, APIHelper.ReqTerminologyRead(new[] { 2, 3 })));
 			Assert.Empty(GlossaryData.GetNewTermsByCategory(4));
 			Assert.Equal(new[] { 0, 2 }, GlossaryData.GetNewCategoryNumber().OrderBy(c => c));
-			Assert.Equal(new[] { 2, 3 }, Me(game)["LIBRARY"]["TERMINOLOGY"].AsArray().Select(t => (int)t["CN"]));
+			Assert.Equal(new[] { 2, 3 }, game.User["LIBRARY"]["TERMINOLOGY"].AsArray().Select(t => (int)t["CN"]));
 
-			Me(game)["QUEST"]["LIST"].AsArray().Add(JsonNode.Parse("{\"CN\":1,\"CLEAR\":1,\"SECTION\":[],\"ACHIEVE\":[]}"));
+			game.User["QUEST"]["LIST"].AsArray().Add(JsonNode.Parse("{\"CN\":1,\"CLEAR\":1,\"SECTION\":[],\"ACHIEVE\":[]}"));
 			Assert.True(Ok(game, APIHelper.ReqCommon<ReqQuestList>(false)));
 			Assert.Equal(new[] { 1, 4 }, GlossaryData.GetNewTermsByCategory(2).Select(t => t.CN));
 		}

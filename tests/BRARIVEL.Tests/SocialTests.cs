@@ -2,20 +2,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using BRARIVEL;
 using BRARIVEL.Net;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 [Collection("Engine")]
 public class SocialTests
 {
 	static int MyId => BRARIVELNetwork.UserAccount.UserID;
 	static JsonObject User(Game g, int id) => g.Server.Users[id.ToString()].AsObject();
-	static bool Send(Game g, params ReqBase[] r) => (bool)g.Do(APIHelper.ReqCommon(r));
-	static object Call(object o, string method, params object[] args) => o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
 	static JsonObject Json(string s) => JsonNode.Parse(s.Replace('\'', '"')).AsObject();
 	static JsonObject Letter(int id) => Json("{'ID':" + id + ",'TITLE':'Hi','MESSAGE':'Hello','OPENED':0,'SEND':{'DATE':'2016/01/01 00:00:00','USER_ID':900,'USER_NAME':'Aoi'}}");
 	static JsonObject Present(int id, string kind, int cn, int count) => Json("{'ID':" + id + ",'ICON':0,'TITLE':'Gift','MESSAGE':'Gift','PRESENT_DATE':'2016/01/01 00:00:00','CONTAINER':{'" + kind + "':[{'CN':" + cn + ",'COUNT':" + count + "}]}}");
@@ -64,16 +62,7 @@ public class SocialTests
 	static void Refused(Game g, string code, ReqBase r)
 	{
 		LetThrough(code);
-		Assert.False(Send(g, r));
-	}
-
-	static void Leave(Game g)
-	{
-		GameStateManager.IsCoopPlay = GameStateManager.IsPvP = false;
-		PhotonNetwork.isMessageQueueRunning = true;
-		PhotonNetwork.Disconnect();
-		g.Run(() => PhotonNetwork.connectionStateDetailed == PeerState.PeerCreated, 5);
-		PhotonNetwork.player.customProperties.Clear();
+		Assert.False(g.Send(r));
 	}
 
 	// The co-op board as the coop_lobby scene holds it: CoopPlayManager builds the map of the quest; PhotonDataBase stands
@@ -104,7 +93,7 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			JsonObject me = User(game, MyId);
+			JsonObject me = game.User;
 			me["LETTER"].AsArray().Add(Letter(90001));
 			me["LETTER"].AsArray().Add(Letter(90002));
 			me["PRESENT"].AsArray().Add(Present(90003, "DEMON", 1002, 1));
@@ -140,7 +129,7 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			JsonObject me = User(game, MyId);
+			JsonObject me = game.User;
 			me["LIMIT"]["DEMON"] = me["DEMON"].AsArray().Count;
 			me["PRESENT"] = new JsonArray(Present(90001, "ITEM", 30004, 100), Present(90002, "ITEM", 30004, 50), Present(90003, "DEMON", 1002, 1));
 			int yen = BRARIVELApp.InventoryData.Yen;
@@ -149,7 +138,7 @@ public class SocialTests
 			Assert.Equal(yen + 100, BRARIVELApp.InventoryData.Yen);
 			Assert.False((bool)Call(view, "GetNothing"));
 			Assert.True((bool)Call(view, "GetPresentPartially"));
-			Assert.Equal(new[] { 90002, 90003 }, Ids(User(game, MyId)["PRESENT"]));
+			Assert.Equal(new[] { 90002, 90003 }, Ids(game.User["PRESENT"]));
 
 			Assert.True((bool)game.Do(APIHelper.ReqPresentOpen(90003)));
 			Assert.True((bool)Call(view, "GetNothing"));
@@ -181,24 +170,24 @@ public class SocialTests
 			Assert.Equal(900, found.ID);
 			Assert.Equal(0, found.CORRELATION);
 
-			Assert.True(Send(game, new ReqFriendRequest { DIVISION = 1, TARGET = new[] { found.ID } }));
+			Assert.True(game.Send(new ReqFriendRequest { DIVISION = 1, TARGET = new[] { found.ID } }));
 			Assert.Equal(900, BRARIVELApp.FriendData.REQUEST.LIST.Single().ID);
 			Assert.Contains(MyId, User(game, 900)["RECV"].AsArray().Select(x => (int)x));
 
 			User(game, 901)["SENT"].AsArray().Add(MyId);
-			User(game, MyId)["RECV"].AsArray().Add(901);
-			Assert.True(Send(game, new ReqFriendList { FILTER = new[] { 1, 2, 3 } }));
+			game.User["RECV"].AsArray().Add(901);
+			Assert.True(game.Send(new ReqFriendList { FILTER = new[] { 1, 2, 3 } }));
 			Assert.Equal(901, BRARIVELApp.FriendData.RECIEVE.LIST.Single().ID);
-			Assert.True(Send(game, new ReqFriendHandShake { TARGET = new[] { 901 } }));
+			Assert.True(game.Send(new ReqFriendHandShake { TARGET = new[] { 901 } }));
 			Assert.Equal(1, BRARIVELApp.FriendData.LIST.Single(f => f.ID == 901).CORRELATION);
 			Assert.Equal(0, BRARIVELApp.FriendData.RECIEVE.COUNT);
 			Assert.Contains(MyId, User(game, 901)["FRIEND"].AsArray().Select(x => (int)x));
 
 			User(game, 901)["USER"]["WAR_RECORD"] = Json("{'L':[{'CN':20002,'VALUE':7}]}")["L"].DeepClone();
-			Assert.True(Send(game, new ReqFriendShowHistory { LIST = new[] { new BRARIVEL.Net.Classes.Friend.User { USER_ID = 901 } } }));
+			Assert.True(game.Send(new ReqFriendShowHistory { LIST = new[] { new BRARIVEL.Net.Classes.Friend.User { USER_ID = 901 } } }));
 			Assert.Equal(7, NetworkManager.ResponseCache.FRIEND_WAR_RECORD.LIST.Single(l => l.USER_ID == 901).WAR_RECORD.Single(r => r.CN == 20002).VALUE);
 
-			Assert.True(Send(game, new ReqFriendRefuse { TARGET = new[] { 900 } }));
+			Assert.True(game.Send(new ReqFriendRefuse { TARGET = new[] { 900 } }));
 			Assert.Equal(0, BRARIVELApp.FriendData.REQUEST.COUNT);
 			Assert.Empty(User(game, 900)["RECV"].AsArray());
 		}
@@ -221,9 +210,9 @@ public class SocialTests
 				v["USER"]["STATUS"]["TACTICS_RANK"] = tactics;
 				v["USER"]["STATUS"]["LAST_LOGIN"] = login;
 				v["FRIEND"].AsArray().Add(MyId);
-				User(game, MyId)["FRIEND"].AsArray().Add(id);
+				game.User["FRIEND"].AsArray().Add(id);
 			}
-			Assert.True(Send(game, new ReqFriendList { FILTER = new[] { 1, 2, 3 } }));
+			Assert.True(game.Send(new ReqFriendList { FILTER = new[] { 1, 2, 3 } }));
 			SortData sort = new SortData("FriendItemList", sortType, order);
 			List<Transform> rows = BRARIVELApp.FriendData.LIST.Select(f => { Transform t = new GameObject(sort.SortScoreName(f)).transform; new GameObject(f.NAME).transform.parent = t; return t; }).ToList();
 			rows.Sort(sort.SortByNumericNameDesc);
@@ -242,7 +231,7 @@ public class SocialTests
 			Friend_Screen_Top screen = new GameObject("Friend_Screen_Top").AddComponent<Friend_Screen_Top>();
 			bool found = false;
 			LetThrough("CODE");
-			screen.OnFriendSearchCode(code ?? (string)User(game, MyId)["USER"]["INV_CODE"], f => found = true);
+			screen.OnFriendSearchCode(code ?? (string)game.User["USER"]["INV_CODE"], f => found = true);
 			Assert.True(game.Run(() => NetworkManager.RecentResponseCache?.API?.ERROR_CODE == "CODE" && !NetworkManager.IsExec));
 			Assert.False(found);
 			Assert.Null(BRARIVELApp.FriendData.CANDIDATE);
@@ -257,7 +246,7 @@ public class SocialTests
 			game.Login();
 			Refused(game, "FRIEND", new ReqFriendHandShake { TARGET = new[] { 900 } });
 			User(game, 901)["FRIEND"].AsArray().Add(MyId);
-			User(game, MyId)["FRIEND"].AsArray().Add(901);
+			game.User["FRIEND"].AsArray().Add(901);
 			Refused(game, "FRIEND", new ReqFriendRequest { DIVISION = 1, TARGET = new[] { 901 } });
 			Assert.Empty(User(game, 901)["RECV"].AsArray());
 			Assert.Null(BRARIVELApp.FriendData.LIST);
@@ -270,37 +259,33 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			try
-			{
-				GameStateManager.CoopQuestCN = 601;
-				Screen_MultiplayCoop screen = new GameObject("Screen_MultiplayCoop").AddComponent<Screen_MultiplayCoop>();
-				Assert.IsType<NullReferenceException>(RunUpTo(game, screen.CreateRoom(new[] { 901 }), out _));
-				JsonNode tactics = User(game, MyId)["TACTICS"][0];
-				Assert.Equal(GameStateManager.TacticsId, (int)tactics["ID"]);
-				Assert.Equal(int.Parse(GameStateManager.CoopRoomID), (int)tactics["ROOM_ID"]);
-				Assert.Equal(GameStateManager.TacticsId, (int)User(game, 901)["RECRUIT"][0]["TACTICS_ID"]);
+			GameStateManager.CoopQuestCN = 601;
+			Screen_MultiplayCoop screen = new GameObject("Screen_MultiplayCoop").AddComponent<Screen_MultiplayCoop>();
+			Assert.IsType<NullReferenceException>(RunUpTo(game, screen.CreateRoom(new[] { 901 }), out _));
+			JsonNode tactics = game.User["TACTICS"][0];
+			Assert.Equal(GameStateManager.TacticsId, (int)tactics["ID"]);
+			Assert.Equal(int.Parse(GameStateManager.CoopRoomID), (int)tactics["ROOM_ID"]);
+			Assert.Equal(GameStateManager.TacticsId, (int)User(game, 901)["RECRUIT"][0]["TACTICS_ID"]);
 
-				bool? lobby = null;
-				screen.ConnectLobby(ok => lobby = ok);
-				Assert.True(game.Run(() => lobby != null) && lobby.Value);
-				Assert.Equal(MyId, PhotonNetwork.player.customProperties["UserId"]);
-				Screen_MultiplayCoop.PhotonLobby.CreateRoom("CoopRoom_" + GameStateManager.CoopRoomID, 4);
-				Assert.True(game.Run(() => CoopPlayManager.GetInst() != null));
-				Assert.True(GameStateManager.IsCoopPlay);
-				Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
-				Assert.Equal(new[] { 3, 6, 7 }, CoopPlayManager.CurrentMap.SearchRoute(3, 7, new List<int> { 5 }));
-				Assert.Empty(CoopPlayManager.CurrentMap.SearchRoute(1, 7, new List<int> { 5 }));
+			bool? lobby = null;
+			screen.ConnectLobby(ok => lobby = ok);
+			Assert.True(game.Run(() => lobby != null) && lobby.Value);
+			Assert.Equal(MyId, PhotonNetwork.player.customProperties["UserId"]);
+			Screen_MultiplayCoop.PhotonLobby.CreateRoom("CoopRoom_" + GameStateManager.CoopRoomID, 4);
+			Assert.True(game.Run(() => CoopPlayManager.GetInst() != null));
+			Assert.True(GameStateManager.IsCoopPlay);
+			Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
+			Assert.Equal(new[] { 3, 6, 7 }, CoopPlayManager.CurrentMap.SearchRoute(3, 7, new List<int> { 5 }));
+			Assert.Empty(CoopPlayManager.CurrentMap.SearchRoute(1, 7, new List<int> { 5 }));
 
-				PhotonDataBase db = Board();
-				Assert.True(game.Run(() => db.GetLocalPlayerNum() == PhotonDataBase.ePlayerNum.PLAYER0));
-				db.SetIsAttackArr(new[] { true, false, false, false });
-				db.SetTouchedSpotIdArr(new[] { 5, -1, -1, -1 });
-				Assert.Equal(new[] { true, false, false, false }, db.GetIsAttackArr());
-				Assert.Equal(new[] { 5, -1, -1, -1 }, (int[])PhotonNetwork.room.customProperties["touchedSpotIdArr"]);
-				Assert.Equal(new string[3], db.GetBattleLogArr());
-				Assert.True(PhotonNetwork.room.customProperties.ContainsKey("battleLogArr"));
-			}
-			finally { Leave(game); }
+			PhotonDataBase db = Board();
+			Assert.True(game.Run(() => db.GetLocalPlayerNum() == PhotonDataBase.ePlayerNum.PLAYER0));
+			db.SetIsAttackArr(new[] { true, false, false, false });
+			db.SetTouchedSpotIdArr(new[] { 5, -1, -1, -1 });
+			Assert.Equal(new[] { true, false, false, false }, db.GetIsAttackArr());
+			Assert.Equal(new[] { 5, -1, -1, -1 }, (int[])PhotonNetwork.room.customProperties["touchedSpotIdArr"]);
+			Assert.Equal(new string[3], db.GetBattleLogArr());
+			Assert.True(PhotonNetwork.room.customProperties.ContainsKey("battleLogArr"));
 		}
 	}
 
@@ -310,35 +295,31 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			try
-			{
-				Assert.True(Send(game, new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-				Assert.True(Send(game, new ReqTacticsCreateRoom { ROOM_ID = 4213, QUEST_CN = 601 }));
-				int id = GameStateManager.TacticsId = NetworkManager.ResponseCache.TACTICS.ID, deck = GameStateManager.UserData.m_deckNumber;
-				Board();
-				BRARIVEL.Net.Classes.Tactics.Member Member(int user) => new BRARIVEL.Net.Classes.Tactics.Member { ID = user, NO = deck };
-				Assert.True(Send(game, new ReqTacticsQuestStart { TACTICS_ID = id, MEMBER = new[] { Member(MyId), Member(900), Member(901) } },
-					new ReqFriendShowDeck { LIST = new[] { new ReqFriendShowDeck_SendParent { USER_ID = MyId, DECK = new[] { new ReqFriendShowDeck_SendChild { NO = deck } } } } }));
-				Assert.Equal(1, BRARIVELApp.UserData.CoopJoinTimes);
-				Assert.Equal(MyId, NetworkManager.ResponseCache.FRIEND_DECK.LIST.Single().USER_ID);
+			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
+			Assert.True(game.Send(new ReqTacticsCreateRoom { ROOM_ID = 4213, QUEST_CN = 601 }));
+			int id = GameStateManager.TacticsId = NetworkManager.ResponseCache.TACTICS.ID, deck = GameStateManager.UserData.m_deckNumber;
+			Board();
+			BRARIVEL.Net.Classes.Tactics.Member Member(int user) => new BRARIVEL.Net.Classes.Tactics.Member { ID = user, NO = deck };
+			Assert.True(game.Send(new ReqTacticsQuestStart { TACTICS_ID = id, MEMBER = new[] { Member(MyId), Member(900), Member(901) } },
+				new ReqFriendShowDeck { LIST = new[] { new ReqFriendShowDeck_SendParent { USER_ID = MyId, DECK = new[] { new ReqFriendShowDeck_SendChild { NO = deck } } } } }));
+			Assert.Equal(1, BRARIVELApp.UserData.CoopJoinTimes);
+			Assert.Equal(MyId, NetworkManager.ResponseCache.FRIEND_DECK.LIST.Single().USER_ID);
 
-				CoopPlayManager.BattleNo = 5;
-				Assert.True(Send(game, new ReqTacticsBattleStart { TACTICS_ID = id, LOCATION_NO = 5 }, new ReqTacticsBattleJoin { TACTICS_ID = id, LOCATION_NO = 5 }));
-				Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
-				Assert.True(Send(game, new ReqTacticsBattleFinish { TACTICS_ID = id, LOCATION_NO = 5, DROP = new BRARIVEL.Net.Classes.Quest.DropInfo { DEMON = new[] { 1 } } }));
-				Assert.Equal(5001, NetworkManager.ResponseCache.GET.MATERIAL.Single().CN);
-				BattleMain battle = new GameObject("BattleMain").AddComponent<BattleMain>();
-				Assert.True((bool)game.Do((IEnumerator)Call(battle, "NetResultCoopBattle")));
-				Assert.Equal(20, NetworkManager.ResponseCache.GET.EXP.RANK);
+			CoopPlayManager.BattleNo = 5;
+			Assert.True(game.Send(new ReqTacticsBattleStart { TACTICS_ID = id, LOCATION_NO = 5 }, new ReqTacticsBattleJoin { TACTICS_ID = id, LOCATION_NO = 5 }));
+			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
+			Assert.True(game.Send(new ReqTacticsBattleFinish { TACTICS_ID = id, LOCATION_NO = 5, DROP = new BRARIVEL.Net.Classes.Quest.DropInfo { DEMON = new[] { 1 } } }));
+			Assert.Equal(5001, NetworkManager.ResponseCache.GET.MATERIAL.Single().CN);
+			BattleMain battle = new GameObject("BattleMain").AddComponent<BattleMain>();
+			Assert.True((bool)game.Do((IEnumerator)Call(battle, "NetResultCoopBattle")));
+			Assert.Equal(20, NetworkManager.ResponseCache.GET.EXP.RANK);
 
-				Assert.True((bool)game.Do((IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestFinish", new[] { MyId, 900, 901 }, new[] { 300, 300, 100 })));
-				Assert.Equal(new[] { 1, 1, 2 }, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT.Select(c => c.NO).ToArray());
-				Assert.Equal(1, BRARIVELApp.UserData.CoopFirstTimes);
-				Assert.Equal(300, NetworkManager.ResponseCache.GET.ITEM.Single(i => i.CN == 30004).COUNT);
-				Assert.True(Send(game, new ReqTacticsQuestResult { TACTICS_ID = id }));
-				Assert.Equal(MyId, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT[0].USER_ID);
-			}
-			finally { Leave(game); }
+			Assert.True((bool)game.Do((IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestFinish", new[] { MyId, 900, 901 }, new[] { 300, 300, 100 })));
+			Assert.Equal(new[] { 1, 1, 2 }, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT.Select(c => c.NO).ToArray());
+			Assert.Equal(1, BRARIVELApp.UserData.CoopFirstTimes);
+			Assert.Equal(300, NetworkManager.ResponseCache.GET.ITEM.Single(i => i.CN == 30004).COUNT);
+			Assert.True(game.Send(new ReqTacticsQuestResult { TACTICS_ID = id }));
+			Assert.Equal(MyId, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT[0].USER_ID);
 		}
 	}
 
@@ -353,14 +334,10 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			try
-			{
-				GameStateManager.IsCoopPlay = true;
-				if (board) Board();
-				GameStateManager.IsCoopPlay = coop;
-				Assert.Equal(expected, GameDefine.CalcCountribute(label, score, correction));
-			}
-			finally { Leave(game); }
+			GameStateManager.IsCoopPlay = true;
+			if (board) Board();
+			GameStateManager.IsCoopPlay = coop;
+			Assert.Equal(expected, GameDefine.CalcCountribute(label, score, correction));
 		}
 	}
 
@@ -375,13 +352,9 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			try
-			{
-				GameStateManager.IsCoopPlay = true;
-				Board();
-				Assert.Equal(expected, CoopUtil.GetContCorrection(total, local));
-			}
-			finally { Leave(game); }
+			GameStateManager.IsCoopPlay = true;
+			Board();
+			Assert.Equal(expected, CoopUtil.GetContCorrection(total, local));
 		}
 	}
 
@@ -392,7 +365,6 @@ public class SocialTests
 		{
 			game.Login();
 			GameStateManager.CoopQuestCN = 1;
-			GameStateManager.TacticsId = 0;
 			Screen_MultiplayCoop screen = new GameObject("Screen_MultiplayCoop").AddComponent<Screen_MultiplayCoop>();
 			LetThrough("QUEST");
 			Assert.Null(RunUpTo(game, screen.CreateRoom(new[] { 901 }), out _));
@@ -408,18 +380,14 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			try
-			{
-				Assert.True(Send(game, new ReqTacticsCreateRoom { ROOM_ID = 4213, QUEST_CN = 601 }));
-				GameStateManager.TacticsId = NetworkManager.ResponseCache.TACTICS.ID;
-				Board();
-				LetThrough("MEMBER");
-				Assert.Null(RunUpTo(game, (IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestStart"), out object ok));
-				Assert.False((bool)ok);
-				Assert.DoesNotContain("friend/ShowDeck", game.Server.Requests);
-				Assert.Equal(0, (int)User(game, MyId)["TACTICS"][0]["STATUS"]);
-			}
-			finally { Leave(game); }
+			Assert.True(game.Send(new ReqTacticsCreateRoom { ROOM_ID = 4213, QUEST_CN = 601 }));
+			GameStateManager.TacticsId = NetworkManager.ResponseCache.TACTICS.ID;
+			Board();
+			LetThrough("MEMBER");
+			Assert.Null(RunUpTo(game, (IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestStart"), out object ok));
+			Assert.False((bool)ok);
+			Assert.DoesNotContain("friend/ShowDeck", game.Server.Requests);
+			Assert.Equal(0, (int)game.User["TACTICS"][0]["STATUS"]);
 		}
 	}
 
@@ -429,31 +397,27 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			try
-			{
-				Assert.True(Send(game, new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-				Screen_MultiplayPvP screen = PvPRoom(game);
-				ExitGames.Client.Photon.Hashtable room = PhotonNetwork.room.customProperties;
-				Assert.Equal("PvP", room["Type"]);
-				Assert.Equal(PhotonNetwork.room.name, room["RoomId"]);
-				Assert.Equal("0勝0敗", room["PvPRecorde"]);
-				new GameObject("View_MultiplayPvPRoomTop").AddComponent<View_MultiplayPvPRoomTop>();
-				Assert.True(game.Run(() => room.ContainsKey("PvPLimit")));
-				Assert.InRange((float)room["PvPLimit"] - Time.time, 3599f, 3600f);
+			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
+			Screen_MultiplayPvP screen = PvPRoom(game);
+			ExitGames.Client.Photon.Hashtable room = PhotonNetwork.room.customProperties;
+			Assert.Equal("PvP", room["Type"]);
+			Assert.Equal(PhotonNetwork.room.name, room["RoomId"]);
+			Assert.Equal("0勝0敗", room["PvPRecorde"]);
+			new GameObject("View_MultiplayPvPRoomTop").AddComponent<View_MultiplayPvPRoomTop>();
+			Assert.True(game.Run(() => room.ContainsKey("PvPLimit")));
+			Assert.InRange((float)room["PvPLimit"] - Time.time, 3599f, 3600f);
 
-				screen.StartPvP();
-				Assert.True(game.Run(() => Screen_MultiplayPvP.IsSceneChangedBattle));
-				Assert.Equal(MyId, NetworkManager.ResponseCache.FRIEND_DECK.LIST[0].USER_ID);
-				Assert.Equal(MyId, GameStateManager.PvPUserIds[0]);
-				Assert.Equal(1, BRARIVELApp.UserData.PVPStartTimes);
-				Assert.Equal(15, (int)User(game, MyId)["USER"]["STATUS"]["AP"]["NOW"]);
+			screen.StartPvP();
+			Assert.True(game.Run(() => Screen_MultiplayPvP.IsSceneChangedBattle));
+			Assert.Equal(MyId, NetworkManager.ResponseCache.FRIEND_DECK.LIST[0].USER_ID);
+			Assert.Equal(MyId, GameStateManager.PvPUserIds[0]);
+			Assert.Equal(1, BRARIVELApp.UserData.PVPStartTimes);
+			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 
-				BattleMain battle = new GameObject("BattleMain").AddComponent<BattleMain>();
-				Assert.True((bool)game.Do((IEnumerator)Call(battle, "NetEndPvPBattle")));
-				Assert.Equal("1勝0敗", GameStateManager.UserData.GetPvPRecorde());
-				Assert.Null(User(game, MyId)["RIVALS"]);
-			}
-			finally { Leave(game); }
+			BattleMain battle = new GameObject("BattleMain").AddComponent<BattleMain>();
+			Assert.True((bool)game.Do((IEnumerator)Call(battle, "NetEndPvPBattle")));
+			Assert.Equal("1勝0敗", GameStateManager.UserData.GetPvPRecorde());
+			Assert.Null(game.User["RIVALS"]);
 		}
 	}
 
@@ -463,19 +427,14 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			try
+			PvPRoom(game);
+			View_MultiplayPvPRoomTop view = new GameObject("View_MultiplayPvPRoomTop").AddComponent<View_MultiplayPvPRoomTop>();
+			foreach (var (set, published) in new[] { (12.9f, 12.9f), (12.2f, 12.9f), (12.0f, 12.9f), (11.9f, 11.9f) })
 			{
-				PvPRoom(game);
-				View_MultiplayPvPRoomTop view = new GameObject("View_MultiplayPvPRoomTop").AddComponent<View_MultiplayPvPRoomTop>();
-				PropertyInfo left = typeof(View_MultiplayPvPRoomTop).GetProperty("LeftTime", BindingFlags.Instance | BindingFlags.NonPublic);
-				foreach (var (set, published) in new[] { (12.9f, 12.9f), (12.2f, 12.9f), (12.0f, 12.9f), (11.9f, 11.9f) })
-				{
-					left.SetValue(view, set);
-					Assert.Equal(published, PhotonNetwork.room.customProperties["PvPLeft"]);
-				}
-				Assert.Equal("00:11", GameDefine.GetTimeString((float)left.GetValue(view)));
+				Set(view, "LeftTime", set);
+				Assert.Equal(published, PhotonNetwork.room.customProperties["PvPLeft"]);
 			}
-			finally { Leave(game); }
+			Assert.Equal("00:11", GameDefine.GetTimeString((float)Get(view, "LeftTime")));
 		}
 	}
 
@@ -485,20 +444,16 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			try
-			{
-				Screen_MultiplayPvP screen = PvPRoom(game);
-				JsonNode ap = User(game, MyId)["USER"]["STATUS"]["AP"];
-				ap["NOW"] = 0;
-				ap["RECV_LAST"] = DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromHours(9)).ToString("yyyy/MM/dd HH:mm:ss");
-				LetThrough("AP");
-				screen.StartPvP();
-				Assert.True(game.Run(() => game.Server.Requests.Last() == "pvp/BattleStart" && !NetworkManager.IsExec));
-				game.Run(() => false, 0.5);
-				Assert.False(Screen_MultiplayPvP.IsSceneChangedBattle);
-				Assert.Empty(User(game, MyId)["USER"]["WAR_RECORD"].AsArray());
-			}
-			finally { Leave(game); }
+			Screen_MultiplayPvP screen = PvPRoom(game);
+			JsonNode ap = game.User["USER"]["STATUS"]["AP"];
+			ap["NOW"] = 0;
+			ap["RECV_LAST"] = DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromHours(9)).ToString("yyyy/MM/dd HH:mm:ss");
+			LetThrough("AP");
+			screen.StartPvP();
+			Assert.True(game.Run(() => game.Server.Requests.Last() == "pvp/BattleStart" && !NetworkManager.IsExec));
+			game.Run(() => false, 0.5);
+			Assert.False(Screen_MultiplayPvP.IsSceneChangedBattle);
+			Assert.Empty(game.User["USER"]["WAR_RECORD"].AsArray());
 		}
 	}
 }

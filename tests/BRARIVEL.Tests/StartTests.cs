@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -8,6 +9,7 @@ using BRARIVEL.Net.Master;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game;
 
 [Collection("Engine")]
 public class StartTests
@@ -23,7 +25,7 @@ public class StartTests
 			Assert.Equal(s.Url, NetworkManager.CurrentServerURL);
 			Assert.Equal(s.BaseUrl + "/asset/", BRARIVELNetwork.AssetURL);
 			Assert.Equal(s.BaseUrl + "/web/web_news", NetworkManager.ResponseCache.URL.GetURL("WEB_NEWS"));
-			JsonNode u = s.Users[BRARIVELNetwork.UserAccount.UserID.ToString()];
+			JsonNode u = game.User;
 			Assert.Equal(BRARIVELNetwork.UserAccount.GUID, (string)u["GUID"]);
 			Assert.Equal((string)u["USER"]["TRS_CODE"], BRARIVELApp.UserData.SearchCode);
 			Assert.Equal(N(u["USER"]["STATUS"]["AP"]["MAX"]), BRARIVELApp.UserData.MaxAP);
@@ -70,7 +72,7 @@ public class StartTests
 			Assert.Equal(new[] { "user/CheckAccount", "user/Create", "user/Login" }, game.Server.Requests.GetRange(sent + 3, 3).ToArray());
 			Assert.NotEqual(guid, BRARIVELNetwork.UserAccount.GUID);
 			Assert.NotEqual(id, BRARIVELNetwork.UserAccount.UserID);
-			Assert.Equal(BRARIVELNetwork.UserAccount.GUID, (string)game.Server.Users[BRARIVELNetwork.UserAccount.UserID.ToString()]["GUID"]);
+			Assert.Equal(BRARIVELNetwork.UserAccount.GUID, (string)game.User["GUID"]);
 		}
 	}
 
@@ -122,10 +124,9 @@ public class StartTests
 		{
 			game.Login();
 			int own = BRARIVELNetwork.UserAccount.UserID;
-			bool done = false;
-			NetworkManager.SharedInstance.StartCoroutine(Send(Transfer("nope"), r => done = true));
-			Tap(game, () => { });
-			Assert.True(game.Run(() => done));
+			Func<bool> done = game.Start(Transfer("nope"));
+			game.TapServerPopup();
+			Assert.True(game.Run(done));
 			Assert.Equal("", SceneManager.GetActiveScene().name);
 			Assert.Equal(own, BRARIVELNetwork.UserAccount.UserID);
 			Assert.Equal(BRARIVELNetwork.UserAccount.GUID, (string)game.Server.Users[own.ToString()]["GUID"]);
@@ -143,11 +144,11 @@ public class StartTests
 		{
 			game.Login();
 			game.Server.State["popup"] = new JsonObject { ["API"] = "quest/List", ["ACTION"] = (int)action, ["MESSAGE"] = "Under maintenance" };
-			bool? result = null;
-			NetworkManager.SharedInstance.StartCoroutine(Send(APIHelper.ReqCommon<ReqQuestList>(), r => result = (bool)r));
-			Assert.Equal("Under maintenance", Tap(game, () => game.Server.State.Remove("popup")));
-			Assert.True(game.Run(() => (ok == null || result != null) && SceneManager.GetActiveScene().name == scene));
-			Assert.Equal(ok, result);
+			IEnumerator list = APIHelper.ReqCommon<ReqQuestList>();
+			Func<bool> done = game.Start(list);
+			Assert.Equal("Under maintenance", game.TapServerPopup(() => game.Server.State.Remove("popup")));
+			Assert.True(game.Run(() => (ok == null || done()) && SceneManager.GetActiveScene().name == scene));
+			Assert.Equal(ok, done() ? (bool)list.Current : (bool?)null);
 		}
 	}
 
@@ -160,49 +161,18 @@ public class StartTests
 			JsonNode session = game.Server.Sessions.Single().Value;
 			session["CNT"] = N(session["CNT"]) + 5;
 			int sent = game.Server.Requests.Count;
-			bool? result = null;
-			NetworkManager.SharedInstance.StartCoroutine(Send(APIHelper.ReqCommon<ReqQuestList>(), r => result = (bool)r));
-			Tap(game, () => Assert.DoesNotContain("SES_ID", NetworkManager.SharedInstance.GetSessionJson()));
-			Assert.True(game.Run(() => result != null));
-			Assert.True(result);
+			IEnumerator list = APIHelper.ReqCommon<ReqQuestList>();
+			Func<bool> done = game.Start(list);
+			game.TapServerPopup(() => Assert.DoesNotContain("SES_ID", NetworkManager.SharedInstance.GetSessionJson()));
+			Assert.True(game.Run(done));
+			Assert.True((bool)list.Current);
 			Assert.Equal(new[] { "quest/List", "user/Login", "quest/List" }, game.Server.Requests.Skip(sent));
 			Assert.NotEqual(N(session["ID"]), N(JsonNode.Parse(NetworkManager.SharedInstance.GetSessionJson())["SES_ID"]));
 		}
 	}
 
 	// Setup_TakeoverCode's own transfer step, as its input button starts it.
-	static IEnumerator Transfer(string code)
-	{
-		Setup_TakeoverCode setup = new GameObject("Setup_TakeoverCode").AddComponent<Setup_TakeoverCode>();
-		return (IEnumerator)typeof(Setup_TakeoverCode).GetMethod("Transfer", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(setup, new object[] { code });
-	}
-
-	static IEnumerator Send(IEnumerator routine, System.Action<object> end) { yield return routine; end(routine.Current); }
-
-	// Stands for the engine's popup prefab "Popup/PopupServerResponse" (a message label and one button), waits until the
-	// client opens it, then taps its button as the player would; gives the message shown.
-	static string Tap(Game game, System.Action before)
-	{
-		GameObject store = new GameObject("Prefabs");
-		store.SetActive(false);
-		Object.DontDestroyOnLoad(store);
-		GameObject prefab = new GameObject("PopupServerResponse");
-		prefab.transform.parent = store.transform;
-		ServerResponsePopup script = prefab.AddComponent<ServerResponsePopup>();
-		typeof(ServerResponsePopup).GetField("messageLabel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, prefab.AddComponent<UILabel>());
-		GameObject grid = new GameObject("Grid"), button = new GameObject("Btn_00");
-		grid.transform.parent = prefab.transform;
-		button.transform.parent = grid.transform;
-		typeof(ServerResponsePopup).GetField("buttonRoot", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, grid.AddComponent<UIGrid>());
-		button.AddComponent<UIButton>();
-		button.AddComponent<SrvRespPopupButton>();
-		Resources.Prefabs["Popup/PopupServerResponse"] = prefab;
-		ServerResponsePopup popup = null;
-		Assert.True(game.Run(() => (popup = Object.FindObjectOfType<ServerResponsePopup>()) != null));
-		before();
-		popup.GetComponentInChildren<UIButton>().gameObject.SendMessage("OnClick");
-		return popup.GetComponent<UILabel>().text;
-	}
+	static IEnumerator Transfer(string code) => (IEnumerator)Call(new GameObject("Setup_TakeoverCode").AddComponent<Setup_TakeoverCode>(), "Transfer", code);
 
 	static int N(JsonNode n) => int.Parse(n.ToJsonString());
 }
