@@ -51,13 +51,7 @@ public partial class GameServer
 			int cn = I(Suspend(c)["QUEST_CN"]);
 			var q = Row("QUEST", "LIST", cn);
 			if (A(q["MAP"]?["LOCATION"]).Any(l => I(l["TYPE"]) == 1 && !A(Suspend(c)["LOCATION_CLEARED"]).Any(x => I(x) == I(l["NO"])))) throw new Refuse("QUEST", "The goal is not taken.");
-			Add(Progress(c.U, cn), "CLEAR", 1);
-			c.U["QUEST"].AsObject().Remove("SUSPEND");
-			var get = Grant(c.U, q["REWARD"]);
-			AddExp(c.U, I(q["RANK_EXP"]));
-			get["EXP"]["RANK"] = I(q["RANK_EXP"]);
-			c.Out["USER"] = UserRes(c.U);
-			Answer(c, get);
+			FinishQuest(c, cn, q);
 			Achieved(c);
 		};
 		h["indep/QuestGiveUp"] = c => { Suspend(c); c.U["QUEST"].AsObject().Remove("SUSPEND"); Achieved(c); };

@@ -82,13 +82,7 @@ public partial class GameServer
 			{
 				int cn = I(Suspend(c)["QUEST_CN"]);
 				var q = Row("QUEST", "LIST", cn);
-				Add(Progress(c.U, cn), "CLEAR", 1);
-				c.U["QUEST"].AsObject().Remove("SUSPEND");
-				var get = Grant(c.U, q["REWARD"]);
-				AddExp(c.U, I(q["RANK_EXP"]));
-				get["EXP"]["RANK"] = I(q["RANK_EXP"]);
-				c.Out["USER"] = UserRes(c.U);
-				Answer(c, get);
+				FinishQuest(c, cn, q);
 				Quest(c);
 			},
 			["tutorial/List"] = c => c.Out["TUTORIAL"] = new JsonObject { ["LIST"] = C(c.U["TUTORIAL"]) },
@@ -422,6 +416,17 @@ public partial class GameServer
 			o[k] = s;
 		}
 		return o;
+	}
+
+	void FinishQuest(Ctx c, int cn, JsonObject q)
+	{
+		Add(Progress(c.U, cn), "CLEAR", 1);
+		c.U["QUEST"].AsObject().Remove("SUSPEND");
+		var get = Grant(c.U, q["REWARD"]);
+		AddExp(c.U, I(q["RANK_EXP"]));
+		get["EXP"]["RANK"] = I(q["RANK_EXP"]);
+		c.Out["USER"] = UserRes(c.U);
+		Answer(c, get);
 	}
 
 	void Answer(Ctx c, JsonObject get)
