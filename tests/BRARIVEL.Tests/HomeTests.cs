@@ -65,7 +65,7 @@ public class HomeTests
 	}
 
 	// Quests of each mission kind, in place of the seed's: incident 901, black tags 902 and 903 (open once 902 is cleared),
-	// a free mission 904 at spot 1, red tags 905 (in an open event) and 906 (in none).
+	// a free mission 904 at spot 1, red tags 905 (in an open event) and 906 (in none), and the seed's diary quest.
 	static void Missions(GameServer s)
 	{
 		JsonArray list = new JsonArray();
@@ -75,6 +75,7 @@ public class HomeTests
 			r["CN"] = q[0]; r["TYPE"] = q[1]; r["UNLOCK_CN"] = q[2]; r["LOCATION_CN"] = q[3]; r["STORY_NO"] = q[0] - 900;
 			list.Add(r);
 		}
+		list.Add(s.Master["QUEST"]["LIST"].AsArray().First(r => (int)r["CN"] == MissionInfo.EType.Diary).DeepClone());
 		s.Master["QUEST"]["LIST"] = list;
 		s.Master["UNLOCK"]["LIST"].AsArray().Add(JsonNode.Parse("{\"CN\":903,\"OP\":1,\"QUEST\":[{\"CN\":902,\"OP\":1}]}"));
 		s.State["event"]["DATA"]["EVENT"]["LIST"][0]["QUEST"].AsArray().Add(JsonNode.Parse("{\"NO\":1,\"CN\":905,\"OPEN_DATE\":\"2015/01/01 00:00:00\",\"CLOSE_DATE\":\"2099/12/31 23:59:59\",\"EPILOGUE\":0}"));
@@ -94,6 +95,7 @@ public class HomeTests
 			Assert.Equal(new[] { "quest/List", "user/Status", "inventory/ListItem", "tactics/RecruitList" }, game.Server.Requests.Skip(n));
 			Assert.Equal(new[] { 905 }, Akahuda.GetAllAkahuda().Select(m => m.CN));
 			Assert.Equal(new[] { 906 }, Akahuda.GetEndAkahuda().Select(m => m.CN));
+			Assert.True(Akahuda.HasAkahuda());
 			Assert.Equal(902, Kurohuda.GetRecentUnlockKurohuda().CN);
 			Assert.Equal(903, Kurohuda.GetNextLockedKurohuda().CN);
 			Assert.Equal(901, MissionInfo.CreateJihen().CN);
