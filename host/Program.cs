@@ -61,7 +61,8 @@ public static class Program
 	{
 		List<Component> parts = new List<Component>();
 		GameObject go = null;
-		foreach (string name in spec.Split('+'))
+		string[] lines = spec.Split('\n');
+		foreach (string name in lines[0].Split('+'))
 		{
 			Type t = Find(name);
 			if (t == null) continue;
@@ -71,12 +72,20 @@ public static class Program
 		foreach (Component c in parts)
 			foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
 				if (f.GetValue(c) == null && parts.Find(f.FieldType.IsInstanceOfType) is Component other) f.SetValue(c, other);
+		for (int i = 1; i < lines.Length && go != null; i++)
+		{
+			string line = lines[i].Trim();
+			int eq = line.IndexOf('=');
+			try { Prefab.SetField(go, line.Substring(1, eq - 1).Trim(), line.Substring(eq + 1).Trim(), go); }
+			catch (Exception e) { Debug.LogError("scene table, " + go.name + ": " + line + ": " + e.Message); }
+		}
 		return go;
 	}
 
 	public static void BuildScene(string scene)
 	{
 		if (!SceneTable.TryGetValue(scene, out string[] roots)) { Debug.LogError("Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings."); return; }
+		Console.WriteLine("[scene] " + scene);
 		foreach (string spec in roots) Create(spec, null);
 	}
 
@@ -104,11 +113,19 @@ public static class Program
 		}
 		Boot(server, data);
 		var clock = System.Diagnostics.Stopwatch.StartNew();
-		for (long f = 0; f < seconds * 30 && !Engine.QuitRequested; f++)
+		long frame = 0;
+		Touch.Frame = () =>
 		{
 			Engine.Step();
-			int wait = (int)((f + 1) * 1000 / 30 - clock.ElapsedMilliseconds);
+			int wait = (int)(++frame * 1000 / 30 - clock.ElapsedMilliseconds);
 			if (wait > 0) System.Threading.Thread.Sleep(wait);
+		};
+		var commands = new System.Collections.Concurrent.BlockingCollection<string>();
+		new System.Threading.Thread(() => { for (string l; (l = Console.In.ReadLine()) != null;) commands.Add(l); }) { IsBackground = true }.Start();
+		while (frame < seconds * 30 && !Engine.QuitRequested)
+		{
+			if (commands.TryTake(out string line) && Touch.Run(line) is string said) Console.Write(said.EndsWith("\n") ? said : said + "\n");
+			else Touch.Frame();
 		}
 		return 0;
 	}

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -116,6 +117,7 @@ public partial class GameServer
 				string root = Path.GetFullPath(assetDir) + Path.DirectorySeparatorChar;
 				string file = path.StartsWith("asset/") ? Path.GetFullPath(Path.Combine(root, path.Substring(6))) : "";
 				if (file.StartsWith(root) && File.Exists(file)) body = File.ReadAllBytes(file);
+				else if (file.StartsWith(root) && Pack(file) is byte[] bundle) body = bundle;
 				else rs.StatusCode = 404;
 			}
 			rs.ContentLength64 = body.Length;
@@ -123,6 +125,33 @@ public partial class GameServer
 		}
 		catch (Exception e) { Console.Error.WriteLine(e); rs.StatusCode = 500; }
 		finally { try { rs.Close(); } catch { } }
+	}
+
+	// An asset bundle of the file list, named by the MD5 of its path as the client names it, packed from the readable
+	// files under assets/: a zip of the bundle's file (its main asset) and of the files in a folder of the same name.
+	static byte[] Pack(string file)
+	{
+		string dir = Path.GetDirectoryName(file), list = Path.Combine(dir, "filelist");
+		if (!File.Exists(list)) return null;
+		foreach (var entry in JsonNode.Parse(File.ReadAllText(list)).AsObject())
+		{
+			string key = entry.Key;
+			byte[] hash = System.Security.Cryptography.MD5.HashData(Encoding.Unicode.GetBytes(key));
+			if (Convert.ToHexString(hash).ToLowerInvariant() != Path.GetFileName(file)) continue;
+			string src = Path.Combine(dir, key), folder = Path.GetDirectoryName(src);
+			string main = Directory.Exists(folder) ? Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(src)) : null;
+			if (main == null) return null;
+			using var m = new MemoryStream();
+			using (var zip = new ZipArchive(m, ZipArchiveMode.Create, true))
+			{
+				zip.CreateEntryFromFile(main, Path.GetFileName(main));
+				if (Directory.Exists(src))
+					foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
+						zip.CreateEntryFromFile(f, Path.GetRelativePath(folder, f).Replace('\\', '/'));
+			}
+			return m.ToArray();
+		}
+		return null;
 	}
 
 	public string Call(string api, string jsonSes, string jsonReq, string jsonChk)

@@ -184,13 +184,6 @@ namespace UnityEngine
 	}
 	public partial class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
-	public partial class AssetBundle : Object
-	{
-		public Object mainAsset;
-		public static AssetBundle LoadFromFile(string path) { Debug.LogError("Unable to open archive file: " + path); return null; }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { assetBundle = LoadFromFile(path), isDone = true, progress = 1f };
-		public void Unload(bool unloadAllLoadedObjects) { }
-	}
 	public partial class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 
 	public static partial class Social

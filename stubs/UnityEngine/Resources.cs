@@ -29,7 +29,6 @@ namespace UnityEngine
 
 	public static partial class Resources
 	{
-		static readonly string[] imageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd" };
 		public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static Object Load(string path) => Load(path, typeof(Object));
@@ -41,23 +40,20 @@ namespace UnityEngine
 			string n = Path.GetFileName(path);
 			if (systemTypeInstance == typeof(Sprite)) return new Sprite { name = n };
 			if (typeof(Texture).IsAssignableFrom(systemTypeInstance) && systemTypeInstance.IsAssignableFrom(typeof(Texture2D))) return new Texture2D(2, 2) { name = n };
-			string file = FindFile(path);
+			string[] files = FindFiles(path);
+			string file = Array.Find(files, f => f.EndsWith(".prefab") != systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) ?? (files.Length > 0 ? files[0] : null);
 			if (file == null) return null;
-			if (Array.IndexOf(imageExt, Path.GetExtension(file).ToLowerInvariant()) >= 0)
-				return systemTypeInstance.IsAssignableFrom(typeof(Texture2D)) ? new Texture2D(2, 2) { name = n } : null;
-			return systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(File.ReadAllBytes(file)) { name = n } : null;
+			return Prefab.Asset(Path.GetFullPath(file), file, () => File.ReadAllBytes(file), systemTypeInstance, null);
 		}
-		static string FindFile(string path)
+		static string[] FindFiles(string path)
 		{
 			string dir = Root;
 			string[] parts = path.Replace('\\', '/').Split('/', StringSplitOptions.RemoveEmptyEntries);
-			for (int i = 0; i < parts.Length && dir != null; i++)
-			{
-				if (!Directory.Exists(dir)) return null;
-				string[] found = i < parts.Length - 1 ? Directory.GetDirectories(dir) : Directory.GetFiles(dir);
-				dir = Array.Find(found, f => string.Equals(i < parts.Length - 1 ? Path.GetFileName(f) : Path.GetFileNameWithoutExtension(f), parts[i], StringComparison.OrdinalIgnoreCase));
-			}
-			return parts.Length > 0 ? dir : null;
+			if (parts.Length == 0) return new string[0];
+			for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+				dir = Directory.Exists(dir) ? Array.Find(Directory.GetDirectories(dir), f => string.Equals(Path.GetFileName(f), parts[i], StringComparison.OrdinalIgnoreCase)) : null;
+			if (dir == null || !Directory.Exists(dir)) return new string[0];
+			return Array.FindAll(Directory.GetFiles(dir), f => string.Equals(Path.GetFileNameWithoutExtension(f), parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase));
 		}
 
 		public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path), isDone = true, progress = 1f };

@@ -37,6 +37,12 @@ public sealed class Game : IDisposable
 		return true;
 	}
 
+	// The touch screen and the display, as the host's typed commands (host/Touch.cs).
+	public void Tap(string name) => Assert(Touch.Tap(name), "nothing named " + name + " to tap");
+	public void Type(string name, string text) => Assert(Touch.Type(name, text), "no input named " + name);
+	public string Show() => Touch.Show();
+	public void Wait(double seconds) => Touch.Wait(seconds);
+
 	// Starts a coroutine of the program's own on a runner object; gives whether it has ended.
 	public Func<bool> Start(IEnumerator routine)
 	{

@@ -1,0 +1,106 @@
+// Stand-in for the touch screen and the display: typed commands between frames.
+//   tap NAME        waits up to 10 s for an active object of that name that takes touches (an enabled collider, as
+//                   NGUI needs) and sends it the touch as NGUI does: OnPress(true), OnPress(false), OnClick
+//   type NAME TEXT  gives the UIInput of that name the text and submits it
+//   show            prints the active screens and popups: each label's text, each button's name and state
+//   wait S          lets S seconds of frames pass
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class Touch
+{
+	// Runs one frame; the host paces it at 30 a second, the tests step at once.
+	public static Action Frame = () => { Engine.Step(); System.Threading.Thread.Sleep(1); };
+
+	public static string Run(string line)
+	{
+		string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return null;
+		switch (w[0])
+		{
+			case "tap": return Tap(w.Length > 1 ? w[1] : "") ? null : "nothing to tap: " + line;
+			case "type": return Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? w[2] : "") ? null : "no input: " + line;
+			case "show": return Show();
+			case "wait": Wait(double.Parse(w.Length > 1 ? w[1] : "1", CultureInfo.InvariantCulture)); return null;
+		}
+		return "unknown command: " + line;
+	}
+
+	public static bool Tap(string name, double seconds = 10)
+	{
+		GameObject target = Until(() => Find<Collider>(name, c => c.enabled).FirstOrDefault()?.gameObject, seconds);
+		if (target == null) return false;
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = target, current = target };
+		UICamera.hoveredObject = target;
+		UICamera.onPress?.Invoke(target, true);
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		UICamera.onPress?.Invoke(target, false);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		UICamera.onClick?.Invoke(target);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		UICamera.currentTouch = null;
+		Frame();
+		return true;
+	}
+
+	public static bool Type(string name, string text, double seconds = 10)
+	{
+		UIInput input = Until(() => Find<UIInput>(name, i => true).FirstOrDefault(), seconds);
+		if (input == null) return false;
+		input.value = text;
+		EventDelegate.Execute(input.onSubmit);
+		Frame();
+		return true;
+	}
+
+	public static void Wait(double seconds)
+	{
+		for (int f = 0; f < seconds * 30; f++) Frame();
+	}
+
+	// The active objects that carry a label or a button, as a tree under their roots.
+	public static string Show()
+	{
+		StringBuilder s = new StringBuilder();
+		foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
+			Print(root.transform, 0, s);
+		return s.ToString();
+	}
+
+	static bool Print(Transform t, int depth, StringBuilder s)
+	{
+		if (!t.gameObject.activeInHierarchy) return false;
+		StringBuilder own = new StringBuilder();
+		UILabel label = t.GetComponent<UILabel>();
+		UIButton button = t.GetComponent<UIButton>();
+		Collider collider = t.GetComponent<Collider>();
+		if (label != null && label.enabled) own.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+		if (button != null) own.Append(button.isEnabled ? " [button]" : " [button, disabled]");
+		else if (collider != null) own.Append(collider.enabled ? " [touch]" : " [touch, disabled]");
+		StringBuilder below = new StringBuilder();
+		bool any = false;
+		foreach (Transform c in t) any |= Print(c, depth + 1, below);
+		if (own.Length == 0 && !any) return false;
+		s.Append(new string(' ', depth * 2)).Append(t.name).Append(own).Append('\n').Append(below);
+		return true;
+	}
+
+	// The newest active objects of that name with a component of T that passes the check (a popup opens on top).
+	static IEnumerable<T> Find<T>(string name, Func<T, bool> ok) where T : Component =>
+		UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.name == name && ok(c)).Reverse();
+
+	static T Until<T>(Func<T> get, double seconds) where T : class
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		for (T v = get(); ; v = get())
+		{
+			if (v != null) return v;
+			if (DateTime.UtcNow > end) return null;
+			Frame();
+		}
+	}
+}
