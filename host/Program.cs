@@ -16,7 +16,7 @@ public static class Program
 		["boot"] = new[] { "Boot_Scene" },
 		["logo"] = new[] { "Logo_Screen" },
 		["title"] = new[] { "Title_Scene", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork" },
-		["home"] = new[] { "Home_Scene", "MissionManager" },
+		["home"] = new[] { "Home_Scene\n.Objects = @Home/Home_Screen", "MissionManager" },
 		["areamap"] = new[] { "AreaMapManager", "MissionManager" },
 		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
 		["stage"] = new[] { "Adv2.AdvMain+Adv2.AdvLocManager", "MissionManager" },

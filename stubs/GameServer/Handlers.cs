@@ -33,7 +33,7 @@ public partial class GameServer
 				Drop(Id(u));
 				c.Out["USER"] = UserRes(u);
 			},
-			["user/Status"] = c => c.Out["USER"] = UserRes(c.U),
+			["user/Status"] = c => { c.Out["USER"] = UserRes(c.U); c.Out["FRIEND"] = new JsonObject { ["RECIEVE"] = Friends(c.U, 0, 0)["RECIEVE"].DeepClone() }; },
 			["user/NameUpdate"] = c => { c.U["USER"]["NAME"] = Word(c["HANDLE_NAME"], false); c.Out["USER"] = UserRes(c.U); },
 			["user/OneWordUpdate"] = c => { c.U["USER"]["STATUS"]["ONE_WORD"] = Word(c["ONE_WORD"], true); c.Out["USER"] = UserRes(c.U); },
 			["user/RecoveryAp"] = RecoveryAp,
