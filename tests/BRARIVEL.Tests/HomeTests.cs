@@ -18,8 +18,6 @@ public class HomeTests
 
 	static int After(Game g, string api, int from) => g.Server.Requests.Skip(from).Count(r => r == api);
 	static void Home(Game g) { foreach (IEnumerator c in Home_Scene.GetRequestList()) Assert.True((bool)g.Do(c)); }
-	static IEnumerator Co(object o, string name, params object[] args) => (IEnumerator)Call(o, name, args);
-
 	// Calls a screen's handler as a button would; an exception (a popup or view whose prefab is not written) is logged by the engine, not thrown.
 	static void Tap(object o, string name, params object[] args)
 	{
@@ -30,38 +28,42 @@ public class HomeTests
 	static long Seq => NetworkManager.ResponseCache.API.SEQ;
 	static void Resume() => UnityEngine.Object.FindObjectOfType<URLSchemeListener>().gameObject.SendMessage("OnApplicationPause", false);
 
-	// What the player typed into the input popup.
-	static popup_input_set Typed(string text)
+	// Home as the player meets it: a user past the tutorial starts the game (the fixture's start-up), the achievement list
+	// of the next start arrives (a new account skips its first), and the code's own scene change goes home. A fresh
+	// start has seen no medals yet. No news page is due (news is J5's), so nothing opens over home by itself.
+	static Game AtHome(Action<Game> before = null)
 	{
-		popup_input_set s = new GameObject("popup_input_set").AddComponent<popup_input_set>();
-		Set(s, "m_input", text);
-		return s;
-	}
-
-	static readonly string[] Tile = { "anime:UnityEngine.Animation", "sprite_already", "sprite_Rarity:UISprite", "PGM_lab_number:UILabel", "CommonIcon:CommonIcon",
-		"CommonIcon/PGM_name:UILabel", "CommonIcon/PGM_cost:UILabel", "CommonIcon/PGM_level:UILabel", "CommonIcon/PGM_itemsell_number:UILabel", "CommonIcon/PGM_new", "CommonIcon/PGM_icon:UITexture",
-		"CommonIcon/PGM_frame:UISprite", "CommonIcon/PGM_element:UISprite", "CommonIcon/PGM_demon_parts:UISprite", "CommonIcon/PGM_demon_type:UISprite", "CommonIcon/PGM_weapon_rank:UISprite", "CommonIcon/PGM_custody:UISprite" };
-
-	// The login bonus calendar with its day tile (the Loginbonus_Screen prefab's parts).
-	static Loginbonus_View Calendar()
-	{
-		listitem_login_get tile = Ui<listitem_login_get>(Tile);
-		tile.GetScript<Transform>("sprite_already").gameObject.SetActive(false);
-		tile.gameObject.SetActive(false);
-		Loginbonus_View view = Ui<Loginbonus_View>(new[] { "sprite_already", "PGM_label_Time/lab_time:UILabel", "PGM_label_Month/lab_month:UILabel", "grid__listitem_login_get", "Loginbonus_View(Clone)/anime:UnityEngine.Animation" }
-			.Concat(Tile.Select(t => "login_get_perfect /" + t)).Concat(Tile.Select(t => "login_get_later/" + t)).ToArray());
-		view.GetScript<Transform>("sprite_already").gameObject.SetActive(false);
-		view.Objects = new UnityEngine.Object[] { tile.gameObject };
-		return view;
-	}
-
-	static void Days(Game game, ref DateTimeOffset now, int days)
-	{
-		for (int i = 0; i < days; i++)
+		Game game = new Game();
+		try
 		{
-			now = now.AddDays(1);
-			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqLoginbonusCollect>()));
+			game.Server.State["newUser"]["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
+			game.Server.State["notice"]["NEWS"] = new JsonArray();
+			typeof(Home_Screen).GetField("m_firstAchivementFlag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+			before?.Invoke(game);
+			game.Login();
+			Assert.True(game.Send(new ReqAchieveList()));
+			GoHome(game);
+			return game;
 		}
+		catch { game.Dispose(); throw; }
+	}
+
+	static void GoHome(Game game)
+	{
+		Home_Screen old = Home_Screen.SharedInstance;
+		Assert.True(Scenes.Change(ESceneID.eHOME));
+		Assert.True(game.Run(() => Settled("home") && Home_Screen.SharedInstance != null && Home_Screen.SharedInstance != old));
+		game.Wait(0.5);
+	}
+
+	// The shown text below the first active object of that name.
+	static string Shown(Game game, string name)
+	{
+		string[] lines = game.Show().Split('\n');
+		int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name));
+		if (i < 0) return null;
+		int depth = lines[i].Length - lines[i].TrimStart().Length;
+		return string.Join("\n", lines.Skip(i).TakeWhile((l, k) => k == 0 || l.Length - l.TrimStart().Length > depth));
 	}
 
 	// Quests of each mission kind, in place of the seed's: incident 901, black tags 902 and 903 (open once 902 is cleared),
@@ -72,35 +74,13 @@ public class HomeTests
 		foreach (int[] q in new[] { new[] { 901, 101, 0, 0 }, new[] { 902, 201, 0, 0 }, new[] { 903, 201, 903, 0 }, new[] { 904, 301, 0, 1 }, new[] { 905, 401, 0, 2 }, new[] { 906, 402, 0, 2 } })
 		{
 			JsonNode r = s.Master["QUEST"]["LIST"][0].DeepClone();
-			r["CN"] = q[0]; r["TYPE"] = q[1]; r["UNLOCK_CN"] = q[2]; r["LOCATION_CN"] = q[3]; r["STORY_NO"] = q[0] - 900;
+			r["CN"] = q[0]; r["TYPE"] = q[1]; r["UNLOCK_CN"] = q[2]; r["LOCATION_CN"] = q[3]; r["STORY_NO"] = q[0] - 900; r["NAME"] = "Quest " + q[0];
 			list.Add(r);
 		}
 		list.Add(s.Master["QUEST"]["LIST"].AsArray().First(r => (int)r["CN"] == MissionInfo.EType.Diary).DeepClone());
 		s.Master["QUEST"]["LIST"] = list;
 		s.Master["UNLOCK"]["LIST"].AsArray().Add(JsonNode.Parse("{\"CN\":903,\"OP\":1,\"QUEST\":[{\"CN\":902,\"OP\":1}]}"));
 		s.State["event"]["DATA"]["EVENT"]["LIST"][0]["QUEST"].AsArray().Add(JsonNode.Parse("{\"NO\":1,\"CN\":905,\"OPEN_DATE\":\"2015/01/01 00:00:00\",\"CLOSE_DATE\":\"2099/12/31 23:59:59\",\"EPILOGUE\":0}"));
-	}
-
-	[Fact]
-	public void J4_GoingHomeSendsTheHomeRequestsAndTheMissionListsFollowThem()
-	{
-		using (Game game = new Game())
-		{
-			Missions(game.Server);
-			game.Server.Clock = () => Noon;
-			game.Login();
-			int n = game.Server.Requests.Count;
-			Assert.True(Scenes.Change(ESceneID.eHOME));
-			Assert.True(game.Run(() => SceneManager.GetActiveScene().name == "home"));
-			Assert.Equal(new[] { "quest/List", "user/Status", "inventory/ListItem", "tactics/RecruitList" }, game.Server.Requests.Skip(n));
-			Assert.Equal(new[] { 905 }, Akahuda.GetAllAkahuda().Select(m => m.CN));
-			Assert.Equal(new[] { 906 }, Akahuda.GetEndAkahuda().Select(m => m.CN));
-			Assert.True(Akahuda.HasAkahuda());
-			Assert.Equal(902, Kurohuda.GetRecentUnlockKurohuda().CN);
-			Assert.Equal(903, Kurohuda.GetNextLockedKurohuda().CN);
-			Assert.Equal(901, MissionInfo.CreateJihen().CN);
-			Assert.Equal(1, MissionInfo.GetQuestCount(1));
-		}
 	}
 
 	[Theory]
@@ -201,83 +181,6 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void J6_EachDaysBonusGoesToThePresentsAndTheCalendarMarksTheDaysTaken()
-	{
-		using (Game game = new Game())
-		{
-			DateTimeOffset now = Noon;
-			game.Server.Clock = () => now;
-			game.Login();
-			Days(game, ref now, 2);
-			Assert.Equal(3, game.User["PRESENT"].AsArray().Count(p => (string)p["TITLE"] == "Login bonus"));
-			Assert.Equal(3, BRARIVELApp.UserData.Loginbonus.Count);
-			Loginbonus_View view = Calendar();
-			view.Init(() => { });
-			Transform grid = view.GetScript<Transform>("grid__listitem_login_get");
-			Assert.Equal(new[] { true, true, false }, grid.Cast<Transform>().Select(t => t.GetComponent<UIBase>().GetScript<Transform>("sprite_already").gameObject.activeSelf));
-			Assert.Equal(Localization.Get("HOME_MONTH_05"), view.GetScript<UILabel>("PGM_label_Month/lab_month").text);
-			Assert.NotEqual("０時間０分", view.GetScript<UILabel>("PGM_label_Time/lab_time").text);
-		}
-	}
-
-	[Theory]
-	[InlineData(25, 3, false)]
-	[InlineData(2, 2, true)]
-	public void J6_TheCalendarDrawsNoMoreThanItsDaysAndStampsAMonthAlreadyDone(int bonusDays, int tiles, bool done)
-	{
-		using (Game game = new Game())
-		{
-			DateTimeOffset now = Noon;
-			game.Server.Clock = () => now;
-			game.Login();
-			Days(game, ref now, 2);
-			Loginbonus_View view = Calendar();
-			view.BONUS_COUNT = bonusDays;
-			view.Init(() => { });
-			Assert.Equal(tiles, view.GetScript<Transform>("grid__listitem_login_get").childCount);
-			Assert.Equal(done, view.GetScript<Transform>("sprite_already").gameObject.activeSelf);
-		}
-	}
-
-	[Theory]
-	[InlineData(0, false)]
-	[InlineData(1, true)]
-	public void J6_HomeShowsTheBonusScreenOnlyWhenTodaysBonusWasCollected(int days, bool shown)
-	{
-		using (Game game = new Game())
-		{
-			DateTimeOffset now = Noon;
-			game.Server.Clock = () => now;
-			game.Login();
-			now = now.AddDays(days);
-			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqLoginbonusCollect>()));
-			Assert.Equal(shown ? 1 : 0, NetworkManager.ResponseCache.LOGINBONUS.STATUS.COLLECT);
-			Home_Screen home = new GameObject("Home_Screen").AddComponent<Home_Screen>();
-			Tap(home, "DisplayLoginbonus");
-			Assert.Equal(shown, NetworkManager.ResponseCache.LOGINBONUS != null);
-			Assert.Equal(shown ? 2 : 1, game.User["PRESENT"].AsArray().Count);
-		}
-	}
-
-	[Fact]
-	public void J7_ClearedAchievementsAreCollectedOnTheWayHome()
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
-			// A new account's first list is skipped (UserData.SkipAchieveData); the list of the next start counts.
-			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqAchieveList>()));
-			Assert.Equal(new[] { "First Clear" }, BRARIVELApp.UserData.AchieveCNs.Select(a => a.Name));
-			int free = BRARIVELApp.InventoryData.FreeSephirah;
-			Home_Screen home = new GameObject("Home_Screen").AddComponent<Home_Screen>();
-			home.StartCoroutine(Co(home, "DisplayMedal"));
-			Assert.True(game.Run(() => BRARIVELApp.InventoryData.FreeSephirah == free + 5));
-			Assert.Empty(BRARIVELApp.UserData.AchieveCNs);
-			Assert.NotEqual("", (string)game.User["ACHIEVE"]["LIST"][0]["REWARD_DATE"]);
-		}
-	}
-
-	[Fact]
 	public void J7_EachAchievementListIsMatchedToItsOwnMasterRows()
 	{
 		using (Game game = new Game())
@@ -319,26 +222,6 @@ public class HomeTests
 		Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqUserStatus>()));
 	}
 
-	[Fact]
-	public void J13_ACoffeeRestoresTheAPToItsMaximum()
-	{
-		using (Game game = new Game())
-		{
-			game.Server.Clock = () => Noon;
-			game.Login();
-			Ap(game, 5);
-			Assert.Equal(5, BRARIVELApp.UserData.CurrentAP);
-			Assert.True(APManager.CheckNeeds(APManager.COFFEE));
-			APManager ap = new GameObject("APManager").AddComponent<APManager>();
-			ap.enabled = false;
-			ap.StartCoroutine(Co(ap, "RecoveryAP", new[] { BRARIVELApp.InventoryData.GetJunkDataFromCN(40014).ID }, null, null));
-			Assert.True(game.Run(() => BRARIVELApp.UserData.CurrentAP == 20));
-			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
-			Assert.Single(game.User["JUNK"].AsArray());
-			Assert.Equal(1, BRARIVELApp.InventoryData.GetJunkDataCountFromCN(40014));
-		}
-	}
-
 	[Theory]
 	[InlineData(400, 9, "02:20")]
 	[InlineData(3600, 20, "00:00")]
@@ -356,27 +239,6 @@ public class HomeTests
 			BRARIVELApp.UserData.UpdateRecoveryAP(seconds);
 			Assert.Equal(ap, BRARIVELApp.UserData.CurrentAP);
 			Assert.Equal(left, BRARIVELApp.UserData.APTimeText);
-		}
-	}
-
-	[Fact]
-	public void J13_ACoffeeTheServerNoLongerHoldsIsRefusedAndTheAPStays()
-	{
-		using (Game game = new Game())
-		{
-			game.Server.Clock = () => Noon;
-			game.Login();
-			Ap(game, 5);
-			long coffee = BRARIVELApp.InventoryData.GetJunkDataFromCN(40014).ID;
-			game.User["JUNK"].AsArray().Remove(game.User["JUNK"].AsArray().First(j => (int)j["ID"] == coffee));
-			long seq = Seq;
-			APManager ap = new GameObject("APManager").AddComponent<APManager>();
-			ap.enabled = false;
-			ap.StartCoroutine(Co(ap, "RecoveryAP", new[] { coffee }, null, null));
-			Assert.True(game.Run(() => Seq > seq));
-			Assert.Equal(-1, NetworkManager.ResponseCache.API.STATUS);
-			Assert.Equal(5, BRARIVELApp.UserData.CurrentAP);
-			Assert.Equal(5, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 		}
 	}
 
@@ -417,7 +279,6 @@ public class HomeTests
 
 	[Theory]
 	[InlineData(false, 42)]
-	[InlineData(true, 43)]
 	public void J36_ACoopLinkTakesTheRoomAndGoesHomeOnceCoopIsOpen(bool coop, int room)
 	{
 		using (Game game = new Game())
@@ -459,15 +320,174 @@ public class HomeTests
 		}
 	}
 
+	static int Count(string text, string what) => text == null ? 0 : text.Split('\n').Count(l => l.TrimStart().StartsWith(what));
+
 	[Fact]
-	public void J37_ANewNameIsSentAndShown()
+	public void J4_HomeOpensWithItsMenusAndListsTheBlackAndRedTagsTapped()
 	{
-		using (Game game = new Game())
+		using (Game game = AtHome(g => { Missions(g.Server); g.Server.Clock = () => Noon; }))
 		{
-			game.Login();
-			PlayerInfo_View_Page01 page = Ui<PlayerInfo_View_Page01>("Lab_tuusyou/Lab_02:UILabel");
-			Tap(page, "DidTapChangeNameYes", Typed("アオイ"));
-			Assert.True(game.Run(() => page.GetScript<UILabel>("Lab_tuusyou/Lab_02").text == "アオイ"));
+			Assert.Equal(new[] { "quest/List", "user/Status", "inventory/ListItem", "tactics/RecruitList", "achieve/CollectReward" }, game.Server.Requests.Skip(game.Server.Requests.LastIndexOf("achieve/List") + 1));
+			string home = Shown(game, "Home_Screen(Clone)");
+			foreach (string b in new[] { "Btn_huda_aka", "Btn_huda_kuro", "btn_jihen", "btn_tokumu", "btn_04_mail", "ConfigButton", "Btn_01", "Btn_07", "Btn_call" })
+				Assert.Contains(b + " [button]", home);
+			Assert.Contains("Lab_score \"1\"", Shown(game, "Btn_huda_kuro"));
+			game.Tap("Btn_huda_kuro");
+			string list = Shown(game, "Scroll View_03");
+			Assert.Equal(2, Count(list, "listitem_03_tokumu(Clone)"));
+			Assert.Contains("Lab_title \"Quest 902\"", list);
+			Assert.Contains("Lab_title \"Quest 903\"", list);
+			game.Tap("Btn_huda_aka");
+			Assert.True(game.Run(() => Count(Shown(game, "Scroll View_03"), "listitem_03_tokumu(Clone)") == 1));
+			Assert.Contains("Lab_title \"Quest 905\"", Shown(game, "Scroll View_03"));
+		}
+	}
+
+	[Fact]
+	public void J6_TheBonusCalendarOpensAtHomeOnlyWhenTodaysBonusIsNewAndItsGiftGoesToThePresents()
+	{
+		DateTimeOffset now = Noon;
+		using (Game game = AtHome(g => g.Server.Clock = () => now))
+		{
+			Assert.True(game.Run(() => Shown(game, "PopupLoginbonus(Clone)") != null));
+			Assert.Equal(3, Count(Shown(game, "grid__listitem_login_get"), "listitem_login_get(Clone)"));
+			Assert.Contains("PGM_item_number_new \"5 ", Shown(game, "PopupLoginbonus(Clone)"));
+			game.Tap("btn_close_new");
+			Assert.True(game.Run(() => Shown(game, "Loginbonus_Screen(Clone)") == null && Shown(game, "PopupLoginbonus(Clone)") == null));
+			GoHome(game);
+			Assert.False(game.Run(() => Shown(game, "Loginbonus_Screen(Clone)") != null, 2));
+			now = now.AddDays(1);
+			Assert.True(game.Send(new ReqUserStatus()));	// the client learns the server's new day from any answer
+			GoHome(game);
+			Assert.True(game.Run(() => Shown(game, "PopupLoginbonus(Clone)") != null));
+			Assert.Equal(new[] { true, false, false }, UnityEngine.Object.FindObjectsOfType<listitem_login_get>().Where(t => t.transform.parent.name == "grid__listitem_login_get")
+				.Select(t => t.GetScript<Transform>("sprite_already").gameObject.activeSelf));
+			game.Tap("btn_close_new");
+			Assert.True(game.Run(() => Shown(game, "Loginbonus_Screen(Clone)") == null));
+			Assert.Equal(2, game.User["PRESENT"].AsArray().Count(p => (string)p["TITLE"] == "Login bonus"));
+		}
+	}
+
+	[Theory]
+	[InlineData(24, false)]
+	[InlineData(25, true)]
+	public void J6_TheCalendarDrawsNoMoreThanItsDaysAndStampsAMonthAlreadyDone(int taken, bool done)
+	{
+		using (Game game = AtHome(g =>
+		{
+			JsonArray days = g.Server.State["loginbonus"]["NORMAL"].AsArray();
+			for (int no = days.Count + 1; no <= 27; no++) { JsonNode d = days[0].DeepClone(); d["NO"] = no; days.Add(d); }
+			g.Server.State["newUser"]["LOGIN"]["COUNT"] = taken;
+		}))
+		{
+			Assert.True(game.Run(() => Shown(game, "Loginbonus_View(Clone)") != null));
+			Loginbonus_View view = UnityEngine.Object.FindObjectOfType<Loginbonus_View>();
+			Assert.Equal(25, view.GetScript<Transform>("grid__listitem_login_get").childCount);
+			Assert.Equal(done, view.GetScript<Transform>("sprite_already").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void J7_AMedalEarnedSinceTheLastHomeVisitShowsItsPopupAndItsRewardIsCollected()
+	{
+		using (Game game = AtHome(g =>
+		{
+			JsonNode second = g.Server.Master["ACHIEVE"]["LIST"][0].DeepClone();
+			second["CN"] = 2; second["NAME"] = "Second Clear"; second["GOAL_COUNT"] = 2;
+			g.Server.Master["ACHIEVE"]["LIST"].AsArray().Add(second);
+		}))
+		{
+			// The first visit after a start collects what the start brought, with no popup.
+			Assert.True(game.Run(() => (string)game.User["ACHIEVE"]["LIST"][0]["REWARD_DATE"] != ""));
+			Assert.True(game.Run(() => Shown(game, "PopupLoginbonus(Clone)") != null));
+			Assert.Null(Shown(game, "Popupkunsho(Clone)"));
+			game.Tap("btn_close_new");
+			game.User["ACHIEVE"]["LIST"].AsArray().Add(JsonNode.Parse("{\"CN\":2,\"PROGRESS\":2,\"CLEAR_DATE\":\"2016/05/01 00:00:00\",\"REWARD_DATE\":\"\"}"));
+			Assert.True(game.Send(new ReqAchieveList()));
+			int free = BRARIVELApp.InventoryData.FreeSephirah;
+			GoHome(game);
+			Assert.True(game.Run(() => Shown(game, "Popupkunsho(Clone)") != null));
+			Assert.Contains("label_01 \"Second Clear\"", Shown(game, "Popupkunsho(Clone)"));
+			Assert.Equal(free + 5, BRARIVELApp.InventoryData.FreeSephirah);
+			Assert.NotEqual("", (string)game.User["ACHIEVE"]["LIST"][1]["REWARD_DATE"]);
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Shown(game, "Popupkunsho(Clone)") == null));
+		}
+	}
+
+	[Fact]
+	public void J13_TheAPButtonOffersACoffeeThatRestoresTheAPToItsMaximum()
+	{
+		using (Game game = AtHome(g => { g.Server.Clock = () => Noon; g.Server.State["newUser"]["USER"]["STATUS"]["AP"]["NOW"] = 5; }))
+		{
+			Assert.Contains("Lab_act_point \"5\"", Shown(game, "AP_set"));
+			game.Tap("Btn_AP_recovery");
+			Assert.True(game.Run(() => Shown(game, "PopupYNAP(Clone)") != null));
+			Assert.Contains(string.Format(Localization.Get("HOME_AP_RUNOUT_BUTTON"), BRARIVELApp.InventoryData.GetJunkDataFromCN(40014).Name), Shown(game, "PopupYNAP(Clone)"));
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Shown(game, "AP_set").Contains("Lab_act_point \"20\"")));
+			Assert.Contains("Lab_stock \"1\"", Shown(game, "AP_set"));
+			Assert.Contains("Btn_AP_recovery [button, disabled]", Shown(game, "AP_set"));
+			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
+			Assert.Single(game.User["JUNK"].AsArray());
+		}
+	}
+
+	[Fact]
+	public void J13_ACoffeeTheServerNoLongerHoldsIsRefusedAndTheAPStays()
+	{
+		using (Game game = AtHome(g => { g.Server.Clock = () => Noon; g.Server.State["newUser"]["USER"]["STATUS"]["AP"]["NOW"] = 5; }))
+		{
+			game.Tap("Btn_AP_recovery");
+			Assert.True(game.Run(() => Shown(game, "PopupYNAP(Clone)") != null));
+			game.User["JUNK"].AsArray().Clear();
+			int n = game.Server.Requests.Count;
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => After(game, "user/RecoveryAp", n) == 1 && NetworkManager.ResponseCache.API.STATUS == -1));
+			Assert.Equal("ID", NetworkManager.ResponseCache.API.ERROR_CODE);
+			Assert.Equal(5, BRARIVELApp.UserData.CurrentAP);
+			Assert.Contains("Lab_act_point \"5\"", Shown(game, "AP_set"));
+			Assert.Equal(5, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
+		}
+	}
+
+	[Fact]
+	public void J36_ACoopLinkGoesHomeWhereItsInvitationPopupOpensAndCloses()
+	{
+		using (Game game = AtHome())
+		{
+			int n = game.Server.Requests.Count;
+			PlayerPrefs.SetString("URLScheme", "demonsgate://coop/?room_id=43");
+			Resume();
+			Assert.True(game.Run(() => After(game, "tactics/RecruitList", n) == 1 && Settled("home") && Shown(game, "Home_Screen(Clone)") != null));
+			Assert.Equal(43, GameStateManager.CoopRoomIdFromURLScheme);
+			Assert.False(PlayerPrefs.HasKey("URLScheme"));
+			game.Tap("Btn_call");
+			Assert.True(game.Run(() => Shown(game, "PopupCoopCall(Clone)") != null));
+			Assert.Contains("Lab_txt \"" + Localization.Get("HOME_ROOM_TITLE_REQUEST") + "\"", Shown(game, "PopupCoopCall(Clone)"));
+			game.Tap("Btn_close");
+			Assert.True(game.Run(() => Shown(game, "PopupCoopCall(Clone)") == null));
+			Assert.Equal(0, GameStateManager.CoopRoomIdFromURLScheme);
+		}
+	}
+
+	static void PlayerInfo(Game game)
+	{
+		game.Tap("ConfigButton");
+		Assert.True(game.Run(() => Shown(game, "PlayerInfo_Screen(Clone)") != null));
+	}
+
+	[Fact]
+	public void J37_ANewTitleIsTypedInThePlayerInfoAndShownAndKept()
+	{
+		using (Game game = AtHome())
+		{
+			PlayerInfo(game);
+			game.Tap("btn_Change_name");
+			game.Type("Lab_namein_set_in", "アオイ");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => (Shown(game, "Lab_tuusyou") ?? "").Contains("Lab_02 \"アオイ\"")));
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<popup_input_set>() == null));
 			Assert.Equal("アオイ", BRARIVELApp.UserData.Name);
 			Assert.Equal("アオイ", (string)game.User["USER"]["NAME"]);
 		}
@@ -477,15 +497,19 @@ public class HomeTests
 	[InlineData("")]
 	[InlineData("Aoi")]
 	[InlineData("アオイ1")]
-	public void J37_AnEmptyOrHalfWidthNameIsRefusedBeforeSending(string name)
+	public void J37_AnEmptyOrHalfWidthTitleIsRefusedBeforeSending(string name)
 	{
-		using (Game game = new Game())
+		using (Game game = AtHome())
 		{
-			game.Login();
+			PlayerInfo(game);
+			game.Tap("btn_Change_name");
+			if (name != "") game.Type("Lab_namein_set_in", name);
 			int n = game.Server.Requests.Count;
-			Tap(new GameObject("PlayerInfo_View_Page01").AddComponent<PlayerInfo_View_Page01>(), "DidTapChangeNameYes", Typed(name));
+			game.Tap("btn_yes");
 			Assert.False(game.Run(() => game.Server.Requests.Count > n, 1));
-			Assert.Equal("", BRARIVELApp.UserData.Name);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<popup_input_set>());
+			Assert.Contains("Lab_02 \"\"", Shown(game, "Lab_tuusyou"));
+			Assert.Equal("", (string)game.User["USER"]["NAME"]);
 		}
 	}
 
@@ -495,54 +519,76 @@ public class HomeTests
 	[InlineData("", 0, "")]
 	public void J37_AOneWordIsSentUnlessEmptyAndTheServerRefusesAnNgWord(string word, int sent, string kept)
 	{
-		using (Game game = new Game())
+		using (Game game = AtHome())
 		{
-			game.Login();
+			PlayerInfo(game);
+			game.Tap("btn_Change_word");
+			if (word != "") game.Type("Lab_hitokotoin_set", word);
 			int n = game.Server.Requests.Count;
 			long seq = Seq;
-			PlayerInfo_View_Page01 page = Ui<PlayerInfo_View_Page01>("Lab_word/Lab_02:UILabel");
-			Tap(page, "DidTapChangeWordYes", Typed(word));
+			game.Tap("btn_yes");
 			Assert.Equal(sent == 1, game.Run(() => Seq > seq, sent == 1 ? 20 : 1));
 			Assert.Equal(sent, After(game, "user/OneWordUpdate", n));
 			Assert.Equal(kept, BRARIVELApp.UserData.OneWord);
 			Assert.Equal(kept, (string)game.User["USER"]["STATUS"]["ONE_WORD"]);
-			Assert.True(game.Run(() => page.GetScript<UILabel>("Lab_word/Lab_02").text == kept, 1));
+			Assert.True(game.Run(() => Shown(game, "Lab_word").Contains("Lab_02 \"" + kept + "\"")));
 		}
 	}
 
-	[Fact]
-	public void J38_OptionsAreKeptAcrossARestart()
+	static void Setup(Game game, string button)
 	{
-		using (Game game = new Game())
+		PlayerInfo(game);
+		game.Tap("Btn_set_up");
+		Assert.True(game.Run(() => Shown(game, "Setup_Screen(Clone)") != null));
+		game.Tap(button);
+	}
+
+	[Fact]
+	public void J38_OptionsSetInTheSetupAreKeptAcrossARestart()
+	{
+		using (Game game = AtHome())
 		{
-			game.Login();
-			OptionSaveData set = new OptionSaveData(CSSystem.PermanentDirectoryPath + Setup_Option.OPTION_FILE);
-			set.SetBattleAnimeFlag(true);
-			set.SetBGMVolume(0f);
-			set.SetSEVolume(0.5f);
-			set.SetMessage(1, 2, "右へ");
+			Setup(game, "btn_option");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<Setup_Option>() != null));
+			Setup_Option option = UnityEngine.Object.FindObjectOfType<Setup_Option>();
+			Assert.False(option.GetScript<UIToggle>("production_set/btn_01").value);
+			game.Tap("btn_01");
+			Assert.Equal(18, Count(Shown(game, "Setup_Option(Clone)"), "listitem_chat_choice_comment(Clone)"));
+			game.Tap("listitem_chat_choice_comment(Clone)");
+			game.Type("Lab_namein_set", "右へ");
+			game.Tap("btn_yes");
+			game.Tap("btn_back");
+			Assert.True(game.Run(() => Shown(game, "Setup_Option(Clone)") == null));
+
 			Program.Boot(game.Server.Url, game.Data, "title");
-			OptionSaveData got = new OptionSaveData(CSSystem.PermanentDirectoryPath + Setup_Option.OPTION_FILE);
-			Assert.True(got.BattleAnimeFlag);
-			Assert.Equal(new[] { -0.1f, 0.5f, 1f }, new[] { got.BGMVolume, got.SEVolume, got.VOVolume });
-			Assert.Equal("右へ", got.GetMessgae(1, 2));
-			Assert.Equal("助けて！", got.GetMessgae(1, 5));
+			game.Login();
+			GoHome(game);
+			Setup(game, "btn_option");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<Setup_Option>() != null));
+			option = UnityEngine.Object.FindObjectOfType<Setup_Option>();
+			Assert.True(option.GetScript<UIToggle>("production_set/btn_01").value);
+			Assert.False(option.GetScript<UIToggle>("production_set/btn_02").value);
+			Assert.Equal("右へ", option.GetScript<Transform>("set_03__listitem_chat_choice_comment/grid").GetChild(5).GetComponent<Multiplay_Chat_Symbol>().m_text.text);
+			Assert.Contains("\"助けて！\"", Shown(game, "set_02__listitem_chat_choice_comment"));
 		}
 	}
 
 	[Fact]
-	public void J38_ThePurchaseHistoryListsTheCommittedPurchases()
+	public void J38_ThePurchaseHistoryListsEachCommittedPurchase()
 	{
-		using (Game game = new Game())
+		using (Game game = AtHome())
 		{
-			game.Login();
 			game.Server.PaidReceipts.Add("receipt-1");
-			Assert.True((bool)game.Do(APIHelper.ReqCommon(new ReqBase[] { new ReqPurchaseCommit { PURCHASE_CN = 2, PURCHASE_RECEIPT = "receipt-1" } })));
-			Setup_Screen setup = new GameObject("Setup_Screen").AddComponent<Setup_Screen>();
-			setup.StartCoroutine(Co(setup, "Purchase"));
-			Assert.True(game.Run(() => NetworkManager.ResponseCache.PURCHASE?.HISTORY?.Length == 1));
-			BRARIVEL.Net.Classes.CollectCount item = NetworkManager.ResponseCache.PURCHASE.HISTORY[0].CONTAINER.ITEM[0];
-			Assert.Equal(new[] { 30001, 330 }, new[] { item.CN, item.COUNT });
+			game.Server.PaidReceipts.Add("receipt-2");
+			Assert.True(game.Send(new ReqPurchaseCommit { PURCHASE_CN = 2, PURCHASE_RECEIPT = "receipt-1" }));
+			Assert.True(game.Send(new ReqPurchaseCommit { PURCHASE_CN = 1, PURCHASE_RECEIPT = "receipt-2" }));
+			Setup(game, "btn_purchase");
+			Assert.True(game.Run(() => Shown(game, "Setup_Purchase(Clone)") != null));
+			string list = Shown(game, "Setup_Purchase(Clone)");
+			Assert.Equal(2, Count(list, "Lab_01 "));
+			Assert.Contains(" 330 ", list);
+			Assert.Contains(" 60 ", list);
+			Assert.DoesNotContain("PGM_lab_NoHistory", list);
 		}
 	}
 }
