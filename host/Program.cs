@@ -15,7 +15,7 @@ public static class Program
 	{
 		["boot"] = new[] { "Boot_Scene" },
 		["logo"] = new[] { "Logo_Screen" },
-		["title"] = new[] { "Title_Scene", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork" },
+		["title"] = new[] { "Title_Scene\n.Objects = @Title/Title_Screen\n.BGM_Title = @Sound/BGM_Title", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork\n.connectingIconPrefab = @System/ConnectingIcon", "MissionManager" },
 		["home"] = new[] { "Home_Scene", "MissionManager" },
 		["areamap"] = new[] { "AreaMapManager", "MissionManager" },
 		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
@@ -66,11 +66,11 @@ public static class Program
 		{
 			Type t = Find(name);
 			if (t == null) continue;
-			if (go == null) { go = new GameObject(t.Name); go.transform.parent = parent; }
+			if (go == null) { go = new GameObject(t.Name); go.SetActive(false); go.transform.parent = parent; }
 			parts.Add(go.AddComponent(t));
 		}
 		foreach (Component c in parts)
-			foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+			foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
 				if (f.GetValue(c) == null && parts.Find(f.FieldType.IsInstanceOfType) is Component other) f.SetValue(c, other);
 		for (int i = 1; i < lines.Length && go != null; i++)
 		{
@@ -79,6 +79,7 @@ public static class Program
 			try { Prefab.SetField(go, line.Substring(1, eq - 1).Trim(), line.Substring(eq + 1).Trim(), go); }
 			catch (Exception e) { Debug.LogError("scene table, " + go.name + ": " + line + ": " + e.Message); }
 		}
+		go?.SetActive(true);
 		return go;
 	}
 

@@ -214,6 +214,8 @@ namespace UnityEngine
 			}
 			if (Array.IndexOf(new[] { ".png", ".jpg", ".jpeg", ".tga", ".psd" }, ext) >= 0)
 				return type.IsAssignableFrom(typeof(Texture2D)) ? new Texture2D(2, 2) { name = n } : null;
+			if (Array.IndexOf(new[] { ".wav", ".ogg", ".mp3" }, ext) >= 0)
+				return type.IsAssignableFrom(typeof(AudioClip)) ? new AudioClip { name = n } : null;
 			return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(read()) { name = n } : null;
 		}
 	}
