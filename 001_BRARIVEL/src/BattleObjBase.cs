@@ -1455,7 +1455,7 @@ public abstract class BattleObjBase : MonoBehaviour {
 
 	/// <summary>
 	/// Builds the combined buff status on each read. For each stat the strongest buff wins by
-	/// maximum, and attack and defence debuffs apply the lowest value, so several buffs of the same
+	/// maximum, and each debuff applies the lowest value, so several buffs of the same
 	/// kind do not add up. Both results are then added to the base status.
 	/// </summary>
 	public BuffStatus BuffStatus
@@ -1483,9 +1483,9 @@ public abstract class BattleObjBase : MonoBehaviour {
 				{
 					debuffStatus.m_fAttackBonus = Mathf.Min(debuffStatus.m_fAttackBonus ,m_buffDataList[i].m_buffStatus.m_fAttackBonus) ;
 					debuffStatus.m_fDefendBonus = Mathf.Min(debuffStatus.m_fDefendBonus  ,m_buffDataList[i].m_buffStatus.m_fDefendBonus);
-					debuffStatus.m_fSpeedBonus = Mathf.Max(buffStatus.m_fSpeedBonus ,m_buffDataList[i].m_buffStatus.m_fSpeedBonus);
-					debuffStatus.m_fImmunityBonus= Mathf.Max(buffStatus.m_fImmunityBonus ,m_buffDataList[i].m_buffStatus.m_fImmunityBonus);
-					debuffStatus.m_fAimBonus = Mathf.Max(buffStatus.m_fAimBonus ,m_buffDataList[i].m_buffStatus.m_fAimBonus);
+					debuffStatus.m_fSpeedBonus = Mathf.Min(debuffStatus.m_fSpeedBonus ,m_buffDataList[i].m_buffStatus.m_fSpeedBonus);
+					debuffStatus.m_fImmunityBonus= Mathf.Min(debuffStatus.m_fImmunityBonus ,m_buffDataList[i].m_buffStatus.m_fImmunityBonus);
+					debuffStatus.m_fAimBonus = Mathf.Min(debuffStatus.m_fAimBonus ,m_buffDataList[i].m_buffStatus.m_fAimBonus);
 				}
 			}
 			//バフ、デバフのステータスを反映

@@ -166,6 +166,21 @@ public class BattleTests
 		}
 	}
 
+	// A speed, immunity or aim debuff (Skill_BinshoDown, MenekiDown, MeichuDown: -POW1 %) lowers that stat, as attack and defence debuffs do.
+	[Fact]
+	public void J12_DebuffLowersSpeedImmunityAndAim()
+	{
+		using (Game game = Boot())
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData);
+			enemy.AddBuffData(new BuffData { m_buffKind = BuffData.eBuffKind.eDebuff, m_buffStatus = new BuffStatus { m_fSpeedBonus = -0.2f, m_fImmunityBonus = -0.2f, m_fAimBonus = -0.2f } });
+			Assert.Equal(0.8f, enemy.BuffStatus.m_fSpeedBonus, 3);
+			Assert.Equal(0.8f, enemy.BuffStatus.m_fImmunityBonus, 3);
+			Assert.Equal(0.8f, enemy.BuffStatus.m_fAimBonus, 3);
+		}
+	}
+
 	// Turn order: each side acts fastest first (AddMajinListFastOrder) and the side speed that decides who opens a half
 	// is the sum of its living majins' speeds (CalcSpeedMajins).
 	[Fact]
