@@ -30,6 +30,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
 		static GameObject holder;
 		static Type[] types;
+		static int assemblies;
 
 		internal static void Reset() { templates.Clear(); holder = null; }
 
@@ -189,9 +190,14 @@ namespace UnityEngine
 
 		static Type FindType(string name)
 		{
-			if (types == null)
-				types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
+			// Classes of an assembly that loads after the first layout (e.g. NGUI) count too.
+			Assembly[] loaded = AppDomain.CurrentDomain.GetAssemblies();
+			if (types == null || (loaded.Length != assemblies && !Array.Exists(types, t => t.Name == name || t.FullName.Replace('+', '.') == name)))
+			{
+				assemblies = loaded.Length;
+				types = loaded.Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
 					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+			}
 			Type found = Array.Find(types, t => t.FullName == name) ?? Array.Find(types, t => t.FullName.Replace('+', '.') == name);
 			if (found == null)
 			{
