@@ -16,7 +16,7 @@ public static class Program
 		["boot"] = new[] { "Boot_Scene" },
 		["logo"] = new[] { "Logo_Screen" },
 		["title"] = new[] { "Title_Scene\n.Objects = @Title/Title_Screen\n.BGM_Title = @Sound/BGM_Title", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork\n.connectingIconPrefab = @System/ConnectingIcon", "MissionManager" },
-		["home"] = new[] { "Home_Scene", "MissionManager" },
+		["home"] = new[] { "Home_Scene\n.Objects = @Home/Home_Screen", "MissionManager" },
 		["areamap"] = new[] { "AreaMapManager", "MissionManager" },
 		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
 		["stage"] = new[] { "Adv2.AdvMain+Adv2.AdvLocManager", "MissionManager" },
