@@ -92,7 +92,10 @@ public class UIToggle : UIWidgetContainer
 	public int group;
 	public UIWidget activeSprite;
 	public bool optionCanBeNone;
+	public bool startsActive;
 	bool mValue;
+
+	void Awake() { mValue = startsActive; }
 
 	public bool value
 	{
