@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController", "PurchaseSelector+PurchaseManager", "URLSchemeListener" };
+	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController", "PurchaseSelector+PurchaseManager", "URLSchemeListener", "ResourcesManager" };
 
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{
@@ -21,14 +21,14 @@ public static class Program
 		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
 		["stage"] = new[] { "Adv2.AdvMain+Adv2.AdvLocManager", "MissionManager" },
 		["coop_lobby"] = new[] { "CoopPlayManager" },
-		["majin_top"] = new[] { "MajinTop_Scene" },
+		["majin_top"] = new[] { "MajinTop_Scene\n.Objects = @Majin/MajinTop_Screen_Top" },
 		["majin_rearrange"] = new[] { "MajinRearrangeManager" },
 		["majin_reinforcement"] = new[] { "MajinReinforcementManager" },
 		["majin_composition"] = new[] { "MajinCompositionManager" },
-		["majin_sell"] = new[] { "MajinSell_Scene" },
-		["majin_dictionaly"] = new[] { "MajinDictionaly_Scene" },
-		["majin_mylist"] = new[] { "MajinMyList_Scene" },
-		["majin_exchange"] = new[] { "MajinExchange_Scene" },
+		["majin_sell"] = new[] { "MajinSell_Scene\n.Objects = @Majin/MajinSell_Screen_Top" },
+		["majin_dictionaly"] = new[] { "MajinDictionaly_Scene\n.Objects = @Majin/MajinDictionaly_Screen_Top" },
+		["majin_mylist"] = new[] { "MajinMyList_Scene\n.Objects = @Majin/MajinMyList_Screen_Top" },
+		["majin_exchange"] = new[] { "MajinExchange_Scene\n.Objects = @Majin/MajinExchange_Screen_Top" },
 		["weapon_test"] = new[] { "Weapon_Scene" },
 		["formation_test"] = new string[0],
 		["shop"] = new[] { "Screen_Shop" },
@@ -36,12 +36,12 @@ public static class Program
 		["multiplay"] = new[] { "Scene_Multiplay" },
 		["mail"] = new[] { "Screen_Mail" },
 		["areamap_move"] = new[] { "AreaMap_MoveManager" },
-		["deckedit"] = new[] { "Deckedit_Scene" },
+		["deckedit"] = new[] { "Deckedit_Scene\n.Objects = @Deckedit/Deckedit_Screen_Top, @Deckedit/Deckedit_Screen_Edit\n.BookRoot = @Deckedit/Deckedit_Book\n.BookAnimation = @Deckedit/Deckedit_Book" },
 		["dummy_battle"] = new[] { "DummyBattle" },
 		["reboot"] = new[] { "RebootController" },
-		["majin_buildup"] = new[] { "MajinBuildup_Scene" },
-		["majin_evolution"] = new[] { "MajinEvolution_Scene" },
-		["majin_limitbreak"] = new[] { "MajinLimitbreak_Scene" },
+		["majin_buildup"] = new[] { "MajinBuildup_Scene\n.Objects = @Majin/MajinBuildup_Screen_Top" },
+		["majin_evolution"] = new[] { "MajinEvolution_Scene\n.Objects = @Majin/MajinEvolution_Screen_Top" },
+		["majin_limitbreak"] = new[] { "MajinLimitbreak_Scene\n.Objects = @Majin/MajinLimitbreak_Screen_Top" },
 		["sortie"] = new[] { "Sortie_Screen" },
 		["friend"] = new[] { "Friend_Scene" },
 		["warpgate"] = new[] { "Warp_Scene", "MissionManager" },
