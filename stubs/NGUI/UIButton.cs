@@ -119,7 +119,7 @@ public class UIToggle : UIWidgetContainer
 	public static UIToggle GetActiveToggle(int group)
 	{
 		for (int i = 0; i < list.size; i++)
-			if (list.buffer[i].group == group && list.buffer[i].mValue) return list.buffer[i];
+			if (list.buffer[i] != null && list.buffer[i].group == group && list.buffer[i].mValue) return list.buffer[i];
 		return null;
 	}
 

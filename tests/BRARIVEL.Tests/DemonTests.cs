@@ -6,81 +6,110 @@ using BRARIVEL.Net;
 using BRARIVEL.Net.Master;
 using UnityEngine;
 using Xunit;
-using static Game;
 
+// The demon hub, its screens and the deck edit, played by taps on the project's layouts. The player is past the
+// tutorial; the demons are 1016-1018 (Imp) and 1019 (Pixie), 1016 in deck 1 with the starting weapon.
 [Collection("Engine")]
 public class DemonTests
 {
+	[Theory]
+	[InlineData("Btn_reinforcement", "majin_buildup")]
+	[InlineData("Btn_composition", "majin_limitbreak")]
+	[InlineData("Btn_rearrange", "majin_evolution")]
+	[InlineData("Btn_other", "majin_sell")]
+	public void J18_HubButtonsOpenTheirScenes(string button, string scene)
+	{
+		using (Game game = Demons.Start("majin_top"))
+		{
+			game.Tap(button);
+			Assert.True(game.Run(() => Game.Settled(scene)));
+			game.Tap("Btn_back");
+			Assert.True(game.Run(() => Game.Settled("majin_top")));
+		}
+	}
+
+	[Fact]
+	public void J17_DeckEditSavesTheSlotsThroughFormation()
+	{
+		using (Game game = Demons.Start("deckedit"))
+		{
+			game.Tap("Btn_redact");
+			Demons.Drag(game, "0000000000001019", Demons.Slot(game, 2));
+			Assert.Contains("PGM_Cost \"13\"", game.Show());
+			game.Tap("Btn_ok");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_Cost1 \"13\"")));
+			JsonNode deck = game.User["DECK"]["LIST"][0];
+			Assert.Equal(new[] { (1016, 1), (1019, 2) }, deck["DEMON"].AsArray().Select(d => ((int)d["ID"], (int)d["DISP"])).OrderBy(d => d));
+			Assert.Contains("Lab_Join1 \"3\"", game.Show());
+		}
+	}
+
+	[Theory]
+	[InlineData(13, true)]
+	[InlineData(12, false)]
+	public void J17_DeckIsSavedOnlyWithinItsCost(int capacity, bool saved)
+	{
+		using (Game game = Demons.Start("deckedit", s => s.Master["USER"]["RANK"][0]["DECK"]["CAPACITY"] = capacity))
+		{
+			game.Tap("Btn_redact");
+			Demons.Drag(game, "0000000000001019", Demons.Slot(game, 2));
+			game.Tap("Btn_ok");
+			Assert.Equal(saved, game.Run(() => game.Server.Requests.Contains("deck/Formation"), saved ? 20 : 1));
+			Assert.Equal(saved ? 2 : 1, game.User["DECK"]["LIST"][0]["DEMON"].AsArray().Count);
+			if (!saved) Assert.Contains("Lab_popup \"" + Localization.Get("DECKEDIT_ERR_COST_OVER") + "\"", game.Show());
+		}
+	}
+
+	[Fact]
+	public void J17_DeckWithoutADemonIsNotSent()
+	{
+		using (Game game = Demons.Start("deckedit"))
+		{
+			game.Tap("Btn_redact");
+			Demons.Drag(game, Demons.Slot(game, 1), GameObject.Find("ContainerOwn"));
+			game.Tap("Btn_ok");
+			Assert.False(game.Run(() => game.Server.Requests.Contains("deck/Formation"), 1));
+			Assert.Contains("Lab_popup \"" + Localization.Get("DECKEDIT_ERR_MAJIN_NONE") + "\"", game.Show());
+		}
+	}
+
 	[Fact]
 	public void Issue8_DeckEditListFollowsTheSavedSort()
 	{
-		using (Game game = Login(1))
+		using (Game game = Demons.Start("deckedit", null, u => u["DEMON"][2]["LEVEL"]["LEVEL"] = 7))
 		{
 			new SortData("DeckeditDemonItemList") { SortType = "レベル", OrderType = "降順" }.Save();
-			SortData sort = new SortData("DeckeditDemonItemList");
-			UIGrid grid = new GameObject("OwnGrid").AddComponent<UIGrid>();
-			foreach (int level in new[] { 2, 7, 5 }) new GameObject(sort.SortScoreName(new DemonData(1001, level))).transform.parent = grid.transform;
-			grid.sorting = UIGrid.Sorting.Custom;
-			grid.onCustomSort = sort.SortByNumericNameDesc;
-			Assert.Equal(new[] { 7, 5, 2 }, grid.GetChildList().Select(t => int.Parse(t.name.Substring(0, 16))));
+			try
+			{
+				game.Tap("Btn_redact");
+				Assert.True(game.Run(() => Deckedit_Screen_Edit.SharedInstance != null));
+				UIGrid grid = Deckedit_Screen_Edit.SharedInstance.OwnGrid;
+				Assert.Equal(new[] { 7, 1, 1, 1 }, grid.GetChildList().Select(t => t.GetComponent<Deckedit_ListItem_EditOwn>().UnitData.DemonData.Level));
+			}
+			finally { new SortData("DeckeditDemonItemList") { SortType = "入手", OrderType = "昇順" }.Save(); }
 		}
 	}
 
 	[Fact]
-	public void J17_DeckEditSavesTheDeckThroughFormation()
+	public void J19_BuildupRaisesLevelAndStats()
 	{
-		using (Game game = Login(2))
+		using (Game game = Demons.Start("majin_buildup"))
 		{
-			Deckedit_Screen_Edit screen = EditDeck(2);
-			screen.gameObject.SendMessage("DidTapOk");
-			Assert.True(game.Run(() => NetworkManager.ResponseCache.DECK.GetDeckListFromNo(2).DEMON.Length == 2));
-			Assert.Equal(new[] { 1, 2 }, NetworkManager.ResponseCache.DECK.GetDeckListFromNo(2).DEMON.Select(d => d.DISP));
-			Assert.Equal(BRARIVELApp.InventoryData.DemonList.Select(d => d.ID), game.User["DECK"]["LIST"][1]["DEMON"].AsArray().Select(d => (int)d["ID"]));
-			Assert.True(NetworkManager.ResponseCache.DECK.IsDeckJoin(BRARIVELApp.InventoryData.DemonList[1]));
-		}
-	}
-
-	[Theory]
-	[InlineData(4, 23, true)]
-	[InlineData(4, 22, false)]
-	[InlineData(0, 23, false)]
-	public void J17_DeckIsSentOnlyWithADemonAndWithinItsCost(int imps, int capacity, bool sent)
-	{
-		using (Game game = Login(imps, 0, s => s.Master["USER"]["RANK"][0]["DECK"]["CAPACITY"] = capacity))
-		{
-			Deckedit_Screen_Edit screen = EditDeck(2);
-			Assert.Equal(imps + 1, Enumerable.Range(1, 15).Count(i => screen.GetUnitDataFromDeckIndex(i) != null));
-			screen.gameObject.SendMessage("DidTapOk");
-			Assert.Equal(sent, game.Run(() => game.Server.Requests.Contains("deck/Formation"), sent ? 20 : 1));
-		}
-	}
-
-	[Theory]
-	[InlineData("DidTapBuildup", typeof(MajinBuildup_Scene))]
-	[InlineData("DidTapLimitbreak", typeof(MajinLimitbreak_Scene))]
-	[InlineData("DidTapEvolution", typeof(MajinEvolution_Scene))]
-	[InlineData("DidTapSell", typeof(MajinSell_Scene))]
-	public void J18_HubButtonsOpenTheirScenes(string button, Type scene)
-	{
-		using (Game game = new Game())
-		{
-			Ui<MajinTop_Screen_Top>().gameObject.SendMessage(button);
-			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType(scene) != null));
-		}
-	}
-
-	[Fact]
-	public void J19_ForgeDemonRaisesLevelAndStats()
-	{
-		using (Game game = Login(1))
-		{
-			DemonData imp = BRARIVELApp.InventoryData.DemonList[0];
-			Assert.True(Send(game, new ReqInventoryForgeDemon { DEMON_ID = imp.ID, MATERIAL_LIST = BRARIVELApp.InventoryData.MaterialList.Select(m => m.ID).ToArray() }));
-			DemonData forged = BRARIVELApp.InventoryData.GetDemonDataFromID(imp.ID);
-			Assert.Equal((3, 200, 188, 37), (forged.Level, forged.Exp, forged.HP, forged.Power));
-			Assert.Empty(BRARIVELApp.InventoryData.MaterialList);
-			Assert.Equal(10000 - 3, BRARIVELApp.InventoryData.Yen);
+			game.Tap("0000000000001016");
+			game.Tap("Btn_select");
+			game.Tap("0000000000001014");
+			game.Tap("0000000000001015");
+			game.Tap("Btn_decide");
+			Assert.Contains("PGM_00_count \"3\"", game.Show());
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<PopupOKMajinBuildup>() != null));
+			string shown = game.Show();
+			Assert.Contains("Lab_Lv02 \"Lv.3\"", shown);
+			Assert.Contains("PGM_hp \"188\"", shown);
+			game.Tap("btn_close");
 			Assert.Equal(3, (int)game.User["DEMON"][0]["LEVEL"]["LEVEL"]);
+			Assert.Empty(game.User["MATERIAL"].AsArray());
+			Assert.Equal(10000 - 3, BRARIVELApp.InventoryData.Yen);
 		}
 	}
 
@@ -90,7 +119,7 @@ public class DemonTests
 	[InlineData(4050, 10, 500, 0)]
 	public void J19_LevelAndStatsFollowExperience(int exp, int level, int hp, int next)
 	{
-		using (Game game = Login(1))
+		using (Game game = Demons.Start(null))
 		{
 			DemonData imp = BRARIVELApp.InventoryData.DemonList[0].Clone();
 			imp.Exp = exp;
@@ -102,91 +131,98 @@ public class DemonTests
 	[Fact]
 	public void J20_LimitBreakRaisesTheLevelCap()
 	{
-		using (Game game = Login(2))
+		using (Game game = Demons.Start("majin_limitbreak"))
 		{
-			MajinLimitbreak_Screen_Top screen = LimitBreak(BRARIVELApp.InventoryData.DemonList[0]);
-			Assert.True((bool)Call(screen, "IsExecution"));
-			MstPrice.Item price = MasterDataManager.SharedInstance.Cache.PRICE.GetDataFromCN(screen.BaseMajin.MstData.AROUSE_PRICE);
-			BRARIVEL.Net.Classes.Arouse arouse = new BRARIVEL.Net.Classes.Arouse { DEMON_ID = screen.BaseMajin.ID, STUFF_DEMON_ID = BRARIVELApp.InventoryData.DemonList[1].ID, ITEM_CN = price.CN };
-			Assert.True(Send(game, new ReqInventoryArouseDemon { AROUSE = new[] { arouse } }));
-			DemonData broken = BRARIVELApp.InventoryData.GetDemonDataFromID(screen.BaseMajin.ID);
-			Assert.Equal((15, 1, true), (broken.LvLimit, broken.LimitBreakCount, broken.IsLimitBreak));
-			Assert.Single(BRARIVELApp.InventoryData.DemonList);
-			Assert.Equal(15, (int)game.User["DEMON"][0]["LEVEL"]["CAP"]);
-			Assert.Equal(10000 - price.Yen, BRARIVELApp.InventoryData.Yen);
-			Assert.False((bool)Call(LimitBreak(broken), "IsExecution"));
+			game.Tap("0000000000001017");
+			game.Tap("Btn_select");
+			game.Tap("Majin_ListItem_Majin(Clone)");
+			game.Tap("Btn_decide");
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<PopupOKMajinLimitbreak>() != null));
+			Assert.Contains("label_03 \"15\"", game.Show());
+			JsonNode broken = game.User["DEMON"].AsArray().Single(d => (int)d["ID"] == 1017);
+			Assert.Equal((15, 1), ((int)broken["LEVEL"]["CAP"], (int)broken["LEVEL"]["CAP_BREAK"]));
+			Assert.Equal(3, game.User["DEMON"].AsArray().Count);
+			Assert.Equal(10000 - 500, BRARIVELApp.InventoryData.Yen);
 		}
 	}
 
 	[Theory]
-	[InlineData(1, false, 10000, false)]
-	[InlineData(2, true, 10000, false)]
-	[InlineData(2, false, 499, false)]
-	[InlineData(2, false, 500, true)]
-	public void J20_LimitBreakNeedsAFreeCopyAndTheYen(int imps, bool copyInDeck, int yen, bool possible)
+	[InlineData(1, 10000, false)]
+	[InlineData(2, 499, false)]
+	[InlineData(2, 500, true)]
+	public void J20_LimitBreakNeedsAFreeCopyAndTheYen(int imps, int yen, bool possible)
 	{
-		using (Game game = Login(imps, 0, s => Give(s, "ITEM", 30004, yen)))
+		using (Game game = Demons.Start("majin_limitbreak", s => { Demons.Give(s, "DEMON", 1001, imps); Demons.Give(s, "ITEM", 30004, yen); }))
 		{
-			if (copyInDeck) Assert.True(Send(game, Formation(2, BRARIVELApp.InventoryData.DemonList[1])));
-			Assert.Equal(possible, (bool)Call(LimitBreak(BRARIVELApp.InventoryData.DemonList[0]), "IsExecution"));
+			game.Tap("0000000000001016");
+			game.Wait(0.1);
+			Assert.Contains(possible ? "Btn_select [button]" : "Btn_select [button, disabled]", game.Show());
 		}
 	}
 
 	[Fact]
 	public void J21_EvolutionReplacesThePartWithItsMaterials()
 	{
-		using (Game game = Login(1, 1))
+		using (Game game = Demons.Start("majin_evolution"))
 		{
-			DemonData imp = BRARIVELApp.InventoryData.DemonList[0], pixie = BRARIVELApp.InventoryData.DemonList[1];
-			DemonPartsData target = new DemonPartsData(100102, 1, 40);
-			Assert.True((bool)Call(EvolutionTree(imp), "IsMaterialComplete", target));
-			Assert.True(new EvolutionItemData(pixie).IsCanUsed(100201));
-			Assert.False(BRARIVELApp.LibraryData.IsDemonPartsEvolutionRegister(100102));
-			int category = imp.DemonPartsList.First(p => p != null && p.IsEvolutionTree).Category;
-			Assert.True(Send(game, new ReqInventoryEvolveDemonParts { DEMON_ID = imp.ID, CATEGORY = category, ADV_PARTS_CN = target.CN, DEMON_LIST = new long[] { pixie.ID }, PARTS_LIST = new long[0] }));
-			DemonData evolved = BRARIVELApp.InventoryData.GetDemonDataFromID(imp.ID);
-			Assert.Equal(100102, evolved.DemonPartsList[category].CN);
-			Assert.True(evolved.IsEvolution);
-			Assert.Null(BRARIVELApp.InventoryData.GetDemonDataFromID(pixie.ID));
+			game.Tap("0000000000001017");
+			game.Tap("Btn_select");
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<MajinEvolutionTree_ListItem>().Length);
+			game.Tap("PGM_select_button");
+			game.Tap("Btn_Sentaku");
+			game.Tap("0000000000001019");
+			game.Tap("PGM_select_button");
+			Assert.Contains("PGM_00_count \"200\"", game.Show());
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<PopupOKMajinEvol>() != null));
+			game.Tap("btn_close");
+			Assert.Equal(100102, (int)game.User["DEMON"].AsArray().Single(d => (int)d["ID"] == 1017)["MASS"][0]["PARTS_CN"]);
+			Assert.DoesNotContain(game.User["DEMON"].AsArray(), d => (int)d["ID"] == 1019);
 			Assert.Equal(10000 - 200, BRARIVELApp.InventoryData.Yen);
 			Assert.True(BRARIVELApp.LibraryData.IsDemonPartsEvolutionRegister(100102));
-			Assert.Equal(100102, (int)game.User["DEMON"][0]["MASS"][0]["PARTS_CN"]);
 		}
 	}
 
 	[Theory]
-	[InlineData(false, 1)]
-	[InlineData(true, 0)]
-	public void J21_MaterialsSkipTheBaseAndLockedDemons(bool locked, int count)
+	[InlineData(false, true)]
+	[InlineData(true, false)]
+	public void J21_MaterialsSkipLockedDemons(bool locked, bool possible)
 	{
-		using (Game game = Login(1, 1))
+		using (Game game = Demons.Start("majin_evolution", s => Demons.Give(s, "DEMON", 1001, 1), u => u["DEMON"][1]["CUSTODY"] = locked ? 1 : 0))
 		{
-			BRARIVELApp.InventoryData.DemonList[1].UpdateCustody(locked);
-			MajinEvolutionTree_View tree = EvolutionTree(BRARIVELApp.InventoryData.DemonList[0]);
-			Assert.Equal(count, (int)Call(tree, "GetMaterialStockCount", 100201));
-			Assert.Equal(count > 0, (bool)Call(tree, "IsMaterialComplete", new DemonPartsData(100102, 1, 40)));
+			game.Tap("0000000000001016");
+			game.Tap("Btn_select");
+			game.Tap("PGM_select_button");
+			Assert.Contains(possible ? "Btn_Sentaku [button]" : "Btn_Sentaku [button, disabled]", game.Show());
 		}
 	}
 
 	[Fact]
-	public void J22_SellPaysTheVendTotal()
+	public void J22_SellPaysTheVendTotalAndWarnsOfRareUnits()
 	{
-		using (Game game = Login(3))
+		using (Game game = Demons.Start("majin_sell", s =>
 		{
-			MajinSell_Screen_Top screen = Ui<MajinSell_Screen_Top>();
-			DemonData[] sold = BRARIVELApp.InventoryData.DemonList.Skip(1).ToArray();
-			foreach (DemonData d in sold)
-			{
-				Majin_ListItem_Majin item = new GameObject("item").AddComponent<Majin_ListItem_Majin>();
-				item.transform.parent = screen.transform;
-				Set(item, "m_majin", d);
-				Set(item, "bSelect", true);
-			}
-			Assert.Equal(200, (int)Call(screen, "GetSellPrice"));
-			screen.gameObject.SendMessage("SellPlay");
-			Assert.True(game.Run(() => BRARIVELApp.InventoryData.DemonList.Count == 1));
+			JsonObject rare = s.Master["RARITY"]["LIST"][0].DeepClone().AsObject();
+			rare["CN"] = 300;
+			s.Master["RARITY"]["LIST"].AsArray().Add(rare);
+			s.Master["DEMON"]["LIST"][1]["RARITY"] = 300;
+		}))
+		{
+			Assert.Contains("0000000000001016 [button, disabled]", game.Show());
+			game.Tap("0000000000001017");
+			game.Tap("0000000000001019");
+			Assert.Contains("PGM_sell_price \"200\"", game.Show());
+			game.Tap("Btn_sell");
+			string shown = game.Show();
+			Assert.Contains("Lab_03 \"" + Localization.Get("MAJIN_WARNING_RARITY_R") + "\\n\"", shown);
+			Assert.Contains("score1 \"10200\"", shown);
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinSell_Result_Popup>() != null));
+			Assert.Contains("dev_yen_need \"200\"", game.Show());
+			game.Tap("btn_center");
+			Assert.Equal(new[] { 1016, 1018 }, game.User["DEMON"].AsArray().Select(d => (int)d["ID"]));
 			Assert.Equal(10000 + 200, BRARIVELApp.InventoryData.Yen);
-			Assert.Single(game.User["DEMON"].AsArray());
 		}
 	}
 
@@ -195,12 +231,17 @@ public class DemonTests
 	[InlineData(true)]
 	public void J22_DemonsInADeckOrLockedAreNotSold(bool locked)
 	{
-		using (Game game = Login(2))
+		using (Game game = Demons.Start(null))
 		{
 			DemonData demon = BRARIVELApp.InventoryData.DemonList[locked ? 1 : 0];
-			if (locked) Assert.True(Send(game, new ReqInventoryCustodyDemon { DEMON = new[] { new BRARIVEL.Net.Classes.Custody { ID = demon.ID, CUSTODY = 1 } } }));
-			Assert.True(NetworkManager.ResponseCache.DECK.IsDeckJoin(demon) || BRARIVELApp.InventoryData.GetDemonDataFromID(demon.ID).Custody);
-			Assert.False(Send(game, new ReqInventoryVendDemon { DEMON = new[] { new BRARIVEL.Net.Classes.Vend.Demon { ID = demon.ID } }, DEMON_PARTS = new BRARIVEL.Net.Classes.Vend.DemonParts[0] }));
+			if (locked) Assert.True(game.Send(new ReqInventoryCustodyDemon { DEMON = new[] { new BRARIVEL.Net.Classes.Custody { ID = demon.ID, CUSTODY = 1 } } }));
+			bool? error = null;
+			ReqInventoryVendDemon vend = new ReqInventoryVendDemon { DEMON = new[] { new BRARIVEL.Net.Classes.Vend.Demon { ID = demon.ID } }, DEMON_PARTS = new BRARIVEL.Net.Classes.Vend.DemonParts[0] };
+			vend.OnFinishEvent += e => error = e;
+			NetworkManager.ConnectBy(vend);
+			game.Tap("Btn_00");
+			Assert.True(game.Run(() => error != null));
+			Assert.True(error);
 			Assert.NotNull(BRARIVELApp.InventoryData.GetDemonDataFromID(demon.ID));
 			Assert.Equal(10000, BRARIVELApp.InventoryData.Yen);
 		}
@@ -209,27 +250,26 @@ public class DemonTests
 	[Fact]
 	public void J23_ExchangeTradesWithinStockForItsPrice()
 	{
-		using (Game game = Login(1))
+		using (Game game = Demons.Start("majin_exchange"))
 		{
-			Scenes.Change(ESceneID.eMAJIN_EXCHANGE);
-			Assert.True(game.Run(() => game.Server.Requests.Contains("shop/List")));
-			Assert.True(game.Run(() => NetworkManager.ResponseCache.SHOP?.GetDataFromCN(41) != null));
-			MstShop.List offer = MasterDataManager.SharedInstance.Cache.SHOP.LIST.Single(s => s.TYPE == 6 && s.IsOpen(NetworkManager.ServerTime.DateTime));
-			MajinExchangeData data = new MajinExchangeData(offer);
-			ItemData price = (ItemData)data.PriceList.Single();
-			Assert.Equal((3, 1002, 30002, 10), (data.Stock, ((DemonData)data.ExchangeData).CN, price.CN, price.Count));
-			Assert.True(Send(game, new ReqShopBuy { LIST = new[] { new BRARIVEL.Net.Classes.Shop.Buy.List { COM_CN = offer.CN, COUNT = 2 } } }));
-			Assert.Equal(1, new MajinExchangeData(offer).Stock);
-			Assert.Equal(2, (int)game.User["SHOP"]["41"]["BOUGHT"]);
-			Assert.Equal(100 - 2 * 10, BRARIVELApp.InventoryData.GetItemCountFromAliasCN(30002));
-			Assert.Equal(2, BRARIVELApp.InventoryData.DemonList.Count(d => d.CN == 1002));
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<MajinExchange_ListItem_Lineup>().Length);
+			Assert.Contains("PGM_item_name \"Lilim\"", game.Show());
+			game.Tap("PGM_exchange_button");
+			Assert.Contains("PGM_00_count \"20\"", game.Show());
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<PopupShop>() != null));
+			game.Tap("btn_close");
+			Assert.Contains("PGM_inventory_count00 \"×80\"", game.Show());
+			Assert.Equal(1, (int)game.User["SHOP"]["42"]["BOUGHT"]);
+			Assert.Equal(100 - 20, BRARIVELApp.InventoryData.GetItemCountFromAliasCN(30002));
+			Assert.Contains(game.User["DEMON"].AsArray(), d => (int)d["CN"] == 1003);
 		}
 	}
 
 	[Fact]
 	public void J23_ExchangeSceneStaysClosedOutsideItsPeriod()
 	{
-		using (Game game = Login(1, 0, s => s.Master["SHOP"]["LIST"].AsArray().Single(e => (int)e["TYPE"] == 6)["CLOSE_DATE"] = "2016/01/31 23:59:59"))
+		using (Game game = Demons.Start(null, s => { foreach (JsonNode e in s.Master["SHOP"]["LIST"].AsArray().Where(e => (int)e["TYPE"] == 6)) e["CLOSE_DATE"] = "2016/01/31 23:59:59"; }))
 		{
 			Scenes.Change(ESceneID.eMAJIN_EXCHANGE);
 			Assert.False(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinExchange_Scene>() != null, 2));
@@ -250,55 +290,83 @@ public class DemonTests
 	}
 
 	[Fact]
-	public void J24_DictionaryShowsTheFamiliesWithAKnownDemon()
+	public void J24_DictionaryShowsTheFamiliesAndOpensAKnownOne()
 	{
-		using (Game game = Login(1))
+		using (Game game = Demons.Start("majin_dictionaly", s => Demons.Give(s, "DEMON", 1003, 1)))
 		{
-			bool? error = null;
-			MajinDetails_Screen.ReqLibrary(e => error = e);
-			Assert.True(game.Run(() => error == false));
-			Assert.Equal(new[] { 1001 }, BRARIVELApp.LibraryData.DEMON.Select(d => d.CN));
-			string[] names = MasterDataManager.SharedInstance.Cache.DEMON.FAMILY.OrderBy(f => f.CN).Select(f =>
-			{
-				MajinDictionaly_ListItem_Majin item = Ui<MajinDictionaly_ListItem_Majin>("Lab_number:UILabel", "element:UISprite", "frame:UISprite", "Lab_name:UILabel", "icon:UITexture", ":UIButton");
-				item.Init(f);
-				return item.GetScript<UISprite>("element").gameObject.activeSelf ? item.GetScript<UILabel>("Lab_name").text : null;
-			}).ToArray();
-			Assert.Equal(new[] { "Fairy", null }, names);
+			string shown = game.Show();
+			Assert.Contains("Lab_name \"Fairy\"", shown);
+			Assert.Contains("Lab_name \"Night\"", shown);
+			game.Tap("MajinDictionaly_ListItem_Majin(Clone)");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinDetails_View_PageMajin>() != null));
+			Assert.Contains("PGM_name \"Lilim\"", game.Show());
 		}
 	}
 
 	[Fact]
-	public void J25_LockToggleIsKeptOnTheServer()
+	public void J24_DictionaryHidesAFamilyWithNoKnownDemon()
 	{
-		using (Game game = Login(1))
+		using (Game game = Demons.Start("majin_dictionaly"))
 		{
-			DemonData imp = BRARIVELApp.InventoryData.DemonList[0];
-			MajinDetails_View_Page01 page = Ui<MajinDetails_View_Page01>();
-			Set(page, "m_majin", imp);
-			foreach (bool locked in new[] { true, false })
-			{
-				DemonData shown = BRARIVELApp.InventoryData.GetDemonDataFromID(imp.ID);
-				page.gameObject.SendMessage("ReqCustody", !locked);
-				Assert.True(game.Run(() => BRARIVELApp.InventoryData.GetDemonDataFromID(imp.ID) != shown));
-				Assert.Equal(locked, BRARIVELApp.InventoryData.GetDemonDataFromID(imp.ID).Custody);
-				Assert.Equal(locked ? 1 : 0, (int)game.User["DEMON"][0]["CUSTODY"]);
-			}
+			string shown = game.Show();
+			Assert.Contains("Lab_name \"Fairy\"", shown);
+			Assert.DoesNotContain("Night", shown);
 		}
 	}
 
-	// Logs in a new user who starts with these demons (the first one in deck 1), after the server's data is set up.
-	static Game Login(int imps, int pixies = 0, Action<GameServer> setup = null)
+	[Fact]
+	public void J25_DetailsTurnPagesAndKeepTheLockOnTheServer()
+	{
+		using (Game game = Demons.Start("majin_buildup"))
+		{
+			game.Tap("0000000000001017");
+			game.Tap("Btn_syousai");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinDetails_View_Page01>() != null));
+			Assert.Contains("Lab_Name \"Imp\"", game.Show());
+			game.Tap("Btn_rock_off");
+			Assert.True(game.Run(() => (int)game.User["DEMON"][1]["CUSTODY"] == 1));
+			Assert.True(BRARIVELApp.InventoryData.GetDemonDataFromID(1017).Custody);
+			game.Tap("Btn_rock");
+			Assert.True(game.Run(() => (int)game.User["DEMON"][1]["CUSTODY"] == 0));
+			game.Tap("PGM_next");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinDetails_View_PageMajin>() != null));
+			Assert.Contains("PGM_name \"Pixie\"", game.Show());
+			game.Tap("PGM_prev");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinDetails_View_Page01>() != null));
+			game.Tap("Btn_back");
+			Assert.True(game.Run(() => MajinDetails_Screen.SharedInstance == null));
+		}
+	}
+}
+
+// The player's start for these tests, and the drag that typed commands lack.
+static class Demons
+{
+	// A new user past the tutorial with three Imps and a Pixie; the start-up as Title_Screen runs it, the boot bundle
+	// with the attack ranges, then the scene.
+	public static Game Start(string scene, Action<GameServer> setup = null, Action<JsonObject> user = null)
 	{
 		Game game = new Game();
-		Give(game.Server, "DEMON", 1001, imps);
-		if (pixies > 0) Give(game.Server, "DEMON", 1002, pixies);
+		JsonArray cleared = new JsonArray();
+		foreach (TutorialDefine t in Enum.GetValues(typeof(TutorialDefine))) cleared.Add(new JsonObject { ["CN"] = (int)t, ["CLEAR_COUNT"] = 1 });
+		game.Server.State["newUser"]["TUTORIAL"] = cleared;
+		Give(game.Server, "DEMON", 1001, 3);
+		Give(game.Server, "DEMON", 1002, 1);
 		setup?.Invoke(game.Server);
-		game.Login();
+		Title_Screen title = game.Login();
+		user?.Invoke(game.User);
+		Assert.True(game.Step(title, "DownloadAssetBundleFileList") && game.Step(title, "AssetManagerBoot", "System/AttackManager"));
+		Assert.True(game.Send(new ReqInventoryListDemon(), new ReqInventoryListItem()));
+		if (scene != null)
+		{
+			Scenes.Change(scene);
+			Assert.True(game.Run(() => Game.Settled(scene)));
+			game.Wait(0.2);
+		}
 		return game;
 	}
 
-	static void Give(GameServer server, string kind, int cn, int count)
+	public static void Give(GameServer server, string kind, int cn, int count)
 	{
 		JsonArray list = server.State["start"][kind].AsArray();
 		JsonNode e = list.FirstOrDefault(x => (int)x["CN"] == cn);
@@ -306,48 +374,31 @@ public class DemonTests
 		else e["COUNT"] = count;
 	}
 
-	static bool Send(Game game, ReqBase req)
+	// The deck slot of that number on the edit screen.
+	public static GameObject Slot(Game game, int index)
 	{
-		bool? error = null;
-		req.OnFinishEvent += e => error = e;
-		NetworkManager.ConnectBy(req);
-		Assert.True(game.Run(() => error != null), req.ApiName() + " did not finish");
-		return error == false;
+		Deckedit_ListItem_EditDeck slot = null;
+		Assert.True(game.Run(() => (slot = UnityEngine.Object.FindObjectsOfType<Deckedit_ListItem_EditDeck>().FirstOrDefault(s => s.Index == index)) != null, 5), "no slot " + index);
+		return slot.gameObject;
 	}
 
-	static ReqDeckFormation Formation(int no, DemonData demon) => new ReqDeckFormation
+	public static void Drag(Game game, string item, GameObject onto)
 	{
-		LIST = new[] { new BRARIVEL.Net.Classes.Deck { NO = no, NAME = "Deck " + no, DEMON = new[] { new BRARIVEL.Net.Classes.Demon { ID = demon.ID, DISP = 1 } }, WEAPON = new BRARIVEL.Net.Classes.Weapon[0] } }
-	};
-
-	// The deck edit screen as its Init leaves it before the first slot prefab, every owned unit placed as a drag would.
-	static Deckedit_Screen_Edit EditDeck(int no)
-	{
-		Deckedit_Screen_Edit screen = Ui<Deckedit_Screen_Edit>("PGM_deck_name:UILabel");
-		screen.gameObject.SendMessage("Init", no);
-		for (DeckeditUnitData u; (u = screen.GetUnitDataFromDeckIndex(-1)) != null;) u.DeckIndex = screen.SearchFreeDeckIndex();
-		return screen;
+		GameObject go = null;
+		Assert.True(game.Run(() => (go = GameObject.Find(item)) != null, 5), "no " + item + " to drag\n" + game.Show());
+		Drag(game, go, onto);
 	}
 
-	static MajinLimitbreak_Screen_Top LimitBreak(DemonData demon)
+	// A drag as NGUI sends it: press, drag start and moves on the item, then the release over the surface.
+	public static void Drag(Game game, GameObject item, GameObject onto)
 	{
-		MajinLimitbreak_Screen_Top screen = Ui<MajinLimitbreak_Screen_Top>();
-		Set(screen, "m_baseMajin", demon);
-		return screen;
-	}
-
-	static MajinEvolutionTree_View EvolutionTree(DemonData demon)
-	{
-		MajinEvolutionTree_View tree = Ui<MajinEvolutionTree_View>();
-		Set(tree, "m_baseMajin", demon);
-		return tree;
-	}
-
-	// A screen object with the named widgets its code reads, kept from starting; the engine's prefab for it is not written.
-	static T Ui<T>(params string[] widgets) where T : MonoBehaviour
-	{
-		T screen = Game.Ui<T>(widgets);
-		screen.enabled = false;
-		return screen;
+		item.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		item.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+		item.SendMessage("OnDrag", new Vector2(0, 10), SendMessageOptions.DontRequireReceiver);
+		UICamera.hoveredObject = onto;
+		item.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+		item.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		UICamera.hoveredObject = null;
+		game.Wait(0.1);
 	}
 }
