@@ -176,6 +176,11 @@ public static class PhotonNetwork
 		return go;
 	}
 
+	internal static Room FindRoom(string roomName) => rooms.TryGetValue(roomName, out Room r) ? r : null;
+	internal static void Forget(Room r) => rooms.Remove(r.name);
+
+	internal static void Notify(string method, PhotonPlayer other) => Later(() => Send(method, other));
+
 	static bool ReadyOnMaster(string op)
 	{
 		if (connectionStateDetailed != PeerState.JoinedLobby)
@@ -199,6 +204,7 @@ public static class PhotonNetwork
 	static void LeaveCurrentRoom()
 	{
 		room.players.Remove(player);
+		if (room.masterClientId == player.ID && room.players.Count > 0) room.masterClientId = room.players[0].ID;
 		if (room.players.Count == 0) rooms.Remove(room.name);
 		room = null;
 		player.ID = -1;
@@ -216,10 +222,10 @@ public static class PhotonNetwork
 		queue.Add(a);
 	}
 
-	static void Send(string method)
+	static void Send(string method, object value = null)
 	{
 		HashSet<GameObject> sent = new HashSet<GameObject>();
 		foreach (UnityEngine.MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
-			if (sent.Add(b.gameObject)) b.gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+			if (sent.Add(b.gameObject)) b.gameObject.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 	}
 }

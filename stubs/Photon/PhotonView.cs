@@ -43,7 +43,13 @@ public class PhotonView : Photon.MonoBehaviour
 			UnityEngine.Debug.LogWarning("RPC " + methodName + " not sent: the client is not in a room.");
 			return;
 		}
+		PhotonRemoteClient.Deliver(methodName, parameters);
 		if (target == PhotonTargets.Others) return;
+		Run(methodName, parameters);
+	}
+
+	internal void Run(string methodName, object[] parameters)
+	{
 		object[] args = parameters ?? new object[] { null };
 		bool found = false;
 		foreach (UnityEngine.MonoBehaviour b in GetComponents<UnityEngine.MonoBehaviour>())

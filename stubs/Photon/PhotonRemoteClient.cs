@@ -1,0 +1,63 @@
+// Stand-in for Photon PUN 1.x: another player's client on the loopback server, driven from outside the program (a test
+// plays the other side of a room with it). It joins the program's room as a second player, makes its networked objects
+// there as the program sees them (owned by it), calls RPCs on them and keeps every RPC the program sends to the others.
+using System.Collections.Generic;
+using UnityEngine;
+
+public sealed class PhotonRemoteClient
+{
+	internal static readonly List<PhotonRemoteClient> clients = new List<PhotonRemoteClient>();
+	public readonly PhotonPlayer player = new PhotonPlayer();
+	public readonly List<KeyValuePair<string, object[]>> received = new List<KeyValuePair<string, object[]>>();
+	public Room room { get; private set; }
+
+	public PhotonRemoteClient(string name) { player.name = name; }
+
+	public bool JoinRoom(string roomName)
+	{
+		Room r = PhotonNetwork.FindRoom(roomName);
+		if (r == null || !r.open || (r.maxPlayers > 0 && r.playerCount >= r.maxPlayers)) return false;
+		player.ID = ++r.lastActorId;
+		r.players.Add(player);
+		room = r;
+		clients.Add(this);
+		if (PhotonNetwork.room == r) PhotonNetwork.Notify("OnPhotonPlayerConnected", player);
+		return true;
+	}
+
+	public void LeaveRoom()
+	{
+		if (room == null) return;
+		room.players.Remove(player);
+		if (room.masterClientId == player.ID && room.players.Count > 0) room.masterClientId = room.players[0].ID;
+		clients.Remove(this);
+		if (PhotonNetwork.room == room) PhotonNetwork.Notify("OnPhotonPlayerDisconnected", player);
+		if (room.players.Count == 0) PhotonNetwork.Forget(room);
+		room = null;
+	}
+
+	// The program's copy of this client's networked object (PhotonNetwork.Instantiate on the other side).
+	public GameObject Instantiate(string prefabName)
+	{
+		GameObject prefab = Resources.Load(prefabName, typeof(GameObject)) as GameObject;
+		if (prefab == null) return null;
+		GameObject go = (GameObject)Object.Instantiate(prefab);
+		foreach (PhotonView v in go.GetComponentsInChildren<PhotonView>(true)) v.ownerId = player.ID;
+		go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(go.GetComponent<PhotonView>()), SendMessageOptions.DontRequireReceiver);
+		return go;
+	}
+
+	// An RPC this client sends: it runs the [PunRPC] method on the program's copy of the view.
+	public void RPC(PhotonView view, string methodName, params object[] parameters) => view.Run(methodName, parameters);
+
+	public object[] Last(string methodName)
+	{
+		for (int i = received.Count - 1; i >= 0; i--) if (received[i].Key == methodName) return received[i].Value;
+		return null;
+	}
+
+	internal static void Deliver(string methodName, object[] parameters)
+	{
+		foreach (PhotonRemoteClient c in clients) if (c.room == PhotonNetwork.room) c.received.Add(new KeyValuePair<string, object[]>(methodName, parameters));
+	}
+}
