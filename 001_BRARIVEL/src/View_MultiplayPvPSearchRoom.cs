@@ -337,7 +337,7 @@ public class View_MultiplayPvPSearchRoom : UIBase
 			var managerPlayerId = GameStateManager.UserData.m_userId;
 			var managerName = BRARIVEL.Net.NetworkManager.ResponseCache.USER.NAME;
 			int managerRank = BRARIVEL.Net.NetworkManager.ResponseCache.USER.STATUS.RANK;
-			script.Init(0, managerPlayerId, managerName, managerRank, BRARIVELApp.UserData.CoopMilitaryExploits);
+			script.Init(0, managerPlayerId, managerName, managerRank, BRARIVELApp.UserData.CoopMilitaryExploits, null, true);
 			script.SetAction(DidTapDeckDecide);
 		});
 	}
