@@ -138,6 +138,7 @@ public class UISlider : UIProgressBar { }
 
 public class UIInput : MonoBehaviour
 {
+	public UILabel label;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	string mValue = "";
@@ -149,6 +150,7 @@ public class UIInput : MonoBehaviour
 		{
 			if (mValue == (value ?? "")) return;
 			mValue = value ?? "";
+			if (label != null && mValue != "") label.text = mValue;
 			EventDelegate.Execute(onChange);
 		}
 	}
