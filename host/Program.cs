@@ -33,8 +33,8 @@ public static class Program
 		["formation_test"] = new string[0],
 		["shop"] = new[] { "Screen_Shop" },
 		["gacha"] = new[] { "Gacha_Scene" },
-		["multiplay"] = new[] { "Scene_Multiplay" },
-		["mail"] = new[] { "Screen_Mail" },
+		["multiplay"] = new[] { "Scene_Multiplay\n.Objects = @Multiplay/Screen_MultiplayTop, @Multiplay/Screen_MultiplayCoop, @Multiplay/Screen_MultiplayPvP" },
+		["mail"] = new[] { "@Mail/Screen_Mail" },
 		["areamap_move"] = new[] { "AreaMap_MoveManager" },
 		["deckedit"] = new[] { "Deckedit_Scene" },
 		["dummy_battle"] = new[] { "DummyBattle" },
@@ -43,7 +43,7 @@ public static class Program
 		["majin_evolution"] = new[] { "MajinEvolution_Scene" },
 		["majin_limitbreak"] = new[] { "MajinLimitbreak_Scene" },
 		["sortie"] = new[] { "Sortie_Screen" },
-		["friend"] = new[] { "Friend_Scene" },
+		["friend"] = new[] { "Friend_Scene\n.Objects = @Friend/Friend_Screen_Top" },
 		["warpgate"] = new[] { "Warp_Scene", "MissionManager" },
 		["mission_movie"] = new[] { "MissionMovie_Scene", "MissionManager" },
 		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController" },
@@ -62,7 +62,9 @@ public static class Program
 		List<Component> parts = new List<Component>();
 		GameObject go = null;
 		string[] lines = spec.Split('\n');
-		foreach (string name in lines[0].Split('+'))
+		// "@path": a scene object with its children, kept as a layout file (Resources/path.prefab)
+		if (lines[0].StartsWith("@") && Resources.Load(lines[0].Substring(1)) is GameObject held) { go = UnityEngine.Object.Instantiate(held); go.name = held.name; go.transform.parent = parent; }
+		else foreach (string name in lines[0].Split('+'))
 		{
 			Type t = Find(name);
 			if (t == null) continue;

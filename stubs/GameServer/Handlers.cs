@@ -243,6 +243,7 @@ public partial class GameServer
 		var u = new JsonObject { ["GUID"] = guid, ["USER"] = new JsonObject { ["ID"] = id, ["INV_CODE"] = "F" + (id * 7919 % 1000000).ToString("D6"), ["TRS_CODE"] = Sha1(guid).Substring(0, 10) } };
 		Users[id.ToString()] = u;
 		InitUser(u);
+		foreach (var from in A(State["requests"]).Select(I).Where(n => User(n) != null)) { Arr(u, "RECV").Add(from); Arr(User(from), "SENT").Add(id); }  // friend requests waiting for a new account
 		return u;
 	}
 

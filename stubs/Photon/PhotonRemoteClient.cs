@@ -1,10 +1,11 @@
 // Stand-in for Photon PUN 1.x: another player's client on the loopback server, driven from outside the program (a test
 // plays the other side of a room with it). It joins the program's room as a second player, makes its networked objects
 // there as the program sees them (owned by it), calls RPCs on them and keeps every RPC the program sends to the others.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public sealed class PhotonRemoteClient
+public sealed class PhotonRemoteClient : IDisposable
 {
 	internal static readonly List<PhotonRemoteClient> clients = new List<PhotonRemoteClient>();
 	public readonly PhotonPlayer player = new PhotonPlayer();
@@ -36,12 +37,14 @@ public sealed class PhotonRemoteClient
 		room = null;
 	}
 
+	public void Dispose() => LeaveRoom();
+
 	// The program's copy of this client's networked object (PhotonNetwork.Instantiate on the other side).
 	public GameObject Instantiate(string prefabName)
 	{
 		GameObject prefab = Resources.Load(prefabName, typeof(GameObject)) as GameObject;
 		if (prefab == null) return null;
-		GameObject go = (GameObject)Object.Instantiate(prefab);
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
 		foreach (PhotonView v in go.GetComponentsInChildren<PhotonView>(true)) v.ownerId = player.ID;
 		go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(go.GetComponent<PhotonView>()), SendMessageOptions.DontRequireReceiver);
 		return go;

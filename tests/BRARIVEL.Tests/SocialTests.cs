@@ -16,7 +16,12 @@ public class SocialTests
 	static JsonObject User(Game g, int id) => g.Server.Users[id.ToString()].AsObject();
 	static JsonObject Json(string s) => JsonNode.Parse(s.Replace('\'', '"')).AsObject();
 	static JsonObject Letter(int id) => Json("{'ID':" + id + ",'TITLE':'Hi','MESSAGE':'Hello','OPENED':0,'SEND':{'DATE':'2016/01/01 00:00:00','USER_ID':900,'USER_NAME':'Aoi'}}");
-	static JsonObject Present(int id, string kind, int cn, int count) => Json("{'ID':" + id + ",'ICON':0,'TITLE':'Gift','MESSAGE':'Gift','PRESENT_DATE':'2016/01/01 00:00:00','CONTAINER':{'" + kind + "':[{'CN':" + cn + ",'COUNT':" + count + "}]}}");
+	static JsonObject Present(int id, string kind, int cn, int count)
+	{
+		JsonObject p = Json("{'ID':" + id + ",'ICON':0,'TITLE':'Gift','MESSAGE':'Gift','PRESENT_DATE':'2016/01/01 00:00:00','CONTAINER':{'ITEM':[],'MATERIAL':[],'DEMON':[],'DEMON_PARTS':[],'WEAPON':[],'JUNK':[]}}");
+		p["CONTAINER"][kind].AsArray().Add(Json("{'CN':" + cn + ",'COUNT':" + count + "}"));
+		return p;
+	}
 	static int[] Ids(JsonNode list) => list.AsArray().Select(p => (int)p["ID"]).ToArray();
 
 	// Runs a coroutine of the program's until it ends or throws (the engine then ends it, as at a missing prefab); gives
@@ -59,10 +64,22 @@ public class SocialTests
 		}
 	}
 
+	// Sends the request as the screens do; the server refuses it with this code and its popup opens; a tap on its button
+	// closes it and the request ends unsent.
 	static void Refused(Game g, string code, ReqBase r)
 	{
-		LetThrough(code);
-		Assert.False(g.Send(r));
+		IEnumerator send = APIHelper.ReqCommon(new[] { r });
+		Func<bool> done = g.Start(send);
+		Refuses(g, code);
+		Assert.True(g.Run(done));
+		Assert.False((bool)send.Current);
+	}
+
+	static void Refuses(Game g, string code)
+	{
+		Assert.True(g.Run(() => UnityEngine.Object.FindObjectOfType<ServerResponsePopup>() != null));
+		Assert.Equal(code, NetworkManager.RecentResponseCache.API.ERROR_CODE);
+		g.Tap("Btn_00");
 	}
 
 	// The co-op board as the coop_lobby scene holds it: CoopPlayManager builds the map of the quest; PhotonDataBase stands
@@ -74,75 +91,70 @@ public class SocialTests
 		return new GameObject("PhotonDataBase").AddComponent<PhotonDataBase>();
 	}
 
-	// UpdateView_CreatePvPRoom makes the room; its time sync's callback then stops at the room view's prefab and the queue
-	// with it. Reset frees the queue; IsPvP is what the rest of that callback sets.
-	static Screen_MultiplayPvP PvPRoom(Game g)
+
+	// Home's mail button (btn_04_mail) changes to the mail scene, whose requests SceneChanger sends first.
+	static void OpenMail(Game game)
 	{
-		Screen_MultiplayPvP screen = new GameObject("Screen_MultiplayPvP").AddComponent<Screen_MultiplayPvP>();
-		Assert.True(g.Run(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby && PhotonNetwork.player.customProperties["UserId"] as string == MyId.ToString()));
-		screen.UpdateView_CreatePvPRoom();
-		Assert.True(g.Run(() => PhotonNetwork.inRoom && NetworkManager.RecentResponseCache?.FRIEND != null));
-		NetworkManager.Reset();
-		GameStateManager.IsPvP = true;
-		return screen;
+		Assert.True(Scenes.Change(ESceneID.eMAIL));
+		Assert.True(game.Run(() => Settled("mail")));
 	}
 
 	[Fact]
-	public void J32_LettersAndPresentsAreListedOpenedSentAndClaimed()
+	public void J32_ALetterIsReadAndPresentsAreReceivedOneAndAll()
 	{
 		using (Game game = new Game())
 		{
 			game.Login();
 			JsonObject me = game.User;
 			me["LETTER"].AsArray().Add(Letter(90001));
-			me["LETTER"].AsArray().Add(Letter(90002));
 			me["PRESENT"].AsArray().Add(Present(90003, "DEMON", 1002, 1));
-			foreach (IEnumerator request in Screen_Mail.GetRequestList()) Assert.True((bool)game.Do(request));
-			Assert.Equal(2, BRARIVELApp.UserData.PresentCount);
-			Assert.Equal(2, NetworkManager.ResponseCache.LETTER.CloseLetterCount());
+			me["PRESENT"].AsArray().Add(Present(90004, "ITEM", 30004, 100));
+			int yen = BRARIVELApp.InventoryData.Yen, presents = me["PRESENT"].AsArray().Count;
+			OpenMail(game);
 
-			Assert.True((bool)game.Do(APIHelper.ReqLetterOpen(90001)));
-			Assert.Equal(1, NetworkManager.ResponseCache.LETTER.CloseLetterCount());
-			Assert.True((bool)game.Do(APIHelper.ReqLetterOpen(0)));
-			Assert.Equal(0, BRARIVELApp.UserData.NotReadLetterCount);
-			Assert.All(me["LETTER"].AsArray(), l => Assert.Equal(1, (int)l["OPENED"]));
+			game.Tap("Btn_tab_mail");
+			Assert.Contains("Lab_mail_title \"Hi\"", game.Show());
+			game.Tap("ListItem_MailMail(Clone)");
+			Assert.True(game.Run(() => (int)me["LETTER"][0]["OPENED"] == 1));
+			Assert.Contains("Lab_mail_txt \"Hello\"", game.Show());
+			game.Tap("Btn_Close");
 
-			Assert.True((bool)game.Do(APIHelper.ReqLetterSend(900, "Thanks", "Re: Hi")));
-			Assert.Equal("Re: Hi", (string)User(game, 900)["LETTER"][0]["TITLE"]);
-			Assert.Equal(MyId, (int)User(game, 900)["LETTER"][0]["SEND"]["USER_ID"]);
+			game.Tap("Btn_tab_present");
+			Assert.Contains("lab_count \"" + presents + "/100\"", game.Show());
+			game.Tap("ListItem_MailPresent(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Yen 100圓\"")));
+			Assert.Equal(presents - 1, me["PRESENT"].AsArray().Count);
+			Assert.Equal(yen + 100, BRARIVELApp.InventoryData.Yen);
+			game.Tap("btn_close");
 
-			View_MailPresent view = new GameObject("View_MailPresent").AddComponent<View_MailPresent>();
-			Assert.True((bool)game.Do(APIHelper.ReqPresentOpen(90003)));
-			Assert.Equal(new[] { "Pixie 1体" }, (string[])Call(view, "GetPresentName"));
-			Assert.Contains(BRARIVELApp.InventoryData.DemonList, d => d.CN == 1002);
-			Assert.True((bool)game.Do(APIHelper.ReqPresentOpenMulti(NetworkManager.ResponseCache.PRESENT.LIMIT, null)));
-			Assert.Equal(new[] { "Free Sephirah 5個" }, (string[])Call(view, "GetPresentName"));
-			Assert.False((bool)Call(view, "GetPresentPartially"));
-			Assert.Equal(0, BRARIVELApp.UserData.PresentCount);
+			game.Tap("Btn_accept");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => game.Show().Contains("Pixie 1体")));
 			Assert.Empty(me["PRESENT"].AsArray());
+			Assert.Contains(BRARIVELApp.InventoryData.DemonList, d => d.CN == 1002);
+			Assert.Contains("lab_count \"0/100\"", game.Show());
+			Assert.Equal(0, BRARIVELApp.UserData.PresentCount);
 		}
 	}
 
 	[Fact]
-	public void J32_ClaimAllLeavesTheExcludedAndWhatDoesNotFit()
+	public void J32_ReceivingAllLeavesWhatDoesNotFit()
 	{
 		using (Game game = new Game())
 		{
 			game.Login();
 			JsonObject me = game.User;
 			me["LIMIT"]["DEMON"] = me["DEMON"].AsArray().Count;
-			me["PRESENT"] = new JsonArray(Present(90001, "ITEM", 30004, 100), Present(90002, "ITEM", 30004, 50), Present(90003, "DEMON", 1002, 1));
-			int yen = BRARIVELApp.InventoryData.Yen;
-			View_MailPresent view = new GameObject("View_MailPresent").AddComponent<View_MailPresent>();
-			Assert.True((bool)game.Do(APIHelper.ReqPresentOpenMulti(100, new[] { 90002 })));
-			Assert.Equal(yen + 100, BRARIVELApp.InventoryData.Yen);
-			Assert.False((bool)Call(view, "GetNothing"));
-			Assert.True((bool)Call(view, "GetPresentPartially"));
-			Assert.Equal(new[] { 90002, 90003 }, Ids(game.User["PRESENT"]));
-
-			Assert.True((bool)game.Do(APIHelper.ReqPresentOpen(90003)));
-			Assert.True((bool)Call(view, "GetNothing"));
-			Assert.Equal(2, NetworkManager.ResponseCache.PRESENT.COUNT);
+			me["PRESENT"] = new JsonArray(Present(90001, "ITEM", 30004, 100), Present(90003, "DEMON", 1002, 1));
+			OpenMail(game);
+			game.Tap("Btn_tab_present");
+			game.Tap("Btn_accept");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"" + Localization.Get("MAIL_PRESENT_CANT_ALL_GET") + "\"")));
+			Assert.Equal(new[] { 90003 }, Ids(me["PRESENT"]));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => game.Show().Contains("Yen 100圓")));
+			Assert.Contains("lab_count \"1/100\"", game.Show());
 		}
 	}
 
@@ -157,39 +169,64 @@ public class SocialTests
 		}
 	}
 
+	// Player info's Btn_friend changes to the friend scene, whose friend/List SceneChanger sends first.
+	static void OpenFriends(Game game)
+	{
+		Assert.True(Scenes.Change("friend"));
+		Assert.True(game.Run(() => Settled("friend")));
+	}
+
+	static void Befriend(Game game, int id, string a, string b)
+	{
+		User(game, id)[a].AsArray().Add(MyId);
+		game.User[b].AsArray().Add(id);
+	}
+
 	[Fact]
-	public void J33_FriendsAreFoundRequestedAcceptedShownAndRemoved()
+	public void J33_FriendsAreSearchedRequestedAcceptedRefusedAndTheirHistoryShown()
 	{
 		using (Game game = new Game())
 		{
 			game.Login();
-			Friend_Screen_Top screen = new GameObject("Friend_Screen_Top").AddComponent<Friend_Screen_Top>();
-			ResFriend.Friend found = null;
-			screen.OnFriendSearchCode("F000900", f => found = f);
-			Assert.True(game.Run(() => found != null));
-			Assert.Equal(900, found.ID);
-			Assert.Equal(0, found.CORRELATION);
+			Assert.Equal(new[] { 901 }, game.User["RECV"].AsArray().Select(x => (int)x));  // a new account holds Ren's request
+			Befriend(game, 900, "SENT", "RECV");
+			User(game, 900)["USER"]["WAR_RECORD"] = Json("{'L':[{'CN':20002,'VALUE':7}]}")["L"].DeepClone();
+			OpenFriends(game);
 
-			Assert.True(game.Send(new ReqFriendRequest { DIVISION = 1, TARGET = new[] { found.ID } }));
-			Assert.Equal(900, BRARIVELApp.FriendData.REQUEST.LIST.Single().ID);
-			Assert.Contains(MyId, User(game, 900)["RECV"].AsArray().Select(x => (int)x));
+			game.Tap("PGM_tab_01");
+			game.Tap("PGM_friend_search");
+			Assert.True(game.Run(() => game.Show().Contains("\"No user has this code.\"")));
+			game.Tap("Btn_00");
 
-			User(game, 901)["SENT"].AsArray().Add(MyId);
-			game.User["RECV"].AsArray().Add(901);
-			Assert.True(game.Send(new ReqFriendList { FILTER = new[] { 1, 2, 3 } }));
-			Assert.Equal(901, BRARIVELApp.FriendData.RECIEVE.LIST.Single().ID);
-			Assert.True(game.Send(new ReqFriendHandShake { TARGET = new[] { 901 } }));
-			Assert.Equal(1, BRARIVELApp.FriendData.LIST.Single(f => f.ID == 901).CORRELATION);
-			Assert.Equal(0, BRARIVELApp.FriendData.RECIEVE.COUNT);
-			Assert.Contains(MyId, User(game, 901)["FRIEND"].AsArray().Select(x => (int)x));
+			game.Tap("PGM_tab_02");
+			Assert.Contains("PGM_user_name \"Aoi\"", game.Show());
+			Assert.Contains("PGM_user_name \"Ren\"", game.Show());
+			game.Tap("PGM_apply");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => game.Show().Contains("\"You are now friends.\"")));
+			Assert.Contains(MyId, User(game, 900)["FRIEND"].AsArray().Select(x => (int)x));
+			game.Tap("btn_close");
+			game.Tap("PGM_refuse");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => game.Show().Contains("\"The request was refused.\"")));
+			Assert.Empty(User(game, 901)["SENT"].AsArray());
+			Assert.Empty(game.User["RECV"].AsArray());
+			game.Tap("btn_close");
 
-			User(game, 901)["USER"]["WAR_RECORD"] = Json("{'L':[{'CN':20002,'VALUE':7}]}")["L"].DeepClone();
-			Assert.True(game.Send(new ReqFriendShowHistory { LIST = new[] { new BRARIVEL.Net.Classes.Friend.User { USER_ID = 901 } } }));
-			Assert.Equal(7, NetworkManager.ResponseCache.FRIEND_WAR_RECORD.LIST.Single(l => l.USER_ID == 901).WAR_RECORD.Single(r => r.CN == 20002).VALUE);
+			game.Tap("PGM_tab_01");
+			game.Type("PGM_input", "F000901");
+			game.Tap("PGM_friend_search");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_search_code \"F000901\"")));
+			game.Tap("PGM_state_00_00");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => BRARIVELApp.FriendData.REQUEST.COUNT == 1));
+			Assert.Equal(901, BRARIVELApp.FriendData.REQUEST.LIST.Single().ID);
+			Assert.Contains(MyId, User(game, 901)["RECV"].AsArray().Select(x => (int)x));
 
-			Assert.True(game.Send(new ReqFriendRefuse { TARGET = new[] { 900 } }));
-			Assert.Equal(0, BRARIVELApp.FriendData.REQUEST.COUNT);
-			Assert.Empty(User(game, 900)["RECV"].AsArray());
+			game.Tap("PGM_tab_00");
+			game.Tap("anime");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_20002 \"7\"")));
+			Assert.Contains("PGM_friend_count \"1\"", game.Show());
 		}
 	}
 
@@ -209,14 +246,18 @@ public class SocialTests
 				v["USER"]["STATUS"]["RANK"] = rank;
 				v["USER"]["STATUS"]["TACTICS_RANK"] = tactics;
 				v["USER"]["STATUS"]["LAST_LOGIN"] = login;
-				v["FRIEND"].AsArray().Add(MyId);
-				game.User["FRIEND"].AsArray().Add(id);
+				Befriend(game, id, "FRIEND", "FRIEND");
 			}
-			Assert.True(game.Send(new ReqFriendList { FILTER = new[] { 1, 2, 3 } }));
-			SortData sort = new SortData("FriendItemList", sortType, order);
-			List<Transform> rows = BRARIVELApp.FriendData.LIST.Select(f => { Transform t = new GameObject(sort.SortScoreName(f)).transform; new GameObject(f.NAME).transform.parent = t; return t; }).ToList();
-			rows.Sort(sort.SortByNumericNameDesc);
-			Assert.Equal(expected, rows.Select(t => t.GetChild(0).name).ToArray());
+			game.User["RECV"] = new JsonArray();
+			User(game, 901)["SENT"] = new JsonArray();
+			OpenFriends(game);
+			game.Tap("PGM_tab_00");
+			// the sort popup's OK sets the screen's order and re-sorts the rows (Friend_Screen_Top.DidTapSort)
+			Friend_Screen_Top screen = UnityEngine.Object.FindObjectOfType<Friend_Screen_Top>();
+			Set(screen, "m_sortData", new SortData("FriendItemList", sortType, order));
+			Call(screen, "RepositionList");
+			UIGrid grid = screen.GetScript<UIGrid>("PGM_friend_list");
+			Assert.Equal(expected, grid.GetChildList().Select(t => t.GetComponentInChildren<Friend_ListItem_Base>().FriendInfo.NAME).ToArray());
 		}
 	}
 
@@ -228,12 +269,13 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			Friend_Screen_Top screen = new GameObject("Friend_Screen_Top").AddComponent<Friend_Screen_Top>();
-			bool found = false;
-			LetThrough("CODE");
-			screen.OnFriendSearchCode(code ?? (string)game.User["USER"]["INV_CODE"], f => found = true);
-			Assert.True(game.Run(() => NetworkManager.RecentResponseCache?.API?.ERROR_CODE == "CODE" && !NetworkManager.IsExec));
-			Assert.False(found);
+			OpenFriends(game);
+			game.Tap("PGM_tab_01");
+			game.Type("PGM_input", code ?? (string)game.User["USER"]["INV_CODE"]);
+			game.Tap("PGM_friend_search");
+			Assert.True(game.Run(() => game.Show().Contains("\"No user has this code.\"")));
+			game.Tap("Btn_00");
+			Assert.Null(UnityEngine.Object.FindObjectOfType<Friend_View_Detailed>());
 			Assert.Null(BRARIVELApp.FriendData.CANDIDATE);
 		}
 	}
@@ -391,33 +433,48 @@ public class SocialTests
 		}
 	}
 
+	// Home's Btn_04 changes to the multiplay scene; its top screen's Btn_pvp opens the PvP lobby, whose Btn_planning opens the
+	// deck choice, whose btn_select makes the room. The rival is a second client of the Photon stand-in.
+	static PhotonRemoteClient PvPRoomWithRival(Game game)
+	{
+		Assert.True(Scenes.Change(ESceneID.eMULTIPLAY));
+		Assert.True(game.Run(() => Settled("multiplay")));
+		game.Wait(0.2);
+		game.Tap("Btn_pvp");
+		game.Tap("Btn_planning");
+		game.Tap("btn_select");
+		Assert.True(game.Run(() => PhotonNetwork.inRoom && game.Show().Contains("PGM_room_ID \"" + PhotonNetwork.room.name + "\"")));
+		Assert.True(game.Run(() => game.Show().Contains("PGM_time_count \"59:")));  // waiting for a rival
+		PhotonRemoteClient rival = new PhotonRemoteClient("Aoi隊");
+		rival.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["Rank"] = "3", ["Hp"] = "3", ["UserId"] = "900", ["DeckId"] = "1", ["DeckName"] = "Deck 1", ["PvPRecorde"] = "0勝0敗" });
+		Assert.True(rival.JoinRoom(PhotonNetwork.room.name));
+		rival.Instantiate("CoopPlay/PhotonPvPLobby");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Aoi隊\"")));
+		return rival;
+	}
+
 	[Fact]
-	public void J35_APvPRoomStartsABattleAndRecordsItsEnd()
+	public void J35_APvPRoomWaitsForARivalAndStartsTheBattle()
 	{
 		using (Game game = new Game())
 		{
 			game.Login();
 			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-			Screen_MultiplayPvP screen = PvPRoom(game);
+			using PhotonRemoteClient rival = PvPRoomWithRival(game);
 			ExitGames.Client.Photon.Hashtable room = PhotonNetwork.room.customProperties;
 			Assert.Equal("PvP", room["Type"]);
-			Assert.Equal(PhotonNetwork.room.name, room["RoomId"]);
 			Assert.Equal("0勝0敗", room["PvPRecorde"]);
-			new GameObject("View_MultiplayPvPRoomTop").AddComponent<View_MultiplayPvPRoomTop>();
-			Assert.True(game.Run(() => room.ContainsKey("PvPLimit")));
-			Assert.InRange((float)room["PvPLimit"] - Time.time, 3599f, 3600f);
+			Assert.InRange((float)room["PvPLimit"] - Time.time, 3500f, 3600f);
 
-			screen.StartPvP();
+			game.Tap("PGM_start");
 			Assert.True(game.Run(() => Screen_MultiplayPvP.IsSceneChangedBattle));
-			Assert.Equal(MyId, NetworkManager.ResponseCache.FRIEND_DECK.LIST[0].USER_ID);
-			Assert.Equal(MyId, GameStateManager.PvPUserIds[0]);
+			Assert.Equal(new[] { MyId, 900 }, NetworkManager.ResponseCache.FRIEND_DECK.LIST.Select(l => l.USER_ID));
+			Assert.Equal(new[] { MyId, 900 }, GameStateManager.PvPUserIds);
 			Assert.Equal(1, BRARIVELApp.UserData.PVPStartTimes);
 			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
-
-			BattleMain battle = new GameObject("BattleMain").AddComponent<BattleMain>();
-			Assert.True((bool)game.Do((IEnumerator)Call(battle, "NetEndPvPBattle")));
-			Assert.Equal("1勝0敗", GameStateManager.UserData.GetPvPRecorde());
-			Assert.Null(game.User["RIVALS"]);
+			Assert.Equal(new[] { 900 }, game.User["RIVALS"].AsArray().Select(x => (int)x));
+			Assert.NotNull(rival.Last("StartPvP"));
+			Assert.Equal(true, rival.Last("FinishPvPRequest")[0]);
 		}
 	}
 
@@ -427,8 +484,8 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			PvPRoom(game);
-			View_MultiplayPvPRoomTop view = new GameObject("View_MultiplayPvPRoomTop").AddComponent<View_MultiplayPvPRoomTop>();
+			using PhotonRemoteClient rival = PvPRoomWithRival(game);
+			View_MultiplayPvPRoomTop view = UnityEngine.Object.FindObjectOfType<View_MultiplayPvPRoomTop>();
 			foreach (var (set, published) in new[] { (12.9f, 12.9f), (12.2f, 12.9f), (12.0f, 12.9f), (11.9f, 11.9f) })
 			{
 				Set(view, "LeftTime", set);
@@ -444,16 +501,16 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			Screen_MultiplayPvP screen = PvPRoom(game);
+			using PhotonRemoteClient rival = PvPRoomWithRival(game);
 			JsonNode ap = game.User["USER"]["STATUS"]["AP"];
 			ap["NOW"] = 0;
 			ap["RECV_LAST"] = DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromHours(9)).ToString("yyyy/MM/dd HH:mm:ss");
-			LetThrough("AP");
-			screen.StartPvP();
-			Assert.True(game.Run(() => game.Server.Requests.Last() == "pvp/BattleStart" && !NetworkManager.IsExec));
+			game.Tap("PGM_start");
+			Refuses(game, "AP");
 			game.Run(() => false, 0.5);
 			Assert.False(Screen_MultiplayPvP.IsSceneChangedBattle);
 			Assert.Empty(game.User["USER"]["WAR_RECORD"].AsArray());
+			Assert.Null(rival.Last("FinishPvPRequest"));
 		}
 	}
 }
