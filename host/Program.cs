@@ -15,7 +15,7 @@ public static class Program
 	{
 		["boot"] = new[] { "Boot_Scene" },
 		["logo"] = new[] { "Logo_Screen" },
-		["title"] = new[] { "Title_Scene", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork" },
+		["title"] = new[] { "Title_Scene\n.Objects = @Title/Title_Screen\n.BGM_Title = @Sound/BGM_Title", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork\n.connectingIconPrefab = @System/ConnectingIcon", "MissionManager" },
 		["home"] = new[] { "Home_Scene", "MissionManager" },
 		["areamap"] = new[] { "AreaMapManager", "MissionManager" },
 		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
@@ -33,8 +33,8 @@ public static class Program
 		["formation_test"] = new string[0],
 		["shop"] = new[] { "Screen_Shop" },
 		["gacha"] = new[] { "Gacha_Scene" },
-		["multiplay"] = new[] { "Scene_Multiplay" },
-		["mail"] = new[] { "Screen_Mail" },
+		["multiplay"] = new[] { "Scene_Multiplay\n.Objects = @Multiplay/Screen_MultiplayTop, @Multiplay/Screen_MultiplayCoop, @Multiplay/Screen_MultiplayPvP" },
+		["mail"] = new[] { "@Mail/Screen_Mail" },
 		["areamap_move"] = new[] { "AreaMap_MoveManager" },
 		["deckedit"] = new[] { "Deckedit_Scene\n.Objects = @Deckedit/Deckedit_Screen_Top, @Deckedit/Deckedit_Screen_Edit\n.BookRoot = @Deckedit/Deckedit_Book\n.BookAnimation = @Deckedit/Deckedit_Book" },
 		["dummy_battle"] = new[] { "DummyBattle" },
@@ -43,7 +43,7 @@ public static class Program
 		["majin_evolution"] = new[] { "MajinEvolution_Scene\n.Objects = @Majin/MajinEvolution_Screen_Top" },
 		["majin_limitbreak"] = new[] { "MajinLimitbreak_Scene\n.Objects = @Majin/MajinLimitbreak_Screen_Top" },
 		["sortie"] = new[] { "Sortie_Screen" },
-		["friend"] = new[] { "Friend_Scene" },
+		["friend"] = new[] { "Friend_Scene\n.Objects = @Friend/Friend_Screen_Top" },
 		["warpgate"] = new[] { "Warp_Scene", "MissionManager" },
 		["mission_movie"] = new[] { "MissionMovie_Scene", "MissionManager" },
 		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController" },
@@ -62,15 +62,17 @@ public static class Program
 		List<Component> parts = new List<Component>();
 		GameObject go = null;
 		string[] lines = spec.Split('\n');
-		foreach (string name in lines[0].Split('+'))
+		// "@path": a scene object with its children, kept as a layout file (Resources/path.prefab)
+		if (lines[0].StartsWith("@") && Resources.Load(lines[0].Substring(1)) is GameObject held) { go = UnityEngine.Object.Instantiate(held); go.name = held.name; go.transform.parent = parent; }
+		else foreach (string name in lines[0].Split('+'))
 		{
 			Type t = Find(name);
 			if (t == null) continue;
-			if (go == null) { go = new GameObject(t.Name); go.transform.parent = parent; }
+			if (go == null) { go = new GameObject(t.Name); go.SetActive(false); go.transform.parent = parent; }
 			parts.Add(go.AddComponent(t));
 		}
 		foreach (Component c in parts)
-			foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+			foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
 				if (f.GetValue(c) == null && parts.Find(f.FieldType.IsInstanceOfType) is Component other) f.SetValue(c, other);
 		for (int i = 1; i < lines.Length && go != null; i++)
 		{
@@ -79,6 +81,7 @@ public static class Program
 			try { Prefab.SetField(go, line.Substring(1, eq - 1).Trim(), line.Substring(eq + 1).Trim(), go); }
 			catch (Exception e) { Debug.LogError("scene table, " + go.name + ": " + line + ": " + e.Message); }
 		}
+		go?.SetActive(true);
 		return go;
 	}
 

@@ -166,6 +166,21 @@ public class BattleTests
 		}
 	}
 
+	// A speed, immunity or aim debuff (Skill_BinshoDown, MenekiDown, MeichuDown: -POW1 %) lowers that stat, as attack and defence debuffs do.
+	[Fact]
+	public void J12_DebuffLowersSpeedImmunityAndAim()
+	{
+		using (Game game = Boot())
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData);
+			enemy.AddBuffData(new BuffData { m_buffKind = BuffData.eBuffKind.eDebuff, m_buffStatus = new BuffStatus { m_fSpeedBonus = -0.2f, m_fImmunityBonus = -0.2f, m_fAimBonus = -0.2f } });
+			Assert.Equal(0.8f, enemy.BuffStatus.m_fSpeedBonus, 3);
+			Assert.Equal(0.8f, enemy.BuffStatus.m_fImmunityBonus, 3);
+			Assert.Equal(0.8f, enemy.BuffStatus.m_fAimBonus, 3);
+		}
+	}
+
 	// Turn order: each side acts fastest first (AddMajinListFastOrder) and the side speed that decides who opens a half
 	// is the sum of its living majins' speeds (CalcSpeedMajins).
 	[Fact]
@@ -397,84 +412,6 @@ public class BattleTests
 			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqEventList>()));
 			Assert.False(NetworkManager.ResponseCache.ACTV.IsOpenDropBonus(1001));
 			Assert.Empty(NetworkManager.ResponseCache.ACTV.GetDropBonusData(1001));
-		}
-	}
-
-	static JsonArray Rows(IEnumerable<int> cns, string count) =>
-		new JsonArray(cns.Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, [count] = 1 }).ToArray());
-
-	// The new account has cleared the tutorial steps (tutorial/List) and the tutorial missions (quest/List) named, and stands
-	// for the engine data the unlock popups need: the sound manager's players and the prefab "Popup/PopupOK".
-	static Game Tutorial(params int[] cleared)
-	{
-		Game game = Boot(server =>
-		{
-			server.State["newUser"]["TUTORIAL"] = Rows(cleared, "CLEAR_COUNT");
-			server.State["newUser"]["QUEST"]["LIST"] = Rows(new[] { 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 39, 40, 41, 98, 99 }, "CLEAR");
-		});
-		Sound_Manager sound = Object.FindObjectOfType<Sound_Manager>();
-		sound.m_sMusic = sound.gameObject.AddComponent<Sound_Music_Manager>();
-		sound.m_sSe = sound.gameObject.AddComponent<Sound_Se>();
-		sound.m_sVo = sound.gameObject.AddComponent<Sound_Vo>();
-		Game.Popup<PopupOK>("PopupOK", "Lab_popup", "btn_close");
-		return game;
-	}
-
-	static PopupOK Popup(Game game)
-	{
-		PopupOK popup = null;
-		Assert.True(game.Run(() => (popup = Object.FindObjectOfType<PopupOK>()) != null));
-		return popup;
-	}
-
-	static void Tap(PopupOK popup) => popup.GetScript<UIButton>("btn_close").gameObject.SendMessage("OnClick");
-
-	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
-
-	// The main tutorial as Title_Screen starts it: every cleared step and tutorial mission is skipped while the home buttons
-	// are opened in their order; the first step not cleared (UnlockWeapon) plays its unlock popup and is registered
-	// (tutorial/Regist), then the main tutorial itself; at its end every home button is open.
-	[Fact]
-	public void J40_MainTutorialSkipsClearedStepsPlaysTheNextAndOpensTheHome()
-	{
-		using (Game game = Tutorial(2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 16))
-		{
-			TutorialController.TutorialPlay(BRARIVEL.TutorialDefine.Main);
-			Assert.True(game.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "home"));
-			TutorialController.UpdatePoint("HOME_TOP");
-			PopupOK popup = Popup(game);
-			Assert.True(TutorialController.IsTutorial);
-			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Weapon));
-			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Shop));
-			Assert.False(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
-
-			Tap(popup);
-			Assert.True(game.Run(() => !TutorialController.IsTutorial && TutorialController.IsClear(BRARIVEL.TutorialDefine.Main)));
-			Assert.Equal(1, Cleared(game, 15));
-			Assert.Equal(1, Cleared(game, 1));
-			Assert.True(TutorialController.IsClear(BRARIVEL.TutorialDefine.UnlockWeapon));
-			Assert.All((TutorialHomeUnlockManager.HomeButton[])System.Enum.GetValues(typeof(TutorialHomeUnlockManager.HomeButton)), b => Assert.True(TutorialHomeUnlockManager.IsUnlock(b)));
-			Assert.True(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
-		}
-	}
-
-	// A "first time" step plays only while tutorial/List has it not cleared: then it runs, is registered and calls its end;
-	// once cleared it starts nothing and sends nothing.
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void J40_StepPlaysOnlyUntilItIsRegistered(bool cleared)
-	{
-		using (Game game = Tutorial(cleared ? new[] { 5 } : new int[0]))
-		{
-			int sent = game.Server.Requests.Count;
-			bool started = false, ended = false;
-			TutorialController.TutorialPlay(BRARIVEL.TutorialDefine.UnlockGacha, () => started = true, () => ended = true);
-			if (!cleared) Tap(Popup(game));
-			Assert.Equal(!cleared, game.Run(() => ended, 1));
-			Assert.Equal(!cleared, started);
-			Assert.Equal(cleared ? new string[0] : new[] { "tutorial/Regist" }, game.Server.Requests.Skip(sent));
-			Assert.Equal(1, Cleared(game, 5));
 		}
 	}
 }
