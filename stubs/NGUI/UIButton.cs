@@ -92,7 +92,10 @@ public class UIToggle : UIWidgetContainer
 	public int group;
 	public UIWidget activeSprite;
 	public bool optionCanBeNone;
+	public bool startsActive;
 	bool mValue;
+
+	void Awake() { mValue = startsActive; }
 
 	public bool value
 	{
@@ -116,7 +119,7 @@ public class UIToggle : UIWidgetContainer
 	public static UIToggle GetActiveToggle(int group)
 	{
 		for (int i = 0; i < list.size; i++)
-			if (list.buffer[i].group == group && list.buffer[i].mValue) return list.buffer[i];
+			if (list.buffer[i] != null && list.buffer[i].group == group && list.buffer[i].mValue) return list.buffer[i];
 		return null;
 	}
 
@@ -138,6 +141,7 @@ public class UISlider : UIProgressBar { }
 
 public class UIInput : MonoBehaviour
 {
+	public UILabel label;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	string mValue = "";
@@ -149,6 +153,7 @@ public class UIInput : MonoBehaviour
 		{
 			if (mValue == (value ?? "")) return;
 			mValue = value ?? "";
+			if (label != null && mValue != "") label.text = mValue;
 			EventDelegate.Execute(onChange);
 		}
 	}
