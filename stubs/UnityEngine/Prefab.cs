@@ -30,7 +30,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
 		static GameObject holder;
 		static Type[] types;
-		static int assemblies;
 
 		internal static void Reset() { templates.Clear(); holder = null; }
 
@@ -190,12 +189,13 @@ namespace UnityEngine
 
 		static Type FindType(string name)
 		{
-			// Classes of an assembly that loads after the first layout (e.g. NGUI) count too.
-			Assembly[] loaded = AppDomain.CurrentDomain.GetAssemblies();
-			if (types == null || (loaded.Length != assemblies && !Array.Exists(types, t => t.Name == name || t.FullName.Replace('+', '.') == name)))
+			if (types == null)
 			{
-				assemblies = loaded.Length;
-				types = loaded.Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
+				// The assemblies the loaded ones name are loaded first: a test run may not have touched NGUI's yet.
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToArray())
+					foreach (AssemblyName r in a.GetReferencedAssemblies())
+						try { Assembly.Load(r); } catch (Exception) { }
+				types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
 					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
 			}
 			Type found = Array.Find(types, t => t.FullName == name) ?? Array.Find(types, t => t.FullName.Replace('+', '.') == name);
