@@ -327,6 +327,7 @@ public class HomeTests
 	{
 		using (Game game = AtHome(g => { Missions(g.Server); g.Server.Clock = () => Noon; }))
 		{
+			Assert.True(game.Run(() => game.Server.Requests.Contains("achieve/CollectReward")));
 			Assert.Equal(new[] { "quest/List", "user/Status", "inventory/ListItem", "tactics/RecruitList", "achieve/CollectReward" }, game.Server.Requests.Skip(game.Server.Requests.LastIndexOf("achieve/List") + 1));
 			string home = Shown(game, "Home_Screen(Clone)");
 			foreach (string b in new[] { "Btn_huda_aka", "Btn_huda_kuro", "btn_jihen", "btn_tokumu", "btn_04_mail", "ConfigButton", "Btn_01", "Btn_07", "Btn_call" })
