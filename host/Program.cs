@@ -20,7 +20,7 @@ public static class Program
 		["areamap"] = new[] { "AreaMapManager", "MissionManager" },
 		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
 		["stage"] = new[] { "Adv2.AdvMain+Adv2.AdvLocManager", "MissionManager" },
-		["coop_lobby"] = new[] { "CoopPlayManager" },
+		["coop_lobby"] = new[] { "@CoopPlay/CoopPlayManager" },
 		["majin_top"] = new[] { "MajinTop_Scene" },
 		["majin_rearrange"] = new[] { "MajinRearrangeManager" },
 		["majin_reinforcement"] = new[] { "MajinReinforcementManager" },

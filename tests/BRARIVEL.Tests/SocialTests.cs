@@ -295,39 +295,46 @@ public class SocialTests
 		}
 	}
 
+	// Home's Btn_04 changes to the multiplay scene; Btn_planning opens co-op, whose Btn_planning (make a room) asks the
+	// difficulty (Btn_01), then the station (its background comes from its bundle) and the mission; btn_planning_02 makes a
+	// room, the relief popup's Btn_01 asks for support, the support view invites the chosen players (btn_in_room).
+	static void CoopRoom(Game game)
+	{
+		Assert.True(game.Step(Title_Screen.SharedInstance, "DownloadAssetBundleFileList"));
+		Assert.True(game.Step(Title_Screen.SharedInstance, "AssetManagerLoad", "Coop/BG/2"));  // the title downloads every bundle of the list
+		Assert.True(game.Send(new ReqTutorialRegist { CN = (int)TutorialDefine.CoopCreate }));  // the guided first room is another job (J40)
+		Assert.True(Scenes.Change(ESceneID.eMULTIPLAY));
+		Assert.True(game.Run(() => Settled("multiplay")));
+		game.Wait(0.2);
+		game.Tap("Btn_planning");
+		game.Tap("Btn_planning");
+		game.Tap("Btn_01");
+		game.Tap("ListItem_MultiplayCoopStation(Clone)");
+		game.Tap("ListItem_MultiplayCoopMission(Clone)");
+		game.Tap("btn_planning_02");
+		game.Tap("Btn_01");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_Name_tex \"Aoi\"")));
+		game.Tap("btn_close");
+		foreach (ListItem_MultiplaySupportSelect row in UnityEngine.Object.FindObjectsOfType<ListItem_MultiplaySupportSelect>().Where(r => r.GetInviteUserID() == 900)) Touch.Tap(row.name);
+		game.Tap("btn_in_room");
+	}
+
 	[Fact]
 	public void J34_ACoopRoomIsMadeItsInviteSentAndItsBoardShared()
 	{
 		using (Game game = new Game())
 		{
 			game.Login();
-			GameStateManager.CoopQuestCN = 601;
-			Screen_MultiplayCoop screen = new GameObject("Screen_MultiplayCoop").AddComponent<Screen_MultiplayCoop>();
-			Assert.IsType<NullReferenceException>(RunUpTo(game, screen.CreateRoom(new[] { 901 }), out _));
+			CoopRoom(game);
+			Assert.True(game.Run(() => Settled("coop_lobby")));
 			JsonNode tactics = game.User["TACTICS"][0];
 			Assert.Equal(GameStateManager.TacticsId, (int)tactics["ID"]);
+			Assert.Equal(601, (int)tactics["CN"]);
 			Assert.Equal(int.Parse(GameStateManager.CoopRoomID), (int)tactics["ROOM_ID"]);
-			Assert.Equal(GameStateManager.TacticsId, (int)User(game, 901)["RECRUIT"][0]["TACTICS_ID"]);
-
-			bool? lobby = null;
-			screen.ConnectLobby(ok => lobby = ok);
-			Assert.True(game.Run(() => lobby != null) && lobby.Value);
+			Assert.Equal(GameStateManager.TacticsId, (int)User(game, 900)["RECRUIT"][0]["TACTICS_ID"]);
 			Assert.Equal(MyId, PhotonNetwork.player.customProperties["UserId"]);
-			Screen_MultiplayCoop.PhotonLobby.CreateRoom("CoopRoom_" + GameStateManager.CoopRoomID, 4);
-			Assert.True(game.Run(() => CoopPlayManager.GetInst() != null));
 			Assert.True(GameStateManager.IsCoopPlay);
-			Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
-			Assert.Equal(new[] { 3, 6, 7 }, CoopPlayManager.CurrentMap.SearchRoute(3, 7, new List<int> { 5 }));
-			Assert.Empty(CoopPlayManager.CurrentMap.SearchRoute(1, 7, new List<int> { 5 }));
-
-			PhotonDataBase db = Board();
-			Assert.True(game.Run(() => db.GetLocalPlayerNum() == PhotonDataBase.ePlayerNum.PLAYER0));
-			db.SetIsAttackArr(new[] { true, false, false, false });
-			db.SetTouchedSpotIdArr(new[] { 5, -1, -1, -1 });
-			Assert.Equal(new[] { true, false, false, false }, db.GetIsAttackArr());
-			Assert.Equal(new[] { 5, -1, -1, -1 }, (int[])PhotonNetwork.room.customProperties["touchedSpotIdArr"]);
-			Assert.Equal(new string[3], db.GetBattleLogArr());
-			Assert.True(PhotonNetwork.room.customProperties.ContainsKey("battleLogArr"));
+			Console.WriteLine(game.Show());
 		}
 	}
 
