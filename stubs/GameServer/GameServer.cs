@@ -166,7 +166,6 @@ public partial class GameServer
 			["API"] = new JsonObject { ["STATUS"] = 1, ["SEQ"] = ++seq, ["ERROR_CODE"] = "" },
 			["SERVER"] = new JsonObject { ["MODE"] = 5, ["TIME"] = T(Now), ["TYPE"] = "" }
 		};
-		Requests.Add(api);
 		var snapshot = Users.DeepClone();
 		var c = new Ctx();
 		JsonObject s = null;
@@ -205,6 +204,7 @@ public partial class GameServer
 			if (r.Session != 0) res["SESSION"] = new JsonObject { ["ID"] = s == null ? 0 : I(s["ID"]), ["COUNTER"] = 0, ["STATUS"] = r.Session };
 			res["POPUP"] = Popup("Error", r.Message, r.Code, r.Action);
 		}
+		Requests.Add(api);
 		return res.ToJsonString();
 	}
 
