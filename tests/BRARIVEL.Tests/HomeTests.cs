@@ -413,6 +413,11 @@ public class HomeTests
 			Assert.NotEqual("", (string)game.User["ACHIEVE"]["LIST"][1]["REWARD_DATE"]);
 			game.Tap("btn_close");
 			Assert.True(game.Run(() => Shown(game, "Popupkunsho(Clone)") == null));
+			PlayerInfo(game);
+			game.Tap("Btn_Medal");
+			string medals = Shown(game, "Scroll View__PlayerInfo_Listitem_kunsho");
+			Assert.Equal(3, Count(medals, "PlayerInfo_Listitem_kunsho(Clone)"));
+			Assert.Contains("label_01 \"Second Clear\"", medals);
 		}
 	}
 
