@@ -17,9 +17,9 @@ public static class Program
 		["logo"] = new[] { "Logo_Screen" },
 		["title"] = new[] { "Title_Scene", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork" },
 		["home"] = new[] { "Home_Scene", "MissionManager" },
-		["areamap"] = new[] { "AreaMapManager", "MissionManager" },
+		["areamap"] = new[] { "@AreaMap/AreaMap_Scene", "MissionManager" },
 		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
-		["stage"] = new[] { "Adv2.AdvMain+Adv2.AdvLocManager", "MissionManager" },
+		["stage"] = new[] { "@Adv2/Stage_Scene", "MissionManager" },
 		["coop_lobby"] = new[] { "CoopPlayManager" },
 		["majin_top"] = new[] { "MajinTop_Scene" },
 		["majin_rearrange"] = new[] { "MajinRearrangeManager" },
@@ -45,7 +45,7 @@ public static class Program
 		["sortie"] = new[] { "Sortie_Screen" },
 		["friend"] = new[] { "Friend_Scene" },
 		["warpgate"] = new[] { "Warp_Scene", "MissionManager" },
-		["mission_movie"] = new[] { "MissionMovie_Scene", "MissionManager" },
+		["mission_movie"] = new[] { "@Movie/MissionMovie_Scene", "MissionManager" },
 		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController" },
 		["credit"] = new[] { "Credit_Scene" },
 	};
@@ -86,7 +86,8 @@ public static class Program
 	{
 		if (!SceneTable.TryGetValue(scene, out string[] roots)) { Debug.LogError("Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings."); return; }
 		Console.WriteLine("[scene] " + scene);
-		foreach (string spec in roots) Create(spec, null);
+		// "@path": the scene's objects laid out as a prefab (Resources/path.prefab), placed as one root.
+		foreach (string spec in roots) { if (spec.StartsWith("@")) UnityEngine.Object.Instantiate(Resources.Load<GameObject>(spec.Substring(1))).name = Path.GetFileName(spec); else Create(spec, null); }
 	}
 
 	public static void Boot(string server, string data, string scene = "boot")

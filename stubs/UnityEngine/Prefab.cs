@@ -10,6 +10,8 @@
 //          or its component of the field's type; @path: another prefab (the same bundle first, then Resources/);
 //          a number; true/false; "text"; an enum member's name; PATH:Method, a callback (EventDelegate) to the method of
 //          a component of the object at PATH; a list or array: its values separated by ", ".
+//          {field = value; field = value}: a serializable class or struct that the field holds (not a component).
+//   .Class.field = value         the field of that one of the object's components (when two of them have a field of that name)
 //   # starts a comment.
 // A prefab is built once per file as an inactive template (prefab assets are not in the scene); Instantiate clones it.
 // An asset bundle is a zip archive of layout and data files; its first entry is the main asset.
@@ -94,8 +96,12 @@ namespace UnityEngine
 		public static void SetField(GameObject go, string field, string value, GameObject root, Func<string, Object> refs = null)
 		{
 			if (field == "m_IsActive") { go.activeSelfFlag = Convert(value, typeof(bool), root, refs) is true; return; }
+			// ".Class.field": the field of that component of the object (where two of its components have one of that name)
+			int dot = field.LastIndexOf('.');
+			string only = dot > 0 ? field.Substring(0, dot) : null;
+			if (only != null) field = field.Substring(dot + 1);
 			foreach (Component c in go.comps)
-				for (Type t = c.GetType(); t != null && t != typeof(object); t = t.BaseType)
+				for (Type t = c.GetType(); t != null && t != typeof(object) && (only == null || c.GetType().Name == only || c.GetType().FullName == only); t = t.BaseType)
 				{
 					const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 					FieldInfo f = t.GetField(field, any);
@@ -108,6 +114,17 @@ namespace UnityEngine
 
 		static object Convert(string value, Type type, GameObject root, Func<string, Object> refs)
 		{
+			// "{field = value; field = value}": a serializable class or struct held in the field (not a component)
+			if (value.StartsWith("{") && value.EndsWith("}") && !typeof(Object).IsAssignableFrom(type) && !type.IsArray && !typeof(IList).IsAssignableFrom(type))
+			{
+				object o = Activator.CreateInstance(type);
+				foreach (string part in value.Substring(1, value.Length - 2).Split(';', StringSplitOptions.RemoveEmptyEntries))
+				{
+					FieldInfo f = type.GetField(part.Substring(0, part.IndexOf('=')).Trim(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					f.SetValue(o, Convert(part.Substring(part.IndexOf('=') + 1).Trim(), f.FieldType, root, refs));
+				}
+				return o;
+			}
 			Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 			if (element != null)
 			{
@@ -165,12 +182,14 @@ namespace UnityEngine
 		{
 			List<string> items = new List<string>();
 			if (value.Trim().Length == 0) return items;
-			int start = 0;
+			int start = 0, braces = 0;
 			bool quoted = false;
 			for (int i = 0; i < value.Length; i++)
 			{
 				if (value[i] == '"' && (i == 0 || value[i - 1] != '\\')) quoted = !quoted;
-				else if (!quoted && value[i] == ',') { items.Add(value.Substring(start, i - start).Trim()); start = i + 1; }
+				else if (!quoted && value[i] == '{') braces++;
+				else if (!quoted && value[i] == '}') braces--;
+				else if (!quoted && braces == 0 && value[i] == ',') { items.Add(value.Substring(start, i - start).Trim()); start = i + 1; }
 			}
 			items.Add(value.Substring(start).Trim());
 			return items;

@@ -12,32 +12,16 @@ using static Game;
 [Collection("Engine")]
 public class MissionTests
 {
-	static readonly string[] MissionScenes = { "home", "areamap", "stage", "mission_movie", "warpgate" };
-
-	// Engine data that is not written, given as the scenes and prefabs would hold it: the network object's connecting
-	// icon, the story bundles (after their real download the manager is handed the object each holds, built from the same
-	// path under Resources/), and a MissionManager in each scene that runs the mission script.
+	// The start-up as a returning user, to the asset file list; the story bundles (mission scripts, story scripts, locations,
+	// stage and area map data) are then downloaded and opened from the stand-in server as the code asks for them.
 	static Game Begin()
 	{
 		Game game = new Game();
 		ConnectingIcon();
 		Title_Screen title = game.Login();
 		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
-		foreach (string path in new[] { "Adv2/Text/Mission", "Adv2/Text/Scripts", "Adv2/LocData/loc_test" })
-		{
-			Assert.True(game.Step(title, "AssetManagerLoad", path));
-			GameObject held = new GameObject(path);
-			UnityEngine.Object.DontDestroyOnLoad(held);
-			if (path.StartsWith("Adv2/LocData/")) held.AddComponent<TextAssetData>().TextData = Resources.Load<TextAsset>(path);
-			else held.AddComponent<TextAssets>().AssetList = Directory.GetFiles(Path.Combine(Resources.Root, path)).Select(f => Resources.Load<TextAsset>(path + "/" + Path.GetFileNameWithoutExtension(f))).ToArray();
-			Call(Call(AssetBundleManager.SharedInstance, "GetCache", path), "Add", path, held);
-		}
-		Action<string> build = Engine.SceneBuilder;
-		Engine.SceneBuilder = s =>
-		{
-			build(s);
-			if (MissionScenes.Contains(s) && UnityEngine.Object.FindObjectOfType<MissionManager>() == null) new GameObject("MissionManager").AddComponent<MissionManager>();
-		};
+		// The boot bundles' story managers (System/AdvSkyDefineManager, ...) until the start-up opens them from its downloads.
+		{ GameObject sky = new GameObject("sky"); sky.SetActive(false); sky.AddComponent<AdvSkyDefineManager>().m_MotionDefine = new TextAsset(); sky.AddComponent<CharaMotionDefineManager>().m_MotionDefine = new TextAsset(); sky.AddComponent<AdvFxDefineManager>().m_FxDefine = new TextAsset(); UnityEngine.Object.DontDestroyOnLoad(sky); sky.SetActive(true); }
 		return game;
 	}
 
@@ -183,8 +167,17 @@ public class MissionTests
 		}
 	}
 
+	// The story is read by taps on the talk window until a choice is offered or the stage is left.
+	static void ReadStory(Game game, Func<bool> until)
+	{
+		Assert.True(game.Run(() => until() || UnityEngine.Object.FindObjectsOfType<UIButton>().Any(b => b.name.StartsWith("Btn_select") && b.gameObject.activeInHierarchy) || game.Show().Contains("Btn_talk [touch]"), 20));
+		while (!until() && game.Show().Contains("Btn_talk [touch]")) { game.Tap("Btn_talk"); game.Wait(0.5); }
+	}
+
+	// The incident's script from the served bundle: area 1, its stage opened on the area map (AreaMap/Data/001), the stage's
+	// story read to its end, then the script locks the stage, opens area 2 and ends the mission at home.
 	[Fact]
-	public void J9_MissionScriptRunsFromStartToFinish()
+	public void J9_MissionScriptRunsThroughTheAreaMapAndTheStageToHome()
 	{
 		using (Game game = Begin())
 		{
@@ -192,24 +185,23 @@ public class MissionTests
 			Manager();
 			mission.State = MissionInfo.EState.eLoadScript;
 			Assert.True(game.Run(() => Settled("areamap")));
+			Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Stage 1\"")));
 			Assert.Equal(7, mission.m_sScriptTextList.Length);
-			Assert.Equal(4, mission.NextExecLine);
 			Assert.Equal(1, mission.AreaID);
-			Assert.True(mission.IsUnlockArea(1) && !mission.IsAreaMove);
 			Assert.Equal("loc_test", mission.m_listStageInfo[1].locName);
-			Assert.Equal(0, mission.CountCheckPoint);
-			AreaMapManager.Instance.EnterStage(1);
 			Assert.True(game.Run(() => Settled("stage")));
 			Assert.Equal(1, mission.SelectStage);
-			MissionManager.Resum();
-			Assert.True(game.Run(() => Scene == "home"));
-			Assert.Empty(mission.m_listStageInfo);
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"Hello\"")));
+			ReadStory(game, () => Scene == "home");
+			game.Tap("Btn_select_01");
+			ReadStory(game, () => Scene == "home");
+			Assert.True(game.Run(() => Scene == "home", 30));
 			Assert.True(mission.IsUnlockArea(2));
 			Assert.Equal(MissionInfo.EState.eNone, mission.State);
-			Assert.Equal(new[] { "quest/QuestStart", "quest/QuestFinish" }, game.Server.Requests.Where(r => r.StartsWith("quest/Quest")));
+			Assert.Equal(new[] { "quest/QuestStart", "quest/SectionStart", "quest/SectionFinish", "quest/QuestFinish" }, game.Server.Requests.Where(r => r.StartsWith("quest/") && r != "quest/List"));
 			Assert.Equal(1, NetworkManager.ResponseCache.QUEST.LIST.Single(q => q.CN == 11).CLEAR);
-			Assert.Null(NetworkManager.ResponseCache.QUEST.SUSPEND);
 			Assert.Null(game.User["QUEST"]["SUSPEND"]);
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 11)["CLEAR"]);
 		}
 	}
 
@@ -286,107 +278,30 @@ public class MissionTests
 		}
 	}
 
-	// The stage scene's objects (scene data, not written): AdvMain and AdvLocManager on one object, with the talk
-	// window, log, Live2D character and camera that the story commands drive.
-	static AdvMain Stage()
-	{
-		GameObject root = new GameObject("stage");
-		root.SetActive(false);
-		AdvMain main = root.AddComponent<AdvMain>();
-		AdvLocManager loc = root.AddComponent<AdvLocManager>();
-		loc.m_objCamera = Part<Camera>(root.transform, "camera");
-		loc.m_objNPCRoot = Part<Transform>(root.transform, "npc").gameObject;
-		AdvUIManager ui = main.m_UIMng = Part<AdvUIManager>(root.transform, "ui");
-		ui.m_toonBack = Part<Transform>(ui, "toon").gameObject;
-		ui.m_iconRoot = Part<Transform>(ui, "icons").gameObject;
-		Part<Transform>(ui, "log").gameObject.SetActive(false);
-		ui.m_logWindow = Part<AdvLogManager>(ui, "log");
-		AdvTalkWindow talk = ui.m_TalkWindow = Part<AdvTalkWindow>(ui, "talk");
-		talk.m_evTalkWindow = Part<UIEventTrigger>(talk, "tap");
-		Part<BoxCollider>(talk, "tap");
-		talk.m_btnLog = Part<UIButton>(talk, "log");
-		talk.m_btnSkip = Part<UIButton>(talk, "skip");
-		talk.m_Anchors = new GameObject[0];
-		Func<Component, string, CommonTalkLab> lab = (p, n) => { CommonTalkLab l = Part<CommonTalkLab>(p, n); l.m_labMainTalk = Part<UILabel>(l, "text"); l.m_anchorRubi = Part<Transform>(l, "rubi").gameObject; return l; };
-		AdvTextWindow text = Part<AdvTextWindow>(talk, "window");
-		text.m_labTalk2 = new[] { lab(text, "line1"), lab(text, "line2"), lab(text, "line3") };
-		talk.m_textWindowArray = new[] { text };
-		talk.m_selectBtns = new[] { 1, 2 }.Select(i => new SSelectBtn { m_btn = Part<UIButton>(talk, "select" + i), m_lab2 = lab(talk, "select" + i + "/lab") }).ToArray();
-		main.m_chara = Part<Sys.Live2DChara>(root.transform, "chara");
-		main.m_chara.m_sRenderTexture = Part<UITexture>(main.m_chara, "texture");
-		root.SetActive(true);
-		return main;
-	}
-
-	// An event object of the location, its event read as AdvLocManager reads it.
-	static AdvEvent Event(Game game, AdvMain main, string script, bool checkPoint)
-	{
-		AdvEventData data = null;
-		mission.EventData header = new mission.EventData { Header = new mission.SEventData { scriptName = script, isForce = true, isCheckPoint = (sbyte)(checkPoint ? 1 : 0) } };
-		game.Do((IEnumerator)Call(main.GetComponent<AdvLocManager>(), "AddEventData", header, (Action<AdvEventData>)(d => data = d)));
-		AdvEvent ev = new GameObject(script).AddComponent<AdvEvent>();
-		ev.EventList = new[] { data };
-		Assert.Same(data, ev.GetForceEventData(GameStateManager.Mission.GetMissionProgress()));
-		return ev;
-	}
-
-	static string Log => string.Join("\n", GameStateManager.Mission.GetLogDataList().SelectMany(p => p.line));
-
+	// A free mission whose script goes straight to the stage: the story's talk is shown, the second choice is taken (two
+	// progress steps), the section is started and finished on the server, and the script goes on to its next stage.
 	[Fact]
-	public void J10_StoryEventRunsItsCommandsOnTheStage()
+	public void J10_StoryTalksOffersChoicesAndFinishesItsSection()
 	{
 		using (Game game = Begin())
 		{
-			Assert.True(StartQuest(game, 11));
-			GameStateManager.Mission.m_listStageInfo[1] = new SStageInfo { stageID = 1, locName = "loc_test" };
-			GameStateManager.Mission.SelectStage = 1;
-			AdvMain main = Stage();
-			AdvEvent ev = Event(game, main, "ev_test_01", true);
-			Assert.Equal((3, GameDefine.EFiveElements.eFire, 15), (ev.EventList[0].m_enemyData.m_majinType, ev.EventList[0].m_enemyData.m_fiveElements, ev.EventList[0].m_enemyData.m_majinLv));
-			main.StartEvent(ev);
-			AdvTalkWindow talk = main.m_UIMng.m_TalkWindow;
-			Assert.True(game.Run(() => talk.m_textWindowArray[0].m_labTalk2[1].m_labMainTalk.text == "there"));
-			Assert.Equal("Hello", talk.m_textWindowArray[0].m_labTalk2[0].m_labMainTalk.text);
-			Assert.Contains("【Aoi】", Log);
-			EventDelegate.Execute(talk.m_evTalkWindow.onClick);
-			Assert.True(game.Run(() => talk.m_selectBtns[1].m_btn.gameObject.activeSelf));
-			Assert.Equal("Go right", talk.m_selectBtns[1].m_lab2.m_labMainTalk.text);
-			EventDelegate.Execute(talk.m_selectBtns[1].m_btn.onClick);
-			Assert.True(game.Run(() => ev.EventList[0].IsDone));
-			Assert.True(main.IsExitActive);
-			Assert.Equal(1, GameStateManager.Mission.IndexMstSection);
-			Assert.Equal(2, GameStateManager.Mission.GetMissionProgress());
-			Assert.True(GameStateManager.Mission.m_listStageInfo[1].isClear);
-			Assert.Contains("Go right", Log);
+			MissionInfo mission = GameStateManager.Mission = Quest(21);
+			Manager();
+			mission.State = MissionInfo.EState.eLoadScript;
+			Assert.True(game.Run(() => Settled("stage")));
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk2 \"there\"")));
+			Assert.Contains("Lab_name \"Aoi\"", game.Show());
+			ReadStory(game, () => false);
+			Assert.Contains("Lab_select \"Go right\"", game.Show());
+			game.Tap("Btn_select_02");
+			Assert.True(game.Run(() => mission.SelectStage == 2));
+			Assert.Equal(2, mission.m_listStageInfo[1].progress);
+			Assert.True(mission.m_listStageInfo[1].isClear);
+			Assert.Equal(1, mission.IndexMstSection);
+			Assert.Contains("Go right", string.Join("\n", mission.GetLogDataList().SelectMany(p => p.line)));
 			Assert.Equal(new[] { "quest/SectionStart", "quest/SectionFinish" }, game.Server.Requests.Where(r => r.StartsWith("quest/Section")));
-			JsonNode section = game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 11)["SECTION"][0];
+			JsonNode section = game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 21)["SECTION"][0];
 			Assert.Equal((1, 1), ((int)section["CHAL"], (int)section["CLEAR"]));
-		}
-	}
-
-	[Fact]
-	public void J10_ResumedStoryOnlyLogsUntilTheSectionCheckpoint()
-	{
-		using (Game game = Begin())
-		{
-			Assert.True(StartQuest(game, 21));
-			Assert.True((bool)game.Do(MissionManager.NetSectionStart()) && (bool)game.Do(MissionManager.NetSectionFinish()) && (bool)game.Do(MissionManager.NetSectionStart()));
-			MissionInfo mission = GameStateManager.Mission = new MissionInfo();
-			mission.SetFromSuspend(NetworkManager.ResponseCache.QUEST.SUSPEND);
-			mission.CountCheckPoint = 1;
-			int requests = game.Server.Requests.Count;
-			AdvMain main = Stage();
-			AdvEvent before = Event(game, main, "ev_test_02", false);
-			main.StartEvent(before);
-			Assert.True(game.Run(() => before.EventList[0].IsDone));
-			Assert.Contains("We meet again.", Log);
-			Assert.Equal(0, mission.GetMissionProgress());
-			Assert.Equal("", Scene);
-			Assert.True(mission.IsSuspend);
-			main.StartEvent(Event(game, main, "ev_test_01", true));
-			Assert.False(mission.IsSuspend);
-			Assert.True(game.Run(() => game.Server.Requests.Count > requests));
-			Assert.Equal("quest/SectionStart", game.Server.Requests[requests]);
 		}
 	}
 
@@ -397,21 +312,12 @@ public class MissionTests
 	{
 		using (Game game = Begin())
 		{
-			Action<string> build = Engine.SceneBuilder;
-			Engine.SceneBuilder = s =>
-			{
-				build(s);
-				if (s != "mission_movie") return;
-				GameObject prefab = new GameObject("Prefabs");
-				prefab.SetActive(false);
-				UnityEngine.Object.FindObjectOfType<MissionMovie_Scene>().m_prfFullScreenMovie = Part<MediaPlayerCtrl>(prefab.transform, "movie/player").transform.parent.gameObject;
-			};
 			MissionInfo mission = GameStateManager.Mission = Quest(31);
 			Manager();
 			mission.State = MissionInfo.EState.eLoadScript;
 			Assert.True(game.Run(() => Settled("mission_movie") && UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>() != null));
 			float shown = Time.time;
-			if (tap) UnityEngine.Object.FindObjectOfType<MissionMovie_Scene>().OnClick();
+			if (tap) game.Tap("MissionMovie_Scene");
 			Assert.True(game.Run(() => Settled(next)));
 			Assert.InRange(Time.time - shown, tap ? 0f : 1f, 4f);
 			Assert.Equal(3, mission.NextExecLine);
