@@ -175,7 +175,7 @@ public class MissionTests
 	}
 
 	// The incident's script from the served bundle: area 1, its stage opened on the area map (AreaMap/Data/001), the stage's
-	// story read to its end, then the script locks the stage, opens area 2 and ends the mission at home.
+	// story read to its end, then the script locks the stage, opens area 2, warps through the gate and ends the mission at home.
 	[Fact]
 	public void J9_MissionScriptRunsThroughTheAreaMapAndTheStageToHome()
 	{
@@ -186,15 +186,16 @@ public class MissionTests
 			mission.State = MissionInfo.EState.eLoadScript;
 			Assert.True(game.Run(() => Settled("areamap")));
 			Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Stage 1\"")));
-			Assert.Equal(7, mission.m_sScriptTextList.Length);
+			Assert.Equal(9, mission.m_sScriptTextList.Length);
 			Assert.Equal(1, mission.AreaID);
 			Assert.Equal("loc_test", mission.m_listStageInfo[1].locName);
 			Assert.True(game.Run(() => Settled("stage")));
 			Assert.Equal(1, mission.SelectStage);
 			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"Hello\"")));
-			ReadStory(game, () => Scene == "home");
+			ReadStory(game, () => Scene != "stage");
 			game.Tap("Btn_select_01");
-			ReadStory(game, () => Scene == "home");
+			ReadStory(game, () => Scene != "stage");
+			Assert.True(game.Run(() => Scene == "warpgate"));
 			Assert.True(game.Run(() => Scene == "home", 30));
 			Assert.True(mission.IsUnlockArea(2));
 			Assert.Equal(MissionInfo.EState.eNone, mission.State);
