@@ -206,7 +206,7 @@ namespace UnityEngine
 			return line;
 		}
 
-		static Type FindType(string name)
+		static Type FindType(string name, bool again = false)
 		{
 			if (types == null)
 				types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
@@ -218,6 +218,8 @@ namespace UnityEngine
 				if (byName.Length > 1) byName = Array.FindAll(byName, t => t.Namespace == null);
 				if (byName.Length == 1) found = byName[0];
 			}
+			// An assembly that was not yet loaded when the list was made (they load on first use): make it again once.
+			if (found == null && !again) { types = null; return FindType(name, true); }
 			return found;
 		}
 
@@ -233,6 +235,8 @@ namespace UnityEngine
 			}
 			if (Array.IndexOf(new[] { ".png", ".jpg", ".jpeg", ".tga", ".psd" }, ext) >= 0)
 				return type.IsAssignableFrom(typeof(Texture2D)) ? new Texture2D(2, 2) { name = n } : null;
+			if (Array.IndexOf(new[] { ".wav", ".ogg", ".mp3" }, ext) >= 0)
+				return type.IsAssignableFrom(typeof(AudioClip)) ? new AudioClip { name = n } : null;
 			return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(read()) { name = n } : null;
 		}
 	}

@@ -12,16 +12,15 @@ using static Game;
 [Collection("Engine")]
 public class MissionTests
 {
-	// The start-up as a returning user, to the asset file list; the story bundles (mission scripts, story scripts, locations,
-	// stage and area map data) are then downloaded and opened from the stand-in server as the code asks for them.
+	// The start-up as a returning user, to the asset file list and the boot bundles the story uses; the story bundles
+	// (mission scripts, story scripts, locations, stage and area map data) are then downloaded and opened from the
+	// stand-in server as the code asks for them.
 	static Game Begin()
 	{
 		Game game = new Game();
-		ConnectingIcon();
 		Title_Screen title = game.Login();
 		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
-		// The boot bundles' story managers (System/AdvSkyDefineManager, ...) until the start-up opens them from its downloads.
-		{ GameObject sky = new GameObject("sky"); sky.SetActive(false); sky.AddComponent<AdvSkyDefineManager>().m_MotionDefine = new TextAsset(); sky.AddComponent<CharaMotionDefineManager>().m_MotionDefine = new TextAsset(); sky.AddComponent<AdvFxDefineManager>().m_FxDefine = new TextAsset(); UnityEngine.Object.DontDestroyOnLoad(sky); sky.SetActive(true); }
+		foreach (string boot in new[] { "System/AdvSkyDefineManager", "System/AdvFxDefineManager", "System/CharaMotionDefineManager" }) Assert.True(game.Step(title, "AssetManagerBoot", boot));
 		return game;
 	}
 
