@@ -206,11 +206,17 @@ namespace UnityEngine
 			return line;
 		}
 
-		static Type FindType(string name, bool again = false)
+		static Type FindType(string name)
 		{
 			if (types == null)
+			{
+				// The assemblies the loaded ones name are loaded first: a test run may not have touched NGUI's yet.
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToArray())
+					foreach (AssemblyName r in a.GetReferencedAssemblies())
+						try { Assembly.Load(r); } catch (Exception) { }
 				types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
 					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+			}
 			Type found = Array.Find(types, t => t.FullName == name) ?? Array.Find(types, t => t.FullName.Replace('+', '.') == name);
 			if (found == null)
 			{
@@ -218,8 +224,6 @@ namespace UnityEngine
 				if (byName.Length > 1) byName = Array.FindAll(byName, t => t.Namespace == null);
 				if (byName.Length == 1) found = byName[0];
 			}
-			// An assembly that was not yet loaded when the list was made (they load on first use): make it again once.
-			if (found == null && !again) { types = null; return FindType(name, true); }
 			return found;
 		}
 
