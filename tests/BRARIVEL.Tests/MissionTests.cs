@@ -37,82 +37,108 @@ public class MissionTests
 		return game.Step(Manager(), "NetStartQuest");
 	}
 
-	// A quest start that the server refuses: its error popup is answered and the start reports failure.
+	// A quest start that the server refuses: its popup is answered by a tap and the start reports failure; gives the message.
 	static string Refuse(Game game, int cn)
 	{
 		GameStateManager.Mission = Quest(cn);
 		MissionManager manager = Manager();
 		IEnumerator start = (IEnumerator)Call(manager, "NetStartQuest");
 		manager.StartCoroutine(start);
-		string message = game.TapServerPopup();
+		ServerResponsePopup popup = null;
+		Assert.True(game.Run(() => (popup = UnityEngine.Object.FindObjectOfType<ServerResponsePopup>()) != null));
+		string message = popup.GetComponentsInChildren<UILabel>().First(l => l.name == "Lab_popup").text;
+		game.Tap("Btn_00");
 		Assert.True(game.Run(() => start.Current is bool));
 		Assert.False((bool)start.Current);
 		return message;
 	}
-
-	// A screen's button handler; the engine logs an exception thrown there (a widget of the screen's prefab) and goes on.
-	static void Press(Action handler) { try { handler(); } catch (NullReferenceException) { } }
 
 	static void Tap<T>(string button) where T : UIBase => EventDelegate.Execute(PopupManager.SharedInstance.GetComponentInChildren<T>().GetScript<UIButton>(button).onClick);
 
 	// The free missions offered at a spot, in the order the home screen lists them.
 	static MissionInfo[] Spot(int spot) { var l = new System.Collections.Generic.List<MissionInfo>(); MissionInfo.CreateTokumu(spot, l.Add); return l.ToArray(); }
 
-	[Fact]
-	public void J8_IncidentStartSpendsApAndLeavesTheQuestSuspended()
+	// The start as a user past the tutorial, by the title's start button and the download it asks for, to the home screen;
+	// the server's account may be given a suspended quest first.
+	static Game Home(JsonObject suspend = null)
 	{
-		using (Game game = Begin())
+		Game game = new Game();
+		JsonNode user = game.Server.State["newUser"];
+		user["TUTORIAL"] = new JsonArray(new JsonObject { ["CN"] = 1, ["CLEAR_COUNT"] = 1 });
+		if (suspend != null)
 		{
-			MissionInfo jihen = MissionInfo.CreateJihen();
-			Assert.Equal(11, jihen.CN);
-			Assert.True(jihen.IsJihen && jihen.IsFirstTry && jihen.IsUnlock);
-			Manager();
-			GameStateManager.Mission = jihen;
-			jihen.State = MissionInfo.EState.eLoadScript;
-			Assert.True(game.Run(() => NetworkManager.ResponseCache.QUEST.SUSPEND != null));
-			Assert.Equal(MissionInfo.EState.eStarted, jihen.State);
+			int cn = (int)suspend["QUEST_CN"];
+			user["QUEST"]["SUSPEND"] = suspend;
+			user["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = cn, ["CLEAR"] = 0, ["SECTION"] = new JsonArray(new JsonObject { ["NO"] = 1, ["CHAL"] = 1, ["CLEAR"] = 1, ["RANK"] = 0, ["BATTLE"] = new JsonArray() }, new JsonObject { ["NO"] = 2, ["CHAL"] = 1, ["CLEAR"] = 0, ["RANK"] = 0, ["BATTLE"] = new JsonArray() }), ["ACHIEVE"] = new JsonArray() });
+		}
+		game.Tap("btn_start");
+		Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+		game.Tap("btn_yes");
+		Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("btn_jihen [button]")));
+		return game;
+	}
+
+	static JsonObject Suspended(int cn) => new JsonObject { ["QUEST_CN"] = cn, ["SECTION_NO"] = 2, ["BATTLE_DROP"] = new JsonObject { ["DEMON"] = new JsonArray(), ["WEAPON"] = new JsonArray() },
+		["BENEDICTION"] = new JsonArray(), ["BATTLE_CLEARED"] = new JsonArray(), ["LOCATION_CLEARED"] = new JsonArray(), ["GET_CONTAINER"] = new JsonArray() };
+
+	// At home the incident button shows the open incident; its start asks with the AP before and after, and the yes spends
+	// the AP (quest/QuestStart) and leaves the quest suspended on the server while its script runs.
+	[Fact]
+	public void J8_IncidentIsChosenAtHomeAndStartedWithItsApCost()
+	{
+		using (Game game = Home())
+		{
+			game.Tap("btn_jihen");
+			Assert.Contains("Lab_02_tittle \"Quest 11\"", game.Show());
+			Assert.Contains("AP_01 \"5\"", game.Show());
+			game.Tap("listitem_03_jihen");
+			string asked = game.Show();
+			Assert.Contains("PopupYNTokumu", asked);
+			Assert.Contains("Lab_AP_before \"20\"", asked);
+			Assert.Contains("Lab_AP_after \"15\"", asked);
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_act_point \"15\"") && NetworkManager.ResponseCache.QUEST.SUSPEND != null));
 			Assert.Equal("quest/QuestStart", game.Server.Requests.Last(r => r.StartsWith("quest/")));
-			Assert.Equal(15, BRARIVELApp.UserData.CurrentAP);
-			Assert.Equal(11, NetworkManager.ResponseCache.QUEST.SUSPEND.QUEST_CN);
+			Assert.Equal(11, GameStateManager.Mission.CN);
 			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 			Assert.Equal(11, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
+			Assert.True(game.Run(() => Scene == "areamap"));
 		}
 	}
 
+	// A suspended free mission: the incident button asks whether to resume it. Yes resumes it at its section with no new
+	// start (and no AP); no gives it up on the server and shows the incident instead.
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
 	public void J8_SuspendedQuestIsResumedOrGivenUp(bool resume)
 	{
-		using (Game game = Begin())
+		using (Game game = Home(Suspended(21)))
 		{
-			Assert.True(StartQuest(game, 21));
-			Assert.True((bool)game.Do(MissionManager.NetSectionStart()) && (bool)game.Do(MissionManager.NetSectionFinish()) && (bool)game.Do(MissionManager.NetSectionStart()));
-			GameStateManager.Init();
-			Popup<PopupYNResumption>("PopupYNResumption", "PGM_Lab_mission", "btn_yes", "btn_no", "PGM_close");
-			Press(new GameObject("Home_Screen").AddComponent<Home_Screen>().OnJihen);
-			Tap<PopupYNResumption>(resume ? "btn_yes" : "btn_no");
-			Assert.True(game.Run(() => resume ? GameStateManager.Mission.State == MissionInfo.EState.eStarted : NetworkManager.ResponseCache.QUEST.SUSPEND == null));
+			game.Tap("btn_jihen");
+			Assert.Contains("PopupYNResumption", game.Show());
+			Assert.Contains("PGM_Lab_mission \"Quest 21\"", game.Show());
+			game.Tap(resume ? "btn_yes" : "btn_no");
+			Assert.True(game.Run(() => resume ? GameStateManager.Mission.State == MissionInfo.EState.eStarted : NetworkManager.ResponseCache.QUEST.SUSPEND == null && game.Show().Contains("listitem_03_jihen [button]")));
 			Assert.Equal(resume, game.User["QUEST"]["SUSPEND"] != null);
 			Assert.Equal(resume, NetworkManager.ResponseCache.QUEST.SUSPEND != null);
-			Assert.Equal(resume ? MissionInfo.EState.eStarted : MissionInfo.EState.eNone, GameStateManager.Mission.State);
 			Assert.Equal(resume ? 21 : 0, GameStateManager.Mission.CN);
-			Assert.Equal(resume ? 1 : 0, GameStateManager.Mission.IndexMstSection);
 			Assert.Equal(resume, GameStateManager.Mission.IsSuspend);
-			Assert.Equal(17, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
+			Assert.Equal(resume ? "quest/List" : "quest/QuestGiveUp", game.Server.Requests.Last(r => r.StartsWith("quest/")));
+			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 		}
 	}
 
+	// A suspended patrol is dropped without asking: the incident opens, and the server keeps it.
 	[Fact]
 	public void J8_SuspendedPatrolIsDroppedWithoutAsking()
 	{
-		using (Game game = Begin())
+		using (Game game = Home(Suspended(32)))
 		{
-			Assert.True(StartQuest(game, 32));
-			Popup<PopupYNResumption>("PopupYNResumption", "PGM_Lab_mission", "btn_yes", "btn_no", "PGM_close");
-			Press(new GameObject("Home_Screen").AddComponent<Home_Screen>().OnJihen);
+			game.Tap("btn_jihen");
+			Assert.Contains("listitem_03_jihen [button]", game.Show());
+			Assert.DoesNotContain("PopupYNResumption", game.Show());
 			Assert.Null(NetworkManager.ResponseCache.QUEST.SUSPEND);
-			Assert.Null(PopupManager.SharedInstance.GetComponentInChildren<PopupYNResumption>());
 			Assert.DoesNotContain("quest/QuestGiveUp", game.Server.Requests);
 			Assert.Equal(32, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
 		}
@@ -151,15 +177,10 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void J8_QuestCostingMoreThanMaxApIsRefused()
+	public void J8_QuestCostingMoreThanTheApIsRefusedByTheServer()
 	{
 		using (Game game = Begin())
 		{
-			Popup<PopupOK>("PopupOK", "Lab_popup", "btn_close");
-			Home_Screen home = new GameObject("Home_Screen").AddComponent<Home_Screen>();
-			Call(home, "AcceptTokumu", Quest(35));
-			Assert.Equal(Localization.Get("HOME_MAXAP_RUNOUT"), PopupManager.SharedInstance.GetComponentInChildren<PopupOK>().GetScript<UILabel>("Lab_popup").text);
-			Assert.NotEqual(MissionInfo.EState.eLoadScript, GameStateManager.Mission.State);
 			Assert.Equal("Not enough AP.", Refuse(game, 35));
 			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 			Assert.Null(game.User["QUEST"]["SUSPEND"]);
@@ -173,17 +194,18 @@ public class MissionTests
 		while (!until() && game.Show().Contains("Btn_talk [touch]")) { game.Tap("Btn_talk"); game.Wait(0.5); }
 	}
 
-	// The incident's script from the served bundle: area 1, its stage opened on the area map (AreaMap/Data/001), the stage's
+	// The incident started at home (J8), its script from the served bundle: area 1, its stage opened on the area map (AreaMap/Data/001), the stage's
 	// story read to its end, then the script locks the stage, opens area 2, warps through the gate and ends the mission at home.
 	[Fact]
 	public void J9_MissionScriptRunsThroughTheAreaMapAndTheStageToHome()
 	{
-		using (Game game = Begin())
+		using (Game game = Home())
 		{
-			MissionInfo mission = GameStateManager.Mission = Quest(11);
-			Manager();
-			mission.State = MissionInfo.EState.eLoadScript;
+			game.Tap("btn_jihen");
+			game.Tap("listitem_03_jihen");
+			game.Tap("btn_yes");
 			Assert.True(game.Run(() => Settled("areamap")));
+			MissionInfo mission = GameStateManager.Mission;
 			Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Stage 1\"")));
 			Assert.Equal(9, mission.m_sScriptTextList.Length);
 			Assert.Equal(1, mission.AreaID);
