@@ -190,14 +190,8 @@ namespace UnityEngine
 		static Type FindType(string name)
 		{
 			if (types == null)
-			{
-				// The game's libraries (NGUI, ...) may not be loaded yet when the first layout is built: load what is referenced.
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToArray())
-					foreach (AssemblyName r in a.GetReferencedAssemblies())
-						try { Assembly.Load(r); } catch (Exception) { }
 				types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
 					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
-			}
 			Type found = Array.Find(types, t => t.FullName == name) ?? Array.Find(types, t => t.FullName.Replace('+', '.') == name);
 			if (found == null)
 			{
