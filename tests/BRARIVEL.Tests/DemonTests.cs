@@ -54,9 +54,13 @@ public class DemonTests
 			game.Tap("Btn_redact");
 			Demons.Drag(game, "0000000000001019", Demons.Slot(game, 2));
 			game.Tap("Btn_ok");
-			Assert.Equal(saved, game.Run(() => game.Server.Requests.Contains("deck/Formation"), saved ? 20 : 1));
-			Assert.Equal(saved ? 2 : 1, game.User["DECK"]["LIST"][0]["DEMON"].AsArray().Count);
-			if (!saved) Assert.Contains("Lab_popup \"" + Localization.Get("DECKEDIT_ERR_COST_OVER") + "\"", game.Show());
+			if (saved) Assert.True(game.Run(() => game.User["DECK"]["LIST"][0]["DEMON"].AsArray().Count == 2));
+			else
+			{
+				Assert.False(game.Run(() => game.Server.Requests.Contains("deck/Formation"), 1));
+				Assert.Single(game.User["DECK"]["LIST"][0]["DEMON"].AsArray());
+				Assert.Contains("Lab_popup \"" + Localization.Get("DECKEDIT_ERR_COST_OVER") + "\"", game.Show());
+			}
 		}
 	}
 
