@@ -18,13 +18,6 @@ public class HomeTests
 
 	static int After(Game g, string api, int from) => g.Server.Requests.Skip(from).Count(r => r == api);
 	static void Home(Game g) { foreach (IEnumerator c in Home_Scene.GetRequestList()) Assert.True((bool)g.Do(c)); }
-	// Calls a screen's handler as a button would; an exception (a popup or view whose prefab is not written) is logged by the engine, not thrown.
-	static void Tap(object o, string name, params object[] args)
-	{
-		try { Call(o, name, args); } catch (TargetInvocationException e) { Console.WriteLine(e.InnerException); }
-	}
-
-	// The sound effect part of the _System sound manager (wired in its prefab), which every button handler plays.
 	static long Seq => NetworkManager.ResponseCache.API.SEQ;
 	static void Resume() => UnityEngine.Object.FindObjectOfType<URLSchemeListener>().gameObject.SendMessage("OnApplicationPause", false);
 
