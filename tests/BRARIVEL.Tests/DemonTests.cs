@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 // The demon hub, its screens and the deck edit, played by taps on the project's layouts. The player is past the
-// tutorial; the demons are 1016-1018 (Imp) and 1019 (Pixie), 1016 in deck 1 with the starting weapon.
+// tutorial; the demons are Imps 0-2 and the Pixie 3 (Demons.Id), Imp 0 in deck 1 with the starting weapon.
 [Collection("Engine")]
 public class DemonTests
 {
@@ -34,12 +34,12 @@ public class DemonTests
 		using (Game game = Demons.Start("deckedit"))
 		{
 			game.Tap("Btn_redact");
-			Demons.Drag(game, "0000000000001019", Demons.Slot(game, 2));
+			Demons.Drag(game, Demons.Name(3), Demons.Slot(game, 2));
 			Assert.Contains("PGM_Cost \"13\"", game.Show());
 			game.Tap("Btn_ok");
 			Assert.True(game.Run(() => game.Show().Contains("Lab_Cost1 \"13\"")));
 			JsonNode deck = game.User["DECK"]["LIST"][0];
-			Assert.Equal(new[] { (1016, 1), (1019, 2) }, deck["DEMON"].AsArray().Select(d => ((int)d["ID"], (int)d["DISP"])).OrderBy(d => d));
+			Assert.Equal(new[] { (Demons.Id(0), 1), (Demons.Id(3), 2) }, deck["DEMON"].AsArray().Select(d => ((int)d["ID"], (int)d["DISP"])).OrderBy(d => d));
 			Assert.Contains("Lab_Join1 \"3\"", game.Show());
 		}
 	}
@@ -52,7 +52,7 @@ public class DemonTests
 		using (Game game = Demons.Start("deckedit", s => s.Master["USER"]["RANK"][0]["DECK"]["CAPACITY"] = capacity))
 		{
 			game.Tap("Btn_redact");
-			Demons.Drag(game, "0000000000001019", Demons.Slot(game, 2));
+			Demons.Drag(game, Demons.Name(3), Demons.Slot(game, 2));
 			game.Tap("Btn_ok");
 			if (saved) Assert.True(game.Run(() => game.User["DECK"]["LIST"][0]["DEMON"].AsArray().Count == 2));
 			else
@@ -99,10 +99,10 @@ public class DemonTests
 	{
 		using (Game game = Demons.Start("majin_buildup"))
 		{
-			game.Tap("0000000000001016");
+			game.Tap(Demons.Name(0));
 			game.Tap("Btn_select");
-			game.Tap("0000000000001014");
-			game.Tap("0000000000001015");
+			game.Tap(Demons.Material(0));
+			game.Tap(Demons.Material(1));
 			game.Tap("Btn_decide");
 			Assert.Contains("PGM_00_count \"3\"", game.Show());
 			game.Tap("PGM_yes");
@@ -137,14 +137,14 @@ public class DemonTests
 	{
 		using (Game game = Demons.Start("majin_limitbreak"))
 		{
-			game.Tap("0000000000001017");
+			game.Tap(Demons.Name(1));
 			game.Tap("Btn_select");
 			game.Tap("Majin_ListItem_Majin(Clone)");
 			game.Tap("Btn_decide");
 			game.Tap("PGM_yes");
 			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<PopupOKMajinLimitbreak>() != null));
 			Assert.Contains("label_03 \"15\"", game.Show());
-			JsonNode broken = game.User["DEMON"].AsArray().Single(d => (int)d["ID"] == 1017);
+			JsonNode broken = game.User["DEMON"].AsArray().Single(d => (int)d["ID"] == Demons.Id(1));
 			Assert.Equal((15, 1), ((int)broken["LEVEL"]["CAP"], (int)broken["LEVEL"]["CAP_BREAK"]));
 			Assert.Equal(3, game.User["DEMON"].AsArray().Count);
 			Assert.Equal(10000 - 500, BRARIVELApp.InventoryData.Yen);
@@ -159,7 +159,7 @@ public class DemonTests
 	{
 		using (Game game = Demons.Start("majin_limitbreak", s => { Demons.Give(s, "DEMON", 1001, imps); Demons.Give(s, "ITEM", 30004, yen); }))
 		{
-			game.Tap("0000000000001016");
+			game.Tap(Demons.Name(0));
 			game.Wait(0.1);
 			Assert.Contains(possible ? "Btn_select [button]" : "Btn_select [button, disabled]", game.Show());
 		}
@@ -170,19 +170,19 @@ public class DemonTests
 	{
 		using (Game game = Demons.Start("majin_evolution"))
 		{
-			game.Tap("0000000000001017");
+			game.Tap(Demons.Name(1));
 			game.Tap("Btn_select");
 			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<MajinEvolutionTree_ListItem>().Length);
 			game.Tap("PGM_select_button");
 			game.Tap("Btn_Sentaku");
-			game.Tap("0000000000001019");
+			game.Tap(Demons.Name(3));
 			game.Tap("PGM_select_button");
 			Assert.Contains("PGM_00_count \"200\"", game.Show());
 			game.Tap("PGM_yes");
 			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<PopupOKMajinEvol>() != null));
 			game.Tap("btn_close");
-			Assert.Equal(100102, (int)game.User["DEMON"].AsArray().Single(d => (int)d["ID"] == 1017)["MASS"][0]["PARTS_CN"]);
-			Assert.DoesNotContain(game.User["DEMON"].AsArray(), d => (int)d["ID"] == 1019);
+			Assert.Equal(100102, (int)game.User["DEMON"].AsArray().Single(d => (int)d["ID"] == Demons.Id(1))["MASS"][0]["PARTS_CN"]);
+			Assert.DoesNotContain(game.User["DEMON"].AsArray(), d => (int)d["ID"] == Demons.Id(3));
 			Assert.Equal(10000 - 200, BRARIVELApp.InventoryData.Yen);
 			Assert.True(BRARIVELApp.LibraryData.IsDemonPartsEvolutionRegister(100102));
 		}
@@ -195,7 +195,7 @@ public class DemonTests
 	{
 		using (Game game = Demons.Start("majin_evolution", s => Demons.Give(s, "DEMON", 1001, 1), u => u["DEMON"][1]["CUSTODY"] = locked ? 1 : 0))
 		{
-			game.Tap("0000000000001016");
+			game.Tap(Demons.Name(0));
 			game.Tap("Btn_select");
 			game.Tap("PGM_select_button");
 			Assert.Contains(possible ? "Btn_Sentaku [button]" : "Btn_Sentaku [button, disabled]", game.Show());
@@ -213,9 +213,9 @@ public class DemonTests
 			s.Master["DEMON"]["LIST"][1]["RARITY"] = 300;
 		}))
 		{
-			Assert.Contains("0000000000001016 [button, disabled]", game.Show());
-			game.Tap("0000000000001017");
-			game.Tap("0000000000001019");
+			Assert.Contains(Demons.Name(0) + " [button, disabled]", game.Show());
+			game.Tap(Demons.Name(1));
+			game.Tap(Demons.Name(3));
 			Assert.Contains("PGM_sell_price \"200\"", game.Show());
 			game.Tap("Btn_sell");
 			string shown = game.Show();
@@ -225,7 +225,7 @@ public class DemonTests
 			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinSell_Result_Popup>() != null));
 			Assert.Contains("dev_yen_need \"200\"", game.Show());
 			game.Tap("btn_center");
-			Assert.Equal(new[] { 1016, 1018 }, game.User["DEMON"].AsArray().Select(d => (int)d["ID"]));
+			Assert.Equal(new[] { Demons.Id(0), Demons.Id(2) }, game.User["DEMON"].AsArray().Select(d => (int)d["ID"]));
 			Assert.Equal(10000 + 200, BRARIVELApp.InventoryData.Yen);
 		}
 	}
@@ -323,13 +323,13 @@ public class DemonTests
 	{
 		using (Game game = Demons.Start("majin_buildup"))
 		{
-			game.Tap("0000000000001017");
+			game.Tap(Demons.Name(1));
 			game.Tap("Btn_syousai");
 			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinDetails_View_Page01>() != null));
 			Assert.Contains("Lab_Name \"Imp\"", game.Show());
 			game.Tap("Btn_rock_off");
 			Assert.True(game.Run(() => (int)game.User["DEMON"][1]["CUSTODY"] == 1));
-			Assert.True(BRARIVELApp.InventoryData.GetDemonDataFromID(1017).Custody);
+			Assert.True(BRARIVELApp.InventoryData.GetDemonDataFromID(Demons.Id(1)).Custody);
 			game.Tap("Btn_rock");
 			Assert.True(game.Run(() => (int)game.User["DEMON"][1]["CUSTODY"] == 0));
 			game.Tap("PGM_next");
@@ -361,6 +361,8 @@ static class Demons
 		user?.Invoke(game.User);
 		Assert.True(game.Step(title, "DownloadAssetBundleFileList") && game.Step(title, "AssetManagerBoot", "System/AttackManager"));
 		Assert.True(game.Send(new ReqInventoryListDemon(), new ReqInventoryListItem()));
+		demons = BRARIVELApp.InventoryData.DemonList.Select(d => d.ID).OrderBy(i => i).ToArray();
+		materials = BRARIVELApp.InventoryData.MaterialList.Select(m => (int)m.ID).OrderBy(i => i).ToArray();
 		if (scene != null)
 		{
 			Scenes.Change(scene);
@@ -369,6 +371,13 @@ static class Demons
 		}
 		return game;
 	}
+
+	static int[] demons, materials;
+
+	// The demons' and materials' ids as the start gave them, and their names in the lists (sorted by id).
+	public static int Id(int i) => demons[i];
+	public static string Name(int i) => demons[i].ToString("d16");
+	public static string Material(int i) => materials[i].ToString("d16");
 
 	public static void Give(GameServer server, string kind, int cn, int count)
 	{
