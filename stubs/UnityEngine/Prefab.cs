@@ -8,7 +8,7 @@
 //                                object itself inactive
 //   value: a path of an object in this prefab, relative to the root (the root's own name is the root): that object,
 //          or its component of the field's type; @path: another prefab (the same bundle first, then Resources/);
-//          a number; true/false; "text"; an enum member's name; PATH:Method, a callback (EventDelegate) to the method of
+//          a number; true/false; "text"; an enum member's name; (x, y, z) a vector; PATH:Method, a callback (EventDelegate) to the method of
 //          a component of the object at PATH; a list or array: its values separated by ", ".
 //          {field = value; field = value}: a serializable class or struct that the field holds (not a component).
 //   .Class.field = value         the field of that one of the object's components (when two of them have a field of that name)
@@ -141,6 +141,11 @@ namespace UnityEngine
 				value = value.Substring(1, value.Length - 2).Replace("\\n", "\n").Replace("\\\"", "\"").Replace("\\\\", "\\");
 			else if (value == "null") return null;
 			if (type == typeof(string)) return value;
+			if ((type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Vector4)) && value.StartsWith("("))
+			{
+				float[] v = Split(value.Trim('(', ')')).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).Concat(new float[4]).ToArray();
+				return type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? (object)new Vector3(v[0], v[1], v[2]) : new Vector4(v[0], v[1], v[2], v[3]);
+			}
 			if (type == typeof(bool)) return bool.Parse(value);
 			if (type.IsEnum) return int.TryParse(value, out int e) ? Enum.ToObject(type, e) : Enum.Parse(type, value.Replace('|', ','));
 			if (type.IsPrimitive || type == typeof(decimal)) return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
@@ -187,8 +192,8 @@ namespace UnityEngine
 			for (int i = 0; i < value.Length; i++)
 			{
 				if (value[i] == '"' && (i == 0 || value[i - 1] != '\\')) quoted = !quoted;
-				else if (!quoted && value[i] == '{') braces++;
-				else if (!quoted && value[i] == '}') braces--;
+				else if (!quoted && (value[i] == '{' || value[i] == '(')) braces++;
+				else if (!quoted && (value[i] == '}' || value[i] == ')')) braces--;
 				else if (!quoted && braces == 0 && value[i] == ',') { items.Add(value.Substring(start, i - start).Trim()); start = i + 1; }
 			}
 			items.Add(value.Substring(start).Trim());
