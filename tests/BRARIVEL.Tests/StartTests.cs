@@ -51,6 +51,7 @@ public class StartTests
 			Assert.Equal((string)game.User["USER"]["TRS_CODE"], BRARIVELApp.UserData.SearchCode);
 			Assert.DoesNotContain(guid, File.ReadAllText(Path.Combine(BradeRel.Unity.CSSystem.PermanentDirectoryPath, "00000001.dat")));
 
+			game.Wait(5);	// the asset list is saved at most every 5 s
 			Program.Boot(s.Url, game.Data, "boot");
 			int users = s.Users.Count, sent = s.Requests.Count;
 			game.Tap("btn_start");
@@ -87,6 +88,7 @@ public class StartTests
 			Shows(game, "PopupYNDownload");
 			game.Tap("btn_yes");
 			Assert.True(game.Run(() => GameStateManager.Mission.CN == 1));
+			game.Wait(5);
 			Program.Boot(game.Server.Url, game.Data, "title");
 			Assert.True(MasterDataManager.SharedInstance.ExistsLocalFile(MasterData.ID.QUEST));
 
