@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController", "PurchaseSelector+PurchaseManager", "URLSchemeListener", "ResourcesManager" };
+	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController", "PurchaseSelector+PurchaseManager", "URLSchemeListener", "ResourcesManager", "@System/UICamera" };
 
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{
