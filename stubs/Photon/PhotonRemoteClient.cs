@@ -3,6 +3,7 @@
 // there as the program sees them (owned by it), calls RPCs on them and keeps every RPC the program sends to the others.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public sealed class PhotonRemoteClient : IDisposable
@@ -52,6 +53,13 @@ public sealed class PhotonRemoteClient : IDisposable
 
 	// An RPC this client sends: it runs the [PunRPC] method on the program's copy of the view.
 	public void RPC(PhotonView view, string methodName, params object[] parameters) => view.Run(methodName, parameters);
+
+	// This client's state of an observed behaviour of its view, as the copy receives it (OnPhotonSerializeView, reading).
+	public void Serialize(Component observed, params object[] values)
+	{
+		PhotonView view = observed.GetComponent<PhotonView>();
+		observed.GetType().GetMethod("OnPhotonSerializeView", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(observed, new object[] { new PhotonStream(values), new PhotonMessageInfo(view) });
+	}
 
 	public object[] Last(string methodName)
 	{

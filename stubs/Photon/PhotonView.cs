@@ -26,6 +26,8 @@ public class PhotonStream
 {
 	readonly Queue<object> data = new Queue<object>();
 	public bool isWriting { get; }
+	public PhotonStream() { }
+	internal PhotonStream(object[] received) { foreach (object o in received) data.Enqueue(o); }
 	public void SendNext(object obj) => data.Enqueue(obj);
 	public object ReceiveNext() => data.Dequeue();
 }

@@ -69,7 +69,7 @@ namespace UnityEngine
 				if (depth > stack.Count || (depth == 0 && root != null)) { Debug.LogError(key + ":" + (n + 1) + ": bad depth"); continue; }
 				int colon = body.IndexOf(" :");
 				if (colon < 0 && body.EndsWith(":")) colon = body.Length - 1;
-				GameObject go = new GameObject(colon < 0 ? body : body.Substring(0, colon).Trim());
+				GameObject go = new GameObject(colon < 0 ? body : body.Substring(0, colon).TrimStart());
 				go.transform.SetParentRaw(depth == 0 ? holder.transform : stack[depth - 1].transform);
 				if (colon >= 0)
 					foreach (string c in body.Substring(colon + 2).Split(' ', StringSplitOptions.RemoveEmptyEntries))

@@ -325,6 +325,7 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
+			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
 			CoopRoom(game);
 			Assert.True(game.Run(() => Settled("coop_lobby")));
 			JsonNode tactics = game.User["TACTICS"][0];
@@ -334,7 +335,26 @@ public class SocialTests
 			Assert.Equal(GameStateManager.TacticsId, (int)User(game, 900)["RECRUIT"][0]["TACTICS_ID"]);
 			Assert.Equal(MyId, PhotonNetwork.player.customProperties["UserId"]);
 			Assert.True(GameStateManager.IsCoopPlay);
-			Console.WriteLine(game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("Lab_room_ID \"" + GameStateManager.CoopRoomID + "\"")));
+			game.Tap("btn_close");  // the first board's tips: contribution, then the troop's name
+			Assert.True(game.Run(() => game.Show().Contains("Lab_02_name  \"")));
+			game.Tap("btn_close");
+
+			// Aoi answers the invite: a second client joins the room, its piece and player data reach the board
+			using PhotonRemoteClient aoi = new PhotonRemoteClient("Aoi");
+			aoi.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["Rank"] = "3", ["UserId"] = 900, ["DeckId"] = 1, ["TacticsRank"] = "1" });
+			Assert.True(aoi.JoinRoom(PhotonNetwork.room.name));
+			PhotonView view = aoi.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
+			Assert.True(game.Run(() => PhotonDataBase.GetPlayerIdArr()[1] == aoi.player.ID));
+			aoi.Serialize(view.GetComponent<PhotonSerializeView>(), 1, true, false, false, false);  // PLAYER1, ready, not in battle, not master, no piece moved
+			aoi.RPC(view, "SetCoopReady", 1, true);
+			Assert.True(game.Run(() => game.Show().Contains("Lab_team \"Aoi\"")));
+			game.Tap("Btn_ready_00");
+			game.Tap("btn_attack");  // two of four: the sortie is confirmed
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => (int)game.User["TACTICS"][0]["STATUS"] == 1 && BRARIVELApp.UserData.CoopJoinTimes == 1));
+			Assert.Equal(new[] { MyId, 900 }, game.User["TACTICS"][0]["MEMBER"].AsArray().Select(x => (int)x));
+			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));  // the others are told the operation started
 		}
 	}
 
