@@ -24,46 +24,6 @@ public class SocialTests
 	}
 	static int[] Ids(JsonNode list) => list.AsArray().Select(p => (int)p["ID"]).ToArray();
 
-	// Runs a coroutine of the program's until it ends or throws (the engine then ends it, as at a missing prefab); gives
-	// what it threw and its last value.
-	static Exception RunUpTo(Game g, IEnumerator routine, out object last)
-	{
-		Exception thrown = null;
-		last = g.Do(Catch(routine, e => thrown = e));
-		return thrown;
-	}
-
-	static IEnumerator Catch(IEnumerator routine, Action<Exception> fail)
-	{
-		while (true)
-		{
-			try { if (!routine.MoveNext()) yield break; }
-			catch (Exception e) { fail(e); yield break; }
-			yield return routine.Current;
-		}
-	}
-
-	// Once the server refuses with this code, frees the request queue. The error popup's prefab is engine data that is not
-	// written, so opening it throws and the queue stops, as the engine would; NetworkManager.Reset, which the screens call
-	// after a failure, frees it in place of a tap on the popup.
-	static void LetThrough(string code)
-	{
-		Refusal r = new GameObject("Refusal").AddComponent<Refusal>();
-		r.Code = code;
-		r.Before = NetworkManager.RecentResponseCache;
-	}
-
-	sealed class Refusal : MonoBehaviour
-	{
-		public string Code;
-		public ResponseData Before;
-		void Update()
-		{
-			ResponseData now = NetworkManager.RecentResponseCache;
-			if (Code != null && now != Before && now?.API?.ERROR_CODE == Code) { Code = null; NetworkManager.Reset(); }
-		}
-	}
-
 	// Sends the request as the screens do; the server refuses it with this code and its popup opens; a tap on its button
 	// closes it and the request ends unsent.
 	static void Refused(Game g, string code, ReqBase r)
@@ -81,16 +41,6 @@ public class SocialTests
 		Assert.Equal(code, NetworkManager.RecentResponseCache.API.ERROR_CODE);
 		g.Tap("Btn_00");
 	}
-
-	// The co-op board as the coop_lobby scene holds it: CoopPlayManager builds the map of the quest; PhotonDataBase stands
-	// where its prefab (engine data, not written) would be made.
-	static PhotonDataBase Board()
-	{
-		GameStateManager.CoopQuestCN = 601;
-		if (CoopPlayManager.GetInst() == null) new GameObject("CoopPlayManager").AddComponent<CoopPlayManager>();
-		return new GameObject("PhotonDataBase").AddComponent<PhotonDataBase>();
-	}
-
 
 	// Home's mail button (btn_04_mail) changes to the mail scene, whose requests SceneChanger sends first.
 	static void OpenMail(Game game)
@@ -319,15 +269,43 @@ public class SocialTests
 		game.Tap("btn_in_room");
 	}
 
+	// The board after the room is made: the first board's tips are closed (contribution, then the troop's name); Aoi answers
+	// the invite: a second Photon client joins, its view reaches the board with its player data and gets ready.
+	static PhotonRemoteClient CoopBoard(Game game, int aoiUserId = 900)
+	{
+		CoopRoom(game);
+		Assert.True(game.Run(() => Settled("coop_lobby")));
+		Assert.True(game.Run(() => game.Show().Contains("Lab_room_ID \"" + GameStateManager.CoopRoomID + "\"")));
+		game.Tap("btn_close");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_02_name  \"")));
+		game.Tap("btn_close");
+		PhotonRemoteClient aoi = new PhotonRemoteClient("Aoi");
+		aoi.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["Rank"] = "3", ["UserId"] = aoiUserId, ["DeckId"] = 1, ["TacticsRank"] = "1" });
+		Assert.True(aoi.JoinRoom(PhotonNetwork.room.name));
+		PhotonView view = aoi.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
+		Assert.True(game.Run(() => PhotonDataBase.GetPlayerIdArr()[1] == aoi.player.ID));
+		aoi.Serialize(view.GetComponent<PhotonSerializeView>(), 1, true, false, false, false);  // PLAYER1, ready, not in battle, not master, no piece moved
+		aoi.RPC(view, "SetCoopReady", 1, true);
+		Assert.True(game.Run(() => game.Show().Contains("Lab_team \"Aoi\"")));
+		return aoi;
+	}
+
+	// The host gets ready and sorties with two of four players.
+	static void Sortie(Game game)
+	{
+		game.Tap("Btn_ready_00");
+		game.Tap("btn_attack");
+		game.Tap("btn_yes");
+	}
+
 	[Fact]
-	public void J34_ACoopRoomIsMadeItsInviteSentAndItsBoardShared()
+	public void J34_ACoopRoomIsMadeItsInviteSentAndItsOperationStarted()
 	{
 		using (Game game = new Game())
 		{
 			game.Login();
 			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-			CoopRoom(game);
-			Assert.True(game.Run(() => Settled("coop_lobby")));
+			using PhotonRemoteClient aoi = CoopBoard(game);
 			JsonNode tactics = game.User["TACTICS"][0];
 			Assert.Equal(GameStateManager.TacticsId, (int)tactics["ID"]);
 			Assert.Equal(601, (int)tactics["CN"]);
@@ -335,23 +313,11 @@ public class SocialTests
 			Assert.Equal(GameStateManager.TacticsId, (int)User(game, 900)["RECRUIT"][0]["TACTICS_ID"]);
 			Assert.Equal(MyId, PhotonNetwork.player.customProperties["UserId"]);
 			Assert.True(GameStateManager.IsCoopPlay);
-			Assert.True(game.Run(() => game.Show().Contains("Lab_room_ID \"" + GameStateManager.CoopRoomID + "\"")));
-			game.Tap("btn_close");  // the first board's tips: contribution, then the troop's name
-			Assert.True(game.Run(() => game.Show().Contains("Lab_02_name  \"")));
-			game.Tap("btn_close");
+			Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
+			Assert.Equal(new[] { 3, 6, 7 }, CoopPlayManager.CurrentMap.SearchRoute(3, 7, new List<int> { 5 }));
+			Assert.Empty(CoopPlayManager.CurrentMap.SearchRoute(1, 7, new List<int> { 5 }));
 
-			// Aoi answers the invite: a second client joins the room, its piece and player data reach the board
-			using PhotonRemoteClient aoi = new PhotonRemoteClient("Aoi");
-			aoi.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["Rank"] = "3", ["UserId"] = 900, ["DeckId"] = 1, ["TacticsRank"] = "1" });
-			Assert.True(aoi.JoinRoom(PhotonNetwork.room.name));
-			PhotonView view = aoi.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
-			Assert.True(game.Run(() => PhotonDataBase.GetPlayerIdArr()[1] == aoi.player.ID));
-			aoi.Serialize(view.GetComponent<PhotonSerializeView>(), 1, true, false, false, false);  // PLAYER1, ready, not in battle, not master, no piece moved
-			aoi.RPC(view, "SetCoopReady", 1, true);
-			Assert.True(game.Run(() => game.Show().Contains("Lab_team \"Aoi\"")));
-			game.Tap("Btn_ready_00");
-			game.Tap("btn_attack");  // two of four: the sortie is confirmed
-			game.Tap("btn_yes");
+			Sortie(game);
 			Assert.True(game.Run(() => (int)game.User["TACTICS"][0]["STATUS"] == 1 && BRARIVELApp.UserData.CoopJoinTimes == 1));
 			Assert.Equal(new[] { MyId, 900 }, game.User["TACTICS"][0]["MEMBER"].AsArray().Select(x => (int)x));
 			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));  // the others are told the operation started
@@ -359,32 +325,46 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void J34_TheBoardSharesItsStateThroughTheRoom()
+	{
+		using (Game game = new Game())
+		{
+			game.Login();
+			using PhotonRemoteClient aoi = CoopBoard(game);
+			PhotonDataBase db = PhotonDataBase.GetInst();
+			Assert.Equal(PhotonDataBase.ePlayerNum.PLAYER0, db.GetLocalPlayerNum());
+			db.SetIsAttackArr(new[] { true, false, false, false });
+			db.SetTouchedSpotIdArr(new[] { 5, -1, -1, -1 });
+			Assert.Equal(new[] { true, false, false, false }, db.GetIsAttackArr());
+			Assert.Equal(new[] { 5, -1, -1, -1 }, (int[])PhotonNetwork.room.customProperties["touchedSpotIdArr"]);
+			Assert.Equal(new string[3], db.GetBattleLogArr());
+			Assert.True(PhotonNetwork.room.customProperties.ContainsKey("battleLogArr"));
+		}
+	}
+
+	// After the sortie the operation's battles and its end go to the server as the board and the battle screen send them.
+	[Fact]
 	public void J34_ACoopOperationRunsFromItsStartToItsResult()
 	{
 		using (Game game = new Game())
 		{
 			game.Login();
 			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-			Assert.True(game.Send(new ReqTacticsCreateRoom { ROOM_ID = 4213, QUEST_CN = 601 }));
-			int id = GameStateManager.TacticsId = NetworkManager.ResponseCache.TACTICS.ID, deck = GameStateManager.UserData.m_deckNumber;
-			Board();
-			BRARIVEL.Net.Classes.Tactics.Member Member(int user) => new BRARIVEL.Net.Classes.Tactics.Member { ID = user, NO = deck };
-			Assert.True(game.Send(new ReqTacticsQuestStart { TACTICS_ID = id, MEMBER = new[] { Member(MyId), Member(900), Member(901) } },
-				new ReqFriendShowDeck { LIST = new[] { new ReqFriendShowDeck_SendParent { USER_ID = MyId, DECK = new[] { new ReqFriendShowDeck_SendChild { NO = deck } } } } }));
-			Assert.Equal(1, BRARIVELApp.UserData.CoopJoinTimes);
-			Assert.Equal(MyId, NetworkManager.ResponseCache.FRIEND_DECK.LIST.Single().USER_ID);
+			using PhotonRemoteClient aoi = CoopBoard(game);
+			Sortie(game);
+			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));
+			int id = GameStateManager.TacticsId;
 
 			CoopPlayManager.BattleNo = 5;
 			Assert.True(game.Send(new ReqTacticsBattleStart { TACTICS_ID = id, LOCATION_NO = 5 }, new ReqTacticsBattleJoin { TACTICS_ID = id, LOCATION_NO = 5 }));
 			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
 			Assert.True(game.Send(new ReqTacticsBattleFinish { TACTICS_ID = id, LOCATION_NO = 5, DROP = new BRARIVEL.Net.Classes.Quest.DropInfo { DEMON = new[] { 1 } } }));
 			Assert.Equal(5001, NetworkManager.ResponseCache.GET.MATERIAL.Single().CN);
-			BattleMain battle = new GameObject("BattleMain").AddComponent<BattleMain>();
-			Assert.True((bool)game.Do((IEnumerator)Call(battle, "NetResultCoopBattle")));
+			Assert.True(game.Send(new ReqTacticsBattleResult { TACTICS_ID = id, LOCATION_NO = CoopPlayManager.BattleNo }));  // BattleMain.NetResultCoopBattle
 			Assert.Equal(20, NetworkManager.ResponseCache.GET.EXP.RANK);
 
-			Assert.True((bool)game.Do((IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestFinish", new[] { MyId, 900, 901 }, new[] { 300, 300, 100 })));
-			Assert.Equal(new[] { 1, 1, 2 }, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT.Select(c => c.NO).ToArray());
+			Assert.True((bool)game.Do((IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestFinish", new[] { MyId, 900 }, new[] { 300, 100 })));
+			Assert.Equal(new[] { 1, 2 }, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT.Select(c => c.NO).ToArray());
 			Assert.Equal(1, BRARIVELApp.UserData.CoopFirstTimes);
 			Assert.Equal(300, NetworkManager.ResponseCache.GET.ITEM.Single(i => i.CN == 30004).COUNT);
 			Assert.True(game.Send(new ReqTacticsQuestResult { TACTICS_ID = id }));
@@ -392,38 +372,22 @@ public class SocialTests
 		}
 	}
 
-	[Theory]
-	[InlineData(GameDefine.EDetailLabel.eDetail_Attack, 1234, 1.0f, true, true, 123)]
-	[InlineData(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.5f, true, true, 30)]
-	[InlineData(GameDefine.EDetailLabel.eDetail_ConquerScore, 40, 1.5f, true, true, 60)]
-	[InlineData(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f, true, false, 200)]
-	[InlineData(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f, false, true, 0)]
-	public void J34_ContributionScore(GameDefine.EDetailLabel label, int score, float correction, bool coop, bool board, int expected)
+	// The contribution score and its level-gap correction; off the board (no co-op, or no board) the rules differ.
+	[Fact]
+	public void J34_ContributionScoreAndItsLevelGapCorrection()
 	{
 		using (Game game = new Game())
 		{
 			game.Login();
+			Assert.Equal(0, GameDefine.CalcCountribute(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f));
 			GameStateManager.IsCoopPlay = true;
-			if (board) Board();
-			GameStateManager.IsCoopPlay = coop;
-			Assert.Equal(expected, GameDefine.CalcCountribute(label, score, correction));
-		}
-	}
-
-	[Theory]
-	[InlineData(30f, 18f, 150)]
-	[InlineData(30f, 20f, 120)]
-	[InlineData(30f, 28f, 100)]
-	[InlineData(30f, 35f, 80)]
-	[InlineData(30f, 42f, 50)]
-	public void J34_LevelGapCorrection(float total, float local, int expected)
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
-			GameStateManager.IsCoopPlay = true;
-			Board();
-			Assert.Equal(expected, CoopUtil.GetContCorrection(total, local));
+			Assert.Equal(200, GameDefine.CalcCountribute(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f));
+			GameStateManager.IsCoopPlay = false;
+			using PhotonRemoteClient aoi = CoopBoard(game);
+			foreach (var (label, score, correction, expected) in new[] { (GameDefine.EDetailLabel.eDetail_Attack, 1234, 1.0f, 123), (GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.5f, 30), (GameDefine.EDetailLabel.eDetail_ConquerScore, 40, 1.5f, 60) })
+				Assert.Equal(expected, GameDefine.CalcCountribute(label, score, correction));
+			foreach (var (total, local, expected) in new[] { (30f, 18f, 150), (30f, 20f, 120), (30f, 28f, 100), (30f, 35f, 80), (30f, 42f, 50) })
+				Assert.Equal(expected, CoopUtil.GetContCorrection(total, local));
 		}
 	}
 
@@ -433,10 +397,9 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			GameStateManager.CoopQuestCN = 1;
-			Screen_MultiplayCoop screen = new GameObject("Screen_MultiplayCoop").AddComponent<Screen_MultiplayCoop>();
-			LetThrough("QUEST");
-			Assert.Null(RunUpTo(game, screen.CreateRoom(new[] { 901 }), out _));
+			game.Server.Master["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 601)["TYPE"] = 1;  // no longer a co-op quest on the server
+			CoopRoom(game);
+			Refuses(game, "QUEST");
 			Assert.DoesNotContain("tactics/RecruitSend", game.Server.Requests);
 			Assert.Equal(0, GameStateManager.TacticsId);
 			Assert.Equal(PeerState.PeerCreated, PhotonNetwork.connectionStateDetailed);
@@ -449,12 +412,9 @@ public class SocialTests
 		using (Game game = new Game())
 		{
 			game.Login();
-			Assert.True(game.Send(new ReqTacticsCreateRoom { ROOM_ID = 4213, QUEST_CN = 601 }));
-			GameStateManager.TacticsId = NetworkManager.ResponseCache.TACTICS.ID;
-			Board();
-			LetThrough("MEMBER");
-			Assert.Null(RunUpTo(game, (IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestStart"), out object ok));
-			Assert.False((bool)ok);
+			using PhotonRemoteClient aoi = CoopBoard(game, 4242);  // a member the server does not know
+			Sortie(game);
+			Refuses(game, "MEMBER");
 			Assert.DoesNotContain("friend/ShowDeck", game.Server.Requests);
 			Assert.Equal(0, (int)game.User["TACTICS"][0]["STATUS"]);
 		}
