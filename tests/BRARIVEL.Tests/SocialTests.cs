@@ -248,7 +248,7 @@ public class SocialTests
 	// Home's Btn_04 changes to the multiplay scene; Btn_planning opens co-op, whose Btn_planning (make a room) asks the
 	// difficulty (Btn_01), then the station (its background comes from its bundle) and the mission; btn_planning_02 makes a
 	// room, the relief popup's Btn_01 asks for support, the support view invites the chosen players (btn_in_room).
-	static void CoopRoom(Game game)
+	static int CoopRoom(Game game)
 	{
 		Assert.True(game.Step(Title_Screen.SharedInstance, "DownloadAssetBundleFileList"));
 		Assert.True(game.Step(Title_Screen.SharedInstance, "AssetManagerLoad", "Coop/BG/2"));  // the title downloads every bundle of the list
@@ -263,17 +263,20 @@ public class SocialTests
 		game.Tap("ListItem_MultiplayCoopMission(Clone)");
 		game.Tap("btn_planning_02");
 		game.Tap("Btn_01");
-		Assert.True(game.Run(() => game.Show().Contains("Lab_Name_tex \"Aoi\"")));
+		Assert.True(game.Run(() => game.Show().Contains("Lab_Name_tex \"Aoi\"")));  // candidates the server proposes
 		game.Tap("btn_close");
-		foreach (ListItem_MultiplaySupportSelect row in UnityEngine.Object.FindObjectsOfType<ListItem_MultiplaySupportSelect>().Where(r => r.GetInviteUserID() == 900)) Touch.Tap(row.name);
+		int invited = UnityEngine.Object.FindObjectsOfType<ListItem_MultiplaySupportSelect>().Last().GetInviteUserID();  // the row a tap takes
+		game.Tap("ListItem_MultiplaySupportSelect(Clone)");
 		game.Tap("btn_in_room");
+		return invited;
 	}
 
 	// The board after the room is made: the first board's tips are closed (contribution, then the troop's name); Aoi answers
 	// the invite: a second Photon client joins, its view reaches the board with its player data and gets ready.
-	static PhotonRemoteClient CoopBoard(Game game, int aoiUserId = 900)
+	static PhotonRemoteClient CoopBoard(Game game, int aoiUserId = 0)
 	{
-		CoopRoom(game);
+		int invited = CoopRoom(game);
+		if (aoiUserId == 0) aoiUserId = invited;
 		Assert.True(game.Run(() => Settled("coop_lobby")));
 		Assert.True(game.Run(() => game.Show().Contains("Lab_room_ID \"" + GameStateManager.CoopRoomID + "\"")));
 		game.Tap("btn_close");
@@ -310,7 +313,8 @@ public class SocialTests
 			Assert.Equal(GameStateManager.TacticsId, (int)tactics["ID"]);
 			Assert.Equal(601, (int)tactics["CN"]);
 			Assert.Equal(int.Parse(GameStateManager.CoopRoomID), (int)tactics["ROOM_ID"]);
-			Assert.Equal(GameStateManager.TacticsId, (int)User(game, 900)["RECRUIT"][0]["TACTICS_ID"]);
+			int invited = (int)aoi.player.customProperties["UserId"];
+			Assert.Equal(GameStateManager.TacticsId, (int)User(game, invited)["RECRUIT"][0]["TACTICS_ID"]);
 			Assert.Equal(MyId, PhotonNetwork.player.customProperties["UserId"]);
 			Assert.True(GameStateManager.IsCoopPlay);
 			Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
@@ -319,7 +323,7 @@ public class SocialTests
 
 			Sortie(game);
 			Assert.True(game.Run(() => (int)game.User["TACTICS"][0]["STATUS"] == 1 && BRARIVELApp.UserData.CoopJoinTimes == 1));
-			Assert.Equal(new[] { MyId, 900 }, game.User["TACTICS"][0]["MEMBER"].AsArray().Select(x => (int)x));
+			Assert.Equal(new[] { MyId, invited }, game.User["TACTICS"][0]["MEMBER"].AsArray().Select(x => (int)x));
 			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));  // the others are told the operation started
 		}
 	}
@@ -363,7 +367,7 @@ public class SocialTests
 			Assert.True(game.Send(new ReqTacticsBattleResult { TACTICS_ID = id, LOCATION_NO = CoopPlayManager.BattleNo }));  // BattleMain.NetResultCoopBattle
 			Assert.Equal(20, NetworkManager.ResponseCache.GET.EXP.RANK);
 
-			Assert.True((bool)game.Do((IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestFinish", new[] { MyId, 900 }, new[] { 300, 100 })));
+			Assert.True((bool)game.Do((IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestFinish", new[] { MyId, (int)aoi.player.customProperties["UserId"] }, new[] { 300, 100 })));
 			Assert.Equal(new[] { 1, 2 }, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT.Select(c => c.NO).ToArray());
 			Assert.Equal(1, BRARIVELApp.UserData.CoopFirstTimes);
 			Assert.Equal(300, NetworkManager.ResponseCache.GET.ITEM.Single(i => i.CN == 30004).COUNT);
