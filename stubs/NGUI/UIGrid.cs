@@ -230,6 +230,16 @@ public class UICenterOnChild : MonoBehaviour
 	}
 }
 
+// NGUI's UICenterOnClick: a tap on an item of a centred list centres the list on it.
+public class UICenterOnClick : MonoBehaviour
+{
+	void OnClick()
+	{
+		UICenterOnChild center = GetComponentInParent<UICenterOnChild>();
+		if (center != null && center.enabled) center.CenterOn(transform);
+	}
+}
+
 public class UIDragDropItem : MonoBehaviour
 {
 	bool mDragging;
