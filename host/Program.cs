@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController", "PurchaseSelector+PurchaseManager", "URLSchemeListener" };
+	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController", "TalkWindowManager\n.TalkWindowPrefab = @Common/TalkWindow", "PurchaseSelector+PurchaseManager", "URLSchemeListener" };
 
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{
@@ -29,10 +29,10 @@ public static class Program
 		["majin_dictionaly"] = new[] { "MajinDictionaly_Scene" },
 		["majin_mylist"] = new[] { "MajinMyList_Scene" },
 		["majin_exchange"] = new[] { "MajinExchange_Scene" },
-		["weapon_test"] = new[] { "Weapon_Scene" },
+		["weapon_test"] = new[] { "Weapon_Scene\n.Objects = @Weapon/Weapon_Screen" },
 		["formation_test"] = new string[0],
-		["shop"] = new[] { "Screen_Shop" },
-		["gacha"] = new[] { "Gacha_Scene" },
+		["shop"] = new[] { "Screen_Shop\n.Objects = @Shop/View_ShopTop, @Shop/View_Shop, @Majin/MajinSell_Confirmation_Popup" },
+		["gacha"] = new[] { "Gacha_Scene\n.Objects = @Gacha/Gacha_Screen_Top, @Gacha/Gacha_Screen_Event, @Gacha/Gacha_Screen_Stepup" },
 		["multiplay"] = new[] { "Scene_Multiplay" },
 		["mail"] = new[] { "Screen_Mail" },
 		["areamap_move"] = new[] { "AreaMap_MoveManager" },
@@ -47,7 +47,7 @@ public static class Program
 		["warpgate"] = new[] { "Warp_Scene", "MissionManager" },
 		["mission_movie"] = new[] { "MissionMovie_Scene", "MissionManager" },
 		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController" },
-		["credit"] = new[] { "Credit_Scene" },
+		["credit"] = new[] { "Credit_Scene\n.Objects = @Setup/Setup_Credit" },
 	};
 
 	static Type Find(string name)

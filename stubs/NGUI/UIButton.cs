@@ -161,28 +161,6 @@ public class UIEventTrigger : MonoBehaviour
 	void OnClick() { EventDelegate.Execute(onClick); }
 }
 
-// NGUI's UIButtonMessage: a button set up in the inspector to send a message to a target object (itself when none).
-public class UIButtonMessage : MonoBehaviour
-{
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
-
-	public GameObject target;
-	public string functionName;
-	public Trigger trigger = Trigger.OnClick;
-	public bool includeChildren = false;
-
-	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
-	void OnPress(bool isPressed) { if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease))) Send(); }
-
-	void Send()
-	{
-		if (string.IsNullOrEmpty(functionName)) return;
-		GameObject go = target != null ? target : gameObject;
-		if (includeChildren) { foreach (Transform t in go.GetComponentsInChildren<Transform>()) t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver); }
-		else go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-	}
-}
-
 public class ActiveAnimation : MonoBehaviour
 {
 	public static ActiveAnimation current;

@@ -30,6 +30,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
 		static GameObject holder;
 		static Type[] types;
+		static int typesFrom;
 
 		internal static void Reset() { templates.Clear(); holder = null; }
 
@@ -69,7 +70,7 @@ namespace UnityEngine
 				if (depth > stack.Count || (depth == 0 && root != null)) { Debug.LogError(key + ":" + (n + 1) + ": bad depth"); continue; }
 				int colon = body.IndexOf(" :");
 				if (colon < 0 && body.EndsWith(":")) colon = body.Length - 1;
-				GameObject go = new GameObject(colon < 0 ? body : body.Substring(0, colon).Trim());
+				GameObject go = new GameObject(colon < 0 ? body : body.Substring(0, colon).TrimStart());
 				go.transform.SetParentRaw(depth == 0 ? holder.transform : stack[depth - 1].transform);
 				if (colon >= 0)
 					foreach (string c in body.Substring(colon + 2).Split(' ', StringSplitOptions.RemoveEmptyEntries))
@@ -189,9 +190,10 @@ namespace UnityEngine
 
 		static Type FindType(string name)
 		{
-			if (types == null)
-				types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
-					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+			int loaded = AppDomain.CurrentDomain.GetAssemblies().Length;
+			if (types == null || loaded != typesFrom)
+				(typesFrom, types) = (loaded, AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
+					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray());
 			Type found = Array.Find(types, t => t.FullName == name) ?? Array.Find(types, t => t.FullName.Replace('+', '.') == name);
 			if (found == null)
 			{
