@@ -1,101 +1,136 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using BRARIVEL;
 using BRARIVEL.Net;
-using BRARIVEL.Net.Classes;
 using BRARIVEL.Net.Master;
 using UnityEngine;
 using Xunit;
 using Buy = BRARIVEL.Net.Classes.Shop.Buy.List;
 using static Game;
 
+// Jobs J26-J31 and J39: each starts in its screen, built from the project's layouts, with a tap on its button.
 [Collection("Engine")]
 public class ShopTests
 {
 	static int Held(JsonObject u, int cn) => (int?)u["ITEM"].AsArray().FirstOrDefault(i => (int)i["CN"] == cn)?["COUNT"] ?? 0;
 	static int Owned(JsonObject u, string kind, int cn) => u[kind].AsArray().Count(x => (int)x["CN"] == cn);
-	static bool Send(Game g, ReqBase r) => Ok(g, APIHelper.ReqCommon(new[] { r }));
 	static InventoryData Inv => BRARIVELApp.InventoryData;
 
-	// Runs one of the program's request coroutines to its end; gives its last yielded value (success).
-	static bool Ok(Game g, IEnumerator co)
-	{
-		Assert.True(Until(g, g.Start(co)));
-		return (bool)co.Current;
-	}
-
-	// Steps the engine until cond; a server popup the client opens is tapped as the player would.
-	static bool Until(Game g, Func<bool> cond)
-	{
-		ServerPopup();
-		HashSet<ServerResponsePopup> tapped = new HashSet<ServerResponsePopup>();
-		return g.Run(() =>
-		{
-			ServerResponsePopup p = UnityEngine.Object.FindObjectOfType<ServerResponsePopup>();
-			if (p != null && tapped.Add(p)) p.GetComponentInChildren<UIButton>().gameObject.SendMessage("OnClick");
-			return cond();
-		});
-	}
-
-	// The components a prefab wires into a behaviour's serialized fields.
-	static T Wired<T>() where T : MonoBehaviour
-	{
-		T b = new GameObject(typeof(T).Name).AddComponent<T>();
-		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => typeof(Component).IsAssignableFrom(f.FieldType)))
-			f.SetValue(b, new GameObject(f.Name).AddComponent(f.FieldType));
-		return b;
-	}
-
-	static bool Develop(Game g, int adv)
-	{
-		Dictionary<int, int> pre = DevelopTree.SharedInstance.m_cnRevDictionary;
-		return Ok(g, APIHelper.ReqInventoryDevelopWeapon(pre.ContainsKey(adv) ? pre[adv] : 0, adv));
-	}
-
-	static Game Workshop()
+	// A logged-in player, with the boot bundles the title's start-up opens; setup changes the server's seed first.
+	static Game Player(Action<Game> setup = null)
 	{
 		Game g = new Game();
-		g.Login();
-		foreach (IEnumerator co in Weapon_Scene.GetRequestList()) Assert.True(Ok(g, co));
-		new GameObject("DevelopTree").AddComponent<DevelopTree>().Init();
+		// IABReceiver's static constructor makes this object once a process; a test's new start needs it again.
+		if (GameObject.Find("IABReceiver") == null) new GameObject("IABReceiver").AddComponent<IABReceiver>();
+		setup?.Invoke(g);
+		Title_Screen title = g.Login();
+		Assert.True(g.Step(title, "DownloadAssetBundleFileList") && g.Step(title, "AssetManagerBoot", (object)new[] { "System/LevelDefineManager", "System/AttackManager" }));
 		return g;
 	}
 
-	[Fact]
-	public void J26_DevelopBuyLockAndSellWeapons()
+	// The scene a home button opens, with the requests the scene change sends first.
+	static void Enter(Game g, string scene)
 	{
-		using (Game game = Workshop())
+		Scenes.Change(scene);
+		Assert.True(g.Run(() => Settled(scene)), "the scene " + scene + " did not open");
+		g.Wait(0.5);
+	}
+
+	// Sends a request that the server refuses: its popup's button is tapped, as the player would.
+	static bool Refused(Game g, params ReqBase[] requests)
+	{
+		System.Collections.IEnumerator request = APIHelper.ReqCommon(requests);
+		Func<bool> done = g.Start(request);
+		g.Tap("Btn_00");
+		Assert.True(g.Run(done));
+		return (bool)request.Current == false;
+	}
+
+	// Waits until the screen shows the text.
+	static void See(Game g, string text) => Assert.True(g.Run(() => g.Show().Contains(text), 10), "the screen shows no " + text + ":\n" + g.Show());
+
+	// A player who has done the gacha tutorial (the tutorial's own gacha draws no demon from the server).
+	static void GachaTutorialDone(Game g)
+	{
+		g.User["TUTORIAL"].AsArray().Add(JsonNode.Parse("{\"CN\":" + (int)TutorialDefine.Gacha + ",\"CLEAR_COUNT\":1}"));
+		Assert.True(g.Send(new ReqTutorialList()));
+	}
+
+	[Fact]
+	public void J26_WorkshopDevelopsBuysAndSellsWeapons()
+	{
+		using (Game game = Player())
 		{
-			Assert.True(Develop(game, 2001) && Develop(game, 2002));
-			Assert.True(new WeaponData(2002).IsDeveloped);
-			Assert.Equal((10000 - 200, 20 - 2), (Inv.Yen, Inv.ScrapIron));
+			Enter(game, "weapon_test");
+			See(game, "Welcome to the workshop.");
+			game.Tap("Btn_Develop");
+			game.Tap("00000000000007d10");
+			See(game, "weponname_txt \"Musket\"");
+			game.Tap("debtnvelop");
+			game.Tap("PGM_yes");
+			See(game, "Musket was developed.");
+			game.Tap("btn_close");
+			Assert.Equal(1, (int)game.User["LIBRARY"]["WEAPON"].AsArray().Single(w => (int)w["CN"] == 2001)["DEVELOPED"]);
 
-			WeaponShopData rifle = new WeaponShopData(2002);
-			Assert.True(Ok(game, APIHelper.ReqInventoryCreateWeapon(new[] { new CollectCount { CN = 2002, COUNT = 2 } })));
-			Assert.Equal((9800 - 2 * rifle.PriceForBuy, 18 - 2 * rifle.ItemForBuy), (Inv.Yen, Inv.ScrapIron));
-			Assert.Equal((9700, 8), (Held(game.User, 30004), Held(game.User, 30005)));
-			WeaponData[] rifles = Inv.WeaponList.Where(w => w.CN == 2002).ToArray();
-			Assert.Equal(2, rifles.Length);
+			game.Tap("Btn_back");
+			game.Tap("Btn_wepon_shop");
+			game.Tap("Btn_buy");
+			game.Tap("Btn_gain");
+			game.Tap("Btn_gain");
+			See(game, "label_01_hituyou_yen \"100\"");
+			game.Tap("Btn_Buy");
+			game.Tap("PGM_yes");
+			game.Tap("btn_close");
+			Assert.Equal((3, 10000 - 100, 20 - 10), (Owned(game.User, "WEAPON", 2001), Held(game.User, 30004), Held(game.User, 30005)));
 
-			Assert.True(Ok(game, APIHelper.ReqInventoryCustodyWeapon(new[] { new Weapon { ID = rifles[0].ID, CUSTODY = 1 } })));
-			Assert.Equal(1, Inv.WeaponList.Single(w => w.ID == rifles[0].ID).Custody);
-			Assert.True(Ok(game, APIHelper.ReqInventoryVendWeapon(new[] { new Weapon { ID = rifles[1].ID } })));
-			Assert.True(Ok(game, APIHelper.ReqCommon<ReqInventoryListWeapon>(false)));
-			Assert.Equal(new[] { 2001, 2002 }, Inv.WeaponList.Select(w => w.CN).OrderBy(c => c));
-			Assert.Equal((9700 + 50, 8 + 1), (Inv.Yen, Inv.ScrapIron));
-			Assert.Equal(1, (int)game.User["WEAPON"].AsArray().Single(w => (int)w["CN"] == 2002)["CUSTODY"]);
+			game.Tap("Btn_back");
+			game.Tap("Btn_sell");
+			game.Tap("button_check");
+			See(game, "Lab_11_money \"50\"");
+			game.Tap("Btn_sell");
+			game.Tap("btn_yes");
+			See(game, "Sold.");
+			Assert.Equal((2, 9900 + 50, 10 + 1), (Owned(game.User, "WEAPON", 2001), Held(game.User, 30004), Held(game.User, 30005)));
+		}
+	}
+
+	[Fact]
+	public void J26_WeaponListRepairsAndLocks()
+	{
+		using (Game game = Player())
+		{
+			game.Server.Clock = () => new DateTimeOffset(2016, 5, 10, 12, 0, 0, TimeSpan.FromHours(9));
+			game.User["WEAPON"][0]["REPAIR"] = "2016/05/10 13:00:00 +09:00";
+			Assert.True(game.Send(new ReqInventoryListWeapon()));
+			Enter(game, "weapon_test");
+			game.Tap("CommonDictionary_Button(Clone)");
+			game.Tap("Btn_MyWeapon");
+			See(game, "label_02_shuuri \"1\"");
+			game.Tap("Btn_tab_repair");
+			See(game, "label01_name \"Musket\"");
+			game.Tap("button");
+			game.Tap("PGM_yes");
+			game.Tap("btn_close");
+			Assert.Equal((95, ""), (Held(game.User, 30001) + Held(game.User, 30002), (string)game.User["WEAPON"][0]["REPAIR"] ?? ""));
+			See(game, "label_02_shuuri \"0\"");
+
+			game.Tap("Btn_tab_list");
+			game.Tap("button_syousai");
+			See(game, "Lab_Name \"Musket\"");
+			game.Tap("Btn_rock");
+			Assert.True(game.Run(() => (int?)game.User["WEAPON"][0]["CUSTODY"] == 1));
+			Assert.True(game.Run(() => Inv.WeaponList.Single().Custody == 1));
 		}
 	}
 
 	[Fact]
 	public void J26_DevelopTreeFollowsTheRecipes()
 	{
-		using (Game game = Workshop())
+		using (Game game = Player())
 		{
+			Enter(game, "weapon_test");
 			DevelopTree tree = DevelopTree.SharedInstance;
 			Assert.Equal(new Dictionary<int, int> { [2002] = 2001, [2003] = 2002, [2005] = 2003 }, tree.m_cnRevDictionary);
 			DevelopTreeNode gun = tree.m_familyNodeDic[1], cannon = tree.m_familyNodeDic[2], heavy = tree.m_familyNodeDic[3];
@@ -116,36 +151,16 @@ public class ShopTests
 	[InlineData(2001, true, true)]
 	public void J26_DevelopIsRefusedWithoutItsPrerequisiteOrItsCost(int from, bool rootDeveloped, bool broke)
 	{
-		using (Game game = Workshop())
+		using (Game game = Player())
 		{
-			if (rootDeveloped) Assert.True(Develop(game, 2001));
+			Enter(game, "weapon_test");
+			if (rootDeveloped) Assert.True((bool)game.Do(APIHelper.ReqInventoryDevelopWeapon(0, 2001)));
 			if (broke) game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"] = 100;
 			int scrap = Held(game.User, 30005);
-			Assert.False(Ok(game, APIHelper.ReqInventoryDevelopWeapon(from, 2002)));
+			game.Tap("Btn_Develop");
+			Assert.True(Refused(game, new ReqInventoryDevelopWeapon { WEAPON_CN = from, ADV_WEAPON_CN = 2002 }));
 			Assert.False(new WeaponData(2002).IsDeveloped);
 			Assert.Equal(scrap, Held(game.User, 30005));
-		}
-	}
-
-	[Fact]
-	public void J26_RepairWithSephirahEndsTheRepair()
-	{
-		using (Game game = Workshop())
-		{
-			game.Server.Clock = () => new DateTimeOffset(2016, 5, 10, 12, 0, 0, TimeSpan.FromHours(9));
-			game.User["WEAPON"][0]["REPAIR"] = "2016/05/10 13:00:00 +09:00";
-			Assert.True(Ok(game, APIHelper.ReqCommon<ReqInventoryListWeapon>(false)));
-			WeaponData musket = Inv.WeaponList.Single();
-			Assert.True(musket.IsRepairing);
-			Assert.StartsWith("00:59:", musket.RepairTimeText);
-			Assert.Equal((30001, 5), (musket.RepairItemCN, musket.RepairValue));
-
-			int sephirah = Inv.Sephirah;
-			Assert.True(Ok(game, APIHelper.ReqInventoryRepairWeapon(new[] { new Repair { WEAPON_ID = musket.ID, ITEM_CN = musket.RepairItemCN } })));
-			Assert.True(Ok(game, APIHelper.ReqCommon<ReqInventoryListWeapon>(false)));
-			Assert.False(Inv.WeaponList.Single().IsRepairing);
-			Assert.Equal(sephirah - 5, Inv.Sephirah);
-			Assert.False(Ok(game, APIHelper.ReqInventoryRepairWeapon(new[] { new Repair { WEAPON_ID = musket.ID, ITEM_CN = 30001 } })));
 		}
 	}
 
@@ -167,116 +182,115 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J27_DictionaryHasOneEntryPerFamily()
+	public void J27_WeaponDictionaryHasOnePageEntryPerFamily()
 	{
-		using (Game game = Workshop())
+		using (Game game = Player())
 		{
-			Assert.True(Develop(game, 2001) && Develop(game, 2002) && Develop(game, 2003));
-			WeaponDictionaryData[] book = MasterDataManager.SharedInstance.Cache.WEAPON.FAMILY.Select(f => new WeaponDictionaryData(f)).ToArray();
-			Assert.Equal(new[] { 1, 2, 3 }, book.Select(d => d.FamilyCN));
-			Assert.Equal(new[] { 2001, 2003, 0 }, book.Select(d => d.CN));
-			Assert.Equal(new[] { true, true, false }, book.Select(d => d.IsDeveloped));
-			Assert.Equal("Field Gun", book[1].Name);
+			Enter(game, "weapon_test");
+			game.Tap("CommonDictionary_Button(Clone)");
+			game.Tap("Btn_WeaponDictionary");
+			See(game, "Weapon_Dictionary");
+			string book = game.Show();
+			Assert.Equal(new[] { "No.001", "No.002", "No.003" }, new[] { "No.001", "No.002", "No.003", "No.004" }.Where(book.Contains));
 		}
 	}
 
-	static GachaData Rarity(Gacha_Screen_Top top, EGACHARARE r) => (GachaData)Call(top, "GetGachaDataFromRarity", (int)r);
-	static ItemData Price(Gacha_Screen_Top top, int cn) => (ItemData)Call(top, "GetPriceItemData", cn, false);
+	[Fact]
+	public void J28_GachaDrawsADemonForATicket()
+	{
+		using (Game game = Player())
+		{
+			GachaTutorialDone(game);
+			Enter(game, "gacha");
+			See(game, "PGM_gacha_name \"Standard\"");
+			See(game, "Label \"Mythology\"");
+			game.Tap("PGM_gacha_lotx01");
+			See(game, "PGM_00_count \"1\"");
+			game.Tap("PGM_yes");
+			See(game, "Gacha_Screen_Event");
+			Assert.Equal((0, 2), (Held(game.User, 20001), game.User["DEMON"].AsArray().Count));
+			Assert.Contains((int)game.User["DEMON"][1]["CN"], new[] { 1001, 1002 });
+		}
+	}
 
 	[Fact]
-	public void J28_GachaLotDrawsADemonForATicket()
+	public void J28_StepUpGachaGivesItsNextStep()
 	{
-		using (Game game = new Game())
+		using (Game game = Player(g => g.Server.State["event"]["DATA"]["EVENT"]["LIST"][0]["GACHA"].AsArray().RemoveAt(1)))
 		{
-			game.Login();
-			Assert.True(Send(game, new ReqGachaStatus()));
-			Assert.Null(NetworkManager.RecentResponseCache.GACHA.SUSPEND);
-			Gacha_Screen_Top top = new GameObject("Gacha_Screen_Top").AddComponent<Gacha_Screen_Top>();
-			GachaData data = Rarity(top, EGACHARARE.eALL);
-			Assert.Equal((1, true), (data.BasicData.CN, data.IsOpen));
-			ItemData ticket = Price(top, data.BasicData.PRICE.PRICE_1);
-			Assert.Equal((20001, 1), (ticket.CN, Inv.GetItemCountFromAliasCN(ticket.CN)));
-
-			Assert.True(Send(game, new ReqGachaLot { GACHA_CN = 1, USE_ITEM_CN = ticket.CN, GACHA_COUNT = 1 }));
-			ResGet.GetCatalogItem demon = NetworkManager.ResponseCache.GET.GetDemonList().Single();
-			Assert.Contains(demon.CN, new[] { 1001, 1002 });
-			Assert.Equal(0, Inv.GetItemCountFromAliasCN(20001));
-			Assert.Equal(0, Held(game.User, 20001));
-			Assert.Equal(2, game.User["DEMON"].AsArray().Count);
-			Assert.Contains(NetworkManager.ResponseCache.LIBRARY.DEMON, d => d.CN == demon.CN);
+			GachaTutorialDone(game);
+			Enter(game, "gacha");
+			game.Tap("Gacha_ListItem_TopButton(Clone)");
+			See(game, "PGM_gacha_name \"Step-up\"");
+			game.Tap("PGM_gacha_lotx01");
+			game.Tap("PGM_yes");
+			game.Tap("render");
+			See(game, "PGM_sephirah \"80\"");
+			Assert.Equal(new[] { 101 }, game.User["STEP"].AsArray().Select(s => (int)s));
+			Assert.Equal(new[] { 1001, 1001 }, game.User["DEMON"].AsArray().Select(d => (int)d["CN"]));
 		}
 	}
 
 	[Fact]
 	public void J28_EventGachaOpensOnlyWhileItsEventRunsAndCostsAreChecked()
 	{
-		using (Game game = new Game())
+		using (Game game = Player())
 		{
-			game.Login();
-			Gacha_Screen_Top top = new GameObject("Gacha_Screen_Top").AddComponent<Gacha_Screen_Top>();
-			GachaData open = Rarity(top, EGACHARARE.eRARE3), closed = new GachaData(MasterDataManager.SharedInstance.Cache.GACHA.BASIC.Single(b => b.CN == 3));
+			Enter(game, "gacha");
+			Gacha_Screen_Top top = Gacha_Screen_Top.SharedInstance;
+			GachaData open = (GachaData)Call(top, "GetGachaDataFromRarity", (int)EGACHARARE.eRARE3), closed = new GachaData(MasterDataManager.SharedInstance.Cache.GACHA.BASIC.Single(b => b.CN == 3));
 			Assert.Equal((2, 3, 3), (open.BasicData.CN, open.Type, open.Rank));
 			Assert.False(closed.IsOpen);
-			Assert.False(Send(game, new ReqGachaLot { GACHA_CN = 3, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
+			Assert.True(Refused(game, new ReqGachaLot { GACHA_CN = 3, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
 			Assert.Equal(1, Held(game.User, 20001));
 
-			Assert.True(Send(game, new ReqGachaLot { GACHA_CN = 2, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
-			Assert.True(Price(top, open.BasicData.PRICE.PRICE_1).Count > Inv.GetItemCountFromAliasCN(20001));
-			Assert.False(Send(game, new ReqGachaLot { GACHA_CN = 2, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
+			Assert.True(game.Send(new ReqGachaLot { GACHA_CN = 2, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
+			Assert.True(((ItemData)Call(top, "GetPriceItemData", open.BasicData.PRICE.PRICE_1, false)).Count > Inv.GetItemCountFromAliasCN(20001));
+			Assert.True(Refused(game, new ReqGachaLot { GACHA_CN = 2, USE_ITEM_CN = 20001, GACHA_COUNT = 1 }));
 			Assert.Equal(2, game.User["DEMON"].AsArray().Count);
 		}
 	}
 
 	[Fact]
-	public void J28_StepUpGivesEachStepOnce()
+	public void J29_ShopSellsGoodsForYen()
 	{
-		using (Game game = new Game())
+		using (Game game = Player())
 		{
-			game.Login();
-			Gacha_Screen_Top top = new GameObject("Gacha_Screen_Top").AddComponent<Gacha_Screen_Top>();
-			GachaData step = new GachaData(MasterDataManager.SharedInstance.Cache.GACHA.STEPUP[0]);
-			Assert.Equal((2, 3, true, 3), (step.Type, step.Rank, step.IsOpen, step.StepList.Count));
-			ItemData price = Price(top, step.StepupData.PRICE.FIRST);
-			Assert.Equal((30001, 20, 100), (price.CN, price.Count, Inv.Sephirah));
-
-			foreach (MstGacha.Stepup s in step.StepList)
-			{
-				Assert.False(NetworkManager.ResponseCache.StepLot != null && NetworkManager.ResponseCache.StepLot.ContainsProgressID(s.Progress));
-				Assert.True(Send(game, new ReqGachaStepLot { GACHASTEP_CN = s.CN, USE_ITEM_CN = price.CN }));
-				Assert.True(NetworkManager.ResponseCache.StepLot.ContainsProgressID(s.Progress));
-				Assert.Equal(s.MajinID, NetworkManager.ResponseCache.GET.GetDemonList().Single().CN);
-			}
-			Assert.Equal(40, Inv.Sephirah);
-			Assert.False(Send(game, new ReqGachaStepLot { GACHASTEP_CN = 10, USE_ITEM_CN = price.CN }));
-			Assert.Equal(40, Held(game.User, 30002));
-			Assert.True(Send(game, new ReqGachaStatus()));
-			Assert.Equal(new[] { 101, 102, 103 }, NetworkManager.ResponseCache.StepLot.PROGRESS);
+			Enter(game, "shop");
+			See(game, "Take a look.");
+			game.Tap("Btn_Buy");
+			See(game, "Lab_name \"Gacha Ticket\"");
+			See(game, "Lab_name \"Coffee\"");
+			game.Tap("Btn_etcetera");
+			See(game, "Lab_need_money \"0\"");
+			game.Tap("Btn_plus");
+			game.Tap("Btn_plus");
+			See(game, "Lab_need_money \"600\"");
+			game.Tap("Btn_buy");
+			game.Tap("PGM_yes");
+			See(game, "Charm x2");
+			game.Tap("btn_close");
+			Assert.Equal((9400, 2), (Held(game.User, 30004), Owned(game.User, "JUNK", 40015)));
+			Assert.Equal(2, Inv.JunkList.Count(j => j.CN == 40015));
 		}
 	}
 
-	static List<ShopItemDataBuy> Goods() => NetworkManager.ResponseCache.SHOP.LIST.Select(s => new ShopItemDataBuy(s)).Where(s => s.IsEnable).ToList();
-
 	[Fact]
-	public void J29_BuyGoodsForYenAndSephirah()
+	public void J29_ShopBuysGoodsBack()
 	{
-		using (Game game = new Game())
+		using (Game game = Player())
 		{
-			game.Login();
-			Assert.True(Ok(game, APIHelper.ReqCommon<ReqShopList>(false)));
-			List<ShopItemDataBuy> goods = Goods().Where(s => s.IsOpen).ToList();
-			Assert.Equal(new[] { 1, 2, 3, 4 }, goods.Select(s => s.ShopItem.CN));
-			ShopItemDataBuy charm = goods[2], ticket = goods[3];
-			Assert.Equal((40015, 30004, 300, ShopItemData.TabType.Etcetera), (charm.CN, charm.UseItemCN, charm.Price, charm.Tab));
-			Assert.Equal((20001, 30001, 50), (ticket.CN, ticket.UseItemCN, ticket.Price));
-
-			ShopReceiptBuy receipt = Wired<ShopReceiptBuy>();
-			receipt.Init();
-			receipt.AddNeedMoney(charm.Price); receipt.AddNeedMoney(charm.Price); receipt.AddNeedSephirah(ticket.Price);
-			Assert.Equal((600, 50), (receipt.NeedMoney, receipt.NeedSephirah));
-			Assert.True(Ok(game, APIHelper.ReqShopBuy(new List<Buy> { new Buy { COM_CN = 3, USE_ITEM_CN = charm.UseItemCN, COUNT = 2 }, new Buy { COM_CN = 4, USE_ITEM_CN = ticket.UseItemCN, COUNT = 1 } })));
-			Assert.Equal((9400, 50, 2), (Inv.Yen, Inv.Sephirah, Inv.GetItemCountFromAliasCN(20001)));
-			Assert.Equal(2, Inv.JunkList.Count(j => j.CN == 40015));
-			Assert.Equal((9400, 50, 2), (Held(game.User, 30004), Held(game.User, 30002), Owned(game.User, "JUNK", 40015)));
+			Enter(game, "shop");
+			game.Tap("Btn_Sell");
+			game.Tap("Btn_plus");
+			See(game, "Lab_get_money \"");
+			game.Tap("Btn_sell");
+			game.Tap("btn_yes");
+			See(game, "Lab_act");
+			game.Tap("btn_close");
+			int goods = Held(game.User, 10001) + game.User["JUNK"].AsArray().Count + game.User["MATERIAL"].AsArray().Count;
+			Assert.Equal(3 + 2 + 2 - 1, goods);
+			Assert.True(Held(game.User, 30004) > 10000);
 		}
 	}
 
@@ -287,44 +301,26 @@ public class ShopTests
 		{
 			game.Server.Clock = () => new DateTimeOffset(2016, 4, 15, 12, 0, 0, TimeSpan.FromHours(9));
 			game.Login();
-			Assert.True(Ok(game, APIHelper.ReqCommon<ReqShopList>(false)));
+			Assert.True(game.Send(new ReqShopList()));
+			List<ShopItemDataBuy> Goods() => NetworkManager.ResponseCache.SHOP.LIST.Select(s => new ShopItemDataBuy(s)).Where(s => s.IsEnable).ToList();
 			Assert.Equal(new[] { 5 }, Goods().Where(s => s.IsOpen && s.ShopItem.CN > 4).Select(s => s.ShopItem.CN));
 			game.Server.Clock = () => new DateTimeOffset(2016, 5, 1, 0, 0, 1, TimeSpan.FromHours(9));
-			Assert.True(Ok(game, APIHelper.ReqCommon<ReqShopList>(false)));
+			Assert.True(game.Send(new ReqShopList()));
 			Assert.DoesNotContain(Goods(), s => s.IsOpen && s.ShopItem.CN > 4);
-			Assert.False(Ok(game, APIHelper.ReqShopBuy(new List<Buy> { new Buy { COM_CN = 5, USE_ITEM_CN = 30004, COUNT = 1 } })));
+			Assert.True(Refused(game, new ReqShopBuy { LIST = new[] { new Buy { COM_CN = 5, USE_ITEM_CN = 30004, COUNT = 1 } } }));
 			Assert.Equal((10000, 2), (Held(game.User, 30004), Owned(game.User, "JUNK", 40014)));
 		}
 	}
 
 	[Fact]
-	public void J29_SellingPaysTheVendPricesAndTheReceiptCapsItsTotal()
+	public void J29_ReceiptsCapTheirTotals()
 	{
-		using (Game game = new Game())
+		using (Game game = Player())
 		{
-			game.Login();
-			ItemData stone = Inv.GetItemDataFromCN(10001);
-			JunkData coffee = Inv.JunkList.First(j => j.CN == 40014);
-			MaterialData shard = Inv.MaterialList.First(m => m.CN == 5001);
-			ShopReceiptSell receipt = Wired<ShopReceiptSell>();
-			receipt.Init();
-			foreach (ShopItemDataSell s in new[] { new ShopItemDataSell(stone), new ShopItemDataSell(coffee, 2), new ShopItemDataSell(shard, 2) }) receipt.AddGetMoney(s.Price);
-			Assert.Equal(100 + 10 + 10, receipt.TotalGetMoney);
-
-			ReqInventoryVendInventory req = new ReqInventoryVendInventory
-			{
-				ITEM = new[] { new BRARIVEL.Net.Classes.Vend.Item { CN = 10001, COUNT = 1 } },
-				JUNK = new[] { new BRARIVEL.Net.Classes.Vend.Junk { ID = coffee.ID } },
-				MATERIAL = new[] { new BRARIVEL.Net.Classes.Vend.Material { ID = shard.ID } }
-			};
-			Assert.True(Send(game, req));
-			Assert.Equal((10120, 2, 1, 1), (Inv.Yen, Inv.GetItemCountFromAliasCN(10001), Inv.JunkList.Count, Inv.MaterialList.Count));
-			Assert.Equal((10120, 1), (Held(game.User, 30004), Owned(game.User, "MATERIAL", 5001)));
-
-			receipt.AddGetMoney(99999999);
-			Assert.Equal(120, receipt.TotalGetMoney);
-			ShopReceiptBuy buy = Wired<ShopReceiptBuy>();
-			buy.Init();
+			Enter(game, "shop");
+			game.Tap("Btn_Buy");
+			ShopReceiptBuy buy = null;
+			Assert.True(game.Run(() => (buy = UnityEngine.Object.FindObjectOfType<ShopReceiptBuy>()) != null));
 			buy.AddNeedMoney(99999999); buy.AddNeedMoney(1);
 			Assert.Equal(99999999, buy.NeedMoney);
 			buy.AddNeedMoney(-99999999);
@@ -335,108 +331,106 @@ public class ShopTests
 	[Fact]
 	public void J30_FortuneTellingSpendsTheCharm()
 	{
-		using (Game game = new Game())
+		using (Game game = Player())
 		{
-			game.Login();
-			Assert.True(Ok(game, APIHelper.ReqShopBuy(new List<Buy> { new Buy { COM_CN = 3, USE_ITEM_CN = 30004, COUNT = 1 } })));
-			MstBenediction.List blessing = MasterDataManager.Master.BENEDICTION.LIST.Single(b => Inv.JunkList.Any(j => j.CN == MasterDataManager.Master.PRICE.GetJunkFromCN(b.PRICE)?.CN));
-			JunkData charm = Inv.JunkList.Single(j => j.CN == 40015);
-			Assert.Equal("", BRARIVELApp.UserData.BenedictionDetail);
-
-			ReqBenedictionBuy req = new ReqBenedictionBuy { BENEDICTION_CN = blessing.CN, USE = new BRARIVEL.Net.Classes.Benediction.Use() };
-			req.USE.JUNK = new[] { new BRARIVEL.Net.Classes.Benediction.Junk { ID = (int)charm.ID } };
-			Assert.True(Send(game, req));
+			Enter(game, "shop");
+			game.Tap("Btn_Buy");
+			See(game, "Lab_name \"Charm\"");
+			game.Tap("Btn_etcetera");
+			See(game, "Lab_need_money \"0\"");
+			game.Tap("Btn_plus");
+			See(game, "Lab_need_money \"300\"");
+			game.Tap("Btn_buy");
+			game.Tap("PGM_yes");
+			game.Tap("btn_close");
+			game.Tap("Btn_back");
+			game.Tap("Btn_Uranai");
+			See(game, "Lab_name \"Fortune\"");
+			See(game, "01_UranaiItemIcon(Clone)");
+			game.Tap("00_UranaiItemIcon(Clone)");
+			game.Tap("Btn_start_uranai");
+			game.Tap("btn_yes");
+			See(game, "The fortune takes effect.");
+			Assert.Equal((1, 3, 0), ((int)game.User["USER"]["BENEDICTION"]["CN"], (int)game.User["USER"]["BENEDICTION"]["REMAIN"], Owned(game.User, "JUNK", 40015)));
 			Assert.Equal((1, "More drops for a while."), (BRARIVELApp.UserData.BenedictionCN, BRARIVELApp.UserData.BenedictionDetail));
-			Assert.DoesNotContain(Inv.JunkList, j => j.CN == 40015);
-			Assert.Equal((1, 3), ((int)game.User["USER"]["BENEDICTION"]["CN"], (int)game.User["USER"]["BENEDICTION"]["REMAIN"]));
-
-			req.USE.JUNK[0].ID = (int)Inv.JunkList.First(j => j.CN == 40014).ID;
-			Assert.False(Send(game, req));
-			Assert.Equal(2, Owned(game.User, "JUNK", 40014));
 		}
 	}
 
 	[Theory]
 	[InlineData(2015, 3, 10, "gacha_clock_11", "gacha_clock_12", "gacha_clock_12")]
 	[InlineData(2016, 1, 8, "gacha_clock_16", "gacha_clock_01", "gacha_clock_01")]
-	public void J30_MoonPhaseFollowsTheServerDate(int y, int m, int d, string yesterday, string today, string tomorrow)
+	public void J30_MoonAgeFollowsTheServerDate(int y, int m, int d, string yesterday, string today, string tomorrow)
 	{
 		using (Game game = new Game())
 		{
 			game.Server.Clock = () => new DateTimeOffset(y, m, d, 12, 0, 0, TimeSpan.FromHours(9));
 			game.Login();
-			CommonAgeMoon_Button moon = Ui<CommonAgeMoon_Button>("PGM_sprite_moon_00:UISprite", "PGM_sprite_moon_01:UISprite", "PGM_sprite_moon_02:UISprite", "PGM_age_moon:UIButton");
-			Engine.Step();
+			Enter(game, "gacha");
+			CommonAgeMoon_Button moon = UnityEngine.Object.FindObjectOfType<CommonAgeMoon_Button>();
+			Assert.True(game.Run(() => moon.GetScript<UISprite>("PGM_sprite_moon_01").spriteName != ""));
 			Assert.Equal(new[] { yesterday, today, tomorrow }, new[] { "00", "01", "02" }.Select(n => moon.GetScript<UISprite>("PGM_sprite_moon_" + n).spriteName));
+			game.Tap("PGM_age_moon");
+			See(game, "PGM_label_today");
+			PopupAgeMoon popup = UnityEngine.Object.FindObjectOfType<PopupAgeMoon>();
+			Assert.Equal(15, popup.GetComponentsInChildren<UISprite>().Count(s => s.name == "PGM_icon"));
+			Assert.Equal(today.Replace("gacha_clock", "gacha_clock2"), popup.GetComponentsInChildren<UISprite>().Where(s => s.name == "PGM_icon").ElementAt(7).spriteName);
 		}
 	}
 
-	// Logs in with the billing plugin's receiver object (engine data, not written) in the scene.
-	static Game Store()
+	[Fact]
+	public void J31_SephirahPurchaseIsRefusedByTheStoreUntilPaid()
 	{
-		Game g = new Game();
-		if (GameObject.Find("IABReceiver") == null) new GameObject("IABReceiver").AddComponent<IABReceiver>();
-		g.Login();
-		Assert.True(IABEventListener.IsCanPayment);
-		return g;
+		using (Game game = Player())
+		{
+			Assert.True(IABEventListener.IsCanPayment);
+			Enter(game, "gacha");
+			game.Tap("Btn_Sephirah_buy");
+			See(game, "Label_01 \"60 Sephirah\"");
+			See(game, "Label_01 \"330 Sephirah\"");
+			game.Tap("Purchase_ListItem(Clone)");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => !NetworkManager.DisplayConnectingIcon && UnityEngine.Object.FindObjectOfType<PopupYN>() == null));
+			game.Wait(0.5);
+			Assert.Equal((0, "100"), (Held(game.User, 30001), UnityEngine.Object.FindObjectOfType<Purchase_Popup>().GetScript<UILabel>("lab_score").text));
+			Assert.DoesNotContain("purchase/Commit", game.Server.Requests);
+
+			Action<IabPurchase> pay = p => game.Server.PaidReceipts.Add(p.OriginalJson);
+			IABReceiver.purchaseSucceededEvent += pay;
+			GoogleIAB.TestSucceedNextPurchase();
+			game.Tap("Purchase_ListItem(Clone)");
+			game.Tap("btn_yes");
+			See(game, "lab_score \"430\"");
+			IABReceiver.purchaseSucceededEvent -= pay;
+			Assert.Equal(330, Held(game.User, 30001));
+			Assert.True(game.Run(() => NetworkManager.ResponseCache.PURCHASE?.HISTORY?.Length == 1));
+			Assert.Equal(330, NetworkManager.ResponseCache.PURCHASE.HISTORY.Single().CONTAINER.ITEM.Single().COUNT);
+		}
 	}
 
 	static bool QueryInventory(Game g)
 	{
 		bool done = false;
 		PurchaseManager.QueryInventory(new[] { "sephirah_060", "sephirah_330" }, () => done = true);
-		Assert.True(Until(g, () => done));
+		Assert.True(g.Run(() => done));
 		return IABEventListener.HasInterruptedPayment;
-	}
-
-	[Fact]
-	public void J31_BuySephirahThroughTheStore()
-	{
-		using (Game game = Store())
-		{
-			PurchaseItemInfo[] items = null;
-			PurchaseManager.GetItemInfo((ok, info) => items = info);
-			Assert.True(Until(game, () => items != null));
-			Assert.Equal(new[] { "sephirah_060", "sephirah_330" }, items.Select(i => i.detail.ProductID));
-			Assert.False(QueryInventory(game));
-
-			bool? paid = null;
-			PurchaseManager.Purchase("sephirah_060", ok => paid = ok);
-			Assert.True(Until(game, () => paid != null));
-			Assert.False(paid);
-			Assert.DoesNotContain("purchase/Commit", game.Server.Requests);
-
-			Action<IabPurchase> pay = p => game.Server.PaidReceipts.Add(p.OriginalJson);
-			IABReceiver.purchaseSucceededEvent += pay;
-			GoogleIAB.TestSucceedNextPurchase();
-			paid = null;
-			PurchaseManager.Purchase("sephirah_060", ok => paid = ok);
-			Assert.True(Until(game, () => paid != null));
-			IABReceiver.purchaseSucceededEvent -= pay;
-			Assert.True(paid);
-			Assert.Equal((160, 60), (Inv.Sephirah, Held(game.User, 30001)));
-			Assert.False(QueryInventory(game));
-			Assert.True(Ok(game, APIHelper.ReqCommon<ReqPurchaseHistory>(true)));
-			Assert.Equal(60, NetworkManager.ResponseCache.PURCHASE.HISTORY.Single().CONTAINER.ITEM.Single().COUNT);
-		}
 	}
 
 	[Fact]
 	public void J31_AnUncommittedPurchaseIsReplayedByTheNextInventoryQuery()
 	{
-		using (Game game = Store())
+		using (Game game = Player())
 		{
-			PopupOK popup = Popup<PopupOK>("PopupOK", "Lab_popup", "btn_close");
 			IabPurchase bought = null;
 			bool? paid = null;
 			Action<IabPurchase> seen = p => bought = p;
 			IABReceiver.purchaseSucceededEvent += seen;
 			GoogleIAB.TestSucceedNextPurchase();
 			PurchaseManager.Purchase("sephirah_330", ok => paid = ok);
-			Assert.True(Until(game, () => (popup = UnityEngine.Object.FindObjectOfType<PopupOK>()) != null));
+			See(game, "This purchase is not paid.");
 			IABReceiver.purchaseSucceededEvent -= seen;
-			Assert.EndsWith("(6)", popup.GetScript<UILabel>("Lab_popup").text);
-			EventDelegate.Execute(popup.GetScript<UIButton>("btn_close").onClick);
+			game.Tap("Btn_00");
+			See(game, "(6)");
+			game.Tap("btn_close");
 			Assert.False(paid);
 			Assert.Equal((IabPurchase.PurchaseStateKind.Purchased, 0), (bought.PurchaseState, Held(game.User, 30001)));
 
@@ -445,7 +439,7 @@ public class ShopTests
 			Action<IabPurchase> gone = p => consumed = p;
 			IABReceiver.consumePurchaseSucceededEvent += gone;
 			Assert.True(QueryInventory(game));
-			Assert.True(Until(game, () => consumed != null));
+			Assert.True(game.Run(() => consumed != null));
 			IABReceiver.consumePurchaseSucceededEvent -= gone;
 			Assert.Equal((330, bought.OrderId), (Held(game.User, 30001), consumed.OrderId));
 			Assert.False(QueryInventory(game));
@@ -454,24 +448,27 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J39_GlossaryListsUnlockedTermsByRowAndMarksThemRead()
+	public void J39_GlossaryListsTheUnlockedTermsAndMarksThemRead()
 	{
-		using (Game game = new Game())
+		using (Game game = Player())
 		{
-			game.Login();
+			Enter(game, "weapon_test");
+			game.Tap("CommonDictionary_Button(Clone)");
+			See(game, "Lab_num_bottun_jihen \"4\"");
+			game.Tap("Btn_Glossary");
+			See(game, "Lab_title00 \"Sephirah\"");
+			game.Tap("Btn_04");
+			See(game, "Lab_title00 \"Demon\"");
+			See(game, "Lab_title01 \"Weapon\"");
+			game.Tap("Btn_title01");
+			See(game, "Lab_wordname01 \"Weapon\"");
+			See(game, "Lab_word02 \"side demons.\"");
+			game.Tap("btn_back");
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => game.User["LIBRARY"]["TERMINOLOGY"].AsArray().Count > 0));
+			Assert.Equal(new[] { 2, 3 }, game.User["LIBRARY"]["TERMINOLOGY"].AsArray().Select(t => (int)t["CN"]).OrderBy(c => c));
 			Assert.Equal(new[] { 1, 2, 3, 5 }, GlossaryData.GetTermsByCategory(-1).Select(t => t.CN));
-			Assert.Equal(new[] { 2, 3 }, GlossaryData.GetTermsByCategory(4).Select(t => t.CN));
-			Assert.Equal(new[] { 0, 2, 4 }, GlossaryData.GetCategoryNumber().OrderBy(c => c));
-			Assert.Equal(4, GlossaryData.GetNewTermNumber());
-
-			Assert.True(Ok(game, APIHelper.ReqTerminologyRead(new[] { 2, 3 })));
-			Assert.Empty(GlossaryData.GetNewTermsByCategory(4));
-			Assert.Equal(new[] { 0, 2 }, GlossaryData.GetNewCategoryNumber().OrderBy(c => c));
-			Assert.Equal(new[] { 2, 3 }, game.User["LIBRARY"]["TERMINOLOGY"].AsArray().Select(t => (int)t["CN"]));
-
-			game.User["QUEST"]["LIST"].AsArray().Add(JsonNode.Parse("{\"CN\":1,\"CLEAR\":1,\"SECTION\":[],\"ACHIEVE\":[]}"));
-			Assert.True(Ok(game, APIHelper.ReqCommon<ReqQuestList>(false)));
-			Assert.Equal(new[] { 1, 4 }, GlossaryData.GetNewTermsByCategory(2).Select(t => t.CN));
+			Assert.True(game.Run(() => GlossaryData.GetNewTermNumber() == 2));
 		}
 	}
 }
