@@ -190,10 +190,15 @@ namespace UnityEngine
 
 		static Type FindType(string name)
 		{
-			int loaded = AppDomain.CurrentDomain.GetAssemblies().Length;
-			if (types == null || loaded != typesFrom)
-				(typesFrom, types) = (loaded, AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
-					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray());
+			if (types == null)
+			{
+				// The assemblies the loaded ones name are loaded first: a test run may not have touched NGUI's yet.
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToArray())
+					foreach (AssemblyName r in a.GetReferencedAssemblies())
+						try { Assembly.Load(r); } catch (Exception) { }
+				types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
+					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+			}
 			Type found = Array.Find(types, t => t.FullName == name) ?? Array.Find(types, t => t.FullName.Replace('+', '.') == name);
 			if (found == null)
 			{
