@@ -19,7 +19,7 @@ public class ShopTests
 	static InventoryData Inv => BRARIVELApp.InventoryData;
 
 	// A logged-in player, with the boot bundles the title's start-up opens; setup changes the server's seed first.
-	static Game Player(Action<Game> setup = null)
+	static Game Player(Action<Game> setup = null, bool home = false)
 	{
 		Game g = new Game();
 		// IABReceiver's static constructor makes this object once a process; a test's new start needs it again.
@@ -27,7 +27,34 @@ public class ShopTests
 		setup?.Invoke(g);
 		Title_Screen title = g.Login();
 		Assert.True(g.Step(title, "DownloadAssetBundleFileList") && g.Step(title, "AssetManagerBoot", (object)new[] { "System/LevelDefineManager", "System/AttackManager" }));
+		if (home)
+		{
+			Assert.True(g.Send(new ReqAchieveList()));
+			Enter(g, "home");
+			Assert.True(g.Run(() => Home_Screen.SharedInstance != null));
+		}
 		return g;
+	}
+
+	// A player past the tutorials at home (as HomeTests meets it), where the home screen's buttons lead to the jobs. The
+	// day's login bonus has added 5 free Sephirah to the start's 100.
+	static Game AtHome(Action<Game> setup = null)
+	{
+		return Player(g =>
+		{
+			g.Server.State["newUser"]["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
+			g.Server.State["notice"]["NEWS"] = new JsonArray();
+			typeof(Home_Screen).GetField("m_firstAchivementFlag", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+			setup?.Invoke(g);
+		}, true);
+	}
+
+	// Taps a button that opens a scene and waits for it.
+	static void Open(Game g, string button, string scene)
+	{
+		g.Tap(button);
+		Assert.True(g.Run(() => Settled(scene)), "the scene " + scene + " did not open");
+		g.Wait(0.5);
 	}
 
 	// The scene a home button opens, with the requests the scene change sends first.
@@ -51,19 +78,12 @@ public class ShopTests
 	// Waits until the screen shows the text.
 	static void See(Game g, string text) => Assert.True(g.Run(() => g.Show().Contains(text), 10), "the screen shows no " + text + ":\n" + g.Show());
 
-	// A player who has done the gacha tutorial (the tutorial's own gacha draws no demon from the server).
-	static void GachaTutorialDone(Game g)
-	{
-		g.User["TUTORIAL"].AsArray().Add(JsonNode.Parse("{\"CN\":" + (int)TutorialDefine.Gacha + ",\"CLEAR_COUNT\":1}"));
-		Assert.True(g.Send(new ReqTutorialList()));
-	}
-
 	[Fact]
 	public void J26_WorkshopDevelopsBuysAndSellsWeapons()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
-			Enter(game, "weapon_test");
+			Open(game, "Btn_01", "weapon_test");
 			See(game, "Welcome to the workshop.");
 			game.Tap("Btn_Develop");
 			game.Tap("00000000000007d10");
@@ -99,12 +119,12 @@ public class ShopTests
 	[Fact]
 	public void J26_WeaponListRepairsAndLocks()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
 			game.Server.Clock = () => new DateTimeOffset(2016, 5, 10, 12, 0, 0, TimeSpan.FromHours(9));
 			game.User["WEAPON"][0]["REPAIR"] = "2016/05/10 13:00:00 +09:00";
 			Assert.True(game.Send(new ReqInventoryListWeapon()));
-			Enter(game, "weapon_test");
+			Open(game, "Btn_01", "weapon_test");
 			game.Tap("CommonDictionary_Button(Clone)");
 			game.Tap("Btn_MyWeapon");
 			See(game, "label_02_shuuri \"1\"");
@@ -113,7 +133,7 @@ public class ShopTests
 			game.Tap("button");
 			game.Tap("PGM_yes");
 			game.Tap("btn_close");
-			Assert.Equal((95, ""), (Held(game.User, 30001) + Held(game.User, 30002), (string)game.User["WEAPON"][0]["REPAIR"] ?? ""));
+			Assert.Equal((100, ""), (Held(game.User, 30001) + Held(game.User, 30002), (string)game.User["WEAPON"][0]["REPAIR"] ?? ""));
 			See(game, "label_02_shuuri \"0\"");
 
 			game.Tap("Btn_tab_list");
@@ -184,9 +204,9 @@ public class ShopTests
 	[Fact]
 	public void J27_WeaponDictionaryHasOnePageEntryPerFamily()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
-			Enter(game, "weapon_test");
+			Open(game, "Btn_01", "weapon_test");
 			game.Tap("CommonDictionary_Button(Clone)");
 			game.Tap("Btn_WeaponDictionary");
 			See(game, "Weapon_Dictionary");
@@ -198,10 +218,9 @@ public class ShopTests
 	[Fact]
 	public void J28_GachaDrawsADemonForATicket()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
-			GachaTutorialDone(game);
-			Enter(game, "gacha");
+			Open(game, "Btn_03", "gacha");
 			See(game, "PGM_gacha_name \"Standard\"");
 			See(game, "Label \"Mythology\"");
 			game.Tap("PGM_gacha_lotx01");
@@ -216,16 +235,15 @@ public class ShopTests
 	[Fact]
 	public void J28_StepUpGachaGivesItsNextStep()
 	{
-		using (Game game = Player(g => g.Server.State["event"]["DATA"]["EVENT"]["LIST"][0]["GACHA"].AsArray().RemoveAt(1)))
+		using (Game game = AtHome(g => g.Server.State["event"]["DATA"]["EVENT"]["LIST"][0]["GACHA"].AsArray().RemoveAt(1)))
 		{
-			GachaTutorialDone(game);
-			Enter(game, "gacha");
+			Open(game, "Btn_03", "gacha");
 			game.Tap("Gacha_ListItem_TopButton(Clone)");
 			See(game, "PGM_gacha_name \"Step-up\"");
 			game.Tap("PGM_gacha_lotx01");
 			game.Tap("PGM_yes");
 			game.Tap("render");
-			See(game, "PGM_sephirah \"80\"");
+			See(game, "PGM_sephirah \"85\"");
 			Assert.Equal(new[] { 101 }, game.User["STEP"].AsArray().Select(s => (int)s));
 			Assert.Equal(new[] { 1001, 1001 }, game.User["DEMON"].AsArray().Select(d => (int)d["CN"]));
 		}
@@ -254,9 +272,9 @@ public class ShopTests
 	[Fact]
 	public void J29_ShopSellsGoodsForYen()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
-			Enter(game, "shop");
+			Open(game, "Btn_02", "shop");
 			See(game, "Take a look.");
 			game.Tap("Btn_Buy");
 			See(game, "Lab_name \"Gacha Ticket\"");
@@ -278,9 +296,9 @@ public class ShopTests
 	[Fact]
 	public void J29_ShopBuysGoodsBack()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
-			Enter(game, "shop");
+			Open(game, "Btn_02", "shop");
 			game.Tap("Btn_Sell");
 			game.Tap("Btn_plus");
 			See(game, "Lab_get_money \"");
@@ -331,9 +349,9 @@ public class ShopTests
 	[Fact]
 	public void J30_FortuneTellingSpendsTheCharm()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
-			Enter(game, "shop");
+			Open(game, "Btn_02", "shop");
 			game.Tap("Btn_Buy");
 			See(game, "Lab_name \"Charm\"");
 			game.Tap("Btn_etcetera");
@@ -380,10 +398,10 @@ public class ShopTests
 	[Fact]
 	public void J31_SephirahPurchaseIsRefusedByTheStoreUntilPaid()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
 			Assert.True(IABEventListener.IsCanPayment);
-			Enter(game, "gacha");
+			Open(game, "Btn_03", "gacha");
 			game.Tap("Btn_Sephirah_buy");
 			See(game, "Label_01 \"60 Sephirah\"");
 			See(game, "Label_01 \"330 Sephirah\"");
@@ -391,7 +409,7 @@ public class ShopTests
 			game.Tap("btn_yes");
 			Assert.True(game.Run(() => !NetworkManager.DisplayConnectingIcon && UnityEngine.Object.FindObjectOfType<PopupYN>() == null));
 			game.Wait(0.5);
-			Assert.Equal((0, "100"), (Held(game.User, 30001), UnityEngine.Object.FindObjectOfType<Purchase_Popup>().GetScript<UILabel>("lab_score").text));
+			Assert.Equal((0, "105"), (Held(game.User, 30001), UnityEngine.Object.FindObjectOfType<Purchase_Popup>().GetScript<UILabel>("lab_score").text));
 			Assert.DoesNotContain("purchase/Commit", game.Server.Requests);
 
 			Action<IabPurchase> pay = p => game.Server.PaidReceipts.Add(p.OriginalJson);
@@ -399,7 +417,7 @@ public class ShopTests
 			GoogleIAB.TestSucceedNextPurchase();
 			game.Tap("Purchase_ListItem(Clone)");
 			game.Tap("btn_yes");
-			See(game, "lab_score \"430\"");
+			See(game, "lab_score \"435\"");
 			IABReceiver.purchaseSucceededEvent -= pay;
 			Assert.Equal(330, Held(game.User, 30001));
 			Assert.True(game.Run(() => NetworkManager.ResponseCache.PURCHASE?.HISTORY?.Length == 1));
@@ -450,9 +468,9 @@ public class ShopTests
 	[Fact]
 	public void J39_GlossaryListsTheUnlockedTermsAndMarksThemRead()
 	{
-		using (Game game = Player())
+		using (Game game = AtHome())
 		{
-			Enter(game, "weapon_test");
+			Open(game, "Btn_01", "weapon_test");
 			game.Tap("CommonDictionary_Button(Clone)");
 			See(game, "Lab_num_bottun_jihen \"4\"");
 			game.Tap("Btn_Glossary");
