@@ -30,7 +30,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
 		static GameObject holder;
 		static Type[] types;
-		static int typesFrom;
 
 		internal static void Reset() { templates.Clear(); holder = null; }
 
