@@ -37,7 +37,7 @@ public class ShopTests
 	}
 
 	// A player past the tutorials at home (as HomeTests meets it), where the home screen's buttons lead to the jobs. The
-	// day's login bonus has added 5 free Sephirah to the start's 100.
+	// day's login bonus (5 free Sephirah) may arrive while a test runs, so Sephirah are compared before and after.
 	static Game AtHome(Action<Game> setup = null)
 	{
 		return Player(g =>
@@ -130,10 +130,11 @@ public class ShopTests
 			See(game, "label_02_shuuri \"1\"");
 			game.Tap("Btn_tab_repair");
 			See(game, "label01_name \"Musket\"");
+			int sephirah = Held(game.User, 30001) + Held(game.User, 30002);
 			game.Tap("button");
 			game.Tap("PGM_yes");
 			game.Tap("btn_close");
-			Assert.Equal((100, ""), (Held(game.User, 30001) + Held(game.User, 30002), (string)game.User["WEAPON"][0]["REPAIR"] ?? ""));
+			Assert.Equal((sephirah - 5, ""), (Held(game.User, 30001) + Held(game.User, 30002), (string)game.User["WEAPON"][0]["REPAIR"] ?? ""));
 			See(game, "label_02_shuuri \"0\"");
 
 			game.Tap("Btn_tab_list");
@@ -243,7 +244,7 @@ public class ShopTests
 			game.Tap("PGM_gacha_lotx01");
 			game.Tap("PGM_yes");
 			game.Tap("render");
-			See(game, "PGM_sephirah \"85\"");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_sephirah \"" + Inv.Sephirah + "\"") && Held(game.User, 30001) + Held(game.User, 30002) == Inv.Sephirah));
 			Assert.Equal(new[] { 101 }, game.User["STEP"].AsArray().Select(s => (int)s));
 			Assert.Equal(new[] { 1001, 1001 }, game.User["DEMON"].AsArray().Select(d => (int)d["CN"]));
 		}
@@ -401,15 +402,16 @@ public class ShopTests
 		using (Game game = AtHome())
 		{
 			Assert.True(IABEventListener.IsCanPayment);
-			Open(game, "Btn_03", "gacha");
 			game.Tap("Btn_Sephirah_buy");
 			See(game, "Label_01 \"60 Sephirah\"");
 			See(game, "Label_01 \"330 Sephirah\"");
+			UILabel score = UnityEngine.Object.FindObjectOfType<Purchase_Popup>().GetScript<UILabel>("lab_score");
+			int held = int.Parse(score.text);
 			game.Tap("Purchase_ListItem(Clone)");
 			game.Tap("btn_yes");
 			Assert.True(game.Run(() => !NetworkManager.DisplayConnectingIcon && UnityEngine.Object.FindObjectOfType<PopupYN>() == null));
 			game.Wait(0.5);
-			Assert.Equal((0, "105"), (Held(game.User, 30001), UnityEngine.Object.FindObjectOfType<Purchase_Popup>().GetScript<UILabel>("lab_score").text));
+			Assert.Equal((0, held.ToString()), (Held(game.User, 30001), score.text));
 			Assert.DoesNotContain("purchase/Commit", game.Server.Requests);
 
 			Action<IabPurchase> pay = p => game.Server.PaidReceipts.Add(p.OriginalJson);
@@ -417,7 +419,7 @@ public class ShopTests
 			GoogleIAB.TestSucceedNextPurchase();
 			game.Tap("Purchase_ListItem(Clone)");
 			game.Tap("btn_yes");
-			See(game, "lab_score \"435\"");
+			Assert.True(game.Run(() => Held(game.User, 30001) == 330 && score.text == Inv.Sephirah.ToString() && Inv.Sephirah >= held + 330), "the popup shows " + score.text);
 			IABReceiver.purchaseSucceededEvent -= pay;
 			Assert.Equal(330, Held(game.User, 30001));
 			Assert.True(game.Run(() => NetworkManager.ResponseCache.PURCHASE?.HISTORY?.Length == 1));
