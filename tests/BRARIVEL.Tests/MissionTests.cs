@@ -53,24 +53,24 @@ public class MissionTests
 		return message;
 	}
 
-	static void Tap<T>(string button) where T : UIBase => EventDelegate.Execute(PopupManager.SharedInstance.GetComponentInChildren<T>().GetScript<UIButton>(button).onClick);
 
 	// The free missions offered at a spot, in the order the home screen lists them.
 	static MissionInfo[] Spot(int spot) { var l = new System.Collections.Generic.List<MissionInfo>(); MissionInfo.CreateTokumu(spot, l.Add); return l.ToArray(); }
 
-	// The start as a user past the tutorial, by the title's start button and the download it asks for, to the home screen;
+	// The start as a user past the tutorial and its first-time steps, by the title's start button and the download it asks for, to the home screen;
 	// the server's account may be given a suspended quest first.
-	static Game Home(JsonObject suspend = null)
+	static Game Home(JsonObject suspend = null, JsonObject cleared = null)
 	{
 		Game game = new Game();
 		JsonNode user = game.Server.State["newUser"];
-		user["TUTORIAL"] = new JsonArray(new JsonObject { ["CN"] = 1, ["CLEAR_COUNT"] = 1 });
+		user["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
 		if (suspend != null)
 		{
 			int cn = (int)suspend["QUEST_CN"];
 			user["QUEST"]["SUSPEND"] = suspend;
 			user["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = cn, ["CLEAR"] = 0, ["SECTION"] = new JsonArray(new JsonObject { ["NO"] = 1, ["CHAL"] = 1, ["CLEAR"] = 1, ["RANK"] = 0, ["BATTLE"] = new JsonArray() }, new JsonObject { ["NO"] = 2, ["CHAL"] = 1, ["CLEAR"] = 0, ["RANK"] = 0, ["BATTLE"] = new JsonArray() }), ["ACHIEVE"] = new JsonArray() });
 		}
+		if (cleared != null) user["QUEST"]["LIST"].AsArray().Add(cleared);
 		game.Tap("btn_start");
 		Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
 		game.Tap("btn_yes");
@@ -357,26 +357,24 @@ public class MissionTests
 			Assert.True(StartQuest(game, 21));
 			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 21 }));
 			GameStateManager.Init();
-			Setup_Kairoku kairoku = new GameObject("Setup_Kairoku").AddComponent<Setup_Kairoku>();
-			IEnumerable chapters = (IEnumerable)Call(kairoku, "GetChapteList", true);
-			Assert.Equal(new[] { 1 }, chapters.Cast<ChapterData>().Select(c => c.ChapterNumber));
+			// The setup screen from its layout, as the player info's Btn_set_up opens it; its btn_kairoku opens the replay.
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Setup/Setup_Screen")).GetComponent<Setup_Screen>().Init();
+			game.Tap("btn_kairoku");
+			Setup_Kairoku kairoku = UnityEngine.Object.FindObjectOfType<Setup_Kairoku>();
+			Assert.Contains("Lab_number \"Chapter 一\"", game.Show());
 			Func<bool, int[]> list = tokumu => ((System.Collections.Generic.List<MissionInfo>)Call(kairoku, "GetMissionList", tokumu, 1)).Select(m => m.CN).ToArray();
 			Assert.Equal(new[] { 11 }, list(false));
 			Assert.Equal(new[] { 21 }, list(true));
-
-			Popup<Popupkairoku>("Popupkairoku", "btn_yes", "btn_no");
-			Setup_Story_Select_Button button = new GameObject("Setup_Story_Select_Button(Clone)").AddComponent<Setup_Story_Select_Button>();
-			button.gameObject.AddComponent<UIButton>();
-			foreach (string w in new[] { "Lab_01", "Lab_02" }) Part<UILabel>(button, "Setup_Story_Select_Button(Clone)/" + w);
-			button.Init(Quest(11), null);
+			game.Tap("Setup_Chapter_Select_Button(Clone)");
+			Assert.Contains("Lab_02 \"Quest 11\"", game.Show());
 			int requests = game.Server.Requests.Count;
-			Call(kairoku, "DidTapStoryNumber", button);
-			Tap<Popupkairoku>("btn_yes");
+			game.Tap("Setup_Story_Select_Button(Clone)");
+			game.Tap("btn_yes");
 			Assert.True(GameStateManager.IsKairoku);
-			Assert.True(game.Run(() => Settled("areamap")));
-			Assert.True((bool)game.Do(MissionManager.NetSectionStart()) && (bool)game.Do(MissionManager.NetSectionFinish()));
-			MissionManager.Resum();
-			Assert.True(game.Run(() => Scene == "home"));
+			Assert.True(game.Run(() => Settled("stage")));
+			ReadStory(game, () => Scene != "stage");
+			game.Tap("Btn_select_01");
+			Assert.True(game.Run(() => Scene == "home", 30));
 			Assert.Equal(MissionInfo.EState.eNone, GameStateManager.Mission.State);
 			Assert.DoesNotContain(game.Server.Requests.Skip(requests), r => r.StartsWith("quest/") && r != "quest/List");
 		}
