@@ -18,7 +18,7 @@ public static class Program
 		["title"] = new[] { "Title_Scene", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork" },
 		["home"] = new[] { "Home_Scene", "MissionManager" },
 		["areamap"] = new[] { "AreaMapManager", "MissionManager" },
-		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
+		["battle_2D"] = new[] { "Battle_Scene\n.Battle_Screen_Prefab = @Battle/Battle_Screen_Prefab\n.Battle_ChargeAttack_Bg_Prefab = @Battle/Battle_ChargeAttack_Bg_Prefab" },
 		["stage"] = new[] { "Adv2.AdvMain+Adv2.AdvLocManager", "MissionManager" },
 		["coop_lobby"] = new[] { "CoopPlayManager" },
 		["majin_top"] = new[] { "MajinTop_Scene" },

@@ -1816,7 +1816,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 					}
 					this.SetMainStep(Battle.EMainStep.eResult);
 				}
-				else if (this.m_curCtrl.m_controlType == EControlType.eManual && this.m_actListNode == null || (this.m_curCtrl.m_summonerType == Battle.ESummonerType.ePlayer && this.CheckAllMajinMoveEnd(this.m_playerMajins.First) || this.m_isTurnSkip))
+				else if (this.m_curCtrl.m_controlType != EControlType.eManual && this.m_actListNode == null || (this.m_curCtrl.m_summonerType == Battle.ESummonerType.ePlayer && this.CheckAllMajinMoveEnd(this.m_playerMajins.First) || this.m_isTurnSkip))
 				{
 					if ( GameStateManager.IsCoopPlay || GameStateManager.IsPvP ) {
 						string waitMessageID = "BATTLE_WAIT_INFO_04";

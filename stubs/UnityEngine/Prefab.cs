@@ -9,7 +9,8 @@
 //   value: a path of an object in this prefab, relative to the root (the root's own name is the root): that object,
 //          or its component of the field's type; @path: another prefab (the same bundle first, then Resources/);
 //          a number; true/false; "text"; an enum member's name; PATH:Method, a callback (EventDelegate) to the method of
-//          a component of the object at PATH; a list or array: its values separated by ", ".
+//          a component of the object at PATH; a list or array: its values separated by ", "; for a plain [Serializable]
+//          class, a path of an object whose children, named as the class's fields, give those fields.
 //   # starts a comment.
 // A prefab is built once per file as an inactive template (prefab assets are not in the scene); Instantiate clones it.
 // An asset bundle is a zip archive of layout and data files; its first entry is the main asset.
@@ -156,6 +157,15 @@ namespace UnityEngine
 					o = g.GetComponent(type);
 					if (o == null) throw new ArgumentException(g.name + " has no " + type.Name);
 				}
+				return o;
+			}
+			if (type.IsSerializable && type.IsClass && !type.IsAbstract)
+			{
+				// A plain [Serializable] class: a path of an object whose children, named as the class's fields, give them.
+				GameObject g = (GameObject)Convert(value, typeof(GameObject), root, refs);
+				object o = Activator.CreateInstance(type);
+				foreach (FieldInfo f in type.GetFields())
+					if (g.transform.Find(f.Name) != null) f.SetValue(o, Convert(value + "/" + f.Name, f.FieldType, root, refs));
 				return o;
 			}
 			throw new NotSupportedException("a value of type " + type.Name);

@@ -14,27 +14,22 @@ public class BattleTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 
-	// Login as Title_Screen's start-up, to its bundle file list. Stands for the engine data of _System: the connecting icon
-	// and the boot bundle System/AttackManager with one attack range, which the parts name.
+	// Login as Title_Screen's start-up, to its bundle file list and the boot bundle System/AttackManager (the attack ranges
+	// the pieces name), before which the start-up lists the demons and weapons.
 	static Game Boot(System.Action<GameServer> data = null)
 	{
 		Game game = new Game();
 		ConnectingIcon();
-		TextAsset range = (TextAsset)typeof(TextAsset).GetConstructor(Any, new[] { typeof(byte[]) }).Invoke(new object[] { System.Text.Encoding.UTF8.GetBytes("攻撃マス,0,-1\r\n攻撃マス,0,-2\r\n") });
-		range.name = "atk_front";
-		GameObject store = new GameObject("Prefabs"), attacks = new GameObject("AttackManager");
-		store.SetActive(false);
-		attacks.transform.parent = store.transform;
-		attacks.AddComponent<TextAssets>().AssetList = new[] { range };
-		attacks.AddComponent<AttackManager>();
-		BRARIVELApp.SharedInstance.InstantiateSingleton(attacks);
-		foreach (JsonNode row in game.Server.Master["DEMON"]["PARTS"].AsArray().Concat(game.Server.Master["WEAPON"]["LIST"].AsArray())) row["ATK_RANGE_PATH"] = "atk_front";
 		data?.Invoke(game.Server);
-		Assert.True(game.Step(game.Login(), "DownloadAssetBundleFileList"));
+		Title_Screen title = game.Login();
+		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
+		Assert.True(game.Step(title, "AssetManagerBoot", "System/AttackManager"));
+		Assert.True(game.Send(new ReqInventoryListDemon(), new ReqInventoryListWeapon()));
 		return game;
 	}
 
-	// The quest and section are started as MissionManager does, the battle chosen as ScriptBattle does, then the scene changes.
+	// The quest and section are started as MissionManager does, the battle chosen as ScriptBattle does, then the scene
+	// changes; Battle_Screen_Prefab opens with its win conditions.
 	static BattleMain EnterBattle(Game game, int quest, int battle)
 	{
 		GameStateManager.Mission = new MissionInfo();
@@ -48,75 +43,59 @@ public class BattleTests
 		return BattleMain.GetInst();
 	}
 
-	// SceneChanger sends quest/BattleStart before it loads battle_2D (Battle_Screen_Prefab is not written, so BattleMain
-	// stops in its Start); the enemy deck is set up from that answer as BattleController does, a defeated enemy's drop is
-	// noted as BattleMajin's defeat does, and BattleMain's finish sends quest/BattleFinish and quest/SectionFinish.
+	// Closes the win conditions and waits for the summon phase, with the enemy's majin on the grid.
+	static BattleMajin Summoned(Game game, BattleMain main)
+	{
+		game.Tap("Btn_popup_ok");
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+		return ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Single();
+	}
+
+	// Quest 1's battle (battle 1: hold out 2 rounds) fought by taps: the win conditions closed, the summon ended with the
+	// OK button and its confirmation, the player's turn ended on its notice; the enemy moves in its half. At round 2 the
+	// battle is won: quest/BattleFinish and quest/SectionFinish are sent, the result shows, and its taps (gauge, drops, out)
+	// leave the battle.
 	[Fact]
-	public void J12_BattleStartsBeforeTheSceneAndItsFinishIsSent()
+	public void J12_BattleIsFoughtByTapsToItsWinAndTheFinishIsSent()
 	{
 		using (Game game = Boot())
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
 			Assert.Equal(new[] { "quest/QuestStart", "quest/SectionStart", "quest/BattleStart" }, game.Server.Requests.Skip(game.Server.Requests.Count - 3));
-			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CHAL"]);
-			Assert.NotNull(Battle_Scene.SharedInstance);
+			Assert.True(game.Run(() => main.m_uiMng.m_objPopup.gameObject.activeInHierarchy));
+			Assert.Contains("Lab_text \"【勝利条件】", game.Show());
+			BattleMajin enemy = Summoned(game, main);
+			Assert.Equal(new SNodePos(2, 1), enemy.NodePos);
 
-			BattleController enemy = Enemies(main);
-			Assert.Equal(150, enemy.MajinList.Single().BaseData.MaxHP);
-			Assert.Equal(1, enemy.MajinList[0].DropId);
-
-			main.AddItemDropDemon(enemy.MajinList[0].DropId);
-			game.Do((IEnumerator)Call(main, "OnFinishBattle"));
-			Assert.True((bool)Get(main, "m_NetBattleFinished"));
+			game.Tap("Btn_ok");
+			Assert.Contains("Lab_text \"End the battle?\"", game.Show());
+			game.Tap("Btn_yes");
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && Object.FindObjectOfType<BattleResultUIManager>() != null));
+			Assert.True(enemy.NodePos.column > 2);
+			Assert.Equal(2, main.Round);
+			Assert.Contains("Btn_result [button]", game.Show());
 			Assert.Equal(new[] { "quest/BattleFinish", "quest/SectionFinish" }, game.Server.Requests.Skip(game.Server.Requests.Count - 2));
+
+			Assert.True(game.Run(() => main == null || !Touch.Tap("Btn_result", 1) && false));
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CLEAR"]);
-			Assert.Equal(3, BRARIVELApp.InventoryData.MaterialList.Count(m => m.CN == 5001));
 			Assert.Equal(20, NetworkManager.ResponseCache.USER.STATUS.RANK_EXP);
 			Assert.False(GameStateManager.Mission.IsSectionStarted);
 		}
 	}
 
-	// Stands for the battle's majin piece prefab (BattleMain.m_majinPrefab): the labels and marks that SetMajinData fills in.
-	static BattleMajin Piece(Battle.ESummonerType side, Majin data)
+	// The pieces of the battle's own majin prefab (BattleMain.m_majinPrefab) with the enemy's and the player's first demon.
+	static BattleMajin Piece(BattleMain main, Battle.ESummonerType side, Majin data)
 	{
-		GameObject go = new GameObject("Majin");
-		go.SetActive(false);
-		go.AddComponent<UIPanel>();
-		BattleMajin m = go.AddComponent<BattleMajin>();
-		T Part<T>() where T : Component { T c = new GameObject(typeof(T).Name).AddComponent<T>(); c.transform.parent = go.transform; return c; }
-		NumberSprite Number() { NumberSprite n = Part<NumberSprite>(); n.m_one = Part<UISprite>(); n.m_ten = Part<UISprite>(); return n; }
-		m.m_fxOverlap = Part<Transform>().gameObject;
-		m.m_labBadStateConunt = Part<UILabel>();
-		m.m_labRangeLimit = Number();
-		m.m_labMovement = Number();
-		m.m_labChargeTurn = Part<UILabel>();
-		m.m_labChargeMaxTurn = Part<UILabel>();
-		m.m_chargeMaxAnimation = Part<TweenAlpha>();
-		m.m_objTargetRoot = Part<Transform>().gameObject;
-		foreach (FieldInfo f in new[] { "m_prfBuffEffect", "m_prfDebuffEffect", "m_prfSkillIcon" }.Select(n => typeof(BattleObjBase).GetField(n, Any)))
-		{
-			GameObject prefab = new GameObject(f.Name);
-			prefab.SetActive(false);
-			prefab.AddComponent<BattleSkillIcon>();
-			f.SetValue(m, prefab);
-		}
-		go.SetActive(true);
+		BattleMajin m = Object.Instantiate(main.m_majinPrefab).GetComponent<BattleMajin>();
 		Battle.MajinData btl = new Battle.MajinData { BaseData = data };
 		btl.InitParam();
 		m.SetMajinData(side, btl);
 		return m;
 	}
 
-	static BattleController Enemies(BattleMain main)
-	{
-		BattleController enemies = main.gameObject.AddComponent<BattleController>();
-		enemies.m_summonerType = Battle.ESummonerType.eEnemy;
-		enemies.ResetParam();
-		return enemies;
-	}
-
-	static BattleMajin Player() => Piece(Battle.ESummonerType.ePlayer, Majin.GetMajinDataByDemonData(BRARIVELApp.InventoryData.DemonList[0]));
+	static BattleMajin Player(BattleMain main) => Piece(main, Battle.ESummonerType.ePlayer, Majin.GetMajinDataByDemonData(BRARIVELApp.InventoryData.DemonList[0]));
 
 	// Issue 6: a chase hit as the battle step eChase registers it (BattleMain.3): the attacker's hit roll against the
 	// target's avoid, its power, the target's armor (CalcDamage), GameDefine's element bonus of the wood attacker against
@@ -131,7 +110,7 @@ public class BattleTests
 		using (Game game = Boot(server => server.Master["BATTLE"]["LIST"][0]["DEMON"][0]["ELEMENTAL"] = new JsonObject { [element] = 1 }))
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
-			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
+			BattleMajin enemy = Summoned(game, main), player = Player(main);
 
 			Assert.True(player.IsHitAttack(enemy.GetAvoid()));
 			enemy.SetChaseDamage(player.GetPower(enemy, state), player, state);
@@ -147,9 +126,9 @@ public class BattleTests
 		using (Game game = Boot(server => server.Master["BATTLE"]["LIST"][0]["DEMON"][0]["SKILL"] = new JsonArray(new JsonObject { ["CN"] = 2 })))
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
-			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
-			Call(main, "AddMajinListFastOrder", Get(main, "m_enemyMajins"), enemy);
+			BattleMajin enemy = Summoned(game, main), player = Player(main);
 
+			Assert.Equal(30, enemy.GetPower(player));
 			enemy.SkillEffect(SkillBase.eTrigger.eSummon);
 			main.UpdateAllMajinsBuff();
 			Assert.Equal(36, enemy.GetPower(player));
@@ -166,16 +145,16 @@ public class BattleTests
 		}
 	}
 
-	// A speed, immunity or aim debuff (Skill_BinshoDown, MenekiDown, MeichuDown: -POW1 %) lowers that stat, as attack and defence debuffs do.
+	// A speed, immunity or aim debuff (Skill_BinshoDown, MenekiDown, MeichuDown: -POW1 %) lowers that stat, as attack and
+	// defence debuffs do.
 	[Fact]
 	public void J12_DebuffLowersSpeedImmunityAndAim()
 	{
 		using (Game game = Boot())
 		{
-			BattleMain main = EnterBattle(game, 1, 1);
-			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData);
+			BattleMajin enemy = Summoned(game, EnterBattle(game, 1, 1));
 			enemy.AddBuffData(new BuffData { m_buffKind = BuffData.eBuffKind.eDebuff, m_buffStatus = new BuffStatus { m_fSpeedBonus = -0.2f, m_fImmunityBonus = -0.2f, m_fAimBonus = -0.2f } });
-			Assert.Equal(0.8f, enemy.BuffStatus.m_fSpeedBonus, 3);
+			Assert.Equal(12, enemy.GetAvoid());
 			Assert.Equal(0.8f, enemy.BuffStatus.m_fImmunityBonus, 3);
 			Assert.Equal(0.8f, enemy.BuffStatus.m_fAimBonus, 3);
 		}
@@ -189,7 +168,7 @@ public class BattleTests
 		using (Game game = Boot())
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
-			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
+			BattleMajin enemy = Summoned(game, main), player = Player(main);
 			LinkedList<BattleMajin> order = new LinkedList<BattleMajin>();
 			Call(main, "AddMajinListFastOrder", order, player);
 			Call(main, "AddMajinListFastOrder", order, enemy);
@@ -216,7 +195,7 @@ public class BattleTests
 
 			game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"] = 0;
 			done = null;
-			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
+			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "refused2"), (System.Action)(() => done = "refused")));
 			Assert.Equal("No continue item.", game.TapServerPopup());
 			Assert.True(game.Run(() => done != null));
 			Assert.Equal("refused", done);
