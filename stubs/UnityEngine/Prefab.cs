@@ -9,8 +9,9 @@
 //   value: a path of an object in this prefab, relative to the root (the root's own name is the root): that object,
 //          or its component of the field's type; @path: another prefab (the same bundle first, then Resources/);
 //          a number; true/false; "text"; an enum member's name; PATH:Method, a callback (EventDelegate) to the method of
-//          a component of the object at PATH; a list or array: its values separated by ", "; for a plain [Serializable]
-//          class, a path of an object whose children, named as the class's fields, give those fields.
+//          a component of the object at PATH; a list or array: its values separated by ", ".
+//          {field = value; field = value}: a serializable class or struct that the field holds (not a component).
+//   .Class.field = value         the field of that one of the object's components (when two of them have a field of that name)
 //   # starts a comment.
 // A prefab is built once per file as an inactive template (prefab assets are not in the scene); Instantiate clones it.
 // An asset bundle is a zip archive of layout and data files; its first entry is the main asset.
@@ -95,8 +96,12 @@ namespace UnityEngine
 		public static void SetField(GameObject go, string field, string value, GameObject root, Func<string, Object> refs = null)
 		{
 			if (field == "m_IsActive") { go.activeSelfFlag = Convert(value, typeof(bool), root, refs) is true; return; }
+			// ".Class.field": the field of that component of the object (where two of its components have one of that name)
+			int dot = field.LastIndexOf('.');
+			string only = dot > 0 ? field.Substring(0, dot) : null;
+			if (only != null) field = field.Substring(dot + 1);
 			foreach (Component c in go.comps)
-				for (Type t = c.GetType(); t != null && t != typeof(object); t = t.BaseType)
+				for (Type t = c.GetType(); t != null && t != typeof(object) && (only == null || c.GetType().Name == only || c.GetType().FullName == only); t = t.BaseType)
 				{
 					const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 					FieldInfo f = t.GetField(field, any);
@@ -109,6 +114,17 @@ namespace UnityEngine
 
 		static object Convert(string value, Type type, GameObject root, Func<string, Object> refs)
 		{
+			// "{field = value; field = value}": a serializable class or struct held in the field (not a component)
+			if (value.StartsWith("{") && value.EndsWith("}") && !typeof(Object).IsAssignableFrom(type) && !type.IsArray && !typeof(IList).IsAssignableFrom(type))
+			{
+				object o = Activator.CreateInstance(type);
+				foreach (string part in value.Substring(1, value.Length - 2).Split(';', StringSplitOptions.RemoveEmptyEntries))
+				{
+					FieldInfo f = type.GetField(part.Substring(0, part.IndexOf('=')).Trim(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					f.SetValue(o, Convert(part.Substring(part.IndexOf('=') + 1).Trim(), f.FieldType, root, refs));
+				}
+				return o;
+			}
 			Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 			if (element != null)
 			{
@@ -159,15 +175,6 @@ namespace UnityEngine
 				}
 				return o;
 			}
-			if (type.IsSerializable && type.IsClass && !type.IsAbstract)
-			{
-				// A plain [Serializable] class: a path of an object whose children, named as the class's fields, give them.
-				GameObject g = (GameObject)Convert(value, typeof(GameObject), root, refs);
-				object o = Activator.CreateInstance(type);
-				foreach (FieldInfo f in type.GetFields())
-					if (g.transform.Find(f.Name) != null) f.SetValue(o, Convert(value + "/" + f.Name, f.FieldType, root, refs));
-				return o;
-			}
 			throw new NotSupportedException("a value of type " + type.Name);
 		}
 
@@ -175,12 +182,14 @@ namespace UnityEngine
 		{
 			List<string> items = new List<string>();
 			if (value.Trim().Length == 0) return items;
-			int start = 0;
+			int start = 0, braces = 0;
 			bool quoted = false;
 			for (int i = 0; i < value.Length; i++)
 			{
 				if (value[i] == '"' && (i == 0 || value[i - 1] != '\\')) quoted = !quoted;
-				else if (!quoted && value[i] == ',') { items.Add(value.Substring(start, i - start).Trim()); start = i + 1; }
+				else if (!quoted && value[i] == '{') braces++;
+				else if (!quoted && value[i] == '}') braces--;
+				else if (!quoted && braces == 0 && value[i] == ',') { items.Add(value.Substring(start, i - start).Trim()); start = i + 1; }
 			}
 			items.Add(value.Substring(start).Trim());
 			return items;
@@ -200,8 +209,14 @@ namespace UnityEngine
 		static Type FindType(string name)
 		{
 			if (types == null)
+			{
+				// The assemblies the loaded ones name are loaded first: a test run may not have touched NGUI's yet.
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToArray())
+					foreach (AssemblyName r in a.GetReferencedAssemblies())
+						try { Assembly.Load(r); } catch (Exception) { }
 				types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
 					.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+			}
 			Type found = Array.Find(types, t => t.FullName == name) ?? Array.Find(types, t => t.FullName.Replace('+', '.') == name);
 			if (found == null)
 			{
@@ -224,6 +239,8 @@ namespace UnityEngine
 			}
 			if (Array.IndexOf(new[] { ".png", ".jpg", ".jpeg", ".tga", ".psd" }, ext) >= 0)
 				return type.IsAssignableFrom(typeof(Texture2D)) ? new Texture2D(2, 2) { name = n } : null;
+			if (Array.IndexOf(new[] { ".wav", ".ogg", ".mp3" }, ext) >= 0)
+				return type.IsAssignableFrom(typeof(AudioClip)) ? new AudioClip { name = n } : null;
 			return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(read()) { name = n } : null;
 		}
 	}

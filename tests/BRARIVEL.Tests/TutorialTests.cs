@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class TutorialTests
+{
+	static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+	static JsonArray Rows(IEnumerable<int> cns, string count) =>
+		new JsonArray(cns.Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, [count] = 1 }).ToArray());
+
+	// The start by the title's start button and the download it asks for, for an account that has cleared the tutorial
+	// steps (tutorial/List) and the tutorial missions (quest/List) named; the title then plays the main tutorial.
+	static Game Tutorial(params int[] cleared)
+	{
+		Game game = new Game();
+		game.Server.State["newUser"]["TUTORIAL"] = Rows(cleared, "CLEAR_COUNT");
+		game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 39, 40, 41, 98, 99 }, "CLEAR");
+		game.Tap("btn_start");
+		Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+		game.Tap("btn_yes");
+		return game;
+	}
+
+	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
+
+	// The main tutorial as the title starts it: every cleared step and tutorial mission is skipped while the home buttons
+	// are opened in their order; the first step not cleared (UnlockWeapon) shows its unlock popup at home, and its tap
+	// registers it (tutorial/Regist), then the main tutorial itself; at its end every home button is open.
+	[Fact]
+	public void J40_MainTutorialFromTheTitleSkipsClearedStepsPlaysTheNextAndOpensTheHome()
+	{
+		using (Game game = Tutorial(2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 16))
+		{
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("PopupOK")));
+			Assert.True(TutorialController.IsTutorial);
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Weapon));
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Shop));
+			Assert.False(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
+
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => !TutorialController.IsTutorial && TutorialController.IsClear(BRARIVEL.TutorialDefine.Main)));
+			Assert.Equal(1, Cleared(game, 15));
+			Assert.Equal(1, Cleared(game, 1));
+			Assert.True(TutorialController.IsClear(BRARIVEL.TutorialDefine.UnlockWeapon));
+			Assert.All((TutorialHomeUnlockManager.HomeButton[])System.Enum.GetValues(typeof(TutorialHomeUnlockManager.HomeButton)), b => Assert.True(TutorialHomeUnlockManager.IsUnlock(b)));
+			Assert.True(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
+		}
+	}
+
+	// A "first time" step plays only while tutorial/List has it not cleared: then its popup is tapped, it is registered and
+	// calls its end; once cleared it starts nothing and sends nothing.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void J40_StepPlaysOnlyUntilItIsRegistered(bool cleared)
+	{
+		using (Game game = Tutorial(Enumerable.Range(1, 40).Where(cn => cn != 5 || cleared).ToArray()))
+		{
+			Assert.True(game.Run(() => Scene == "home" && !TutorialController.IsTutorial));
+			int sent = game.Server.Requests.Count;
+			bool started = false, ended = false;
+			TutorialController.TutorialPlay(BRARIVEL.TutorialDefine.UnlockGacha, () => started = true, () => ended = true);
+			if (!cleared)
+			{
+				Assert.True(game.Run(() => game.Show().Contains("PopupOK")));
+				game.Tap("btn_close");
+			}
+			Assert.Equal(!cleared, game.Run(() => ended, 1));
+			Assert.Equal(!cleared, started);
+			Assert.Equal(cleared ? new string[0] : new[] { "tutorial/Regist" }, game.Server.Requests.Skip(sent));
+			Assert.Equal(1, Cleared(game, 5));
+		}
+	}
+}
