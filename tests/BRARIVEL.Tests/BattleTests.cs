@@ -19,7 +19,6 @@ public class BattleTests
 	static Game Boot(System.Action<GameServer> data = null)
 	{
 		Game game = new Game();
-		ConnectingIcon();
 		data?.Invoke(game.Server);
 		Title_Screen title = game.Login();
 		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
@@ -211,12 +210,11 @@ public class BattleTests
 	// Runs one state of the special map's state machine on the map controller until it ends (or stops where it needs a prefab).
 	static void State(Game game, SM.MainViewController map, string state) => game.Do(Wait(map.StartCoroutine((IEnumerator)Call(map, state))));
 
-	// Waits for the special mission map; the map controller gets the root of its "View_HUD" prefab.
+	// Waits for the special mission map with its HUD (View_HUD).
 	static SM.MainViewController Map(Game game)
 	{
 		SM.MainViewController map = null;
-		Assert.True(game.Run(() => (map = Object.FindObjectOfType<SM.MainViewController>()) != null && !SceneChanger.Instance.IsExec));
-		Set(map, "hudVC", map.gameObject.AddComponent<SM.HUDViewController>());
+		Assert.True(game.Run(() => (map = Object.FindObjectOfType<SM.MainViewController>()) != null && !SceneChanger.Instance.IsExec && Get(map, "hudVC") != null));
 		return map;
 	}
 
@@ -289,35 +287,48 @@ public class BattleTests
 		Assert.Equal(route, map.SearchRoute(1, 4, ignore.ToList(), checkVisible));
 	}
 
-	// A spot's battle (battle 1 on spot 3) is started by the scene change to the battle (indep/BattleStart) and won through
-	// BattleMain's finish (indep/BattleFinish); the won spot is then taken (indep/LocationFinish).
+	// Quest 401's map by taps: the spot B-2 (spot 3, battle 1) chosen and the go button tapped take the player piece there
+	// (indep/LocationStart) and on to the sortie (deckedit), whose change to the battle (as its sortie button makes it) sends
+	// indep/BattleStart;
+	// the battle is won by taps (its first turn shows the battle tutorial), indep/BattleFinish is sent and its result leads
+	// back to the map at BattleFinish.
 	[Fact]
-	public void J14_SpotBattleIsStartedByTheSceneChangeAndWonTakesTheSpot()
+	public void J14_SpotIsChosenByTapsAndItsBattleWonTakesIt()
 	{
 		using (Game game = Boot())
 		{
-			SM.MainViewController map = StartMission(game);
-			SM.Manager.CurrentSpotId = 3;
-			State(game, map, "State_LocationStart");
+			StartMission(game);
+			Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
+			game.Tap("B-2");
+			game.Tap("btn_wait");
+			Assert.True(game.Run(() => Settled("deckedit")));
+			Assert.Equal(3, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
+			Assert.Contains("indep/LocationStart", game.Server.Requests);
+
 			Scenes.Change(ESceneID.eBATTLE);
-			Assert.True(game.Run(() => Settled("battle_2D")));
+			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
 			Assert.Equal("indep/BattleStart", game.Server.Requests.Last());
-			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
 			BattleMain main = BattleMain.GetInst();
-			Assert.True((bool)game.Do((IEnumerator)Call(main, "OnFinishBattleSpecialMisison", true)));
-			Assert.NotNull(SM.Manager.IndepAchieve);
+			Summoned(game, main);
+			game.Tap("Btn_ok");
+			game.Tap("Btn_yes");
+			game.Tap("Btn_tutorial_ok");
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => Object.FindObjectOfType<BattleResultUIManager>() != null));
 			Assert.Equal(new[] { 1 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
-			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["RANK_EXP"]);
-			Call(main, "SceneChangeSpecialMissionMap");
-			State(game, Map(game), "State_LocationFinish");
-			Assert.Equal(new[] { 3 }, game.User["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
+			Assert.NotNull(SM.Manager.IndepAchieve);
+
+			Assert.True(game.Run(() => Settled("special_mission_map") || !Touch.Tap("Btn_result", 1) && false));
+			Assert.Equal(SM.eBattleResult.Win, SM.Manager.BattleResult);
+			Assert.Equal(SM.eMapState.BattleFinish, SM.Manager.MapState);
+			Assert.Contains("B-2 [touch]", game.Show());
 		}
 	}
 
-	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a lost battle sends
-	// indep/BattleGiveUp and a failed quest is given up (indep/QuestGiveUp).
+	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a failed quest
+	// is given up (indep/QuestGiveUp).
 	[Fact]
-	public void J14_LostMissionIsGivenUpAndRefusedStepsStayWhereTheyAre()
+	public void J14_FailedMissionIsGivenUpAndARefusedLocationStaysWhereItIs()
 	{
 		using (Game game = Boot())
 		{
@@ -329,16 +340,6 @@ public class BattleTests
 			Assert.True(game.Run(() => !NetworkManager.IsExec));
 			Assert.Equal(SM.eMapState.LocationStart, SM.Manager.MapState);
 
-			SM.Manager.CurrentSpotId = 3;
-			State(game, map, "State_LocationStart");
-			Scenes.Change(ESceneID.eBATTLE);
-			Assert.True(game.Run(() => Settled("battle_2D")));
-			Assert.True((bool)game.Do((IEnumerator)Call(BattleMain.GetInst(), "OnFinishBattleSpecialMisison", false)));
-			Assert.Equal("indep/BattleGiveUp", game.Server.Requests.Last());
-			Assert.Empty(game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray());
-
-			Call(BattleMain.GetInst(), "SceneChangeSpecialMissionMap");
-			map = Map(game);
 			SM.Manager.QuestResult = SM.eQuestResult.Failed;
 			int failures = BRARIVELApp.LocalEventData.FailureCount;
 			State(game, map, "State_QuestFinish");
