@@ -84,6 +84,24 @@ public class BattleTests
 		}
 	}
 
+	// Giving up from the pause menu: its retire button and the confirmation send quest/BattleGiveUp and go home.
+	[Fact]
+	public void J12_PauseMenuGivesUpTheBattle()
+	{
+		using (Game game = Boot())
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			Summoned(game, main);
+			game.Tap("Btn_menu");
+			Assert.True(main.m_uiMng.m_uiPause.IsPause());
+			game.Tap("btn_ok");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Settled("home")));
+			Assert.Contains("quest/BattleGiveUp", game.Server.Requests);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+
 	// The pieces of the battle's own majin prefab (BattleMain.m_majinPrefab) with the enemy's and the player's first demon.
 	static BattleMajin Piece(BattleMain main, Battle.ESummonerType side, Majin data)
 	{
