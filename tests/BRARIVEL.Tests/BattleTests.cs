@@ -42,6 +42,25 @@ public class BattleTests
 		return BattleMain.GetInst();
 	}
 
+	// The quest and section started as MissionManager does and the story's battle command (ScriptBattle) taken to the deck's
+	// sortie, whose button and confirmation open the battle.
+	static BattleMain Sortie(Game game, int quest, int battle)
+	{
+		GameStateManager.Mission = new MissionInfo();
+		GameStateManager.Mission.SetFrom(quest);
+		Assert.True(game.Send(new ReqQuestQuestStart { QUEST_CN = quest }));
+		Assert.True((bool)game.Do(MissionManager.NetSectionStart()));
+		GameStateManager.Mission.State = MissionInfo.EState.eStarted;
+		GameStateManager.BattleSetUp = battle;
+		Deckedit_Scene.GoSortie();
+		Assert.True(game.Run(() => Settled("deckedit")));
+		game.Wait(1);
+		game.Tap("Btn_sortile");
+		game.Tap("btn_yes");
+		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
+		return BattleMain.GetInst();
+	}
+
 	// Closes the win conditions and waits for the summon phase, with the enemy's majin on the grid.
 	static BattleMajin Summoned(Game game, BattleMain main)
 	{
@@ -50,7 +69,7 @@ public class BattleTests
 		return ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Single();
 	}
 
-	// Quest 1's battle (battle 1: hold out 2 rounds) fought by taps: the win conditions closed, the summon ended with the
+	// Quest 1's battle (battle 1: hold out 2 rounds) opened by the sortie and fought by taps: the win conditions closed, the summon ended with the
 	// OK button and its confirmation, the player's turn ended on its notice; the enemy moves in its half. At round 2 the
 	// battle is won: quest/BattleFinish and quest/SectionFinish are sent, the result shows, and its taps (gauge, drops, out)
 	// leave the battle.
@@ -59,7 +78,7 @@ public class BattleTests
 	{
 		using (Game game = Boot())
 		{
-			BattleMain main = EnterBattle(game, 1, 1);
+			BattleMain main = Sortie(game, 1, 1);
 			Assert.Equal(new[] { "quest/QuestStart", "quest/SectionStart", "quest/BattleStart" }, game.Server.Requests.Skip(game.Server.Requests.Count - 3));
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CHAL"]);
 			Assert.True(game.Run(() => main.m_uiMng.m_objPopup.gameObject.activeInHierarchy));
@@ -306,8 +325,7 @@ public class BattleTests
 	}
 
 	// Quest 401's map by taps: the spot B-2 (spot 3, battle 1) chosen and the go button tapped take the player piece there
-	// (indep/LocationStart) and on to the sortie (deckedit), whose change to the battle (as its sortie button makes it) sends
-	// indep/BattleStart;
+	// (indep/LocationStart) and on to the sortie (deckedit), whose sortie button and its confirmation send indep/BattleStart;
 	// the battle is won by taps (its first turn shows the battle tutorial), indep/BattleFinish is sent and its result leads
 	// back to the map at BattleFinish.
 	[Fact]
@@ -323,7 +341,9 @@ public class BattleTests
 			Assert.Equal(3, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
 			Assert.Contains("indep/LocationStart", game.Server.Requests);
 
-			Scenes.Change(ESceneID.eBATTLE);
+			game.Wait(1);
+			game.Tap("Btn_sortile");
+			game.Tap("btn_yes");
 			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
 			Assert.Equal("indep/BattleStart", game.Server.Requests.Last());
 			BattleMain main = BattleMain.GetInst();
