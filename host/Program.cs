@@ -18,7 +18,7 @@ public static class Program
 		["title"] = new[] { "Title_Scene\n.Objects = @Title/Title_Screen\n.BGM_Title = @Sound/BGM_Title", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork\n.connectingIconPrefab = @System/ConnectingIcon", "MissionManager" },
 		["home"] = new[] { "Home_Scene\n.Objects = @Home/Home_Screen", "MissionManager" },
 		["areamap"] = new[] { "@AreaMap/AreaMap_Scene", "MissionManager" },
-		["battle_2D"] = new[] { "Battle_Scene", "BattleMain" },
+		["battle_2D"] = new[] { "Battle_Scene\n.Battle_Screen_Prefab = @Battle/Battle_Screen_Prefab\n.Battle_ChargeAttack_Bg_Prefab = @Battle/Battle_ChargeAttack_Bg_Prefab" },
 		["stage"] = new[] { "@Adv2/Stage_Scene", "MissionManager" },
 		["coop_lobby"] = new[] { "@CoopPlay/CoopPlayManager" },
 		["majin_top"] = new[] { "MajinTop_Scene\n.Objects = @Majin/MajinTop_Screen_Top" },
@@ -46,7 +46,7 @@ public static class Program
 		["friend"] = new[] { "Friend_Scene\n.Objects = @Friend/Friend_Screen_Top" },
 		["warpgate"] = new[] { "@AreaMap/Warp_Scene", "MissionManager" },
 		["mission_movie"] = new[] { "@Movie/MissionMovie_Scene", "MissionManager" },
-		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController" },
+		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController\n.Objects = @SpecialMission/View_CoopMapBase, @SpecialMission/View_HUD, @SpecialMission/View_Stick, @SpecialMission/2D_anime_special_mission_start" },
 		["credit"] = new[] { "Credit_Scene\n.Objects = @Setup/Setup_Credit" },
 	};
 

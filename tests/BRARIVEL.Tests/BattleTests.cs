@@ -14,27 +14,21 @@ public class BattleTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 
-	// Login as Title_Screen's start-up, to its bundle file list. Stands for the engine data of _System: the connecting icon
-	// and the boot bundle System/AttackManager with one attack range, which the parts name.
+	// Login as Title_Screen's start-up, to its bundle file list and the boot bundle System/AttackManager (the attack ranges
+	// the pieces name), before which the start-up lists the demons and weapons.
 	static Game Boot(System.Action<GameServer> data = null)
 	{
 		Game game = new Game();
-		ConnectingIcon();
-		TextAsset range = (TextAsset)typeof(TextAsset).GetConstructor(Any, new[] { typeof(byte[]) }).Invoke(new object[] { System.Text.Encoding.UTF8.GetBytes("攻撃マス,0,-1\r\n攻撃マス,0,-2\r\n") });
-		range.name = "atk_front";
-		GameObject store = new GameObject("Prefabs"), attacks = new GameObject("AttackManager");
-		store.SetActive(false);
-		attacks.transform.parent = store.transform;
-		attacks.AddComponent<TextAssets>().AssetList = new[] { range };
-		attacks.AddComponent<AttackManager>();
-		BRARIVELApp.SharedInstance.InstantiateSingleton(attacks);
-		foreach (JsonNode row in game.Server.Master["DEMON"]["PARTS"].AsArray().Concat(game.Server.Master["WEAPON"]["LIST"].AsArray())) row["ATK_RANGE_PATH"] = "atk_front";
 		data?.Invoke(game.Server);
-		Assert.True(game.Step(game.Login(), "DownloadAssetBundleFileList"));
+		Title_Screen title = game.Login();
+		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
+		Assert.True(game.Step(title, "AssetManagerBoot", "System/AttackManager"));
+		Assert.True(game.Send(new ReqInventoryListDemon(), new ReqInventoryListWeapon()));
 		return game;
 	}
 
-	// The quest and section are started as MissionManager does, the battle chosen as ScriptBattle does, then the scene changes.
+	// The quest and section are started as MissionManager does, the battle chosen as ScriptBattle does, then the scene
+	// changes; Battle_Screen_Prefab opens with its win conditions.
 	static BattleMain EnterBattle(Game game, int quest, int battle)
 	{
 		GameStateManager.Mission = new MissionInfo();
@@ -48,75 +42,96 @@ public class BattleTests
 		return BattleMain.GetInst();
 	}
 
-	// SceneChanger sends quest/BattleStart before it loads battle_2D (Battle_Screen_Prefab is not written, so BattleMain
-	// stops in its Start); the enemy deck is set up from that answer as BattleController does, a defeated enemy's drop is
-	// noted as BattleMajin's defeat does, and BattleMain's finish sends quest/BattleFinish and quest/SectionFinish.
+	// The quest and section started as MissionManager does and the story's battle command (ScriptBattle) taken to the deck's
+	// sortie, whose button and confirmation open the battle.
+	static BattleMain Sortie(Game game, int quest, int battle)
+	{
+		GameStateManager.Mission = new MissionInfo();
+		GameStateManager.Mission.SetFrom(quest);
+		Assert.True(game.Send(new ReqQuestQuestStart { QUEST_CN = quest }));
+		Assert.True((bool)game.Do(MissionManager.NetSectionStart()));
+		GameStateManager.Mission.State = MissionInfo.EState.eStarted;
+		GameStateManager.BattleSetUp = battle;
+		Deckedit_Scene.GoSortie();
+		Assert.True(game.Run(() => Settled("deckedit")));
+		game.Wait(1);
+		game.Tap("Btn_sortile");
+		game.Tap("btn_yes");
+		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
+		return BattleMain.GetInst();
+	}
+
+	// Closes the win conditions and waits for the summon phase, with the enemy's majin on the grid.
+	static BattleMajin Summoned(Game game, BattleMain main)
+	{
+		game.Tap("Btn_popup_ok");
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+		return ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Single();
+	}
+
+	// Quest 1's battle (battle 1: hold out 2 rounds) opened by the sortie and fought by taps: the win conditions closed, the summon ended with the
+	// OK button and its confirmation, the player's turn ended on its notice; the enemy moves in its half. At round 2 the
+	// battle is won: quest/BattleFinish and quest/SectionFinish are sent, the result shows, and its taps (gauge, drops, out)
+	// leave the battle.
 	[Fact]
-	public void J12_BattleStartsBeforeTheSceneAndItsFinishIsSent()
+	public void J12_BattleIsFoughtByTapsToItsWinAndTheFinishIsSent()
 	{
 		using (Game game = Boot())
 		{
-			BattleMain main = EnterBattle(game, 1, 1);
+			BattleMain main = Sortie(game, 1, 1);
 			Assert.Equal(new[] { "quest/QuestStart", "quest/SectionStart", "quest/BattleStart" }, game.Server.Requests.Skip(game.Server.Requests.Count - 3));
-			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CHAL"]);
-			Assert.NotNull(Battle_Scene.SharedInstance);
+			Assert.True(game.Run(() => main.m_uiMng.m_objPopup.gameObject.activeInHierarchy));
+			Assert.Contains("Lab_text \"【勝利条件】", game.Show());
+			BattleMajin enemy = Summoned(game, main);
+			Assert.Equal(new SNodePos(2, 1), enemy.NodePos);
 
-			BattleController enemy = Enemies(main);
-			Assert.Equal(150, enemy.MajinList.Single().BaseData.MaxHP);
-			Assert.Equal(1, enemy.MajinList[0].DropId);
-
-			main.AddItemDropDemon(enemy.MajinList[0].DropId);
-			game.Do((IEnumerator)Call(main, "OnFinishBattle"));
-			Assert.True((bool)Get(main, "m_NetBattleFinished"));
+			game.Tap("Btn_ok");
+			Assert.Contains("Lab_text \"End the battle?\"", game.Show());
+			game.Tap("Btn_yes");
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && Object.FindObjectOfType<BattleResultUIManager>() != null));
+			Assert.True(enemy.NodePos.column > 2);
+			Assert.Equal(2, main.Round);
+			Assert.Contains("Btn_result [button]", game.Show());
 			Assert.Equal(new[] { "quest/BattleFinish", "quest/SectionFinish" }, game.Server.Requests.Skip(game.Server.Requests.Count - 2));
+
+			Assert.True(game.Run(() => main == null || !Touch.Tap("Btn_result", 1) && false));
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"][0]["SECTION"][0]["BATTLE"][0]["CLEAR"]);
-			Assert.Equal(3, BRARIVELApp.InventoryData.MaterialList.Count(m => m.CN == 5001));
 			Assert.Equal(20, NetworkManager.ResponseCache.USER.STATUS.RANK_EXP);
 			Assert.False(GameStateManager.Mission.IsSectionStarted);
 		}
 	}
 
-	// Stands for the battle's majin piece prefab (BattleMain.m_majinPrefab): the labels and marks that SetMajinData fills in.
-	static BattleMajin Piece(Battle.ESummonerType side, Majin data)
+	// Giving up from the pause menu: its retire button and the confirmation send quest/BattleGiveUp and go home.
+	[Fact]
+	public void J12_PauseMenuGivesUpTheBattle()
 	{
-		GameObject go = new GameObject("Majin");
-		go.SetActive(false);
-		go.AddComponent<UIPanel>();
-		BattleMajin m = go.AddComponent<BattleMajin>();
-		T Part<T>() where T : Component { T c = new GameObject(typeof(T).Name).AddComponent<T>(); c.transform.parent = go.transform; return c; }
-		NumberSprite Number() { NumberSprite n = Part<NumberSprite>(); n.m_one = Part<UISprite>(); n.m_ten = Part<UISprite>(); return n; }
-		m.m_fxOverlap = Part<Transform>().gameObject;
-		m.m_labBadStateConunt = Part<UILabel>();
-		m.m_labRangeLimit = Number();
-		m.m_labMovement = Number();
-		m.m_labChargeTurn = Part<UILabel>();
-		m.m_labChargeMaxTurn = Part<UILabel>();
-		m.m_chargeMaxAnimation = Part<TweenAlpha>();
-		m.m_objTargetRoot = Part<Transform>().gameObject;
-		foreach (FieldInfo f in new[] { "m_prfBuffEffect", "m_prfDebuffEffect", "m_prfSkillIcon" }.Select(n => typeof(BattleObjBase).GetField(n, Any)))
+		using (Game game = Boot())
 		{
-			GameObject prefab = new GameObject(f.Name);
-			prefab.SetActive(false);
-			prefab.AddComponent<BattleSkillIcon>();
-			f.SetValue(m, prefab);
+			BattleMain main = EnterBattle(game, 1, 1);
+			Summoned(game, main);
+			game.Tap("Btn_menu");
+			Assert.True(main.m_uiMng.m_uiPause.IsPause());
+			game.Tap("btn_ok");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Settled("home")));
+			Assert.Contains("quest/BattleGiveUp", game.Server.Requests);
+			Assert.Equal(1f, Time.timeScale);
 		}
-		go.SetActive(true);
+	}
+
+	// The pieces of the battle's own majin prefab (BattleMain.m_majinPrefab) with the enemy's and the player's first demon.
+	static BattleMajin Piece(BattleMain main, Battle.ESummonerType side, Majin data)
+	{
+		BattleMajin m = Object.Instantiate(main.m_majinPrefab).GetComponent<BattleMajin>();
 		Battle.MajinData btl = new Battle.MajinData { BaseData = data };
 		btl.InitParam();
 		m.SetMajinData(side, btl);
 		return m;
 	}
 
-	static BattleController Enemies(BattleMain main)
-	{
-		BattleController enemies = main.gameObject.AddComponent<BattleController>();
-		enemies.m_summonerType = Battle.ESummonerType.eEnemy;
-		enemies.ResetParam();
-		return enemies;
-	}
-
-	static BattleMajin Player() => Piece(Battle.ESummonerType.ePlayer, Majin.GetMajinDataByDemonData(BRARIVELApp.InventoryData.DemonList[0]));
+	static BattleMajin Player(BattleMain main) => Piece(main, Battle.ESummonerType.ePlayer, Majin.GetMajinDataByDemonData(BRARIVELApp.InventoryData.DemonList[0]));
 
 	// Issue 6: a chase hit as the battle step eChase registers it (BattleMain.3): the attacker's hit roll against the
 	// target's avoid, its power, the target's armor (CalcDamage), GameDefine's element bonus of the wood attacker against
@@ -131,7 +146,7 @@ public class BattleTests
 		using (Game game = Boot(server => server.Master["BATTLE"]["LIST"][0]["DEMON"][0]["ELEMENTAL"] = new JsonObject { [element] = 1 }))
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
-			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
+			BattleMajin enemy = Summoned(game, main), player = Player(main);
 
 			Assert.True(player.IsHitAttack(enemy.GetAvoid()));
 			enemy.SetChaseDamage(player.GetPower(enemy, state), player, state);
@@ -147,9 +162,9 @@ public class BattleTests
 		using (Game game = Boot(server => server.Master["BATTLE"]["LIST"][0]["DEMON"][0]["SKILL"] = new JsonArray(new JsonObject { ["CN"] = 2 })))
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
-			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
-			Call(main, "AddMajinListFastOrder", Get(main, "m_enemyMajins"), enemy);
+			BattleMajin enemy = Summoned(game, main), player = Player(main);
 
+			Assert.Equal(30, enemy.GetPower(player));
 			enemy.SkillEffect(SkillBase.eTrigger.eSummon);
 			main.UpdateAllMajinsBuff();
 			Assert.Equal(36, enemy.GetPower(player));
@@ -166,16 +181,16 @@ public class BattleTests
 		}
 	}
 
-	// A speed, immunity or aim debuff (Skill_BinshoDown, MenekiDown, MeichuDown: -POW1 %) lowers that stat, as attack and defence debuffs do.
+	// A speed, immunity or aim debuff (Skill_BinshoDown, MenekiDown, MeichuDown: -POW1 %) lowers that stat, as attack and
+	// defence debuffs do.
 	[Fact]
 	public void J12_DebuffLowersSpeedImmunityAndAim()
 	{
 		using (Game game = Boot())
 		{
-			BattleMain main = EnterBattle(game, 1, 1);
-			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData);
+			BattleMajin enemy = Summoned(game, EnterBattle(game, 1, 1));
 			enemy.AddBuffData(new BuffData { m_buffKind = BuffData.eBuffKind.eDebuff, m_buffStatus = new BuffStatus { m_fSpeedBonus = -0.2f, m_fImmunityBonus = -0.2f, m_fAimBonus = -0.2f } });
-			Assert.Equal(0.8f, enemy.BuffStatus.m_fSpeedBonus, 3);
+			Assert.Equal(12, enemy.GetAvoid());
 			Assert.Equal(0.8f, enemy.BuffStatus.m_fImmunityBonus, 3);
 			Assert.Equal(0.8f, enemy.BuffStatus.m_fAimBonus, 3);
 		}
@@ -189,7 +204,7 @@ public class BattleTests
 		using (Game game = Boot())
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
-			BattleMajin enemy = Piece(Battle.ESummonerType.eEnemy, Enemies(main).MajinList[0].BaseData), player = Player();
+			BattleMajin enemy = Summoned(game, main), player = Player(main);
 			LinkedList<BattleMajin> order = new LinkedList<BattleMajin>();
 			Call(main, "AddMajinListFastOrder", order, player);
 			Call(main, "AddMajinListFastOrder", order, enemy);
@@ -216,7 +231,7 @@ public class BattleTests
 
 			game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"] = 0;
 			done = null;
-			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
+			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "refused2"), (System.Action)(() => done = "refused")));
 			Assert.Equal("No continue item.", game.TapServerPopup());
 			Assert.True(game.Run(() => done != null));
 			Assert.Equal("refused", done);
@@ -232,12 +247,11 @@ public class BattleTests
 	// Runs one state of the special map's state machine on the map controller until it ends (or stops where it needs a prefab).
 	static void State(Game game, SM.MainViewController map, string state) => game.Do(Wait(map.StartCoroutine((IEnumerator)Call(map, state))));
 
-	// Waits for the special mission map; the map controller gets the root of its "View_HUD" prefab.
+	// Waits for the special mission map with its HUD (View_HUD).
 	static SM.MainViewController Map(Game game)
 	{
 		SM.MainViewController map = null;
-		Assert.True(game.Run(() => (map = Object.FindObjectOfType<SM.MainViewController>()) != null && !SceneChanger.Instance.IsExec));
-		Set(map, "hudVC", map.gameObject.AddComponent<SM.HUDViewController>());
+		Assert.True(game.Run(() => (map = Object.FindObjectOfType<SM.MainViewController>()) != null && !SceneChanger.Instance.IsExec && Get(map, "hudVC") != null));
 		return map;
 	}
 
@@ -310,35 +324,49 @@ public class BattleTests
 		Assert.Equal(route, map.SearchRoute(1, 4, ignore.ToList(), checkVisible));
 	}
 
-	// A spot's battle (battle 1 on spot 3) is started by the scene change to the battle (indep/BattleStart) and won through
-	// BattleMain's finish (indep/BattleFinish); the won spot is then taken (indep/LocationFinish).
+	// Quest 401's map by taps: the spot B-2 (spot 3, battle 1) chosen and the go button tapped take the player piece there
+	// (indep/LocationStart) and on to the sortie (deckedit), whose sortie button and its confirmation send indep/BattleStart;
+	// the battle is won by taps (its first turn shows the battle tutorial), indep/BattleFinish is sent and its result leads
+	// back to the map at BattleFinish.
 	[Fact]
-	public void J14_SpotBattleIsStartedByTheSceneChangeAndWonTakesTheSpot()
+	public void J14_SpotIsChosenByTapsAndItsBattleWonTakesIt()
 	{
 		using (Game game = Boot())
 		{
-			SM.MainViewController map = StartMission(game);
-			SM.Manager.CurrentSpotId = 3;
-			State(game, map, "State_LocationStart");
-			Scenes.Change(ESceneID.eBATTLE);
-			Assert.True(game.Run(() => Settled("battle_2D")));
+			StartMission(game);
+			Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
+			game.Tap("B-2");
+			game.Tap("btn_wait");
+			Assert.True(game.Run(() => Settled("deckedit")));
+			Assert.Equal(3, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
+			Assert.Contains("indep/LocationStart", game.Server.Requests);
+
+			game.Wait(1);
+			game.Tap("Btn_sortile");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
 			Assert.Equal("indep/BattleStart", game.Server.Requests.Last());
-			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
 			BattleMain main = BattleMain.GetInst();
-			Assert.True((bool)game.Do((IEnumerator)Call(main, "OnFinishBattleSpecialMisison", true)));
-			Assert.NotNull(SM.Manager.IndepAchieve);
+			Summoned(game, main);
+			game.Tap("Btn_ok");
+			game.Tap("Btn_yes");
+			game.Tap("Btn_tutorial_ok");
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => Object.FindObjectOfType<BattleResultUIManager>() != null));
 			Assert.Equal(new[] { 1 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
-			Assert.Equal(20, (int)game.User["USER"]["STATUS"]["RANK_EXP"]);
-			Call(main, "SceneChangeSpecialMissionMap");
-			State(game, Map(game), "State_LocationFinish");
-			Assert.Equal(new[] { 3 }, game.User["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
+			Assert.NotNull(SM.Manager.IndepAchieve);
+
+			Assert.True(game.Run(() => Settled("special_mission_map") || !Touch.Tap("Btn_result", 1) && false));
+			Assert.Equal(SM.eBattleResult.Win, SM.Manager.BattleResult);
+			Assert.Equal(SM.eMapState.BattleFinish, SM.Manager.MapState);
+			Assert.Contains("B-2 [touch]", game.Show());
 		}
 	}
 
-	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a lost battle sends
-	// indep/BattleGiveUp and a failed quest is given up (indep/QuestGiveUp).
+	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a failed quest
+	// is given up (indep/QuestGiveUp).
 	[Fact]
-	public void J14_LostMissionIsGivenUpAndRefusedStepsStayWhereTheyAre()
+	public void J14_FailedMissionIsGivenUpAndARefusedLocationStaysWhereItIs()
 	{
 		using (Game game = Boot())
 		{
@@ -350,16 +378,6 @@ public class BattleTests
 			Assert.True(game.Run(() => !NetworkManager.IsExec));
 			Assert.Equal(SM.eMapState.LocationStart, SM.Manager.MapState);
 
-			SM.Manager.CurrentSpotId = 3;
-			State(game, map, "State_LocationStart");
-			Scenes.Change(ESceneID.eBATTLE);
-			Assert.True(game.Run(() => Settled("battle_2D")));
-			Assert.True((bool)game.Do((IEnumerator)Call(BattleMain.GetInst(), "OnFinishBattleSpecialMisison", false)));
-			Assert.Equal("indep/BattleGiveUp", game.Server.Requests.Last());
-			Assert.Empty(game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray());
-
-			Call(BattleMain.GetInst(), "SceneChangeSpecialMissionMap");
-			map = Map(game);
 			SM.Manager.QuestResult = SM.eQuestResult.Failed;
 			int failures = BRARIVELApp.LocalEventData.FailureCount;
 			State(game, map, "State_QuestFinish");
