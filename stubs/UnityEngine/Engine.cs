@@ -89,7 +89,7 @@ namespace UnityEngine
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear(); startQueue.Clear();
 			pendingScene = null; pendingOp = null; SceneManager.active = new Scene { name = "" };
 			QuitRequested = quitSent = false; OpenedURLs.Clear(); fixedTime = 0;
-			Time.Reset(); Random.InitState(0); PlayerPrefs.Reset(); Application.Reset(); Resources.Prefabs.Clear(); Prefab.Reset();
+			Time.Reset(); Random.InitState(0); PlayerPrefs.Reset(); Application.Reset(); Prefab.Reset();
 		}
 
 		static void Message(MonoBehaviour[] all, string name)

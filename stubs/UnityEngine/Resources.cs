@@ -33,10 +33,8 @@ namespace UnityEngine
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-		public static readonly Dictionary<string, Object> Prefabs = new Dictionary<string, Object>();
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (Prefabs.TryGetValue(path, out Object prefab) && systemTypeInstance.IsInstanceOfType(prefab)) return prefab;
 			string n = Path.GetFileName(path);
 			if (systemTypeInstance == typeof(Sprite)) return new Sprite { name = n };
 			if (typeof(Texture).IsAssignableFrom(systemTypeInstance) && systemTypeInstance.IsAssignableFrom(typeof(Texture2D))) return new Texture2D(2, 2) { name = n };

@@ -68,7 +68,8 @@ public sealed class Game : IDisposable
 	// The start-up that Title_Screen.GameStart runs, step by step through its own coroutines, then the list batch it sends.
 	public Title_Screen Login()
 	{
-		Title_Screen title = Title_Screen.SharedInstance != null ? Title_Screen.SharedInstance : new GameObject("Title_Screen").AddComponent<Title_Screen>();
+		Title_Screen title = null;
+		Assert(Run(() => (title = Title_Screen.SharedInstance) != null), "no title screen");
 		ReqServerGetPath path = new ReqServerGetPath { PLATFORM = NetSysDefine.PlatformID };
 		ReqUrlList urls = new ReqUrlList { PLATFORM = NetSysDefine.PlatformID };
 		Assert(Step(title, "ReqCommon", path) && Step(title, "ReqCommon", urls), "server/GetPath or url/List failed");
@@ -83,76 +84,14 @@ public sealed class Game : IDisposable
 
 	public static bool Settled(string scene) => SceneManager.GetActiveScene().name == scene && !SceneChanger.Instance.IsExec;
 
-	// Engine data that is not written, built as the scenes and prefabs would hold it. The network object's connecting icon
-	// (NetworkManager.connectingIconPrefab: Center, BottomRight and the tips SceneChanger shows); the object wakes again with it.
-	public static void ConnectingIcon()
-	{
-		GameObject icon = new GameObject("ConnectingIcon");
-		icon.SetActive(false);
-		foreach (string n in new[] { "Center", "BottomRight" }) Part<Transform>(icon.transform, n);
-		Part<UILabel>(icon.transform, "Lab_percent");
-		foreach (string n in new[] { "tips/PGM_tips_title", "tips/PGM_tips_body" }) Part<TipsEffect>(icon.transform, n).Label = Part<UILabel>(icon.transform, n).gameObject;
-		Set(NetworkManager.SharedInstance, "connectingIconPrefab", icon);
-		Call(NetworkManager.SharedInstance, "Awake");
-	}
-
-	// The server's popup "Popup/PopupServerResponse": a message and one button.
-	public static void ServerPopup()
-	{
-		if (Resources.Prefabs.ContainsKey("Popup/PopupServerResponse")) return;
-		ServerResponsePopup popup = Popup<ServerResponsePopup>("PopupServerResponse", "Lab", "Grid/Btn_00");
-		Set(popup, "messageLabel", Part<UILabel>(popup, "Lab"));
-		Set(popup, "buttonRoot", Part<UIGrid>(popup, "Grid"));
-		Part<SrvRespPopupButton>(popup, "Grid/Btn_00");
-	}
-
 	// Waits until the client opens the server's popup, then taps its button as the player would; gives the message shown.
-	public string TapServerPopup(Action before = null)
+	public string TapServerPopup()
 	{
-		ServerPopup();
 		ServerResponsePopup popup = null;
 		Assert(Run(() => (popup = UnityEngine.Object.FindObjectOfType<ServerResponsePopup>()) != null), "no server popup opened");
-		before?.Invoke();
-		popup.GetComponentInChildren<UIButton>().gameObject.SendMessage("OnClick");
-		return Part<UILabel>(popup, "Lab").text;
-	}
-
-	// A popup prefab, kept below an inactive object as prefabs are kept out of the scene: its component and the named
-	// widgets its Init looks up ("Lab..." a label, else a button).
-	public static T Popup<T>(string name, params string[] widgets) where T : Component
-	{
-		GameObject store = new GameObject("Prefabs");
-		store.SetActive(false);
-		UnityEngine.Object.DontDestroyOnLoad(store);
-		T popup = Part<T>(store.transform, name);
-		foreach (string w in widgets) { if (w.Contains("Lab")) Part<UILabel>(popup, w); else Part<UIButton>(popup, w); }
-		Resources.Prefabs["Popup/" + name] = popup.gameObject;
-		return popup;
-	}
-
-	// A screen object with the named children its code looks up ("path:Type" adds that component; an empty path is the object).
-	public static T Ui<T>(params string[] paths) where T : Component
-	{
-		GameObject root = new GameObject(typeof(T).Name);
-		foreach (string[] p in paths.Select(p => p.Split(':')))
-		{
-			Transform c = Part<Transform>(root.transform, p[0]);
-			if (p.Length > 1) c.gameObject.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(p[1])).First(x => x != null));
-		}
-		return root.AddComponent<T>();
-	}
-
-	// The component at a path below parent; what is missing is made.
-	public static T Part<T>(Component parent, string path) where T : Component
-	{
-		Transform t = parent.transform;
-		foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
-		{
-			Transform c = t.Find(name);
-			if (c == null) { c = new GameObject(name).transform; c.parent = t; }
-			t = c;
-		}
-		return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
+		string message = popup.transform.Find("Lab_popup").GetComponent<UILabel>().text;
+		Tap("Btn_00");
+		return message;
 	}
 
 	// A private method or member of the program's, as a handler or a serialized field is reached.
