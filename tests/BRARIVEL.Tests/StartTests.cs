@@ -23,7 +23,7 @@ public class StartTests
 	}
 
 	// A start from the boot scene as a new user: the title, its start button, the download it asks for, and the tutorial's
-	// opening mission that the title chooses for a user who hasn't played it. The account file is read back at the next
+	// opening mission that the title chooses for a user who hasn't played it, into its area map. The account file is read back at the next
 	// start, which checks the account instead of making one and downloads nothing.
 	[Fact]
 	public void J1_J2_StartButtonRunsTheStartUpAsANewUserWithItsDownloads()
@@ -40,7 +40,7 @@ public class StartTests
 			Assert.NotNull(AttackManager.GetAttackDataFromName("atk_front"));
 			game.Tap("btn_yes");
 			Shows(game, "DownloadTips(Clone)");
-			Assert.True(game.Run(() => GameStateManager.Mission.CN == 1));
+			Assert.True(game.Run(() => GameStateManager.Mission.CN == 1 && Scene == "areamap"));
 			Assert.Equal("1", BRARIVELApp.LocalAssetListData.GetString("Sound/BGM/02_home"));
 			Assert.Contains("loginbonus/Collect", s.Requests);
 
