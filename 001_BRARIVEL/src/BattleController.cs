@@ -669,28 +669,6 @@ public class BattleController : MonoBehaviour
 			column, row, majinId, majinHp, userIndex.ToArray(), isDrop, chargeTurn );
 	}
 
-	//! 対戦相手に自分のデッキを送る（相手側では敵の召喚リストになる）
-	public void SendDeckData()
-	{
-		List<Majin> list = new List<Majin>();
-		foreach( Battle.MajinData majinData in MajinList )
-		{
-			if( majinData != null )
-			{
-				list.Add( majinData.BaseData );
-			}
-		}
-		PhotonDataBase.GetInst().GetMyPhotonView().RPC( "SendDeckData", PhotonTargets.Others, 1,
-			list.ConvertAll( m => (int)m.MajinID ).ToArray(), list.ConvertAll( m => m.Name ).ToArray(), list.ConvertAll( m => m.Lv ).ToArray(),
-			list.ConvertAll( m => m.MaxHP ).ToArray(), list.ConvertAll( m => m.Speed ).ToArray(), list.ConvertAll( m => (int)m.AttackID ).ToArray(),
-			list.ConvertAll( m => m.MoveRange ).ToArray(), list.ConvertAll( m => (int)m.Type ).ToArray(), list.ConvertAll( m => (int)m.Elements ).ToArray(),
-			list.ConvertAll( m => m.Cost ).ToArray(), list.ConvertAll( m => m.Weight ).ToArray(), list.ConvertAll( m => m.Armor ).ToArray(),
-			list.ConvertAll( m => m.ModelNumber ).ToArray(), list.ConvertAll( m => m.Immunity ).ToArray(), list.ConvertAll( m => m.Neurotransmission ).ToArray(),
-			list.ConvertAll( m => m.Sighting ).ToArray(), list.ConvertAll( m => (int)m.Race ).ToArray(), list.ConvertAll( m => m.EquipWeapons ).ToArray(),
-			list.ConvertAll( m => m.Skill ).ToArray(), list.ConvertAll( m => m.SkillDetail ).ToArray(), list.ConvertAll( m => m.MajinDetail ).ToArray(),
-			list.ConvertAll( m => m.Furigana ).ToArray() );
-	}
-
 	//! 対戦相手に召喚した魔人を送る（左右反転）
 	public void SendPvPSummonData()
 	{

@@ -601,10 +601,6 @@ public partial class BattleMain : MonoBehaviour
 
 		m_playerCtrl.ResetParam();
 		m_enemyCtrl.ResetParam();
-		if (GameStateManager.IsPvP)
-		{
-			m_playerCtrl.SendDeckData();
-		}
 		// Only the first three item types, from eGold on, are reset.
 		for (EGetItemType i = EGetItemType.eGold; (int)i < 3; ++i)
 		{
