@@ -1058,10 +1058,11 @@ public class NW_BattleController : Photon.MonoBehaviour
             return;
         }
 
+        int i = majinId.Length;
         {
             List<Majin> list = new List<Majin>();
 
-            for (int i = 0; i < majinId.Length; i++)
+            for (int j = 0; j < 1 /*少し、こちらも集計を減らしてみる*/; j++)
             {
                 Majin majin = new Majin();
                 majin.MajinID = (EMajinID)majinId[i];
