@@ -27,9 +27,8 @@ public class BattleTests
 		return game;
 	}
 
-	// The quest and section are started as MissionManager does, the battle chosen as ScriptBattle does, then the scene
-	// changes; Battle_Screen_Prefab opens with its win conditions.
-	static BattleMain EnterBattle(Game game, int quest, int battle)
+	// The quest and section started as MissionManager does, the battle chosen as ScriptBattle does.
+	static void StartSection(Game game, int quest, int battle)
 	{
 		GameStateManager.Mission = new MissionInfo();
 		GameStateManager.Mission.SetFrom(quest);
@@ -37,6 +36,13 @@ public class BattleTests
 		Assert.True((bool)game.Do(MissionManager.NetSectionStart()));
 		GameStateManager.Mission.State = MissionInfo.EState.eStarted;
 		GameStateManager.BattleSetUp = battle;
+	}
+
+	// The quest and section are started as MissionManager does, the battle chosen as ScriptBattle does, then the scene
+	// changes; Battle_Screen_Prefab opens with its win conditions.
+	static BattleMain EnterBattle(Game game, int quest, int battle)
+	{
+		StartSection(game, quest, battle);
 		Scenes.Change(ESceneID.eBATTLE);
 		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
 		return BattleMain.GetInst();
@@ -46,12 +52,7 @@ public class BattleTests
 	// sortie, whose button and confirmation open the battle.
 	static BattleMain Sortie(Game game, int quest, int battle)
 	{
-		GameStateManager.Mission = new MissionInfo();
-		GameStateManager.Mission.SetFrom(quest);
-		Assert.True(game.Send(new ReqQuestQuestStart { QUEST_CN = quest }));
-		Assert.True((bool)game.Do(MissionManager.NetSectionStart()));
-		GameStateManager.Mission.State = MissionInfo.EState.eStarted;
-		GameStateManager.BattleSetUp = battle;
+		StartSection(game, quest, battle);
 		Deckedit_Scene.GoSortie();
 		Assert.True(game.Run(() => Settled("deckedit")));
 		game.Wait(1);
