@@ -5,7 +5,7 @@
 //                                namespace-qualified where needed); "name" alone is an empty object
 //   .field = value               one tab deeper than its object: a serialized field (or settable property) of the
 //                                first of that object's components that has it; `.m_IsActive = false` makes the
-//                                object itself inactive
+//                                object itself inactive; `.m_TagString = "EFFECT"` sets its tag
 //   value: a path of an object in this prefab, relative to the root (the root's own name is the root): that object,
 //          or its component of the field's type; @path: another prefab (the same bundle first, then Resources/);
 //          a number; true/false; "text"; an enum member's name; (x, y, z) a vector; PATH:Method, a callback (EventDelegate) to the method of
@@ -96,6 +96,7 @@ namespace UnityEngine
 		public static void SetField(GameObject go, string field, string value, GameObject root, Func<string, Object> refs = null)
 		{
 			if (field == "m_IsActive") { go.activeSelfFlag = Convert(value, typeof(bool), root, refs) is true; return; }
+			if (field == "m_TagString") { go.tag = (string)Convert(value, typeof(string), root, refs); return; }
 			// ".Class.field": the field of that component of the object (where two of its components have one of that name)
 			int dot = field.LastIndexOf('.');
 			string only = dot > 0 ? field.Substring(0, dot) : null;
