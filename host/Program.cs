@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController", "TalkWindowManager\n.TalkWindowPrefab = @Common/TalkWindow", "PurchaseSelector+PurchaseManager", "URLSchemeListener", "ResourcesManager", "@System/UICamera" };
+	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController\n.Objects = @Tutorial/TutorialArrow, @Tutorial/TutorialSwipe, @Tutorial/TutorialSwipeIcon, @Tutorial/TutorialTipsImage, @Tutorial/TutorialMaskImage", "TalkWindowManager\n.TalkWindowPrefab = @Common/TalkWindow", "PurchaseSelector+PurchaseManager", "URLSchemeListener", "ResourcesManager", "@System/UICamera" };
 
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{

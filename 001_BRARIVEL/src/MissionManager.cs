@@ -110,6 +110,7 @@ public class MissionManager : MonoBehaviour {
 				m_step	= EExecStep.eExec;
 				Sound_Manager.BGM.Stop (0.5f);
 				m_isExecMission = true;
+				TutorialController.UpdatePoint( "MISSION_START" );
 			}
 			break;
 		case EExecStep.eExec:
