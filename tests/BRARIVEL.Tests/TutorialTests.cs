@@ -27,6 +27,54 @@ public class TutorialTests
 
 	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
 
+	// A new user's start: the title's start button and its download lead into the opening mission (quest 1), whose stage
+	// the tutorial leads by its own talk and pointers: the story's first talk, the tutorial's call about the marks, the
+	// guide's talk that starts the clock, the clock's search that finds the enemy, the enemy's icon, and its battle, where
+	// the tutorial talks, shows its tips and points at the board for the first summon (a drag on the board).
+	[Fact]
+	public void J40_NewUserIsLedThroughTheOpeningMissionsStageIntoItsBattle()
+	{
+		using (Game game = new Game())
+		{
+			game.Tap("btn_start");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"Welcome.\"")));
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"These marks show where to look.\"")));
+			Assert.True(TutorialController.IsTutorial);
+			game.Wait(1);
+			for (int i = 0; i < 3; i++) game.Tap("Anchors_left");
+			game.Tap("AdvIcon(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk2 \"Use the clock.\"")));
+			game.Wait(2);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => game.Show().Contains("btn_adv_clock [button]\n") && game.Show().Contains("TutorialArrow(Clone)")));
+			game.Tap("btn_adv_clock");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"The clock found an enemy. Tap it.\"")));
+			game.Wait(1);
+			game.Tap("Anchors_left");
+			Assert.True(game.Run(() => game.Show().Contains("btn_majin_03(Clone) [button]\n        Lab_rank \"\"\n        TutorialArrow(Clone)")));
+			game.Tap("btn_majin_03(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"There it is!\"")));
+			game.Wait(2);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")));
+			Assert.Equal(new[] { "quest/QuestStart", "quest/SectionStart", "quest/BattleStart" }, game.Server.Requests.Where(r => r.StartsWith("quest/") && r != "quest/List"));
+			game.Wait(1);
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"Summon a unit to fight with you.\"")));
+			Assert.Contains("Btn_ok [button, disabled]", game.Show());
+			game.Tap("Btn_talk");
+			game.Tap("TutorialTipsImage(Clone)");
+			game.Wait(1);
+			game.Tap("TutorialTipsImage(Clone)");
+			Assert.True(game.Run(() => Object.FindObjectOfType<TutorialMaskImage>() != null && !BattleMain.IsPause));
+			Assert.Empty(game.User["TUTORIAL"].AsArray());
+		}
+	}
+
 	// The main tutorial as the title starts it: every cleared step and tutorial mission is skipped while the home buttons
 	// are opened in their order; the first step not cleared (UnlockWeapon) shows its unlock popup at home, and its tap
 	// registers it (tutorial/Regist), then the main tutorial itself; at its end every home button is open.
