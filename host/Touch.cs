@@ -4,6 +4,10 @@
 //   type NAME TEXT  gives the UIInput of that name the text and submits it
 //   show            prints the active screens and popups: each label's text, each button's name and state
 //   wait S          lets S seconds of frames pass
+//   drag FROM [TO]  a finger on a board that reads raw touches (Input.touches, as InputManager polls them): down on the
+//                   object FROM (its screen point through the camera of the board's InputManager), held 1 s, moved to
+//                   TO over half a second (through the objects between), lifted; without TO it lifts where it went down
+//   press [NAME]    a raw touch (down, then up) on the object NAME, or on the middle of the screen: skips a battle's cut-in
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,6 +29,8 @@ public static class Touch
 			case "tap": return Tap(w.Length > 1 ? w[1] : "") ? null : "nothing to tap: " + line;
 			case "type": return Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? w[2] : "") ? null : "no input: " + line;
 			case "show": return Show();
+			case "drag": return w.Length > 1 && Drag(w[1], w.Length > 2 ? w[2].Trim() : w[1]) ? null : "nothing to drag: " + line;
+			case "press": return Press(w.Length > 1 ? w[1] : null) ? null : "nothing to press: " + line;
 			case "wait": Wait(double.Parse(w.Length > 1 ? w[1] : "1", CultureInfo.InvariantCulture)); return null;
 		}
 		return "unknown command: " + line;
@@ -55,6 +61,46 @@ public static class Touch
 		EventDelegate.Execute(input.onSubmit);
 		Frame();
 		return true;
+	}
+
+	public static bool Drag(string from, string to, double seconds = 10)
+	{
+		Collider a = Until(() => Find<Collider>(from, c => c.enabled).FirstOrDefault(), seconds);
+		Collider b = a == null ? null : Until(() => Find<Collider>(to, c => c.enabled).FirstOrDefault(), seconds);
+		Camera camera = Board();
+		if (b == null || camera == null) return false;
+		Vector3 p = camera.WorldToScreenPoint(a.transform.position), q = camera.WorldToScreenPoint(b.transform.position);
+		Finger(TouchPhase.Began, p);
+		for (int f = 0; f < 30; f++) Finger(TouchPhase.Stationary, p);
+		for (int f = 1; f <= 15 && a != b; f++) Finger(TouchPhase.Moved, Vector3.Lerp(p, q, f / 15f));
+		Finger(TouchPhase.Ended, q);
+		Input.touches = new UnityEngine.Touch[0];
+		Frame();
+		Frame();
+		return true;
+	}
+
+	public static bool Press(string name, double seconds = 10)
+	{
+		Collider a = name == null ? null : Until(() => Find<Collider>(name, c => c.enabled).FirstOrDefault(), seconds);
+		Camera camera = Board();
+		if (name != null && a == null || camera == null) return false;
+		Vector3 p = a == null ? new Vector3(Screen.width / 2, Screen.height / 2) : camera.WorldToScreenPoint(a.transform.position);
+		Finger(TouchPhase.Began, p);
+		Finger(TouchPhase.Ended, p);
+		Input.touches = new UnityEngine.Touch[0];
+		Frame();
+		Frame();
+		return true;
+	}
+
+	// The camera that the board's InputManager casts its touches through.
+	static Camera Board() => UnityEngine.Object.FindObjectsOfType<InputManager>().Select(i => i.m_mainCamera).FirstOrDefault(c => c != null) ?? UICamera.mainCamera;
+
+	static void Finger(TouchPhase phase, Vector3 at)
+	{
+		Input.touches = new[] { new UnityEngine.Touch { phase = phase, position = at } };
+		Frame();
 	}
 
 	public static void Wait(double seconds)

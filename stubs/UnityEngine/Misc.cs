@@ -65,6 +65,8 @@ namespace UnityEngine
 		public AnimationCullingType cullingType;
 		public AnimationClip clip { get => defaultClip; set { defaultClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
 		public AnimationState this[string name] => states.Find(s => s.name == name);
+		// The clips a layout names (the serialized clip list), as blank clips of those names.
+		internal string[] m_Animations { get => states.ConvertAll(s => s.name).ToArray(); set { foreach (string n in value) AddClip(new AnimationClip { name = n }, n); } }
 		public bool isPlaying => states.Exists(s => s.Running);
 		public bool IsPlaying(string name) => this[name]?.Running ?? false;
 		public void AddClip(AnimationClip c, string newName) { states.RemoveAll(s => s.name == newName); states.Add(new AnimationState { clip = c, name = newName }); }

@@ -104,6 +104,30 @@ public class BattleTests
 		}
 	}
 
+	// Summoning by a drag on the board (raw touches): a finger held on an empty node of the player's half and drawn to
+	// the next opens the summon list; its summon button calls the deck's demon, a press skips its cut-in, and it stands
+	// on the node where the finger was lifted.
+	[Fact]
+	public void J12_DragOnTheBoardSummonsADemon()
+	{
+		using (Game game = Boot())
+		{
+			BattleMain main = Sortie(game, 1, 1);
+			Summoned(game, main);
+			game.Drag("Node_22", "Node_21");
+			Assert.Contains("Lab_name \"Imp\"", game.Show());
+			game.Tap("Btn_summon");
+			Assert.True(game.Run(() => (bool)Get(main, "m_isStaging")));
+			game.Wait(1);
+			game.Press();
+			LinkedList<BattleMajin> mine = (LinkedList<BattleMajin>)Get(main, "m_playerMajins");
+			Assert.True(game.Run(() => mine.Count == 1));
+			Assert.Equal(new SNodePos(5, 2), mine.First.Value.NodePos);
+			Assert.Same(mine.First.Value, main.m_gridMng.GetGridNode(5, 2).Majin);
+			Assert.Equal("Imp", mine.First.Value.MajinData.Name);
+		}
+	}
+
 	// Giving up from the pause menu: its retire button and the confirmation send quest/BattleGiveUp and go home.
 	[Fact]
 	public void J12_PauseMenuGivesUpTheBattle()
