@@ -32,7 +32,7 @@ public static class Program
 		["weapon_test"] = new[] { "Weapon_Scene\n.Objects = @Weapon/Weapon_Screen" },
 		["formation_test"] = new string[0],
 		["shop"] = new[] { "Screen_Shop\n.Objects = @Shop/View_ShopTop, @Shop/View_Shop, @Majin/MajinSell_Confirmation_Popup" },
-		["gacha"] = new[] { "Gacha_Scene\n.Objects = @Gacha/Gacha_Screen_Top, @Gacha/Gacha_Screen_Event, @Gacha/Gacha_Screen_Stepup" },
+		["gacha"] = new[] { "Gacha_Scene\n.Objects = @Gacha/Gacha_Screen_Top, @Gacha/Gacha_Screen_Event, @Gacha/Gacha_Screen_Stepup, @Gacha/Gacha_Screen_ResultList" },
 		["multiplay"] = new[] { "Scene_Multiplay\n.Objects = @Multiplay/Screen_MultiplayTop, @Multiplay/Screen_MultiplayCoop, @Multiplay/Screen_MultiplayPvP" },
 		["mail"] = new[] { "@Mail/Screen_Mail" },
 		["areamap_move"] = new[] { "@AreaMap/AreaMap_Move_Scene" },

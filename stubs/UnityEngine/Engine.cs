@@ -68,6 +68,7 @@ namespace UnityEngine
 				if (!found) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
 			}
 			RunCoroutines(false);
+			Animation.SampleAll();
 			Message(all, "LateUpdate");
 			inEndOfFrame = true;
 			RunCoroutines(true);

@@ -29,41 +29,52 @@ namespace UnityEngine
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 	public enum AnimationCullingType { AlwaysAnimate }
 	
+	// A clip holds its name, length and keys: animation events (a method of the animated object's behaviours called at
+	// a time) and keys of its curves on the active flag of objects below the animated one (actives: path, time, value).
 	public partial class AnimationClip : Object
 	{
 		public float length;
 		public WrapMode wrapMode;
 		public AnimationEvent[] events = new AnimationEvent[0];
+		internal (string path, float time, bool on)[] actives = new (string, float, bool)[0];
 	}
 
 	public partial class AnimationEvent
 	{
+		public string functionName;
 		public string stringParameter;
 		public float time;
 		public int intParameter;
+		public float floatParameter;
 	}
 
 	[Serializable]
 	public partial class AnimationState
 	{
-		internal float start;
+		internal float start, at, sampled = -1f;
 		internal bool playing;
 		public AnimationClip clip;
 		public string name;
-		public bool enabled { get => playing; set { if (value && !playing) start = Time.time; playing = value; } }
+		public bool enabled { get => playing; set { if (value == playing) return; if (value) start = Time.time; else at = time; playing = value; } }
 		public float speed = 1f;
 		public float length => clip != null ? clip.length : 0f;
-		public float time { get => playing ? (Time.time - start) * speed : 0f; set => start = Time.time - value / (speed == 0 ? 1 : speed); }
-		internal bool Running => playing && (clip?.wrapMode == WrapMode.Loop || time < length);
+		public float time { get => playing ? at + (Time.time - start) * speed : at; set { at = value; start = Time.time; sampled = Math.Min(sampled, value); } }
+		internal bool Running => playing && (clip?.wrapMode == WrapMode.Loop || (speed < 0 ? time > 0 : time < length));
 	}
 
+	// Plays its clips on the player loop's time: Engine.Step samples the playing ones after the coroutines (as the engine
+	// does before LateUpdate), running the keys the playhead passed; a clip that is not looped stops at its end. Play
+	// starts a clip from its time (Stop rewinds it, as the engine does).
 	public partial class Animation : Behaviour, IEnumerable
 	{
+		static readonly List<Animation> running = new List<Animation>();
 		readonly List<AnimationState> states = new List<AnimationState>();
 		AnimationClip defaultClip;
 		public bool playAutomatically = true;
 		public AnimationCullingType cullingType;
 		public AnimationClip clip { get => defaultClip; set { defaultClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
+		// The clips a layout gives (the engine's serialized m_Animations); the first is the default clip.
+		public AnimationClip[] m_Animations { get => states.ConvertAll(s => s.clip).ToArray(); set { foreach (AnimationClip c in value) AddClip(c, c.name); if (defaultClip == null && value.Length > 0) defaultClip = value[0]; } }
 		public AnimationState this[string name] => states.Find(s => s.name == name);
 		public bool isPlaying => states.Exists(s => s.Running);
 		public bool IsPlaying(string name) => this[name]?.Running ?? false;
@@ -74,16 +85,55 @@ namespace UnityEngine
 		{
 			AnimationState s = this[animation];
 			if (s == null) return false;
-			foreach (AnimationState o in states) o.playing = false;
-			s.enabled = true;
-			s.time = 0;
+			foreach (AnimationState o in states) if (o != s || o.playing && !o.Running) Rewind(o);
+			if (!s.playing) { s.sampled = s.at > 0 ? s.at : -1f; s.enabled = true; }
+			if (!running.Contains(this)) running.Add(this);
 			return true;
 		}
 		public void CrossFade(string animation, float fadeLength) => Play(animation);
-		public void Stop() { foreach (AnimationState s in states) s.playing = false; }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.playing = false; }
-		public void Sample() { }
+		public void Stop() { foreach (AnimationState s in states) Rewind(s); }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) Rewind(s); }
+		static void Rewind(AnimationState s) { s.playing = false; s.at = 0; s.sampled = -1f; }
 		public IEnumerator GetEnumerator() => states.ToArray().GetEnumerator();
+
+		internal static void SampleAll()
+		{
+			running.RemoveAll(a => IsNull(a) || !a.isPlaying && !a.states.Exists(s => s.playing));
+			foreach (Animation a in running.ToArray()) if (!IsNull(a) && a.enabled && a.gameObject.activeInHierarchy) a.Sample();
+		}
+
+		// Runs the keys between the last sampled time and the state's time now; a clip that is not looped stops at its end.
+		public void Sample()
+		{
+			foreach (AnimationState s in states.ToArray())
+			{
+				if (!s.playing || s.clip == null) continue;
+				float t = s.time, end = Math.Max(s.length, 0f);
+				bool loop = s.clip.wrapMode == WrapMode.Loop && end > 0;
+				float now = loop ? t % end : Math.Min(Math.Max(t, 0f), end);
+				if (loop && now < s.sampled) { Keys(s.clip, s.sampled, end); s.sampled = -1f; }
+				if (now > s.sampled) Keys(s.clip, s.sampled, now);
+				s.sampled = now;
+				if (!loop && (s.speed >= 0 ? t >= end : t <= 0)) Rewind(s);
+			}
+		}
+
+		void Keys(AnimationClip c, float from, float to)
+		{
+			foreach ((string path, float time, bool on) k in c.actives)
+				if (k.time > from && k.time <= to && transform.Find(k.path) is Transform t) t.gameObject.SetActive(k.on);
+			foreach (AnimationEvent e in c.events)
+				if (e.time > from && e.time <= to && gameObject.activeInHierarchy)
+					foreach (Component b in gameObject.comps.ToArray())
+					{
+						System.Reflection.MethodInfo m = b is MonoBehaviour ? b.GetType().GetMethod(e.functionName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) : null;
+						if (m == null) continue;
+						Type p = m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
+						object arg = p == null ? null : p == typeof(AnimationEvent) ? e : p == typeof(string) ? e.stringParameter : p == typeof(int) ? e.intParameter : p == typeof(float) ? (object)e.floatParameter : null;
+						try { m.Invoke(b, System.Reflection.BindingFlags.DoNotWrapExceptions, null, p == null ? null : new[] { arg }, null); }
+						catch (Exception x) { Debug.LogException(x, b); }
+					}
+		}
 	}
 
 	public partial class AnimationCurve

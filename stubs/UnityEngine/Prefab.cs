@@ -11,6 +11,8 @@
 //          a number; true/false; "text"; an enum member's name; (x, y, z) a vector; PATH:Method, a callback (EventDelegate) to the method of
 //          a component of the object at PATH; a list or array: its values separated by ", ".
 //          {field = value; field = value}: a serializable class or struct that the field holds (not a component).
+//          An AnimationClip: NAME LENGTH [loop] [(TIME PATH = true, TIME Method "arg")], keys at TIME seconds: the object at
+//          PATH below the animated one turns active/inactive, or an animation event calls Method of its behaviours.
 //   .Class.field = value         the field of that one of the object's components (when two of them have a field of that name)
 //   # starts a comment.
 // A prefab is built once per file as an inactive template (prefab assets are not in the scene); Instantiate clones it.
@@ -142,6 +144,7 @@ namespace UnityEngine
 				value = value.Substring(1, value.Length - 2).Replace("\\n", "\n").Replace("\\\"", "\"").Replace("\\\\", "\\");
 			else if (value == "null") return null;
 			if (type == typeof(string)) return value;
+			if (type == typeof(AnimationClip)) return Clip(value);
 			if ((type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Vector4)) && value.StartsWith("("))
 			{
 				float[] v = Split(value.Trim('(', ')')).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).Concat(new float[4]).ToArray();
@@ -182,6 +185,36 @@ namespace UnityEngine
 				return o;
 			}
 			throw new NotSupportedException("a value of type " + type.Name);
+		}
+
+		// "NAME LENGTH [loop] (TIME PATH = true, TIME Method "text")": a clip with its keys (see the grammar above).
+		static AnimationClip Clip(string value)
+		{
+			int open = value.IndexOf('(');
+			string[] head = (open < 0 ? value : value.Substring(0, open)).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			AnimationClip clip = new AnimationClip { name = head[0], length = float.Parse(head[1], CultureInfo.InvariantCulture), wrapMode = head.Length > 2 && head[2] == "loop" ? WrapMode.Loop : WrapMode.Default };
+			List<AnimationEvent> events = new List<AnimationEvent>();
+			List<(string, float, bool)> actives = new List<(string, float, bool)>();
+			if (open >= 0)
+				foreach (string key in Split(value.Substring(open + 1, value.LastIndexOf(')') - open - 1)))
+				{
+					string[] k = key.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+					float time = float.Parse(k[0], CultureInfo.InvariantCulture);
+					int eq = k[1].IndexOf('=');
+					if (eq > 0) { actives.Add((k[1].Substring(0, eq).Trim(), time, bool.Parse(k[1].Substring(eq + 1).Trim()))); continue; }
+					string[] call = k[1].Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+					AnimationEvent e = new AnimationEvent { functionName = call[0], time = time };
+					if (call.Length > 1)
+					{
+						e.stringParameter = call[1].Trim().Trim('"');
+						float.TryParse(e.stringParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out e.floatParameter);
+						e.intParameter = (int)e.floatParameter;
+					}
+					events.Add(e);
+				}
+			clip.events = events.ToArray();
+			clip.actives = actives.ToArray();
+			return clip;
 		}
 
 		static List<string> Split(string value)
