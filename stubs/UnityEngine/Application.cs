@@ -77,9 +77,10 @@ namespace UnityEngine
 		public static bool multiTouchEnabled = true;
 		public static bool GetKeyDown(KeyCode key) => false;
 		public static bool GetKeyUp(KeyCode key) => false;
-		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
+		// As the engine does on a phone, the mouse's button 0 follows the first touch (a touch that begins presses it).
+		public static bool GetMouseButton(int button) => button == 0 && touches.Length > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled;
+		public static bool GetMouseButtonDown(int button) => button == 0 && touches.Length > 0 && touches[0].phase == TouchPhase.Began;
+		public static bool GetMouseButtonUp(int button) => button == 0 && touches.Length > 0 && touches[0].phase == TouchPhase.Ended;
 	}
 
 	public static partial class SystemInfo

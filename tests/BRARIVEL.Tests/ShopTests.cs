@@ -217,19 +217,36 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J28_GachaDrawsADemonForATicket()
+	public void J28_GachaRevealsItsDrawsAndListsThem()
 	{
 		using (Game game = AtHome())
 		{
+			// The title's download: the demons' models and motions, which the reveal builds before it shows the demon.
+			AssetBundleManager.LoadRequestAll();
+			Assert.True(game.Run(() => !AssetBundleManager.IsLoadingAll));
 			Open(game, "Btn_03", "gacha");
 			See(game, "PGM_gacha_name \"Standard\"");
-			See(game, "Label \"Mythology\"");
 			game.Tap("PGM_gacha_lotx01");
 			See(game, "PGM_00_count \"1\"");
 			game.Tap("PGM_yes");
-			See(game, "Gacha_Screen_Event");
+			See(game, "Gacha_View_ResultMajinData(Clone)");
 			Assert.Equal((0, 2), (Held(game.User, 20001), game.User["DEMON"].AsArray().Count));
-			Assert.Contains((int)game.User["DEMON"][1]["CN"], new[] { 1001, 1002 });
+			See(game, "Lab_name \"" + ((int)game.User["DEMON"][1]["CN"] == 1004 ? "Cait Sith" : "Cerberus") + "\"");
+			game.Tap("Btn_back");
+			See(game, "Gacha_Screen_Top(Clone)");
+
+			int sephirah = Held(game.User, 30001) + Held(game.User, 30002);
+			game.Tap("PGM_gacha_lotx10");
+			game.Tap("PGM_yes");
+			game.Tap("Btn_skip");
+			See(game, "Gacha_Screen_ResultList(Clone)");
+			Assert.Equal(10, game.Show().Split('\n').Count(l => l.Trim() == "Gacha_ListItem_ResultList(Clone) [button]"));
+			game.Tap("Gacha_ListItem_ResultList(Clone)");
+			See(game, "MajinData_ListItem_01(Clone)");
+			game.Tap("Btn_back");
+			See(game, "Gacha_Screen_Top(Clone)");
+			Assert.Equal((sephirah - 50, 12), (Held(game.User, 30001) + Held(game.User, 30002), game.User["DEMON"].AsArray().Count));
+			Assert.All(game.User["DEMON"].AsArray().Skip(1), d => Assert.Contains((int)d["CN"], new[] { 1004, 1005 }));
 		}
 	}
 
