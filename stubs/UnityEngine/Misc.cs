@@ -76,8 +76,6 @@ namespace UnityEngine
 		// The clips a layout gives (the engine's serialized m_Animations); the first is the default clip.
 		public AnimationClip[] m_Animations { get => states.ConvertAll(s => s.clip).ToArray(); set { foreach (AnimationClip c in value) AddClip(c, c.name); if (defaultClip == null && value.Length > 0) defaultClip = value[0]; } }
 		public AnimationState this[string name] => states.Find(s => s.name == name);
-		// The clips a layout names (the serialized clip list), as blank clips of those names.
-		internal string[] m_Animations { get => states.ConvertAll(s => s.name).ToArray(); set { foreach (string n in value) AddClip(new AnimationClip { name = n }, n); } }
 		public bool isPlaying => states.Exists(s => s.Running);
 		public bool IsPlaying(string name) => this[name]?.Running ?? false;
 		public void AddClip(AnimationClip c, string newName) { states.RemoveAll(s => s.name == newName); states.Add(new AnimationState { clip = c, name = newName }); }

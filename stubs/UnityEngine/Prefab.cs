@@ -11,7 +11,7 @@
 //          a number; true/false; "text"; an enum member's name; (x, y, z) a vector; PATH:Method, a callback (EventDelegate) to the method of
 //          a component of the object at PATH; a list or array: its values separated by ", ".
 //          {field = value; field = value}: a serializable class or struct that the field holds (not a component).
-//          An AnimationClip: NAME LENGTH [loop] [(TIME PATH = true, TIME Method "arg")], keys at TIME seconds: the object at
+//          An AnimationClip: NAME [LENGTH [loop]] [(TIME PATH = true, TIME Method "arg")], keys at TIME seconds: the object at
 //          PATH below the animated one turns active/inactive, or an animation event calls Method of its behaviours.
 //   .Class.field = value         the field of that one of the object's components (when two of them have a field of that name)
 //   # starts a comment.
@@ -192,7 +192,7 @@ namespace UnityEngine
 		{
 			int open = value.IndexOf('(');
 			string[] head = (open < 0 ? value : value.Substring(0, open)).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			AnimationClip clip = new AnimationClip { name = head[0], length = float.Parse(head[1], CultureInfo.InvariantCulture), wrapMode = head.Length > 2 && head[2] == "loop" ? WrapMode.Loop : WrapMode.Default };
+			AnimationClip clip = new AnimationClip { name = head[0], length = head.Length > 1 ? float.Parse(head[1], CultureInfo.InvariantCulture) : 0f, wrapMode = head.Length > 2 && head[2] == "loop" ? WrapMode.Loop : WrapMode.Default };
 			List<AnimationEvent> events = new List<AnimationEvent>();
 			List<(string, float, bool)> actives = new List<(string, float, bool)>();
 			if (open >= 0)

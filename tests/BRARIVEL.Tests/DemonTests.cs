@@ -296,14 +296,14 @@ public class DemonTests
 	[Fact]
 	public void J24_DictionaryShowsTheFamiliesAndOpensAKnownOne()
 	{
-		using (Game game = Demons.Start("majin_dictionaly", s => Demons.Give(s, "DEMON", 1003, 1)))
+		using (Game game = Demons.Start("majin_dictionaly", s => Demons.Give(s, "DEMON", 1004, 1)))
 		{
 			string shown = game.Show();
 			Assert.Contains("Lab_name \"Fairy\"", shown);
-			Assert.Contains("Lab_name \"Night\"", shown);
+			Assert.Contains("Lab_name \"Beast\"", shown);
 			game.Tap("MajinDictionaly_ListItem_Majin(Clone)");
 			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<MajinDetails_View_PageMajin>() != null));
-			Assert.Contains("PGM_name \"Lilim\"", game.Show());
+			Assert.Contains("PGM_name \"Cait Sith\"", game.Show());
 		}
 	}
 
