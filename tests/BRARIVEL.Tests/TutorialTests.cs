@@ -71,6 +71,7 @@ public class TutorialTests
 			game.Wait(1);
 			game.Tap("TutorialTipsImage(Clone)");
 			Assert.True(game.Run(() => Object.FindObjectOfType<TutorialMaskImage>() != null && !BattleMain.IsPause));
+			Assert.Contains("operate_root\n          TutorialArrow(Clone)\n            Label \"タップ\"", game.Show());
 			Assert.Empty(game.User["TUTORIAL"].AsArray());
 		}
 	}
