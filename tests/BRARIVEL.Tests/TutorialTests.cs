@@ -76,6 +76,41 @@ public class TutorialTests
 		}
 	}
 
+	// A player past the opening mission (its step and quest 1 cleared) starts from the title: at home the incidents'
+	// unlock popup, then the home step's talk leads to the incidents button, its list and the start of the incident it
+	// lists; each step is registered (tutorial/Regist) as it ends.
+	[Fact]
+	public void J40_AfterTheOpeningMissionTheHomeStepLeadsToTheIncidents()
+	{
+		using (Game game = new Game())
+		{
+			game.Server.State["newUser"]["TUTORIAL"] = Rows(new[] { 2 }, "CLEAR_COUNT");
+			game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(new[] { 1 }, "CLEAR");
+			game.Tap("btn_start");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Incidents are now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"This is home.\"")));
+			Assert.Equal(1, Cleared(game, 3));
+			game.Wait(1);
+			for (int i = 0; i < 3; i++) game.Tap("Anchors_left");
+			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button]\n              TutorialArrow(Clone)\n                Label \"タップ\"")));
+			game.Tap("btn_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"Choose the incident.\"")));
+			game.Wait(1);
+			game.Tap("Anchors_left");
+			game.Tap("listitem_03_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Wait(1);
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "areamap"));
+			Assert.Equal(1, Cleared(game, 4));
+			Assert.Equal(2, game.Server.Requests.Count(r => r == "tutorial/Regist"));
+			Assert.True(TutorialController.IsTutorial);
+		}
+	}
+
 	// The main tutorial as the title starts it: every cleared step and tutorial mission is skipped while the home buttons
 	// are opened in their order; the first step not cleared (UnlockWeapon) shows its unlock popup at home, and its tap
 	// registers it (tutorial/Regist), then the main tutorial itself; at its end every home button is open.
