@@ -4,9 +4,10 @@
 //   type NAME TEXT  gives the UIInput of that name the text and submits it
 //   show            prints the active screens and popups: each label's text, each button's name and state
 //   wait S          lets S seconds of frames pass
-//   drag FROM [TO]  a finger on a board that reads raw touches (Input.touches, as InputManager polls them): down on the
-//                   object FROM (its screen point through the camera of the board's InputManager), held 1 s, moved to
-//                   TO over half a second (through the objects between), lifted; without TO it lifts where it went down
+//   drag FROM [TO ...]  a finger on a board that reads raw touches (Input.touches, as InputManager polls them): down on
+//                   the object FROM (its screen point through the camera of the board's InputManager), held 1 s, moved
+//                   to each TO in turn over half a second each (through the objects between), lifted; without TO it lifts
+//                   where it went down
 //   press [NAME]    a raw touch (down, then up) on the object NAME, or on the middle of the screen: skips a battle's cut-in
 using System;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ public static class Touch
 			case "tap": return Tap(w.Length > 1 ? w[1] : "") ? null : "nothing to tap: " + line;
 			case "type": return Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? w[2] : "") ? null : "no input: " + line;
 			case "show": return Show();
-			case "drag": return w.Length > 1 && Drag(w[1], w.Length > 2 ? w[2].Trim() : w[1]) ? null : "nothing to drag: " + line;
+			case "drag": return w.Length > 1 && Drag(w[1], w.Length > 2 ? w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0]) ? null : "nothing to drag: " + line;
 			case "press": return Press(w.Length > 1 ? w[1] : null) ? null : "nothing to press: " + line;
 			case "wait": Wait(double.Parse(w.Length > 1 ? w[1] : "1", CultureInfo.InvariantCulture)); return null;
 		}
@@ -63,31 +64,38 @@ public static class Touch
 		return true;
 	}
 
-	public static bool Drag(string from, string to, double seconds = 10)
+	public static bool Drag(string from, params string[] to)
 	{
-		Collider a = Until(() => Find<Collider>(from, c => c.enabled).FirstOrDefault(), seconds);
-		Collider b = a == null ? null : Until(() => Find<Collider>(to, c => c.enabled).FirstOrDefault(), seconds);
-		Camera camera = Board();
-		if (b == null || camera == null) return false;
-		Vector3 p = camera.WorldToScreenPoint(a.transform.position), q = camera.WorldToScreenPoint(b.transform.position);
+		Vector3?[] points = to.Prepend(from).Select(n => At(n)).ToArray();
+		if (points.Contains(null)) return false;
+		Vector3 p = points[0].Value;
 		Finger(TouchPhase.Began, p);
 		for (int f = 0; f < 30; f++) Finger(TouchPhase.Stationary, p);
-		for (int f = 1; f <= 15 && a != b; f++) Finger(TouchPhase.Moved, Vector3.Lerp(p, q, f / 15f));
-		Finger(TouchPhase.Ended, q);
+		foreach (Vector3? q in points.Skip(1))
+		{
+			for (int f = 1; f <= 15; f++) Finger(TouchPhase.Moved, Vector3.Lerp(p, q.Value, f / 15f));
+			p = q.Value;
+		}
+		Finger(TouchPhase.Ended, p);
 		Input.touches = new UnityEngine.Touch[0];
 		Frame();
 		Frame();
 		return true;
 	}
 
-	public static bool Press(string name, double seconds = 10)
+	// The screen point of the active object of that name that takes touches, through the board's camera.
+	static Vector3? At(string name, double seconds = 10)
 	{
-		Collider a = name == null ? null : Until(() => Find<Collider>(name, c => c.enabled).FirstOrDefault(), seconds);
-		Camera camera = Board();
-		if (name != null && a == null || camera == null) return false;
-		Vector3 p = a == null ? new Vector3(Screen.width / 2, Screen.height / 2) : camera.WorldToScreenPoint(a.transform.position);
-		Finger(TouchPhase.Began, p);
-		Finger(TouchPhase.Ended, p);
+		Collider c = Until(() => Find<Collider>(name, x => x.enabled).FirstOrDefault(), seconds);
+		return c == null ? null : Board()?.WorldToScreenPoint(c.transform.position);
+	}
+
+	public static bool Press(string name = null)
+	{
+		Vector3? p = name == null ? new Vector3(Screen.width / 2, Screen.height / 2) : At(name);
+		if (p == null) return false;
+		Finger(TouchPhase.Began, p.Value);
+		Finger(TouchPhase.Ended, p.Value);
 		Input.touches = new UnityEngine.Touch[0];
 		Frame();
 		Frame();

@@ -104,27 +104,55 @@ public class BattleTests
 		}
 	}
 
-	// Summoning by a drag on the board (raw touches): a finger held on an empty node of the player's half and drawn to
-	// the next opens the summon list; its summon button calls the deck's demon, a press skips its cut-in, and it stands
-	// on the node where the finger was lifted.
-	[Fact]
-	public void J12_DragOnTheBoardSummonsADemon()
+	// Waits for the 3D cut-in of a summon or an attack; a press on the screen skips it (the demon's model is art that the
+	// bundles don't hold, so it would wait for that tap).
+	static void SkipCutIn(Game game, BattleMain main)
 	{
-		using (Game game = Boot())
+		Assert.True(game.Run(() => (bool)Get(main, "m_isStaging")));
+		game.Wait(1);
+		game.Press();
+	}
+
+	static bool PlayerMoves(BattleMain main) => main.m_mainStep == Battle.EMainStep.eBattle && (int)Get(main, "m_subStep") == 11 && ((BattleController)Get(main, "m_curCtrl")).m_controlType == EControlType.eManual;
+
+	// Quest 2's battle 2 (won by defeating the enemy; its demon weakened to 10 HP) from the sortie, fought by drags on the
+	// board: a finger held on an empty node of the player's half and drawn to the next opens the summon list, whose summon
+	// button calls the deck's Imp there; the enemy walks up to (4,1); a drag takes the Imp round to (3,1), which has the
+	// enemy in its range: it attacks and defeats it. The win sends quest/BattleFinish, the result shows, and its taps leave
+	// the battle with the battle cleared on the server.
+	[Fact]
+	public void J12_BattleIsWonByDragsThatSummonMoveAndAttack()
+	{
+		using (Game game = Boot(server => { server.Master["QUEST"]["LIST"][1].AsObject().Remove("UNLOCK_CN"); server.Master["BATTLE"]["LIST"][1]["DEMON"][0]["HP"] = 10; }))
 		{
-			BattleMain main = Sortie(game, 1, 1);
-			Summoned(game, main);
-			game.Drag("Node_22", "Node_21");
+			BattleMain main = Sortie(game, 2, 2);
+			game.Tap("Btn_popup_ok");
+			game.Tap("Btn_tutorial_ok");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			BattleMajin enemy = ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Single();
+
+			game.Drag("Node_21", "Node_20");
 			Assert.Contains("Lab_name \"Imp\"", game.Show());
 			game.Tap("Btn_summon");
-			Assert.True(game.Run(() => (bool)Get(main, "m_isStaging")));
-			game.Wait(1);
-			game.Press();
+			SkipCutIn(game, main);
 			LinkedList<BattleMajin> mine = (LinkedList<BattleMajin>)Get(main, "m_playerMajins");
 			Assert.True(game.Run(() => mine.Count == 1));
-			Assert.Equal(new SNodePos(5, 2), mine.First.Value.NodePos);
-			Assert.Same(mine.First.Value, main.m_gridMng.GetGridNode(5, 2).Majin);
-			Assert.Equal("Imp", mine.First.Value.MajinData.Name);
+			BattleMajin imp = mine.Single();
+			Assert.Equal(new SNodePos(4, 2), imp.NodePos);
+			Assert.Same(imp, main.m_gridMng.GetGridNode(4, 2).Majin);
+
+			Assert.True(game.Run(() => PlayerMoves(main)));
+			Assert.Equal(new SNodePos(4, 1), enemy.NodePos);
+			game.Drag("Node_20", "Node_19", "Node_11");
+			Assert.Equal(new SNodePos(3, 1), imp.NodePos);
+			SkipCutIn(game, main);
+			Assert.True(game.Run(() => enemy.HP == 0));
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && Object.FindObjectOfType<BattleResultUIManager>() != null));
+			Assert.Contains("Btn_result [button]", game.Show());
+			Assert.Equal(new[] { "quest/BattleFinish", "quest/SectionFinish" }, game.Server.Requests.Skip(game.Server.Requests.Count - 2));
+
+			Assert.True(game.Run(() => main == null || !Touch.Tap("Btn_result", 1) && false));
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 2)["SECTION"][0]["BATTLE"][1]["CLEAR"]);
 		}
 	}
 

@@ -42,7 +42,7 @@ public sealed class Game : IDisposable
 	public void Type(string name, string text) => Assert(Touch.Type(name, text), "no input named " + name);
 	public string Show() => Touch.Show();
 	public void Wait(double seconds) => Touch.Wait(seconds);
-	public void Drag(string from, string to) => Assert(Touch.Drag(from, to), "nothing named " + from + " or " + to + " to drag");
+	public void Drag(string from, params string[] to) => Assert(Touch.Drag(from, to), "nothing named " + from + " or " + string.Join(", ", to) + " to drag");
 	public void Press(string name = null) => Assert(Touch.Press(name), "nothing named " + name + " to press");
 
 	// Starts a coroutine of the program's own on a runner object; gives whether it has ended.
