@@ -156,6 +156,43 @@ public class BattleTests
 		}
 	}
 
+	// Continue after a loss: battle 2 with a strong enemy (ATK 999). The Imp is summoned by a drag at (4,0), beside the
+	// row the enemy walks along; the enemy stops at (4,1), strikes it down and the player has no demon left: the loss shows
+	// the continue popup (the first continue's tutorial already taken), whose yes spends the continue item
+	// (quest/BattleContinue) and revives the Imp; the battle goes on with the next round's summon phase.
+	[Fact]
+	public void J12_LossIsContinuedByTheContinuePopup()
+	{
+		using (Game game = Boot(server => { server.Master["QUEST"]["LIST"][1].AsObject().Remove("UNLOCK_CN"); server.Master["BATTLE"]["LIST"][1]["DEMON"][0]["ATK"] = 999; }))
+		{
+			Assert.True(game.Send(new ReqTutorialRegist { CN = (int)BRARIVEL.TutorialDefine.FirstBattleContinue }));
+			BattleMain main = Sortie(game, 2, 2);
+			game.Tap("Btn_popup_ok");
+			game.Tap("Btn_tutorial_ok");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			game.Drag("Node_05", "Node_04");
+			game.Tap("Btn_summon");
+			SkipCutIn(game, main);
+			LinkedList<BattleMajin> mine = (LinkedList<BattleMajin>)Get(main, "m_playerMajins");
+			Assert.True(game.Run(() => mine.Count == 1));
+			BattleMajin imp = mine.Single();
+			Assert.True(game.Run(() => { if ((bool)Get(main, "m_isStaging")) Touch.Press(); return imp.HP == 0; }));
+			Assert.Equal(new SNodePos(4, 1), ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Single().NodePos);
+			Assert.True(game.Run(() => main.m_uiMng.m_continueYNPopup.gameObject.activeInHierarchy));
+			Assert.Equal(Battle.EMainStep.eResult, main.m_mainStep);
+			Assert.Contains("Btn_continue_yes [button]", game.Show());
+			int items = (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"];
+
+			game.Tap("Btn_continue_yes");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			Assert.Equal("quest/BattleContinue", game.Server.Requests.Last());
+			Assert.Equal(items - 1, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"]);
+			Assert.Equal(2, main.Round);
+			game.Drag("Node_06", "Node_05");
+			Assert.Contains("Btn_summon [button]", game.Show());
+		}
+	}
+
 	// Giving up from the pause menu: its retire button and the confirmation send quest/BattleGiveUp and go home.
 	[Fact]
 	public void J12_PauseMenuGivesUpTheBattle()
@@ -268,23 +305,17 @@ public class BattleTests
 		}
 	}
 
-	// A continue spends the action master's item (quest/BattleContinue) and runs the after-step; without the item the
-	// server refuses and the error step runs instead. Giving up sends quest/BattleGiveUp and still ends the battle.
+	// Without the continue item the server refuses quest/BattleContinue and the error step runs instead. Giving up sends
+	// quest/BattleGiveUp and still ends the battle.
 	[Fact]
-	public void J12_ContinueSpendsTheItemOrFailsWithoutItAndGiveUpEndsTheBattle()
+	public void J12_ContinueFailsWithoutTheItemAndGiveUpEndsTheBattle()
 	{
 		using (Game game = Boot())
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
 			string done = null;
-			game.Do((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
-			Assert.Equal("continued", done);
-			Assert.Equal(2, BRARIVELApp.InventoryData.GetItemDataFromCN(10001).Count);
-			Assert.Equal(2, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"]);
-
 			game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"] = 0;
-			done = null;
-			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "refused2"), (System.Action)(() => done = "refused")));
+			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
 			Assert.Equal("No continue item.", game.TapServerPopup());
 			Assert.True(game.Run(() => done != null));
 			Assert.Equal("refused", done);
