@@ -143,7 +143,7 @@ public class BattleTests
 
 			Assert.True(game.Run(() => PlayerMoves(main)));
 			Assert.Equal(new SNodePos(4, 1), enemy.NodePos);
-			game.Drag("Node_20", "Node_19", "Node_11");
+			Assert.Null(Touch.Run("drag Node_20 Node_19 Node_11"));
 			Assert.Equal(new SNodePos(3, 1), imp.NodePos);
 			SkipCutIn(game, main);
 			Assert.True(game.Run(() => enemy.HP == 0));
