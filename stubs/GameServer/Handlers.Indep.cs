@@ -30,11 +30,13 @@ public partial class GameServer
 			foreach (var k in new[] { "DEMON", "WEAPON" })
 				foreach (var no in A(c["DROP"]?[k]))
 					Grant(c.U, Find(b["DROP"]?[k], "NO", I(no))?["CONTAINER"], get);
+			var done = Won(c);
 			AddExp(c.U, I(b["RANK_EXP"]));
 			get["EXP"]["RANK"] = I(b["RANK_EXP"]);
 			c.Out["USER"] = UserRes(c.U);
 			Answer(c, get);
 			Achieved(c);
+			c.Out["INDEP_ACHIEVE"]["LIST"] = done;
 		};
 		h["indep/BattleGiveUp"] = c => { LocBattle(c); Achieved(c); };
 		h["indep/LocationFinish"] = c =>
@@ -65,6 +67,31 @@ public partial class GameServer
 	JsonObject LocBattle(Ctx c)
 	{
 		return Row("BATTLE", "LIST", I(Loc(c)["BATTLE_CN"])) ?? throw new Refuse("BATTLE", "No battle at this location.");
+	}
+
+	// A battle won moves on the quest's achievements of type 1 (battles won); one that reaches its threshold gives its reward
+	// once (kept apart from the battle's drops), listed with its condition as the client words it (repeat detail, threshold,
+	// type detail).
+	JsonArray Won(Ctx c)
+	{
+		int cn = I(Suspend(c)["QUEST_CN"]);
+		var done = new JsonArray();
+		var mine = Arr(Progress(c.U, cn), "ACHIEVE");
+		foreach (var a in A(Row("QUEST", "LIST", cn)["ACHIEVE"]))
+		{
+			var kind = Find(Master["QUEST"]["ACHIEVE"]["LIST"], "CN", I(a["CN"]));
+			if (I(kind?["TYPE"]) != 1) continue;
+			var p = Find(mine, "CN", I(a["CN"]));
+			if (p == null) mine.Add(p = new JsonObject { ["CN"] = I(a["CN"]), ["PROGRESS"] = 0, ["CLEAR_COUNT"] = 0 });
+			if (I(p["CLEAR_COUNT"]) > 0) continue;
+			p["PROGRESS"] = I(p["PROGRESS"]) + 1;
+			if (I(p["PROGRESS"]) < I(a["THRESHOLD"])) continue;
+			p["CLEAR_COUNT"] = 1;
+			Grant(c.U, a["REWARD"]);
+			string text = (string)Find(Master["QUEST"]["ACHIEVE"]["REPEAT"], "TYPE", I(kind["REPEAT"]))?["DETAIL"] + I(a["THRESHOLD"]) + (string)Find(Master["QUEST"]["ACHIEVE"]["TYPE"], "TYPE", 1)?["DETAIL"];
+			done.Add(new JsonObject { ["MESSAGE"] = text, ["CONTAINER"] = C(a["REWARD"]) });
+		}
+		return done;
 	}
 
 	void Achieved(Ctx c)

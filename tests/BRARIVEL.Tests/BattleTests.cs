@@ -256,47 +256,6 @@ public class BattleTests
 		return map;
 	}
 
-	// A red-tag mission (quest 401: start 1, spot 2, goal 4, and a longer way through 3, which holds battle 1) as Home starts
-	// it and the map's states run it. State_BattleFinish stops at the map view (prefab), after it has taken the spot; the goal's
-	// success, which it would set from that view's spot, is set as it would.
-	[Fact]
-	public void J14_SpecialMissionTakesItsLocationsAlongTheRouteAndFinishes()
-	{
-		using (Game game = Boot())
-		{
-			MissionInfo mission = new MissionInfo();
-			mission.SetFrom(401);
-			Assert.True(mission.IsAkahuda);
-			Assert.True((bool)game.Do(APIHelper.ReqIndepQuestStart(401)));
-			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
-			SM.Manager.GoSpecialMission(mission);
-			SM.MainViewController map = Map(game);
-			List<int> route = SM.Manager.MapData.SearchRoute(SM.Manager.CurrentSpotId, SM.Manager.MapData.GetSpotsWithType(1)[0].SpotId, null, false);
-			Assert.Equal(new[] { 1, 2, 4 }, route);
-
-			foreach (int spot in route.Skip(1))
-			{
-				SM.Manager.CurrentSpotId = spot;
-				State(game, map, "State_LocationStart");
-				Assert.Equal(spot, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
-				State(game, map, "State_Battle");
-				Assert.Equal(SM.eMapState.BattleFinish, SM.Manager.MapState);
-				if (spot == 4) SM.Manager.QuestResult = SM.eQuestResult.Success;
-				State(game, map, "State_BattleFinish");
-				Assert.True(SM.Manager.IsOccupied(spot));
-				State(game, map, "State_LocationFinish");
-			}
-			Assert.Equal(new[] { 2, 4 }, game.User["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
-			Assert.Equal(SM.eMapState.QuestFinish, SM.Manager.MapState);
-			int yen = BRARIVELApp.InventoryData.GetItemDataFromCN(30004).Count;
-			State(game, map, "State_QuestFinish");
-			Assert.Equal("indep/QuestFinish", game.Server.Requests.Last());
-			Assert.Null(game.User["QUEST"]["SUSPEND"]);
-			Assert.Equal(yen + 300, BRARIVELApp.InventoryData.GetItemDataFromCN(30004).Count);
-			Assert.Equal(SM.eMapState.QuestResult, SM.Manager.MapState);
-		}
-	}
-
 	// Starts quest 401 as Home does and opens its map.
 	static SM.MainViewController StartMission(Game game)
 	{
@@ -323,45 +282,6 @@ public class BattleTests
 		GameStateManager.IsSpecialMission = false;
 		if (hideRoad) map.GetRoadWithSpotId(1, 2).SetVisible(false);
 		Assert.Equal(route, map.SearchRoute(1, 4, ignore.ToList(), checkVisible));
-	}
-
-	// Quest 401's map by taps: the spot B-2 (spot 3, battle 1) chosen and the go button tapped take the player piece there
-	// (indep/LocationStart) and on to the sortie (deckedit), whose sortie button and its confirmation send indep/BattleStart;
-	// the battle is won by taps (its first turn shows the battle tutorial), indep/BattleFinish is sent and its result leads
-	// back to the map at BattleFinish.
-	[Fact]
-	public void J14_SpotIsChosenByTapsAndItsBattleWonTakesIt()
-	{
-		using (Game game = Boot())
-		{
-			StartMission(game);
-			Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
-			game.Tap("B-2");
-			game.Tap("btn_wait");
-			Assert.True(game.Run(() => Settled("deckedit")));
-			Assert.Equal(3, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
-			Assert.Contains("indep/LocationStart", game.Server.Requests);
-
-			game.Wait(1);
-			game.Tap("Btn_sortile");
-			game.Tap("btn_yes");
-			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
-			Assert.Equal("indep/BattleStart", game.Server.Requests.Last());
-			BattleMain main = BattleMain.GetInst();
-			Summoned(game, main);
-			game.Tap("Btn_ok");
-			game.Tap("Btn_yes");
-			game.Tap("Btn_tutorial_ok");
-			game.Tap("Btn_popup_ok");
-			Assert.True(game.Run(() => Object.FindObjectOfType<BattleResultUIManager>() != null));
-			Assert.Equal(new[] { 1 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
-			Assert.NotNull(SM.Manager.IndepAchieve);
-
-			Assert.True(game.Run(() => Settled("special_mission_map") || !Touch.Tap("Btn_result", 1) && false));
-			Assert.Equal(SM.eBattleResult.Win, SM.Manager.BattleResult);
-			Assert.Equal(SM.eMapState.BattleFinish, SM.Manager.MapState);
-			Assert.Contains("B-2 [touch]", game.Show());
-		}
 	}
 
 	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a failed quest

@@ -347,6 +347,91 @@ public class MissionTests
 		}
 	}
 
+	// The red tag's quest from home, started by taps (its AP spent by indep/QuestStart), opens the special-mission map.
+	static void RedTag(Game game)
+	{
+		game.Tap("Btn_huda_aka");
+		game.Tap("listitem_03_tokumu(Clone)");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Red Tag\"")));
+		game.Tap("btn_yes");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
+		Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
+		Assert.Equal(401, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
+	}
+
+	// Quest 401's map (start A-1; B-2 holds battle 1; the goal C-1 has none) by taps: B-2 chosen and the go button take it
+	// (indep/LocationStart) to the sortie and the battle, won by taps (indep/BattleFinish); back on the map the battle's
+	// achievement shows its reward, the spot is taken (indep/LocationFinish), then C-1 is the goal: the quest's finish
+	// (indep/QuestFinish) shows the result, whose tap goes home with the quest cleared on the server.
+	[Fact]
+	public void J14_RedTagMissionIsPlayedByTapsFromHomeToItsFinish()
+	{
+		using (Game game = Home())
+		{
+			RedTag(game);
+			int yen = (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"];
+			game.Tap("B-2");
+			game.Tap("btn_wait");
+			Assert.True(game.Run(() => Settled("deckedit")));
+			Assert.Equal(3, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
+			game.Wait(1);
+			game.Tap("Btn_sortile");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
+			BattleMain main = BattleMain.GetInst();
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			game.Tap("Btn_ok");
+			game.Tap("Btn_yes");
+			game.Tap("Btn_tutorial_ok");
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => Settled("special_mission_map") || !Touch.Tap("Btn_result", 1) && false, 30));
+			Assert.True(game.Run(() => game.Show().Contains("PopupEventMissionGet")));
+			Assert.Contains("PGM_lab_mission \"Win 1 battle(s)\"", game.Show());
+			Assert.Contains("label_02_Number \"100", game.Show());
+			Assert.Equal(new[] { 1 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
+			game.Tap("btn_close");
+
+			Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
+			Assert.Equal(new[] { 3 }, game.User["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
+			game.Tap("C-1");
+			game.Tap("btn_wait");
+			Assert.True(game.Run(() => game.Show().Contains("Btn_tap [button]")));
+			Assert.DoesNotContain("PopupEventMissionGet", game.Show());
+			Assert.Contains("Lab_mission_name \"Red Tag\"", game.Show());
+			Assert.Contains("Lab_get_money \"300\"", game.Show());
+			Assert.Equal(new[] { "indep/LocationStart", "indep/BattleStart", "indep/BattleFinish", "indep/LocationFinish", "indep/LocationStart", "indep/LocationFinish", "indep/QuestFinish" },
+				game.Server.Requests.Where(r => r.StartsWith("indep/")).Skip(1));
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 401)["CLEAR"]);
+			Assert.Equal(yen + 400, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"]);
+			game.Tap("Btn_tap");
+			Assert.True(game.Run(() => Settled("home")));
+		}
+	}
+
+	// Giving up by taps: the map's back button and its confirmation leave for home with the quest suspended; the red tag's
+	// button then asks to resume it, and no gives it up on the server (indep/QuestGiveUp).
+	[Fact]
+	public void J14_RedTagMissionIsLeftAndGivenUpByTaps()
+	{
+		using (Game game = Home())
+		{
+			RedTag(game);
+			game.Tap("btn_back");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Settled("home") && game.Show().Contains("btn_tokumu [button]")));
+			Assert.Equal(401, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
+			game.Tap("btn_tokumu");
+			Assert.Contains("PopupYNResumption", game.Show());
+			game.Tap("btn_no");
+			Assert.True(game.Run(() => NetworkManager.ResponseCache.QUEST.SUSPEND == null && !NetworkManager.IsExec));
+			Assert.Equal("indep/QuestGiveUp", game.Server.Requests.Last(r => r.StartsWith("indep/")));
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
+			Assert.Equal(0, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 401)["CLEAR"]);
+		}
+	}
+
 	[Fact]
 	public void J16_ReplayOfAClearedIncidentSendsNoQuestRequest()
 	{

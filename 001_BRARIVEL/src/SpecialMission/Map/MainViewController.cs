@@ -316,6 +316,7 @@ namespace SpecialMission.Map
                         }
 
                         yield return this.StartCoroutine(DispGetAchieve(Manager.IndepAchieve));
+                        Manager.IndepAchieve = null;
 
                         this.hudVC.UpdateBootyList();
 
