@@ -149,13 +149,13 @@ public class MissionTests
 	{
 		using (Game game = Begin())
 		{
-			Assert.Equal(new[] { 31, 32 }, Spot(7).Select(m => m.CN));
+			Assert.Equal(new[] { 32, 31 }, Spot(7).Select(m => m.CN));
 			Assert.True(Spot(7).All(m => m.IsTokumu && m.IsFirstTry));
-			Assert.Equal(new[] { false, true }, Spot(7).Select(m => m.IsPatrolMission));
+			Assert.Equal(new[] { true, false }, Spot(7).Select(m => m.IsPatrolMission));
 			Assert.Equal(3, MissionInfo.GetQuestCount(7));
 			Assert.True(StartQuest(game, 31));
 			Assert.Equal(2, MissionInfo.GetQuestCount(7));
-			Assert.Equal(new[] { false, true }, Spot(7).Select(m => m.IsFirstTry));
+			Assert.Equal(new[] { true, false }, Spot(7).Select(m => m.IsFirstTry));
 		}
 	}
 
@@ -171,7 +171,7 @@ public class MissionTests
 			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 11 }));
 			Assert.True(Quest(11).IsClear && Quest(12).IsUnlock);
 			Assert.Equal(12, MissionInfo.CreateJihen().CN);
-			Assert.Equal(new[] { 31, 32, 33 }, Spot(7).Select(m => m.CN));
+			Assert.Equal(new[] { 32, 31, 33 }, Spot(7).Select(m => m.CN));
 			Assert.True(StartQuest(game, 12));
 		}
 	}
@@ -327,17 +327,29 @@ public class MissionTests
 		}
 	}
 
+	// The free missions' route map from home: the Harbor station lists quest 31 (the movie mission, listed after the patrol
+	// 32), whose start by taps runs its script's movie command: mission_movie plays the movie until it ends (or a tap
+	// skips it), then the script goes on.
 	[Theory]
 	[InlineData(false, "areamap")]
 	[InlineData(true, "stage")]
 	public void J11_MissionMovieThenTheScriptGoesOn(bool tap, string next)
 	{
-		using (Game game = Begin())
+		using (Game game = Home())
 		{
-			MissionInfo mission = GameStateManager.Mission = Quest(31);
-			Manager();
-			mission.State = MissionInfo.EState.eLoadScript;
+			game.Tap("btn_tokumu");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_stagename \"Harbor\"")));
+			game.Tap("Btn_station01_h_t2");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Quest 31\"")));
+			game.Tap("listitem_03_tokumu(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			Assert.Contains("Lab_AP_after \"16\"", game.Show());
+			game.Tap("btn_yes");
 			Assert.True(game.Run(() => Settled("mission_movie") && UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>() != null));
+			MissionInfo mission = GameStateManager.Mission;
+			Assert.Equal(31, mission.CN);
+			Assert.Equal("quest/QuestStart", game.Server.Requests.Last(r => r.StartsWith("quest/")));
+			Assert.Equal(31, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
 			float shown = Time.time;
 			if (tap) game.Tap("MissionMovie_Scene");
 			Assert.True(game.Run(() => Settled(next)));
