@@ -59,9 +59,10 @@ public class MissionTests
 
 	// The start as a user past the tutorial and its first-time steps, by the title's start button and the download it asks for, to the home screen;
 	// the server's account may be given a suspended quest first.
-	static Game Home(JsonObject suspend = null, JsonObject cleared = null)
+	static Game Home(JsonObject suspend = null, JsonObject cleared = null, Action<GameServer> setup = null)
 	{
 		Game game = new Game();
+		setup?.Invoke(game.Server);
 		JsonNode user = game.Server.State["newUser"];
 		user["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
 		if (suspend != null)
@@ -356,6 +357,31 @@ public class MissionTests
 			Assert.InRange(Time.time - shown, tap ? 0f : 1f, 4f);
 			Assert.Equal(3, mission.NextExecLine);
 			Assert.False(mission.IsWarpSkip);
+		}
+	}
+
+	// The event's drop bonus (event/List: the open event names the Imp with +50 Scrap Iron) from home by taps: the sell screen's
+	// icons carry the event mark (CommonIcon's PGM_event); a second Imp chosen for sale opens its details (Btn_details),
+	// whose event button shows the bonus.
+	[Fact]
+	public void J15_DropBonusMarkShowsOnTheSellScreenAndItsDetails()
+	{
+		using (Game game = Home(setup: s => s.State["start"]["DEMON"][0]["COUNT"] = 2))
+		{
+			game.Tap("Btn_06");
+			game.Tap("Btn_other");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectsOfType<CommonIcon>().Length == 2));
+			Assert.All(UnityEngine.Object.FindObjectsOfType<CommonIcon>(), i => Assert.True(i.GetScript<Transform>("PGM_event").gameObject.activeInHierarchy));
+			game.Tap(BRARIVELApp.InventoryData.DemonList[1].ID.ToString("D16"));	// the list names each demon by its id
+			game.Tap("Btn_details");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_event [button]")));
+			game.Tap("PGM_event");
+			Assert.True(game.Run(() => game.Show().Contains("PopupEventAbilityDetails")));
+			Assert.Contains("PGM_name00 \"Scrap Iron\"", game.Show());
+			Assert.Contains("PGM_count00 \"+50\"", game.Show());
+			Assert.Contains("PGM_name01 \"\"", game.Show());
+			game.Tap("PGM_close");
+			Assert.True(game.Run(() => !game.Show().Contains("PopupEventAbilityDetails")));
 		}
 	}
 
