@@ -260,6 +260,7 @@ public class ShopTests
 			See(game, "PGM_gacha_name \"Step-up\"");
 			game.Tap("PGM_gacha_lotx01");
 			game.Tap("PGM_yes");
+			game.Tap("Btn_skip");
 			game.Tap("render");
 			Assert.True(game.Run(() => game.Show().Contains("PGM_sephirah \"" + Inv.Sephirah + "\"") && Held(game.User, 30001) + Held(game.User, 30002) == Inv.Sephirah));
 			Assert.Equal(new[] { 101 }, game.User["STEP"].AsArray().Select(s => (int)s));
