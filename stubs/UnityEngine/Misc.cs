@@ -98,7 +98,7 @@ namespace UnityEngine
 
 		internal static void SampleAll()
 		{
-			running.RemoveAll(a => IsNull(a) || !a.isPlaying && !a.states.Exists(s => s.playing));
+			running.RemoveAll(a => IsNull(a) || !a.states.Exists(s => s.playing));
 			foreach (Animation a in running.ToArray()) if (!IsNull(a) && a.enabled && a.gameObject.activeInHierarchy) a.Sample();
 		}
 
