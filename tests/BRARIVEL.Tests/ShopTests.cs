@@ -239,7 +239,12 @@ public class ShopTests
 			game.Tap("PGM_gacha_lotx10");
 			game.Tap("PGM_yes");
 			game.Tap("Btn_skip");
+			// The rarest demon is out and the screen waits for a touch (or 5 s) before it fades to the list.
+			Assert.True(game.Run(() => !game.Show().Contains("Btn_skip")));
+			float pressed = Time.time;
+			game.Press();
 			See(game, "Gacha_Screen_ResultList(Clone)");
+			Assert.True(Time.time - pressed < 3, "the list came " + (Time.time - pressed) + " s after the touch");
 			Assert.Equal(10, game.Show().Split('\n').Count(l => l.Trim() == "Gacha_ListItem_ResultList(Clone) [button]"));
 			game.Tap("Gacha_ListItem_ResultList(Clone)");
 			See(game, "MajinData_ListItem_01(Clone)");
