@@ -77,7 +77,8 @@ public class UICamera : MonoBehaviour
 
 	public static UICamera eventHandler { get { return list.size > 0 ? list.buffer[0] : null; } }
 
-	public static Camera mainCamera { get { return list.size > 0 ? list.buffer[0].cachedCamera : null; } }
+	// The first live one: a camera of an earlier run (the engine's reset destroys it without OnDestroy) is passed over.
+	public static Camera mainCamera { get { for (int i = 0; i < list.size; i++) if (list.buffer[i] != null) return list.buffer[i].cachedCamera; return null; } }
 
 	public static UICamera FindCameraForLayer(int layer)
 	{
