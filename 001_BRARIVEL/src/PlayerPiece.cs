@@ -361,7 +361,7 @@ public class PlayerPiece : MonoBehaviour
 						return;
 					}
 				}
-				else if (targetSpot.IconType == Spot.eIconType.NONE)
+				else if (targetSpot.IconType == Spot.eIconType.OCCUPY)
 				{
 					if (tId == CoopPlayManager.TARGET_SPOT_ID)
 					{

@@ -22,6 +22,7 @@ public class SocialTests
 		p["CONTAINER"][kind].AsArray().Add(Json("{'CN':" + cn + ",'COUNT':" + count + "}"));
 		return p;
 	}
+	static int War(Game g, int id, int cn) => (int?)User(g, id)["USER"]["WAR_RECORD"]?.AsArray().FirstOrDefault(w => (int)w["CN"] == cn)?["VALUE"] ?? 0;
 	static int[] Ids(JsonNode list) => list.AsArray().Select(p => (int)p["ID"]).ToArray();
 
 	// Sends the request as the screens do; the server refuses it with this code and its popup opens; a tap on its button
@@ -245,15 +246,24 @@ public class SocialTests
 		}
 	}
 
-	// Home's Btn_04 changes to the multiplay scene; Btn_planning opens co-op, whose Btn_planning (make a room) asks the
+	// A player past the tutorials starts the game from the title (the start button and the download it asks for) and
+	// reaches home; a fresh process has seen no medals yet.
+	static void Home(Game game)
+	{
+		typeof(Home_Screen).GetField("m_firstAchivementFlag", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+		game.Server.State["newUser"]["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
+		game.Tap("btn_start");
+		Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+		game.Tap("btn_yes");
+		Assert.True(game.Run(() => Settled("home") && game.Show().Contains("Btn_04 [button]")));
+	}
+
+	// At home, Btn_04 changes to the multiplay scene; Btn_planning opens co-op, whose Btn_planning (make a room) asks the
 	// difficulty (Btn_01), then the station (its background comes from its bundle) and the mission; btn_planning_02 makes a
 	// room, the relief popup's Btn_01 asks for support, the support view invites the chosen players (btn_in_room).
 	static int CoopRoom(Game game)
 	{
-		Assert.True(game.Step(Title_Screen.SharedInstance, "DownloadAssetBundleFileList"));
-		Assert.True(game.Step(Title_Screen.SharedInstance, "AssetManagerLoad", "Coop/BG/2"));  // the title downloads every bundle of the list
-		Assert.True(game.Send(new ReqTutorialRegist { CN = (int)TutorialDefine.CoopCreate }));  // the guided first room is another job (J40)
-		Assert.True(Scenes.Change(ESceneID.eMULTIPLAY));
+		game.Tap("Btn_04");
 		Assert.True(game.Run(() => Settled("multiplay")));
 		game.Wait(0.2);
 		game.Tap("Btn_planning");
@@ -275,6 +285,7 @@ public class SocialTests
 	// the invite: a second Photon client joins, its view reaches the board with its player data and gets ready.
 	static PhotonRemoteClient CoopBoard(Game game, int aoiUserId = 0)
 	{
+		Home(game);
 		int invited = CoopRoom(game);
 		if (aoiUserId == 0) aoiUserId = invited;
 		Assert.True(game.Run(() => Settled("coop_lobby")));
@@ -301,30 +312,65 @@ public class SocialTests
 		game.Tap("btn_yes");
 	}
 
+	// A co-op battle entered from the board, held out by taps: the summon ended (Btn_ok), the first battle's tips closed,
+	// the turn ended; at round 2 the spot is held, tactics/BattleFinish is sent and the result's taps go back to the board.
+	static void HoldOut(Game game)
+	{
+		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
+		BattleMain main = BattleMain.GetInst();
+		game.Wait(1);
+		game.Tap("Btn_ok");
+		game.Tap("Btn_tutorial_ok");
+		game.Tap("Btn_popup_ok");
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && main.Round == 2));
+		Assert.True(game.Run(() => Settled("coop_lobby") || !Touch.Tap("Btn_result", 1) && false));
+		game.Wait(1);
+	}
+
+	// From home the host makes the room and invites Aoi, who joins; on the board the host picks its route (B-2) and
+	// sorties: tactics/QuestStart, and the piece marches to B-2, an enemy spot: its battle (tactics/BattleStart) is held
+	// out. Back on the board the host taps the enemy's home (C-2) and marches on (btn_wait): its battle won clears the
+	// operation; the host sends tactics/QuestFinish with each member's contribution, and Multiplay_Result shows the
+	// ranking, the rewards and the details; button_end goes back to the multiplay lobby.
 	[Fact]
-	public void J34_ACoopRoomIsMadeItsInviteSentAndItsOperationStarted()
+	public void J34_ACoopOperationIsPlayedByTapsFromHomeToItsResult()
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
-			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
 			using PhotonRemoteClient aoi = CoopBoard(game);
+			int invited = (int)aoi.player.customProperties["UserId"];
 			JsonNode tactics = game.User["TACTICS"][0];
-			Assert.Equal(GameStateManager.TacticsId, (int)tactics["ID"]);
 			Assert.Equal(601, (int)tactics["CN"]);
 			Assert.Equal(int.Parse(GameStateManager.CoopRoomID), (int)tactics["ROOM_ID"]);
-			int invited = (int)aoi.player.customProperties["UserId"];
 			Assert.Equal(GameStateManager.TacticsId, (int)User(game, invited)["RECRUIT"][0]["TACTICS_ID"]);
-			Assert.Equal(MyId, PhotonNetwork.player.customProperties["UserId"]);
-			Assert.True(GameStateManager.IsCoopPlay);
-			Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
-			Assert.Equal(new[] { 3, 6, 7 }, CoopPlayManager.CurrentMap.SearchRoute(3, 7, new List<int> { 5 }));
-			Assert.Empty(CoopPlayManager.CurrentMap.SearchRoute(1, 7, new List<int> { 5 }));
 
+			game.Tap("B-2");
 			Sortie(game);
-			Assert.True(game.Run(() => (int)game.User["TACTICS"][0]["STATUS"] == 1 && BRARIVELApp.UserData.CoopJoinTimes == 1));
-			Assert.Equal(new[] { MyId, invited }, game.User["TACTICS"][0]["MEMBER"].AsArray().Select(x => (int)x));
 			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));  // the others are told the operation started
+			Assert.Equal(1, (int)tactics["STATUS"]);
+			Assert.Equal(new[] { MyId, invited }, tactics["MEMBER"].AsArray().Select(x => (int)x));
+			Assert.Equal(new[] { 1, 1 }, new[] { War(game, MyId, 10001), War(game, invited, 10001) });  // the war records: joined
+
+			HoldOut(game);
+			Assert.Equal(new[] { 5 }, tactics["CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Contains("Lab_text \" won. B-2\"", game.Show());
+			game.Tap("C-2");
+			game.Tap("btn_wait");
+			HoldOut(game);
+
+			Assert.True(game.Run(() => game.Show().Contains("button_end [button]")));
+			string shown = game.Show();
+			Assert.Contains("Lab_room_name \"Joint Front\"", shown);
+			Assert.Contains("Lab_money \"300\"", shown);
+			Assert.Equal(new[] { "tactics/BattleStart", "tactics/BattleFinish", "tactics/BattleStart", "tactics/BattleFinish", "tactics/QuestFinish" },
+				game.Server.Requests.Where(r => r.StartsWith("tactics/Battle") || r == "tactics/QuestFinish"));
+			Assert.Equal(2, (int)tactics["STATUS"]);
+			Assert.Equal(new[] { 5, 7 }, tactics["CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Equal(new[] { MyId, invited }, tactics["RESULT"].AsArray().Select(r => (int)r["USER_ID"]));
+			Assert.Equal(1, War(game, MyId, 10002));  // first of the operation
+
+			game.Tap("button_end");
+			Assert.True(game.Run(() => Settled("multiplay")));
 		}
 	}
 
@@ -333,7 +379,6 @@ public class SocialTests
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
 			using PhotonRemoteClient aoi = CoopBoard(game);
 			PhotonDataBase db = PhotonDataBase.GetInst();
 			Assert.Equal(PhotonDataBase.ePlayerNum.PLAYER0, db.GetLocalPlayerNum());
@@ -346,48 +391,21 @@ public class SocialTests
 		}
 	}
 
-	// After the sortie the operation's battles and its end go to the server as the board and the battle screen send them.
+	// The board's route search, the contribution score and its level-gap correction; off the board (no co-op, or no
+	// board) the rules differ.
 	[Fact]
-	public void J34_ACoopOperationRunsFromItsStartToItsResult()
+	public void J34_RouteSearchContributionScoreAndItsLevelGapCorrection()
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
-			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-			using PhotonRemoteClient aoi = CoopBoard(game);
-			Sortie(game);
-			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));
-			int id = GameStateManager.TacticsId;
-
-			CoopPlayManager.BattleNo = 5;
-			Assert.True(game.Send(new ReqTacticsBattleStart { TACTICS_ID = id, LOCATION_NO = 5 }, new ReqTacticsBattleJoin { TACTICS_ID = id, LOCATION_NO = 5 }));
-			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
-			Assert.True(game.Send(new ReqTacticsBattleFinish { TACTICS_ID = id, LOCATION_NO = 5, DROP = new BRARIVEL.Net.Classes.Quest.DropInfo { DEMON = new[] { 1 } } }));
-			Assert.Equal(5001, NetworkManager.ResponseCache.GET.MATERIAL.Single().CN);
-			Assert.True(game.Send(new ReqTacticsBattleResult { TACTICS_ID = id, LOCATION_NO = CoopPlayManager.BattleNo }));  // BattleMain.NetResultCoopBattle
-			Assert.Equal(20, NetworkManager.ResponseCache.GET.EXP.RANK);
-
-			Assert.True((bool)game.Do((IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestFinish", new[] { MyId, (int)aoi.player.customProperties["UserId"] }, new[] { 300, 100 })));
-			Assert.Equal(new[] { 1, 2 }, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT.Select(c => c.NO).ToArray());
-			Assert.Equal(1, BRARIVELApp.UserData.CoopFirstTimes);
-			Assert.Equal(300, NetworkManager.ResponseCache.GET.ITEM.Single(i => i.CN == 30004).COUNT);
-			Assert.True(game.Send(new ReqTacticsQuestResult { TACTICS_ID = id }));
-			Assert.Equal(MyId, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT[0].USER_ID);
-		}
-	}
-
-	// The contribution score and its level-gap correction; off the board (no co-op, or no board) the rules differ.
-	[Fact]
-	public void J34_ContributionScoreAndItsLevelGapCorrection()
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
 			Assert.Equal(0, GameDefine.CalcCountribute(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f));
 			GameStateManager.IsCoopPlay = true;
 			Assert.Equal(200, GameDefine.CalcCountribute(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f));
 			GameStateManager.IsCoopPlay = false;
 			using PhotonRemoteClient aoi = CoopBoard(game);
+			Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
+			Assert.Equal(new[] { 3, 6, 7 }, CoopPlayManager.CurrentMap.SearchRoute(3, 7, new List<int> { 5 }));
+			Assert.Empty(CoopPlayManager.CurrentMap.SearchRoute(1, 7, new List<int> { 5 }));
 			foreach (var (label, score, correction, expected) in new[] { (GameDefine.EDetailLabel.eDetail_Attack, 1234, 1.0f, 123), (GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.5f, 30), (GameDefine.EDetailLabel.eDetail_ConquerScore, 40, 1.5f, 60) })
 				Assert.Equal(expected, GameDefine.CalcCountribute(label, score, correction));
 			foreach (var (total, local, expected) in new[] { (30f, 18f, 150), (30f, 20f, 120), (30f, 28f, 100), (30f, 35f, 80), (30f, 42f, 50) })
@@ -400,7 +418,7 @@ public class SocialTests
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
+			Home(game);
 			game.Server.Master["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 601)["TYPE"] = 1;  // no longer a co-op quest on the server
 			CoopRoom(game);
 			Refuses(game, "QUEST");
@@ -415,7 +433,6 @@ public class SocialTests
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
 			using PhotonRemoteClient aoi = CoopBoard(game, 4242);  // a member the server does not know
 			Sortie(game);
 			Refuses(game, "MEMBER");
