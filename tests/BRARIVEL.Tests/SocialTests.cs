@@ -318,7 +318,7 @@ public class SocialTests
 	{
 		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
 		BattleMain main = BattleMain.GetInst();
-		game.Wait(1);
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon));
 		game.Tap("Btn_ok");
 		game.Tap("Btn_tutorial_ok");
 		game.Tap("Btn_popup_ok");
