@@ -133,7 +133,7 @@ public class BattleTests
 
 			game.Drag("Node_21", "Node_20");
 			Assert.Contains("Lab_name \"Imp\"", game.Show());
-			game.Tap("Btn_summon");
+			game.Tap("btn_recall");
 			SkipCutIn(game, main);
 			LinkedList<BattleMajin> mine = (LinkedList<BattleMajin>)Get(main, "m_playerMajins");
 			Assert.True(game.Run(() => mine.Count == 1));
@@ -171,7 +171,7 @@ public class BattleTests
 			game.Tap("Btn_tutorial_ok");
 			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
 			game.Drag("Node_05", "Node_04");
-			game.Tap("Btn_summon");
+			game.Tap("btn_recall");
 			SkipCutIn(game, main);
 			LinkedList<BattleMajin> mine = (LinkedList<BattleMajin>)Get(main, "m_playerMajins");
 			Assert.True(game.Run(() => mine.Count == 1));
@@ -189,7 +189,7 @@ public class BattleTests
 			Assert.Equal(items - 1, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"]);
 			Assert.Equal(2, main.Round);
 			game.Drag("Node_06", "Node_05");
-			Assert.Contains("Btn_summon [button]", game.Show());
+			Assert.Contains("btn_recall [button]", game.Show());
 		}
 	}
 

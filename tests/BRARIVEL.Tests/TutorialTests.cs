@@ -30,12 +30,23 @@ public class TutorialTests
 	// A new user's start: the title's start button and its download lead into the opening mission (quest 1), whose stage
 	// the tutorial leads by its own talk and pointers: the story's first talk, the tutorial's call about the marks, the
 	// guide's talk that starts the clock, the clock's search that finds the enemy, the enemy's icon, and its battle, where
-	// the tutorial talks, shows its tips and points at the board for the first summon (a drag on the board).
+	// the tutorial talks, shows its tips, points at the board for the summon of its unit (701) and at the move, up to the
+	// battle's win; back on the stage the tutorial has set the deck to its two units (701, 901). The seed's start grant
+	// doesn't hold the tutorial's units: the test gives the new user them.
 	[Fact]
-	public void J40_NewUserIsLedThroughTheOpeningMissionsStageIntoItsBattle()
+	public void J40_NewUserIsLedThroughTheOpeningMissionsStageAndFirstBattle()
 	{
 		using (Game game = new Game())
 		{
+			JsonArray demons = game.Server.Master["DEMON"]["LIST"].AsArray();
+			foreach ((int cn, string name) in new[] { (701, "Prope"), (901, "Red") })
+			{
+				JsonNode unit = demons[0].DeepClone();
+				unit["CN"] = cn;
+				foreach (string key in new[] { "NAME", "KANA", "DETAIL" }) unit[key] = name;
+				demons.Add(unit);
+			}
+			game.Server.State["start"]["DEMON"] = Rows(new[] { 701, 901 }, "COUNT");
 			game.Tap("btn_start");
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
 			game.Tap("btn_yes");
@@ -72,6 +83,23 @@ public class TutorialTests
 			game.Tap("TutorialTipsImage(Clone)");
 			Assert.True(game.Run(() => Object.FindObjectOfType<TutorialMaskImage>() != null && !BattleMain.IsPause));
 			Assert.Contains("operate_root\n          TutorialArrow(Clone)\n            Label \"タップ\"", game.Show());
+
+			BattleMain main = BattleMain.GetInst();
+			game.Drag("Node_20", "Node_20");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
+			Assert.Contains("Lab_name \"Prope\"", game.Show());
+			game.Tap("btn_recall");
+			Assert.True(game.Run(() => { if ((bool)Game.Get(main, "m_isStaging")) Touch.Press(); return game.Show().Contains("TUTORIAL03_02_00"); }));
+			for (int i = 0; i < 6; i++) game.Tap("Btn_talk");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialSwipe(Clone)")));
+			game.Drag("Node_20", "Node_19");
+			Assert.True(game.Run(() => game.Show().Contains("TUTORIAL03_03")));
+			for (int i = 0; i < 3; i++) game.Tap("Btn_talk");
+			Assert.True(game.Run(() => game.Show().Contains("Btn_result [button]")));
+			Assert.Contains("quest/BattleFinish", game.Server.Requests);
+			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30));
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"Another one comes.\"")));
+			Assert.Equal(2, game.User["DECK"]["LIST"][0]["DEMON"].AsArray().Count);
 			Assert.Empty(game.User["TUTORIAL"].AsArray());
 		}
 	}
