@@ -31,10 +31,11 @@ public class TutorialTests
 	// the tutorial leads by its own talk and pointers: the story's first talk, the tutorial's call about the marks, the
 	// guide's talk that starts the clock, the clock's search that finds the enemy, the enemy's icon, and its battle, where
 	// the tutorial talks, shows its tips, points at the board for the summon of its unit (701) and at the move, up to the
-	// battle's win; back on the stage the tutorial has set the deck to its two units (701, 901). The seed's start grant
-	// doesn't hold the tutorial's units: the test gives the new user them.
+	// battle's win; back on the stage the tutorial has set the deck to its two units (701, 901), and the story's second
+	// battle (quest 1's second section) opens, where the tutorial has the other unit (901) summoned. The seed's start
+	// grant doesn't hold the tutorial's units: the test gives the new user them.
 	[Fact]
-	public void J40_NewUserIsLedThroughTheOpeningMissionsStageAndFirstBattle()
+	public void J40_NewUserIsLedThroughTheOpeningMissionsStageAndBattles()
 	{
 		using (Game game = new Game())
 		{
@@ -101,6 +102,20 @@ public class TutorialTests
 			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"Another one comes.\"")));
 			Assert.Equal(2, game.User["DECK"]["LIST"][0]["DEMON"].AsArray().Count);
 			Assert.Empty(game.User["TUTORIAL"].AsArray());
+			game.Wait(2);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")));
+			game.Wait(1);
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => game.Show().Contains("TUTORIAL04_01")));
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")));
+			game.Drag("Node_21", "Node_21");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
+			game.Tap("btn_recall");
+			Assert.True(game.Run(() => { if ((bool)Game.Get(BattleMain.GetInst(), "m_isStaging")) Touch.Press(); return game.Show().Contains("TUTORIAL04_02_01"); }));
+			Assert.Equal("Red", ((LinkedList<BattleMajin>)Game.Get(BattleMain.GetInst(), "m_playerMajins")).Single().MajinData.Name);
+			Assert.Equal(2, game.Server.Requests.Count(r => r == "quest/BattleStart"));
 		}
 	}
 
