@@ -152,6 +152,7 @@ public class BattleTests
 			Assert.Equal(new[] { "quest/BattleFinish", "quest/SectionFinish" }, game.Server.Requests.Skip(game.Server.Requests.Count - 2));
 
 			Assert.True(game.Run(() => main == null || !Touch.Tap("Btn_result", 1) && false));
+			Assert.True(game.Run(() => Settled("stage")));
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 2)["SECTION"][0]["BATTLE"][1]["CLEAR"]);
 		}
 	}
