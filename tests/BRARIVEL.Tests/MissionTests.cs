@@ -59,9 +59,10 @@ public class MissionTests
 
 	// The start as a user past the tutorial and its first-time steps, by the title's start button and the download it asks for, to the home screen;
 	// the server's account may be given a suspended quest first.
-	static Game Home(JsonObject suspend = null, JsonObject cleared = null)
+	static Game Home(JsonObject suspend = null, JsonObject cleared = null, Action<GameServer> setup = null)
 	{
 		Game game = new Game();
+		setup?.Invoke(game.Server);
 		JsonNode user = game.Server.State["newUser"];
 		user["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
 		if (suspend != null)
@@ -149,13 +150,13 @@ public class MissionTests
 	{
 		using (Game game = Begin())
 		{
-			Assert.Equal(new[] { 31, 32 }, Spot(7).Select(m => m.CN));
+			Assert.Equal(new[] { 32, 31 }, Spot(7).Select(m => m.CN));
 			Assert.True(Spot(7).All(m => m.IsTokumu && m.IsFirstTry));
-			Assert.Equal(new[] { false, true }, Spot(7).Select(m => m.IsPatrolMission));
+			Assert.Equal(new[] { true, false }, Spot(7).Select(m => m.IsPatrolMission));
 			Assert.Equal(3, MissionInfo.GetQuestCount(7));
 			Assert.True(StartQuest(game, 31));
 			Assert.Equal(2, MissionInfo.GetQuestCount(7));
-			Assert.Equal(new[] { false, true }, Spot(7).Select(m => m.IsFirstTry));
+			Assert.Equal(new[] { true, false }, Spot(7).Select(m => m.IsFirstTry));
 		}
 	}
 
@@ -171,7 +172,7 @@ public class MissionTests
 			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 11 }));
 			Assert.True(Quest(11).IsClear && Quest(12).IsUnlock);
 			Assert.Equal(12, MissionInfo.CreateJihen().CN);
-			Assert.Equal(new[] { 31, 32, 33 }, Spot(7).Select(m => m.CN));
+			Assert.Equal(new[] { 32, 31, 33 }, Spot(7).Select(m => m.CN));
 			Assert.True(StartQuest(game, 12));
 		}
 	}
@@ -327,23 +328,145 @@ public class MissionTests
 		}
 	}
 
+	// The free missions' route map from home: the Harbor station lists quest 31 (the movie mission, listed after the patrol
+	// 32), whose start by taps runs its script's movie command: mission_movie plays the movie until it ends (or a tap
+	// skips it), then the script goes on.
 	[Theory]
 	[InlineData(false, "areamap")]
 	[InlineData(true, "stage")]
 	public void J11_MissionMovieThenTheScriptGoesOn(bool tap, string next)
 	{
-		using (Game game = Begin())
+		using (Game game = Home())
 		{
-			MissionInfo mission = GameStateManager.Mission = Quest(31);
-			Manager();
-			mission.State = MissionInfo.EState.eLoadScript;
+			game.Tap("btn_tokumu");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_stagename \"Harbor\"")));
+			game.Tap("Btn_station01_h_t2");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Quest 31\"")));
+			game.Tap("listitem_03_tokumu(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			Assert.Contains("Lab_AP_after \"16\"", game.Show());
+			game.Tap("btn_yes");
 			Assert.True(game.Run(() => Settled("mission_movie") && UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>() != null));
+			MissionInfo mission = GameStateManager.Mission;
+			Assert.Equal(31, mission.CN);
+			Assert.Equal("quest/QuestStart", game.Server.Requests.Last(r => r.StartsWith("quest/")));
+			Assert.Equal(31, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
 			float shown = Time.time;
 			if (tap) game.Tap("MissionMovie_Scene");
 			Assert.True(game.Run(() => Settled(next)));
 			Assert.InRange(Time.time - shown, tap ? 0f : 1f, 4f);
 			Assert.Equal(3, mission.NextExecLine);
 			Assert.False(mission.IsWarpSkip);
+		}
+	}
+
+	// The event's drop bonus (event/List: the open event names the Imp with +50 Scrap Iron) from home by taps: the sell screen's
+	// icons carry the event mark (CommonIcon's PGM_event); a second Imp chosen for sale opens its details (Btn_details),
+	// whose event button shows the bonus.
+	[Fact]
+	public void J15_DropBonusMarkShowsOnTheSellScreenAndItsDetails()
+	{
+		using (Game game = Home(setup: s => s.State["start"]["DEMON"][0]["COUNT"] = 2))
+		{
+			game.Tap("Btn_06");
+			game.Tap("Btn_other");
+			Assert.True(game.Run(() => UnityEngine.Object.FindObjectsOfType<CommonIcon>().Length == 2));
+			Assert.All(UnityEngine.Object.FindObjectsOfType<CommonIcon>(), i => Assert.True(i.GetScript<Transform>("PGM_event").gameObject.activeInHierarchy));
+			game.Tap(BRARIVELApp.InventoryData.DemonList[1].ID.ToString("D16"));	// the list names each demon by its id
+			game.Tap("Btn_details");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_event [button]")));
+			game.Tap("PGM_event");
+			Assert.True(game.Run(() => game.Show().Contains("PopupEventAbilityDetails")));
+			Assert.Contains("PGM_name00 \"Scrap Iron\"", game.Show());
+			Assert.Contains("PGM_count00 \"+50\"", game.Show());
+			Assert.Contains("PGM_name01 \"\"", game.Show());
+			game.Tap("PGM_close");
+			Assert.True(game.Run(() => !game.Show().Contains("PopupEventAbilityDetails")));
+		}
+	}
+
+	// The red tag's quest from home, started by taps (its AP spent by indep/QuestStart), opens the special-mission map.
+	static void RedTag(Game game)
+	{
+		game.Tap("Btn_huda_aka");
+		game.Tap("listitem_03_tokumu(Clone)");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Red Tag\"")));
+		game.Tap("btn_yes");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
+		Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
+		Assert.Equal(401, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
+	}
+
+	// Quest 401's map (start A-1; B-2 holds battle 1; the goal C-1 has none) by taps: B-2 chosen and the go button take it
+	// (indep/LocationStart) to the sortie and the battle, won by taps (indep/BattleFinish); back on the map the battle's
+	// achievement shows its reward, the spot is taken (indep/LocationFinish), then C-1 is the goal: the quest's finish
+	// (indep/QuestFinish) shows the result, whose tap goes home with the quest cleared on the server.
+	[Fact]
+	public void J14_RedTagMissionIsPlayedByTapsFromHomeToItsFinish()
+	{
+		using (Game game = Home())
+		{
+			RedTag(game);
+			int yen = (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"];
+			game.Tap("B-2");
+			game.Tap("btn_wait");
+			Assert.True(game.Run(() => Settled("deckedit")));
+			Assert.Equal(3, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
+			game.Wait(1);
+			game.Tap("Btn_sortile");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
+			BattleMain main = BattleMain.GetInst();
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			game.Tap("Btn_ok");
+			game.Tap("Btn_yes");
+			game.Tap("Btn_tutorial_ok");
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => Settled("special_mission_map") || !Touch.Tap("Btn_result", 1) && false, 30));
+			Assert.True(game.Run(() => game.Show().Contains("PopupEventMissionGet")));
+			Assert.Contains("PGM_lab_mission \"Win 1 battle(s)\"", game.Show());
+			Assert.Contains("label_02_Number \"100", game.Show());
+			Assert.Equal(new[] { 1 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
+			game.Tap("btn_close");
+
+			Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
+			Assert.Equal(new[] { 3 }, game.User["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
+			game.Tap("C-1");
+			game.Tap("btn_wait");
+			Assert.True(game.Run(() => game.Show().Contains("Btn_tap [button]")));
+			Assert.DoesNotContain("PopupEventMissionGet", game.Show());
+			Assert.Contains("Lab_mission_name \"Red Tag\"", game.Show());
+			Assert.Contains("Lab_get_money \"300\"", game.Show());
+			Assert.Equal(new[] { "indep/LocationStart", "indep/BattleStart", "indep/BattleFinish", "indep/LocationFinish", "indep/LocationStart", "indep/LocationFinish", "indep/QuestFinish" },
+				game.Server.Requests.Where(r => r.StartsWith("indep/")).Skip(1));
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 401)["CLEAR"]);
+			Assert.Equal(yen + 400, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"]);
+			game.Tap("Btn_tap");
+			Assert.True(game.Run(() => Settled("home")));
+		}
+	}
+
+	// Giving up by taps: the map's back button and its confirmation leave for home with the quest suspended; the red tag's
+	// button then asks to resume it, and no gives it up on the server (indep/QuestGiveUp).
+	[Fact]
+	public void J14_RedTagMissionIsLeftAndGivenUpByTaps()
+	{
+		using (Game game = Home())
+		{
+			RedTag(game);
+			game.Tap("btn_back");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Settled("home") && game.Show().Contains("btn_tokumu [button]")));
+			Assert.Equal(401, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
+			game.Tap("btn_tokumu");
+			Assert.Contains("PopupYNResumption", game.Show());
+			game.Tap("btn_no");
+			Assert.True(game.Run(() => NetworkManager.ResponseCache.QUEST.SUSPEND == null && !NetworkManager.IsExec));
+			Assert.Equal("indep/QuestGiveUp", game.Server.Requests.Last(r => r.StartsWith("indep/")));
+			Assert.Null(game.User["QUEST"]["SUSPEND"]);
+			Assert.Equal(0, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 401)["CLEAR"]);
 		}
 	}
 
