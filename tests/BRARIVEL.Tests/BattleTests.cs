@@ -280,14 +280,16 @@ public class BattleTests
 		return map;
 	}
 
-	// Starts quest 401 as Home does and opens its map.
+	// Starts quest 401 as Home does and opens its map, whose own states have run to the choice of a spot (where they wait).
 	static SM.MainViewController StartMission(Game game)
 	{
 		MissionInfo mission = new MissionInfo();
 		mission.SetFrom(401);
 		Assert.True((bool)game.Do(APIHelper.ReqIndepQuestStart(401)));
 		SM.Manager.GoSpecialMission(mission);
-		return Map(game);
+		SM.MainViewController map = Map(game);
+		Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
+		return map;
 	}
 
 	// The map's route search over quest 401's map (start 1 to goal 4: 1-2-4 is 2 long, 1-3-4 is 4): the shortest way, around
