@@ -367,6 +367,8 @@ public class SocialTests
 			Assert.Equal(2, (int)tactics["STATUS"]);
 			Assert.Equal(new[] { 5, 7 }, tactics["CLEARED"].AsArray().Select(x => (int)x));
 			Assert.Equal(new[] { MyId, invited }, tactics["RESULT"].AsArray().Select(r => (int)r["USER_ID"]));
+			Assert.Contains("Lab_score \"" + (int)tactics["RESULT"][0]["TACTICS_EXP"] + "\"", shown);  // the host's contribution, shown and kept
+			Assert.True((int)tactics["RESULT"][0]["TACTICS_EXP"] > (int)tactics["RESULT"][1]["TACTICS_EXP"]);  // the host fought, Aoi did not
 			Assert.Equal(1, War(game, MyId, 10002));  // first of the operation
 
 			game.Tap("button_end");
