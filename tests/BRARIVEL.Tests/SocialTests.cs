@@ -312,14 +312,15 @@ public class SocialTests
 		game.Tap("btn_yes");
 	}
 
-	// A co-op battle entered from the board, held out by taps: the summon ended (Btn_ok), the first battle's tips closed,
+	// A co-op battle entered from the board, held out by taps: the summon ended (Btn_ok, Btn_yes), the first battle's tips closed,
 	// the turn ended; at round 2 the spot is held, tactics/BattleFinish is sent and the result's taps go back to the board.
 	static void HoldOut(Game game)
 	{
 		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
 		BattleMain main = BattleMain.GetInst();
-		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon));
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
 		game.Tap("Btn_ok");
+		game.Tap("Btn_yes");
 		game.Tap("Btn_tutorial_ok");
 		game.Tap("Btn_popup_ok");
 		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && main.Round == 2));
