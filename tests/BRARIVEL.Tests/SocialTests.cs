@@ -330,7 +330,7 @@ public class SocialTests
 
 	// From home the host makes the room and invites Aoi, who joins; on the board the host picks its route (B-2) and
 	// sorties: tactics/QuestStart, and the piece marches to B-2, an enemy spot: its battle (tactics/BattleStart) is held
-	// out. Back on the board the host taps the enemy's home (C-2) and marches on (btn_wait): its battle won clears the
+	// out. Back on the board the host taps the enemy's home (C-2) and marches on (btn_wait): its battle held out clears the
 	// operation; the host sends tactics/QuestFinish with each member's contribution, and Multiplay_Result shows the
 	// ranking, the rewards and the details; button_end goes back to the multiplay lobby.
 	[Fact]
