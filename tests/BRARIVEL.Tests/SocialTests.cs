@@ -312,14 +312,15 @@ public class SocialTests
 		game.Tap("btn_yes");
 	}
 
-	// A co-op battle entered from the board, held out by taps: the summon ended (Btn_ok), the first battle's tips closed,
+	// A co-op battle entered from the board, held out by taps: the summon ended (Btn_ok, Btn_yes), the first battle's tips closed,
 	// the turn ended; at round 2 the spot is held, tactics/BattleFinish is sent and the result's taps go back to the board.
 	static void HoldOut(Game game)
 	{
 		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
 		BattleMain main = BattleMain.GetInst();
-		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon));
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
 		game.Tap("Btn_ok");
+		game.Tap("Btn_yes");
 		game.Tap("Btn_tutorial_ok");
 		game.Tap("Btn_popup_ok");
 		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && main.Round == 2));
@@ -329,7 +330,7 @@ public class SocialTests
 
 	// From home the host makes the room and invites Aoi, who joins; on the board the host picks its route (B-2) and
 	// sorties: tactics/QuestStart, and the piece marches to B-2, an enemy spot: its battle (tactics/BattleStart) is held
-	// out. Back on the board the host taps the enemy's home (C-2) and marches on (btn_wait): its battle won clears the
+	// out. Back on the board the host taps the enemy's home (C-2) and marches on (btn_wait): its battle held out clears the
 	// operation; the host sends tactics/QuestFinish with each member's contribution, and Multiplay_Result shows the
 	// ranking, the rewards and the details; button_end goes back to the multiplay lobby.
 	[Fact]
@@ -367,6 +368,8 @@ public class SocialTests
 			Assert.Equal(2, (int)tactics["STATUS"]);
 			Assert.Equal(new[] { 5, 7 }, tactics["CLEARED"].AsArray().Select(x => (int)x));
 			Assert.Equal(new[] { MyId, invited }, tactics["RESULT"].AsArray().Select(r => (int)r["USER_ID"]));
+			Assert.Contains("Lab_score \"" + (int)tactics["RESULT"][0]["TACTICS_EXP"] + "\"", shown);  // the host's contribution, shown and kept
+			Assert.True((int)tactics["RESULT"][0]["TACTICS_EXP"] > (int)tactics["RESULT"][1]["TACTICS_EXP"]);  // the host fought, Aoi did not
 			Assert.Equal(1, War(game, MyId, 10002));  // first of the operation
 
 			game.Tap("button_end");
