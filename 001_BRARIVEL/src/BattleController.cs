@@ -125,8 +125,13 @@ public class BattleController : MonoBehaviour
 
 	private void LoadEnemyDeck()
 	{
+		if( GameStateManager.IsPvP )
+		{
+			LoadRivalDeck();
+			return;
+		}
 		ResBattle battle = NetworkManager.ResponseCache.BATTLE;
-		if( battle == null || battle.ENEMY_DECK == null || GameStateManager.IsPvP )
+		if( battle == null || battle.ENEMY_DECK == null )
 		{
 			return;
 		}
@@ -144,6 +149,28 @@ public class BattleController : MonoBehaviour
 			WeaponList[i] = PlayerWeapons.GetWeaponsByEnemyWeaponData( weapons[i] );
 			WeaponList[i].Position = new SNodePos( weapons[i].POSITION_X, weapons[i].POSITION_Y );
 			WeaponList[i].SummonIndex = weapons[i].NO;
+		}
+	}
+
+	//! 対人戦の相手のデッキ（対戦前の friend/ShowDeck で取得済み）
+	private void LoadRivalDeck()
+	{
+		ResFriendDeck.List list = NetworkManager.ResponseCache.FRIEND_DECK == null ? null : System.Array.Find( NetworkManager.ResponseCache.FRIEND_DECK.LIST, l => l != null && l.USER_ID == GameStateManager.PvPUserIds[1] );
+		ResFriendDeck.Deck deck = ( list == null || list.DECK == null || list.DECK.Length == 0 ) ? null : list.DECK[0];
+		if( deck == null || deck.DEMON == null )
+		{
+			return;
+		}
+		int size = 0;
+		foreach( ResFriendDeck.Demon demon in deck.DEMON )
+		{
+			size = Mathf.Max( size, demon.DISP );
+		}
+		MajinList = new Battle.MajinData[size];
+		WeaponList = new PlayerWeapons[size];
+		foreach( ResFriendDeck.Demon demon in deck.DEMON )
+		{
+			MajinList[demon.DISP - 1] = CreateFriendMajinData( demon );
 		}
 	}
 
@@ -391,16 +418,17 @@ public class BattleController : MonoBehaviour
 	{
 		ResFriendDeck.Deck deck = GetFriendDeck( ownerIndex );
 		ResFriendDeck.Demon demon = ( deck == null || deck.DEMON == null ) ? null : System.Array.Find( deck.DEMON, d => d.DISP - 1 == majinID );
-		if( demon == null )
-		{
-			return null;
-		}
+		return demon == null ? null : CreateFriendMajinData( demon );
+	}
+
+	private static Battle.MajinData CreateFriendMajinData( ResFriendDeck.Demon demon )
+	{
 		DemonData demonData = new DemonData( demon.CN, demon.LEVEL.LEVEL );
 		foreach( ResFriendDeck.Mass mass in demon.MASS ?? new ResFriendDeck.Mass[0] )
 		{
 			demonData.UpdateParts( mass.PARTS_CN );
 		}
-		return CreateMajinData( Majin.GetMajinDataByDemonData( demonData ), majinID );
+		return CreateMajinData( Majin.GetMajinDataByDemonData( demonData ), demon.DISP - 1 );
 	}
 
 	//! AIの移動開始

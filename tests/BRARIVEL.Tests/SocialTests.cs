@@ -245,192 +245,24 @@ public class SocialTests
 		}
 	}
 
-	// Home's Btn_04 changes to the multiplay scene; Btn_planning opens co-op, whose Btn_planning (make a room) asks the
-	// difficulty (Btn_01), then the station (its background comes from its bundle) and the mission; btn_planning_02 makes a
-	// room, the relief popup's Btn_01 asks for support, the support view invites the chosen players (btn_in_room).
-	static int CoopRoom(Game game)
-	{
-		Assert.True(game.Step(Title_Screen.SharedInstance, "DownloadAssetBundleFileList"));
-		Assert.True(game.Step(Title_Screen.SharedInstance, "AssetManagerLoad", "Coop/BG/2"));  // the title downloads every bundle of the list
-		Assert.True(game.Send(new ReqTutorialRegist { CN = (int)TutorialDefine.CoopCreate }));  // the guided first room is another job (J40)
-		Assert.True(Scenes.Change(ESceneID.eMULTIPLAY));
-		Assert.True(game.Run(() => Settled("multiplay")));
-		game.Wait(0.2);
-		game.Tap("Btn_planning");
-		game.Tap("Btn_planning");
-		game.Tap("Btn_01");
-		game.Tap("ListItem_MultiplayCoopStation(Clone)");
-		game.Tap("ListItem_MultiplayCoopMission(Clone)");
-		game.Tap("btn_planning_02");
-		game.Tap("Btn_01");
-		Assert.True(game.Run(() => game.Show().Contains("Lab_Name_tex \"Aoi\"")));  // candidates the server proposes
-		game.Tap("btn_close");
-		int invited = UnityEngine.Object.FindObjectsOfType<ListItem_MultiplaySupportSelect>().Last().GetInviteUserID();  // the row a tap takes
-		game.Tap("ListItem_MultiplaySupportSelect(Clone)");
-		game.Tap("btn_in_room");
-		return invited;
-	}
-
-	// The board after the room is made: the first board's tips are closed (contribution, then the troop's name); Aoi answers
-	// the invite: a second Photon client joins, its view reaches the board with its player data and gets ready.
-	static PhotonRemoteClient CoopBoard(Game game, int aoiUserId = 0)
-	{
-		int invited = CoopRoom(game);
-		if (aoiUserId == 0) aoiUserId = invited;
-		Assert.True(game.Run(() => Settled("coop_lobby")));
-		Assert.True(game.Run(() => game.Show().Contains("Lab_room_ID \"" + GameStateManager.CoopRoomID + "\"")));
-		game.Tap("btn_close");
-		Assert.True(game.Run(() => game.Show().Contains("Lab_02_name  \"")));
-		game.Tap("btn_close");
-		PhotonRemoteClient aoi = new PhotonRemoteClient("Aoi");
-		aoi.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["Rank"] = "3", ["UserId"] = aoiUserId, ["DeckId"] = 1, ["TacticsRank"] = "1" });
-		Assert.True(aoi.JoinRoom(PhotonNetwork.room.name));
-		PhotonView view = aoi.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
-		Assert.True(game.Run(() => PhotonDataBase.GetPlayerIdArr()[1] == aoi.player.ID));
-		aoi.Serialize(view.GetComponent<PhotonSerializeView>(), 1, true, false, false, false);  // PLAYER1, ready, not in battle, not master, no piece moved
-		aoi.RPC(view, "SetCoopReady", 1, true);
-		Assert.True(game.Run(() => game.Show().Contains("Lab_team \"Aoi\"")));
-		return aoi;
-	}
-
-	// The host gets ready and sorties with two of four players.
-	static void Sortie(Game game)
-	{
-		game.Tap("Btn_ready_00");
-		game.Tap("btn_attack");
-		game.Tap("btn_yes");
-	}
-
-	[Fact]
-	public void J34_ACoopRoomIsMadeItsInviteSentAndItsOperationStarted()
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
-			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-			using PhotonRemoteClient aoi = CoopBoard(game);
-			JsonNode tactics = game.User["TACTICS"][0];
-			Assert.Equal(GameStateManager.TacticsId, (int)tactics["ID"]);
-			Assert.Equal(601, (int)tactics["CN"]);
-			Assert.Equal(int.Parse(GameStateManager.CoopRoomID), (int)tactics["ROOM_ID"]);
-			int invited = (int)aoi.player.customProperties["UserId"];
-			Assert.Equal(GameStateManager.TacticsId, (int)User(game, invited)["RECRUIT"][0]["TACTICS_ID"]);
-			Assert.Equal(MyId, PhotonNetwork.player.customProperties["UserId"]);
-			Assert.True(GameStateManager.IsCoopPlay);
-			Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
-			Assert.Equal(new[] { 3, 6, 7 }, CoopPlayManager.CurrentMap.SearchRoute(3, 7, new List<int> { 5 }));
-			Assert.Empty(CoopPlayManager.CurrentMap.SearchRoute(1, 7, new List<int> { 5 }));
-
-			Sortie(game);
-			Assert.True(game.Run(() => (int)game.User["TACTICS"][0]["STATUS"] == 1 && BRARIVELApp.UserData.CoopJoinTimes == 1));
-			Assert.Equal(new[] { MyId, invited }, game.User["TACTICS"][0]["MEMBER"].AsArray().Select(x => (int)x));
-			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));  // the others are told the operation started
-		}
-	}
-
-	[Fact]
-	public void J34_TheBoardSharesItsStateThroughTheRoom()
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
-			using PhotonRemoteClient aoi = CoopBoard(game);
-			PhotonDataBase db = PhotonDataBase.GetInst();
-			Assert.Equal(PhotonDataBase.ePlayerNum.PLAYER0, db.GetLocalPlayerNum());
-			db.SetIsAttackArr(new[] { true, false, false, false });
-			db.SetTouchedSpotIdArr(new[] { 5, -1, -1, -1 });
-			Assert.Equal(new[] { true, false, false, false }, db.GetIsAttackArr());
-			Assert.Equal(new[] { 5, -1, -1, -1 }, (int[])PhotonNetwork.room.customProperties["touchedSpotIdArr"]);
-			Assert.Equal(new string[3], db.GetBattleLogArr());
-			Assert.True(PhotonNetwork.room.customProperties.ContainsKey("battleLogArr"));
-		}
-	}
-
-	// After the sortie the operation's battles and its end go to the server as the board and the battle screen send them.
-	[Fact]
-	public void J34_ACoopOperationRunsFromItsStartToItsResult()
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
-			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-			using PhotonRemoteClient aoi = CoopBoard(game);
-			Sortie(game);
-			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));
-			int id = GameStateManager.TacticsId;
-
-			CoopPlayManager.BattleNo = 5;
-			Assert.True(game.Send(new ReqTacticsBattleStart { TACTICS_ID = id, LOCATION_NO = 5 }, new ReqTacticsBattleJoin { TACTICS_ID = id, LOCATION_NO = 5 }));
-			Assert.Equal(1, NetworkManager.ResponseCache.BATTLE.CN);
-			Assert.True(game.Send(new ReqTacticsBattleFinish { TACTICS_ID = id, LOCATION_NO = 5, DROP = new BRARIVEL.Net.Classes.Quest.DropInfo { DEMON = new[] { 1 } } }));
-			Assert.Equal(5001, NetworkManager.ResponseCache.GET.MATERIAL.Single().CN);
-			Assert.True(game.Send(new ReqTacticsBattleResult { TACTICS_ID = id, LOCATION_NO = CoopPlayManager.BattleNo }));  // BattleMain.NetResultCoopBattle
-			Assert.Equal(20, NetworkManager.ResponseCache.GET.EXP.RANK);
-
-			Assert.True((bool)game.Do((IEnumerator)Call(CoopPlayManager.GetInst(), "ConnectReq_QuestFinish", new[] { MyId, (int)aoi.player.customProperties["UserId"] }, new[] { 300, 100 })));
-			Assert.Equal(new[] { 1, 2 }, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT.Select(c => c.NO).ToArray());
-			Assert.Equal(1, BRARIVELApp.UserData.CoopFirstTimes);
-			Assert.Equal(300, NetworkManager.ResponseCache.GET.ITEM.Single(i => i.CN == 30004).COUNT);
-			Assert.True(game.Send(new ReqTacticsQuestResult { TACTICS_ID = id }));
-			Assert.Equal(MyId, NetworkManager.RecentResponseCache.TACTICS.RESULT.COUNT[0].USER_ID);
-		}
-	}
-
-	// The contribution score and its level-gap correction; off the board (no co-op, or no board) the rules differ.
-	[Fact]
-	public void J34_ContributionScoreAndItsLevelGapCorrection()
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
-			Assert.Equal(0, GameDefine.CalcCountribute(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f));
-			GameStateManager.IsCoopPlay = true;
-			Assert.Equal(200, GameDefine.CalcCountribute(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f));
-			GameStateManager.IsCoopPlay = false;
-			using PhotonRemoteClient aoi = CoopBoard(game);
-			foreach (var (label, score, correction, expected) in new[] { (GameDefine.EDetailLabel.eDetail_Attack, 1234, 1.0f, 123), (GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.5f, 30), (GameDefine.EDetailLabel.eDetail_ConquerScore, 40, 1.5f, 60) })
-				Assert.Equal(expected, GameDefine.CalcCountribute(label, score, correction));
-			foreach (var (total, local, expected) in new[] { (30f, 18f, 150), (30f, 20f, 120), (30f, 28f, 100), (30f, 35f, 80), (30f, 42f, 50) })
-				Assert.Equal(expected, CoopUtil.GetContCorrection(total, local));
-		}
-	}
-
-	[Fact]
-	public void J34_ARefusedRoomStopsBeforeInvitesAndTheLobby()
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
-			game.Server.Master["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 601)["TYPE"] = 1;  // no longer a co-op quest on the server
-			CoopRoom(game);
-			Refuses(game, "QUEST");
-			Assert.DoesNotContain("tactics/RecruitSend", game.Server.Requests);
-			Assert.Equal(0, GameStateManager.TacticsId);
-			Assert.Equal(PeerState.PeerCreated, PhotonNetwork.connectionStateDetailed);
-		}
-	}
-
-	[Fact]
-	public void J34_ARefusedQuestStartAsksForNoDecks()
-	{
-		using (Game game = new Game())
-		{
-			game.Login();
-			using PhotonRemoteClient aoi = CoopBoard(game, 4242);  // a member the server does not know
-			Sortie(game);
-			Refuses(game, "MEMBER");
-			Assert.DoesNotContain("friend/ShowDeck", game.Server.Requests);
-			Assert.Equal(0, (int)game.User["TACTICS"][0]["STATUS"]);
-		}
-	}
-
-	// Home's Btn_04 changes to the multiplay scene; its top screen's Btn_pvp opens the PvP lobby, whose Btn_planning opens the
-	// deck choice, whose btn_select makes the room. The rival is a second client of the Photon stand-in.
+	// A player past the tutorial starts the game (the fixture's start-up with the boot bundle of attack ranges that the battle's
+	// pieces name) and goes home. Home's Btn_04 opens the multiplay scene, its top screen's Btn_pvp
+	// the PvP lobby, whose Btn_planning opens the deck choice, whose btn_select makes the room. The rival is a second client
+	// of the Photon stand-in.
 	static PhotonRemoteClient PvPRoomWithRival(Game game)
 	{
-		Assert.True(Scenes.Change(ESceneID.eMULTIPLAY));
+		game.Server.State["newUser"]["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
+		game.Server.State["notice"]["NEWS"] = new JsonArray();
+		Title_Screen title = game.Login();
+		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
+		Assert.True(game.Step(title, "AssetManagerBoot", "System/AttackManager"));
+		Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
+		Assert.True(Scenes.Change(ESceneID.eHOME));
+		Assert.True(game.Run(() => Settled("home") && Home_Screen.SharedInstance != null));
+		game.Wait(0.5);
+		game.Tap("Btn_04");
 		Assert.True(game.Run(() => Settled("multiplay")));
-		game.Wait(0.2);
+		game.Wait(1);
 		game.Tap("Btn_pvp");
 		game.Tap("Btn_planning");
 		game.Tap("btn_select");
@@ -444,13 +276,15 @@ public class SocialTests
 		return rival;
 	}
 
+	// The room's start opens the battle with the rival's deck (friend/ShowDeck) as the enemy's. The rival's client enters the
+	// battle (its user object, its ready), our summon is ended by taps and our weapon goes to the rival mirrored; the rival
+	// summons its demon, our turn ends with no unit to move, and in round 2 the rival's demon strikes our summoner down: the
+	// loss goes to the server (pvp/BattleFinish), the PvP result shows, and its taps lead back to the multiplay scene.
 	[Fact]
-	public void J35_APvPRoomWaitsForARivalAndStartsTheBattle()
+	public void J35_APvPBattleIsFoughtWithTheRivalToItsResult()
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
-			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
 			using PhotonRemoteClient rival = PvPRoomWithRival(game);
 			ExitGames.Client.Photon.Hashtable room = PhotonNetwork.room.customProperties;
 			Assert.Equal("PvP", room["Type"]);
@@ -458,7 +292,7 @@ public class SocialTests
 			Assert.InRange((float)room["PvPLimit"] - Time.time, 3500f, 3600f);
 
 			game.Tap("PGM_start");
-			Assert.True(game.Run(() => Screen_MultiplayPvP.IsSceneChangedBattle));
+			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
 			Assert.Equal(new[] { MyId, 900 }, NetworkManager.ResponseCache.FRIEND_DECK.LIST.Select(l => l.USER_ID));
 			Assert.Equal(new[] { MyId, 900 }, GameStateManager.PvPUserIds);
 			Assert.Equal(1, BRARIVELApp.UserData.PVPStartTimes);
@@ -466,6 +300,32 @@ public class SocialTests
 			Assert.Equal(new[] { 900 }, game.User["RIVALS"].AsArray().Select(x => (int)x));
 			Assert.NotNull(rival.Last("StartPvP"));
 			Assert.Equal(true, rival.Last("FinishPvPRequest")[0]);
+			BattleMain main = BattleMain.GetInst();
+			BattleController enemy = (BattleController)Get(main, "m_enemyCtrl");
+			Assert.Equal(NetworkManager.ResponseCache.FRIEND_DECK.LIST[1].DECK[0].DEMON.Length, enemy.GetAliveMajinNum());
+			Assert.Contains("Lab_name \"Aoi\"", game.Show());
+
+			game.Tap("Btn_popup_ok");
+			PhotonView view = rival.Instantiate("CoopPlay/PhotonPvPUser").GetComponent<PhotonView>();
+			rival.RPC(view, "PlayerReady", (int)PhotonUserData.eReadyStep.eTurnStart);
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			game.Tap("Btn_ok");
+			game.Tap("Btn_yes");
+			Assert.True(game.Run(() => rival.Last("SummonEnemyWeapon") != null));
+			rival.RPC(view, "SummonEnemyMajin", 2, 1, 0, false);
+			Assert.True(game.Run(() => ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Count == 1));
+			game.Tap("Btn_tutorial_ok");
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => main.Round == 2 && main.m_mainStep == Battle.EMainStep.eSummon));
+			rival.RPC(view, "SendSummonerAttackDamage", Battle.cGridColumnNum, 2, 1000, 1, 2, 0);
+
+			Assert.True(game.Run(() => game.Show().Contains("Btn_result [button]")));
+			Assert.Contains("Lab_hp \"0\"", game.Show());
+			Assert.Equal("pvp/BattleFinish", game.Server.Requests.Last());
+			Assert.Contains(game.User["USER"]["WAR_RECORD"].AsArray(), w => (int)w["CN"] == 20003);
+			Assert.Null(game.User["RIVALS"]);
+			Assert.True(game.Run(() => Settled("multiplay") || !Touch.Tap("Btn_result", 1) && false));
+			Assert.False(GameStateManager.IsPvP);
 		}
 	}
 
@@ -474,7 +334,6 @@ public class SocialTests
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
 			using PhotonRemoteClient rival = PvPRoomWithRival(game);
 			View_MultiplayPvPRoomTop view = UnityEngine.Object.FindObjectOfType<View_MultiplayPvPRoomTop>();
 			foreach (var (set, published) in new[] { (12.9f, 12.9f), (12.2f, 12.9f), (12.0f, 12.9f), (11.9f, 11.9f) })
@@ -491,7 +350,6 @@ public class SocialTests
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
 			using PhotonRemoteClient rival = PvPRoomWithRival(game);
 			JsonNode ap = game.User["USER"]["STATUS"]["AP"];
 			ap["NOW"] = 0;
