@@ -1058,11 +1058,10 @@ public class NW_BattleController : Photon.MonoBehaviour
             return;
         }
 
-        int i = majinId.Length;
         {
             List<Majin> list = new List<Majin>();
 
-            for (int j = 0; j < 1 /*少し、こちらも集計を減らしてみる*/; j++)
+            for (int i = 0; i < majinId.Length; i++)
             {
                 Majin majin = new Majin();
                 majin.MajinID = (EMajinID)majinId[i];

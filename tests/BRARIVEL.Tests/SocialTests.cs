@@ -276,8 +276,20 @@ public class SocialTests
 		return rival;
 	}
 
-	// The room's start opens the battle with the rival's deck (friend/ShowDeck) as the enemy's. The rival's client enters the
-	// battle (its user object, its ready), our summon is ended by taps and our weapon goes to the rival mirrored; the rival
+	// The room's start (PGM_start) opens the battle; its win conditions are closed and the rival's client enters it (its user
+	// object, ready at the turn's start).
+	static BattleMain PvPBattle(Game game, PhotonRemoteClient rival, out PhotonView view)
+	{
+		game.Tap("PGM_start");
+		Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
+		game.Tap("Btn_popup_ok");
+		view = rival.Instantiate("CoopPlay/PhotonPvPUser").GetComponent<PhotonView>();
+		rival.RPC(view, "PlayerReady", (int)PhotonUserData.eReadyStep.eTurnStart);
+		return BattleMain.GetInst();
+	}
+
+	// The room's start opens the battle with the rival's deck (friend/ShowDeck) as the enemy's; the rival's client enters it,
+	// our summon is ended by taps and our weapon goes to the rival mirrored; the rival
 	// summons its demon, our turn ends with no unit to move, and in round 2 the rival's demon strikes our summoner down: the
 	// loss goes to the server (pvp/BattleFinish), the PvP result shows, and its taps lead back to the multiplay scene.
 	[Fact]
@@ -291,8 +303,7 @@ public class SocialTests
 			Assert.Equal("0勝0敗", room["PvPRecorde"]);
 			Assert.InRange((float)room["PvPLimit"] - Time.time, 3500f, 3600f);
 
-			game.Tap("PGM_start");
-			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
+			BattleMain main = PvPBattle(game, rival, out PhotonView view);
 			Assert.Equal(new[] { MyId, 900 }, NetworkManager.ResponseCache.FRIEND_DECK.LIST.Select(l => l.USER_ID));
 			Assert.Equal(new[] { MyId, 900 }, GameStateManager.PvPUserIds);
 			Assert.Equal(1, BRARIVELApp.UserData.PVPStartTimes);
@@ -300,14 +311,9 @@ public class SocialTests
 			Assert.Equal(new[] { 900 }, game.User["RIVALS"].AsArray().Select(x => (int)x));
 			Assert.NotNull(rival.Last("StartPvP"));
 			Assert.Equal(true, rival.Last("FinishPvPRequest")[0]);
-			BattleMain main = BattleMain.GetInst();
 			BattleController enemy = (BattleController)Get(main, "m_enemyCtrl");
 			Assert.Equal(NetworkManager.ResponseCache.FRIEND_DECK.LIST[1].DECK[0].DEMON.Length, enemy.GetAliveMajinNum());
 			Assert.Contains("Lab_name \"Aoi\"", game.Show());
-
-			game.Tap("Btn_popup_ok");
-			PhotonView view = rival.Instantiate("CoopPlay/PhotonPvPUser").GetComponent<PhotonView>();
-			rival.RPC(view, "PlayerReady", (int)PhotonUserData.eReadyStep.eTurnStart);
 			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
 			game.Tap("Btn_ok");
 			game.Tap("Btn_yes");
@@ -326,6 +332,25 @@ public class SocialTests
 			Assert.Null(game.User["RIVALS"]);
 			Assert.True(game.Run(() => Settled("multiplay") || !Touch.Tap("Btn_result", 1) && false));
 			Assert.False(GameStateManager.IsPvP);
+		}
+	}
+
+	// The rival's deck sent in the battle (SendDeckData) becomes the enemy's list, every unit of it.
+	[Fact]
+	public void J35_TheRivalsDeckSentInTheBattleBecomesTheEnemysList()
+	{
+		using (Game game = new Game())
+		{
+			using PhotonRemoteClient rival = PvPRoomWithRival(game);
+			BattleMain main = PvPBattle(game, rival, out PhotonView view);
+			Assert.True(game.Run(() => PhotonDataBase.GetInst()?.GetInAreaPlayerNum() == 2));
+			int[] n(int a, int b) => new[] { a, b };
+			string[] t(string a, string b) => new[] { a, b };
+			rival.RPC(view, "SendDeckData", 1, n(1001, 1002), t("Imp", "Pixie"), n(3, 4), n(500, 400), n(10, 12), n(1, 1), n(2, 3), n(0, 0), n(1, 2),
+				n(5, 5), n(1, 1), n(10, 10), t("1", "1"), n(20, 20), n(0, 0), n(0, 0), n(1, 1), t("", ""), t("", ""), t("", ""), t("", ""), t("Imp", "Pixie"));
+			BattleController enemy = (BattleController)Get(main, "m_enemyCtrl");
+			Assert.Equal(new[] { "Imp", "Pixie" }, enemy.MajinList.Select(m => m.BaseData.Name));
+			Assert.Equal(new[] { 500, 400 }, enemy.MajinList.Select(m => m.BaseData.MaxHP));
 		}
 	}
 
