@@ -288,10 +288,10 @@ public class SocialTests
 		return BattleMain.GetInst();
 	}
 
-	// The room's start opens the battle with the rival's deck (friend/ShowDeck) as the enemy's; the rival's client enters it,
-	// our summon is ended by taps and our weapon goes to the rival mirrored; the rival
-	// summons its demon, our turn ends with no unit to move, and in round 2 the rival's demon strikes our summoner down: the
-	// loss goes to the server (pvp/BattleFinish), the PvP result shows, and its taps lead back to the multiplay scene.
+	// The room's start opens the battle with the rival's deck (friend/ShowDeck) as the enemy's; the rival's client enters it.
+	// A drag on the board summons our demon, which goes to the rival's board mirrored with our weapon; the rival summons its
+	// demon; our turn is ended by taps, and in round 2 the rival's demon strikes our summoner down: the loss goes to the
+	// server (pvp/BattleFinish), the PvP result shows, and its taps lead back to the multiplay scene.
 	[Fact]
 	public void J35_APvPBattleIsFoughtWithTheRivalToItsResult()
 	{
@@ -315,13 +315,20 @@ public class SocialTests
 			Assert.Equal(NetworkManager.ResponseCache.FRIEND_DECK.LIST[1].DECK[0].DEMON.Length, enemy.GetAliveMajinNum());
 			Assert.Contains("Lab_name \"Aoi\"", game.Show());
 			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
-			game.Tap("Btn_ok");
-			game.Tap("Btn_yes");
-			Assert.True(game.Run(() => rival.Last("SummonEnemyWeapon") != null));
+			game.Drag("Node_22", "Node_21");
+			game.Tap("Btn_summon");
+			Assert.True(game.Run(() => (bool)Get(main, "m_isStaging")));
+			game.Wait(1);
+			game.Press();
+			Assert.True(game.Run(() => rival.Last("SummonEnemyMajin") != null));
+			Assert.Equal(new object[] { 2, Battle.cGridColumnNum - 1 - 5, 0, false }, rival.Last("SummonEnemyMajin"));  // our demon on the rival's board, mirrored
+			Assert.NotNull(rival.Last("SummonEnemyWeapon"));
 			rival.RPC(view, "SummonEnemyMajin", 2, 1, 0, false);
 			Assert.True(game.Run(() => ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Count == 1));
+			Assert.Equal("Imp", ((LinkedList<BattleMajin>)Get(main, "m_playerMajins")).Single().MajinData.Name);
 			game.Tap("Btn_tutorial_ok");
-			game.Tap("Btn_popup_ok");
+			game.Tap("Btn_ok");
+			game.Tap("Btn_yes");
 			Assert.True(game.Run(() => main.Round == 2 && main.m_mainStep == Battle.EMainStep.eSummon));
 			rival.RPC(view, "SendSummonerAttackDamage", Battle.cGridColumnNum, 2, 1000, 1, 2, 0);
 
