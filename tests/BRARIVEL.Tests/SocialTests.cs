@@ -361,6 +361,26 @@ public class SocialTests
 		}
 	}
 
+	// A rival who leaves the battle loses by escape: pvp/BattleFinish keeps our win and the rival's loss with its escape time,
+	// the popup's button leaves the room and goes back to the multiplay scene.
+	[Fact]
+	public void J35_ARivalWhoLeavesTheBattleLosesByEscape()
+	{
+		using (Game game = new Game())
+		{
+			using PhotonRemoteClient rival = PvPRoomWithRival(game);
+			PvPBattle(game, rival, out PhotonView view);
+			Assert.True(game.Run(() => PhotonDataBase.GetInst()?.GetInAreaPlayerNum() == 2));
+			rival.LeaveRoom();
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Could not connect to the server.\"")));
+			Assert.Contains(game.User["USER"]["WAR_RECORD"].AsArray(), w => (int)w["CN"] == 20002);
+			Assert.Contains(User(game, 900)["USER"]["WAR_RECORD"].AsArray(), w => (int)w["CN"] == 20003);
+			Assert.NotNull(User(game, 900)["USER"]["STATUS"]["PVP"]["ESCAPE_LAST"]);
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Settled("multiplay") && !PhotonNetwork.inRoom));
+		}
+	}
+
 	[Fact]
 	public void J35_TheRoomsTimeLeftIsPublishedOnlyWhenItsWholeSecondsChange()
 	{
