@@ -265,6 +265,7 @@ public class SocialTests
 		game.Wait(1);
 		game.Tap("Btn_pvp");
 		game.Tap("Btn_planning");
+		Assert.True(game.Run(() => game.Show().Contains("PGM_name \"Imp\"")));  // the deck to choose, with its demon
 		game.Tap("btn_select");
 		Assert.True(game.Run(() => PhotonNetwork.inRoom && game.Show().Contains("PGM_room_ID \"" + PhotonNetwork.room.name + "\"")));
 		Assert.True(game.Run(() => game.Show().Contains("PGM_time_count \"59:")));  // waiting for a rival
