@@ -121,6 +121,7 @@ public partial class GameServer
 			}
 			c.U.Remove("RIVALS");
 			c.Out["USER"] = UserRes(c.U);
+			c.Out["GET"] = NewGet();  // the PvP result reads what the battle gave (GET.EXP.RANK, the drops): nothing
 			c.Out["HISTORY"] = History(c.U);
 		};
 	}

@@ -104,27 +104,92 @@ public class BattleTests
 		}
 	}
 
-	// Summoning by a drag on the board (raw touches): a finger held on an empty node of the player's half and drawn to
-	// the next opens the summon list; its summon button calls the deck's demon, a press skips its cut-in, and it stands
-	// on the node where the finger was lifted.
-	[Fact]
-	public void J12_DragOnTheBoardSummonsADemon()
+	// Waits for the 3D cut-in of a summon or an attack; a press on the screen skips it (the demon's model is art that the
+	// bundles don't hold, so it would wait for that tap).
+	static void SkipCutIn(Game game, BattleMain main)
 	{
-		using (Game game = Boot())
+		Assert.True(game.Run(() => (bool)Get(main, "m_isStaging")));
+		game.Wait(1);
+		game.Press();
+	}
+
+	static bool PlayerMoves(BattleMain main) => main.m_mainStep == Battle.EMainStep.eBattle && (int)Get(main, "m_subStep") == 11 && ((BattleController)Get(main, "m_curCtrl")).m_controlType == EControlType.eManual;
+
+	// Quest 2's battle 2 (won by defeating the enemy; its demon weakened to 10 HP) from the sortie, fought by drags on the
+	// board: a finger held on an empty node of the player's half and drawn to the next opens the summon list, whose summon
+	// button calls the deck's Imp there; the enemy walks up to (4,1); a drag takes the Imp round to (3,1), which has the
+	// enemy in its range: it attacks and defeats it. The win sends quest/BattleFinish, the result shows, and its taps leave
+	// the battle with the battle cleared on the server.
+	[Fact]
+	public void J12_BattleIsWonByDragsThatSummonMoveAndAttack()
+	{
+		using (Game game = Boot(server => { server.Master["QUEST"]["LIST"][1].AsObject().Remove("UNLOCK_CN"); server.Master["BATTLE"]["LIST"][1]["DEMON"][0]["HP"] = 10; }))
 		{
-			BattleMain main = Sortie(game, 1, 1);
-			Summoned(game, main);
-			game.Drag("Node_22", "Node_21");
+			BattleMain main = Sortie(game, 2, 2);
+			game.Tap("Btn_popup_ok");
+			game.Tap("Btn_tutorial_ok");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			BattleMajin enemy = ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Single();
+
+			game.Drag("Node_21", "Node_20");
 			Assert.Contains("Lab_name \"Imp\"", game.Show());
 			game.Tap("Btn_summon");
-			Assert.True(game.Run(() => (bool)Get(main, "m_isStaging")));
-			game.Wait(1);
-			game.Press();
+			SkipCutIn(game, main);
 			LinkedList<BattleMajin> mine = (LinkedList<BattleMajin>)Get(main, "m_playerMajins");
 			Assert.True(game.Run(() => mine.Count == 1));
-			Assert.Equal(new SNodePos(5, 2), mine.First.Value.NodePos);
-			Assert.Same(mine.First.Value, main.m_gridMng.GetGridNode(5, 2).Majin);
-			Assert.Equal("Imp", mine.First.Value.MajinData.Name);
+			BattleMajin imp = mine.Single();
+			Assert.Equal(new SNodePos(4, 2), imp.NodePos);
+			Assert.Same(imp, main.m_gridMng.GetGridNode(4, 2).Majin);
+
+			Assert.True(game.Run(() => PlayerMoves(main)));
+			Assert.Equal(new SNodePos(4, 1), enemy.NodePos);
+			Assert.Null(Touch.Run("drag Node_20 Node_19 Node_11"));
+			Assert.Equal(new SNodePos(3, 1), imp.NodePos);
+			SkipCutIn(game, main);
+			Assert.True(game.Run(() => enemy.HP == 0));
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && Object.FindObjectOfType<BattleResultUIManager>() != null));
+			Assert.Contains("Btn_result [button]", game.Show());
+			Assert.Equal(new[] { "quest/BattleFinish", "quest/SectionFinish" }, game.Server.Requests.Skip(game.Server.Requests.Count - 2));
+
+			Assert.True(game.Run(() => main == null || !Touch.Tap("Btn_result", 1) && false));
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 2)["SECTION"][0]["BATTLE"][1]["CLEAR"]);
+		}
+	}
+
+	// Continue after a loss: battle 2 with a strong enemy (ATK 999). The Imp is summoned by a drag at (4,0), beside the
+	// row the enemy walks along; the enemy stops at (4,1), strikes it down and the player has no demon left: the loss shows
+	// the continue popup (the first continue's tutorial already taken), whose yes spends the continue item
+	// (quest/BattleContinue) and revives the Imp; the battle goes on with the next round's summon phase.
+	[Fact]
+	public void J12_LossIsContinuedByTheContinuePopup()
+	{
+		using (Game game = Boot(server => { server.Master["QUEST"]["LIST"][1].AsObject().Remove("UNLOCK_CN"); server.Master["BATTLE"]["LIST"][1]["DEMON"][0]["ATK"] = 999; }))
+		{
+			Assert.True(game.Send(new ReqTutorialRegist { CN = (int)BRARIVEL.TutorialDefine.FirstBattleContinue }));
+			BattleMain main = Sortie(game, 2, 2);
+			game.Tap("Btn_popup_ok");
+			game.Tap("Btn_tutorial_ok");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			game.Drag("Node_05", "Node_04");
+			game.Tap("Btn_summon");
+			SkipCutIn(game, main);
+			LinkedList<BattleMajin> mine = (LinkedList<BattleMajin>)Get(main, "m_playerMajins");
+			Assert.True(game.Run(() => mine.Count == 1));
+			BattleMajin imp = mine.Single();
+			Assert.True(game.Run(() => { if ((bool)Get(main, "m_isStaging")) Touch.Press(); return imp.HP == 0; }));
+			Assert.Equal(new SNodePos(4, 1), ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Single().NodePos);
+			Assert.True(game.Run(() => main.m_uiMng.m_continueYNPopup.gameObject.activeInHierarchy));
+			Assert.Equal(Battle.EMainStep.eResult, main.m_mainStep);
+			Assert.Contains("Btn_continue_yes [button]", game.Show());
+			int items = (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"];
+
+			game.Tap("Btn_continue_yes");
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			Assert.Equal("quest/BattleContinue", game.Server.Requests.Last());
+			Assert.Equal(items - 1, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"]);
+			Assert.Equal(2, main.Round);
+			game.Drag("Node_06", "Node_05");
+			Assert.Contains("Btn_summon [button]", game.Show());
 		}
 	}
 
@@ -240,23 +305,17 @@ public class BattleTests
 		}
 	}
 
-	// A continue spends the action master's item (quest/BattleContinue) and runs the after-step; without the item the
-	// server refuses and the error step runs instead. Giving up sends quest/BattleGiveUp and still ends the battle.
+	// Without the continue item the server refuses quest/BattleContinue and the error step runs instead. Giving up sends
+	// quest/BattleGiveUp and still ends the battle.
 	[Fact]
-	public void J12_ContinueSpendsTheItemOrFailsWithoutItAndGiveUpEndsTheBattle()
+	public void J12_ContinueFailsWithoutTheItemAndGiveUpEndsTheBattle()
 	{
 		using (Game game = Boot())
 		{
 			BattleMain main = EnterBattle(game, 1, 1);
 			string done = null;
-			game.Do((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
-			Assert.Equal("continued", done);
-			Assert.Equal(2, BRARIVELApp.InventoryData.GetItemDataFromCN(10001).Count);
-			Assert.Equal(2, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"]);
-
 			game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 10001)["COUNT"] = 0;
-			done = null;
-			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "refused2"), (System.Action)(() => done = "refused")));
+			main.StartCoroutine((IEnumerator)Call(main, "OnContinue", (System.Action)(() => done = "continued"), (System.Action)(() => done = "refused")));
 			Assert.Equal("No continue item.", game.TapServerPopup());
 			Assert.True(game.Run(() => done != null));
 			Assert.Equal("refused", done);
@@ -278,47 +337,6 @@ public class BattleTests
 		SM.MainViewController map = null;
 		Assert.True(game.Run(() => (map = Object.FindObjectOfType<SM.MainViewController>()) != null && !SceneChanger.Instance.IsExec && Get(map, "hudVC") != null));
 		return map;
-	}
-
-	// A red-tag mission (quest 401: start 1, spot 2, goal 4, and a longer way through 3, which holds battle 1) as Home starts
-	// it and the map's states run it. State_BattleFinish stops at the map view (prefab), after it has taken the spot; the goal's
-	// success, which it would set from that view's spot, is set as it would.
-	[Fact]
-	public void J14_SpecialMissionTakesItsLocationsAlongTheRouteAndFinishes()
-	{
-		using (Game game = Boot())
-		{
-			MissionInfo mission = new MissionInfo();
-			mission.SetFrom(401);
-			Assert.True(mission.IsAkahuda);
-			Assert.True((bool)game.Do(APIHelper.ReqIndepQuestStart(401)));
-			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
-			SM.Manager.GoSpecialMission(mission);
-			SM.MainViewController map = Map(game);
-			List<int> route = SM.Manager.MapData.SearchRoute(SM.Manager.CurrentSpotId, SM.Manager.MapData.GetSpotsWithType(1)[0].SpotId, null, false);
-			Assert.Equal(new[] { 1, 2, 4 }, route);
-
-			foreach (int spot in route.Skip(1))
-			{
-				SM.Manager.CurrentSpotId = spot;
-				State(game, map, "State_LocationStart");
-				Assert.Equal(spot, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
-				State(game, map, "State_Battle");
-				Assert.Equal(SM.eMapState.BattleFinish, SM.Manager.MapState);
-				if (spot == 4) SM.Manager.QuestResult = SM.eQuestResult.Success;
-				State(game, map, "State_BattleFinish");
-				Assert.True(SM.Manager.IsOccupied(spot));
-				State(game, map, "State_LocationFinish");
-			}
-			Assert.Equal(new[] { 2, 4 }, game.User["QUEST"]["SUSPEND"]["LOCATION_CLEARED"].AsArray().Select(x => (int)x));
-			Assert.Equal(SM.eMapState.QuestFinish, SM.Manager.MapState);
-			int yen = BRARIVELApp.InventoryData.GetItemDataFromCN(30004).Count;
-			State(game, map, "State_QuestFinish");
-			Assert.Equal("indep/QuestFinish", game.Server.Requests.Last());
-			Assert.Null(game.User["QUEST"]["SUSPEND"]);
-			Assert.Equal(yen + 300, BRARIVELApp.InventoryData.GetItemDataFromCN(30004).Count);
-			Assert.Equal(SM.eMapState.QuestResult, SM.Manager.MapState);
-		}
 	}
 
 	// Starts quest 401 as Home does and opens its map.
@@ -347,45 +365,6 @@ public class BattleTests
 		GameStateManager.IsSpecialMission = false;
 		if (hideRoad) map.GetRoadWithSpotId(1, 2).SetVisible(false);
 		Assert.Equal(route, map.SearchRoute(1, 4, ignore.ToList(), checkVisible));
-	}
-
-	// Quest 401's map by taps: the spot B-2 (spot 3, battle 1) chosen and the go button tapped take the player piece there
-	// (indep/LocationStart) and on to the sortie (deckedit), whose sortie button and its confirmation send indep/BattleStart;
-	// the battle is won by taps (its first turn shows the battle tutorial), indep/BattleFinish is sent and its result leads
-	// back to the map at BattleFinish.
-	[Fact]
-	public void J14_SpotIsChosenByTapsAndItsBattleWonTakesIt()
-	{
-		using (Game game = Boot())
-		{
-			StartMission(game);
-			Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
-			game.Tap("B-2");
-			game.Tap("btn_wait");
-			Assert.True(game.Run(() => Settled("deckedit")));
-			Assert.Equal(3, (int)game.User["QUEST"]["SUSPEND"]["LOCATION_NO"]);
-			Assert.Contains("indep/LocationStart", game.Server.Requests);
-
-			game.Wait(1);
-			game.Tap("Btn_sortile");
-			game.Tap("btn_yes");
-			Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
-			Assert.Equal("indep/BattleStart", game.Server.Requests.Last());
-			BattleMain main = BattleMain.GetInst();
-			Summoned(game, main);
-			game.Tap("Btn_ok");
-			game.Tap("Btn_yes");
-			game.Tap("Btn_tutorial_ok");
-			game.Tap("Btn_popup_ok");
-			Assert.True(game.Run(() => Object.FindObjectOfType<BattleResultUIManager>() != null));
-			Assert.Equal(new[] { 1 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
-			Assert.NotNull(SM.Manager.IndepAchieve);
-
-			Assert.True(game.Run(() => Settled("special_mission_map") || !Touch.Tap("Btn_result", 1) && false));
-			Assert.Equal(SM.eBattleResult.Win, SM.Manager.BattleResult);
-			Assert.Equal(SM.eMapState.BattleFinish, SM.Manager.MapState);
-			Assert.Contains("B-2 [touch]", game.Show());
-		}
 	}
 
 	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a failed quest

@@ -22,6 +22,7 @@ public class SocialTests
 		p["CONTAINER"][kind].AsArray().Add(Json("{'CN':" + cn + ",'COUNT':" + count + "}"));
 		return p;
 	}
+	static int War(Game g, int id, int cn) => (int?)User(g, id)["USER"]["WAR_RECORD"]?.AsArray().FirstOrDefault(w => (int)w["CN"] == cn)?["VALUE"] ?? 0;
 	static int[] Ids(JsonNode list) => list.AsArray().Select(p => (int)p["ID"]).ToArray();
 
 	// Sends the request as the screens do; the server refuses it with this code and its popup opens; a tap on its button
@@ -245,21 +246,206 @@ public class SocialTests
 		}
 	}
 
-	// A player past the tutorial starts the game (the fixture's start-up with the boot bundle of attack ranges that the battle's
-	// pieces name) and goes home. Home's Btn_04 opens the multiplay scene, its top screen's Btn_pvp
-	// the PvP lobby, whose Btn_planning opens the deck choice, whose btn_select makes the room. The rival is a second client
-	// of the Photon stand-in.
+	// A player past the tutorials starts the game from the title (the start button and the download it asks for) and
+	// reaches home; a fresh process has seen no medals yet.
+	static void Home(Game game)
+	{
+		typeof(Home_Screen).GetField("m_firstAchivementFlag", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+		game.Server.State["newUser"]["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
+		game.Tap("btn_start");
+		Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+		game.Tap("btn_yes");
+		Assert.True(game.Run(() => Settled("home") && game.Show().Contains("Btn_04 [button]")));
+	}
+
+	// At home, Btn_04 changes to the multiplay scene; Btn_planning opens co-op, whose Btn_planning (make a room) asks the
+	// difficulty (Btn_01), then the station (its background comes from its bundle) and the mission; btn_planning_02 makes a
+	// room, the relief popup's Btn_01 asks for support, the support view invites the chosen players (btn_in_room).
+	static int CoopRoom(Game game)
+	{
+		game.Tap("Btn_04");
+		Assert.True(game.Run(() => Settled("multiplay")));
+		game.Wait(0.2);
+		game.Tap("Btn_planning");
+		game.Tap("Btn_planning");
+		game.Tap("Btn_01");
+		game.Tap("ListItem_MultiplayCoopStation(Clone)");
+		game.Tap("ListItem_MultiplayCoopMission(Clone)");
+		game.Tap("btn_planning_02");
+		game.Tap("Btn_01");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_Name_tex \"Aoi\"")));  // candidates the server proposes
+		game.Tap("btn_close");
+		int invited = UnityEngine.Object.FindObjectsOfType<ListItem_MultiplaySupportSelect>().Last().GetInviteUserID();  // the row a tap takes
+		game.Tap("ListItem_MultiplaySupportSelect(Clone)");
+		game.Tap("btn_in_room");
+		return invited;
+	}
+
+	// The board after the room is made: the first board's tips are closed (contribution, then the troop's name); Aoi answers
+	// the invite: a second Photon client joins, its view reaches the board with its player data and gets ready.
+	static PhotonRemoteClient CoopBoard(Game game, int aoiUserId = 0)
+	{
+		Home(game);
+		int invited = CoopRoom(game);
+		if (aoiUserId == 0) aoiUserId = invited;
+		Assert.True(game.Run(() => Settled("coop_lobby")));
+		Assert.True(game.Run(() => game.Show().Contains("Lab_room_ID \"" + GameStateManager.CoopRoomID + "\"")));
+		game.Tap("btn_close");
+		Assert.True(game.Run(() => game.Show().Contains("Lab_02_name  \"")));
+		game.Tap("btn_close");
+		PhotonRemoteClient aoi = new PhotonRemoteClient("Aoi");
+		aoi.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["Rank"] = "3", ["UserId"] = aoiUserId, ["DeckId"] = 1, ["TacticsRank"] = "1" });
+		Assert.True(aoi.JoinRoom(PhotonNetwork.room.name));
+		PhotonView view = aoi.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
+		Assert.True(game.Run(() => PhotonDataBase.GetPlayerIdArr()[1] == aoi.player.ID));
+		aoi.Serialize(view.GetComponent<PhotonSerializeView>(), 1, true, false, false, false);  // PLAYER1, ready, not in battle, not master, no piece moved
+		aoi.RPC(view, "SetCoopReady", 1, true);
+		Assert.True(game.Run(() => game.Show().Contains("Lab_team \"Aoi\"")));
+		return aoi;
+	}
+
+	// The host gets ready and sorties with two of four players.
+	static void Sortie(Game game)
+	{
+		game.Tap("Btn_ready_00");
+		game.Tap("btn_attack");
+		game.Tap("btn_yes");
+	}
+
+	// A co-op battle entered from the board, held out by taps: the summon ended (Btn_ok), the first battle's tips closed,
+	// the turn ended; at round 2 the spot is held, tactics/BattleFinish is sent and the result's taps go back to the board.
+	static void HoldOut(Game game)
+	{
+		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
+		BattleMain main = BattleMain.GetInst();
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon));
+		game.Tap("Btn_ok");
+		game.Tap("Btn_tutorial_ok");
+		game.Tap("Btn_popup_ok");
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && main.Round == 2));
+		Assert.True(game.Run(() => Settled("coop_lobby") || !Touch.Tap("Btn_result", 1) && false));
+		game.Wait(1);
+	}
+
+	// From home the host makes the room and invites Aoi, who joins; on the board the host picks its route (B-2) and
+	// sorties: tactics/QuestStart, and the piece marches to B-2, an enemy spot: its battle (tactics/BattleStart) is held
+	// out. Back on the board the host taps the enemy's home (C-2) and marches on (btn_wait): its battle won clears the
+	// operation; the host sends tactics/QuestFinish with each member's contribution, and Multiplay_Result shows the
+	// ranking, the rewards and the details; button_end goes back to the multiplay lobby.
+	[Fact]
+	public void J34_ACoopOperationIsPlayedByTapsFromHomeToItsResult()
+	{
+		using (Game game = new Game())
+		{
+			using PhotonRemoteClient aoi = CoopBoard(game);
+			int invited = (int)aoi.player.customProperties["UserId"];
+			JsonNode tactics = game.User["TACTICS"][0];
+			Assert.Equal(601, (int)tactics["CN"]);
+			Assert.Equal(int.Parse(GameStateManager.CoopRoomID), (int)tactics["ROOM_ID"]);
+			Assert.Equal(GameStateManager.TacticsId, (int)User(game, invited)["RECRUIT"][0]["TACTICS_ID"]);
+
+			game.Tap("B-2");
+			Sortie(game);
+			Assert.True(game.Run(() => aoi.Last("OnQuestStartRequestFinished") != null));  // the others are told the operation started
+			Assert.Equal(1, (int)tactics["STATUS"]);
+			Assert.Equal(new[] { MyId, invited }, tactics["MEMBER"].AsArray().Select(x => (int)x));
+			Assert.Equal(new[] { 1, 1 }, new[] { War(game, MyId, 10001), War(game, invited, 10001) });  // the war records: joined
+
+			HoldOut(game);
+			Assert.Equal(new[] { 5 }, tactics["CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Contains("Lab_text \" won. B-2\"", game.Show());
+			game.Tap("C-2");
+			game.Tap("btn_wait");
+			HoldOut(game);
+
+			Assert.True(game.Run(() => game.Show().Contains("button_end [button]")));
+			string shown = game.Show();
+			Assert.Contains("Lab_room_name \"Joint Front\"", shown);
+			Assert.Contains("Lab_money \"300\"", shown);
+			Assert.Equal(new[] { "tactics/BattleStart", "tactics/BattleFinish", "tactics/BattleStart", "tactics/BattleFinish", "tactics/QuestFinish" },
+				game.Server.Requests.Where(r => r.StartsWith("tactics/Battle") || r == "tactics/QuestFinish"));
+			Assert.Equal(2, (int)tactics["STATUS"]);
+			Assert.Equal(new[] { 5, 7 }, tactics["CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Equal(new[] { MyId, invited }, tactics["RESULT"].AsArray().Select(r => (int)r["USER_ID"]));
+			Assert.Equal(1, War(game, MyId, 10002));  // first of the operation
+
+			game.Tap("button_end");
+			Assert.True(game.Run(() => Settled("multiplay")));
+		}
+	}
+
+	[Fact]
+	public void J34_TheBoardSharesItsStateThroughTheRoom()
+	{
+		using (Game game = new Game())
+		{
+			using PhotonRemoteClient aoi = CoopBoard(game);
+			PhotonDataBase db = PhotonDataBase.GetInst();
+			Assert.Equal(PhotonDataBase.ePlayerNum.PLAYER0, db.GetLocalPlayerNum());
+			db.SetIsAttackArr(new[] { true, false, false, false });
+			db.SetTouchedSpotIdArr(new[] { 5, -1, -1, -1 });
+			Assert.Equal(new[] { true, false, false, false }, db.GetIsAttackArr());
+			Assert.Equal(new[] { 5, -1, -1, -1 }, (int[])PhotonNetwork.room.customProperties["touchedSpotIdArr"]);
+			Assert.Equal(new string[3], db.GetBattleLogArr());
+			Assert.True(PhotonNetwork.room.customProperties.ContainsKey("battleLogArr"));
+		}
+	}
+
+	// The board's route search, the contribution score and its level-gap correction; off the board (no co-op, or no
+	// board) the rules differ.
+	[Fact]
+	public void J34_RouteSearchContributionScoreAndItsLevelGapCorrection()
+	{
+		using (Game game = new Game())
+		{
+			Assert.Equal(0, GameDefine.CalcCountribute(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f));
+			GameStateManager.IsCoopPlay = true;
+			Assert.Equal(200, GameDefine.CalcCountribute(GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.0f));
+			GameStateManager.IsCoopPlay = false;
+			using PhotonRemoteClient aoi = CoopBoard(game);
+			Assert.Equal(new[] { 1, 5, 7 }, CoopPlayManager.CurrentMap.SearchRoute(1, 7));
+			Assert.Equal(new[] { 3, 6, 7 }, CoopPlayManager.CurrentMap.SearchRoute(3, 7, new List<int> { 5 }));
+			Assert.Empty(CoopPlayManager.CurrentMap.SearchRoute(1, 7, new List<int> { 5 }));
+			foreach (var (label, score, correction, expected) in new[] { (GameDefine.EDetailLabel.eDetail_Attack, 1234, 1.0f, 123), (GameDefine.EDetailLabel.eDetail_MajinKill, 2, 1.5f, 30), (GameDefine.EDetailLabel.eDetail_ConquerScore, 40, 1.5f, 60) })
+				Assert.Equal(expected, GameDefine.CalcCountribute(label, score, correction));
+			foreach (var (total, local, expected) in new[] { (30f, 18f, 150), (30f, 20f, 120), (30f, 28f, 100), (30f, 35f, 80), (30f, 42f, 50) })
+				Assert.Equal(expected, CoopUtil.GetContCorrection(total, local));
+		}
+	}
+
+	[Fact]
+	public void J34_ARefusedRoomStopsBeforeInvitesAndTheLobby()
+	{
+		using (Game game = new Game())
+		{
+			Home(game);
+			game.Server.Master["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 601)["TYPE"] = 1;  // no longer a co-op quest on the server
+			CoopRoom(game);
+			Refuses(game, "QUEST");
+			Assert.DoesNotContain("tactics/RecruitSend", game.Server.Requests);
+			Assert.Equal(0, GameStateManager.TacticsId);
+			Assert.Equal(PeerState.PeerCreated, PhotonNetwork.connectionStateDetailed);
+		}
+	}
+
+	[Fact]
+	public void J34_ARefusedQuestStartAsksForNoDecks()
+	{
+		using (Game game = new Game())
+		{
+			using PhotonRemoteClient aoi = CoopBoard(game, 4242);  // a member the server does not know
+			Sortie(game);
+			Refuses(game, "MEMBER");
+			Assert.DoesNotContain("friend/ShowDeck", game.Server.Requests);
+			Assert.Equal(0, (int)game.User["TACTICS"][0]["STATUS"]);
+		}
+	}
+
+	// From home (the start from the title), Btn_04 opens the multiplay scene, its top screen's Btn_pvp the PvP lobby, whose
+	// Btn_planning opens the deck choice, whose btn_select makes the room. The rival is a second client of the Photon stand-in.
 	static PhotonRemoteClient PvPRoomWithRival(Game game)
 	{
-		game.Server.State["newUser"]["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
-		game.Server.State["notice"]["NEWS"] = new JsonArray();
-		Title_Screen title = game.Login();
-		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
-		Assert.True(game.Step(title, "AssetManagerBoot", "System/AttackManager"));
-		Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
-		Assert.True(Scenes.Change(ESceneID.eHOME));
-		Assert.True(game.Run(() => Settled("home") && Home_Screen.SharedInstance != null));
-		game.Wait(0.5);
+		Home(game);
 		game.Tap("Btn_04");
 		Assert.True(game.Run(() => Settled("multiplay")));
 		game.Wait(1);
@@ -307,7 +493,7 @@ public class SocialTests
 			BattleMain main = PvPBattle(game, rival, out PhotonView view);
 			Assert.Equal(new[] { MyId, 900 }, NetworkManager.ResponseCache.FRIEND_DECK.LIST.Select(l => l.USER_ID));
 			Assert.Equal(new[] { MyId, 900 }, GameStateManager.PvPUserIds);
-			Assert.Equal(1, BRARIVELApp.UserData.PVPStartTimes);
+			Assert.Equal(1, War(game, MyId, 20001));  // the war record: a PvP battle started
 			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 			Assert.Equal(new[] { 900 }, game.User["RIVALS"].AsArray().Select(x => (int)x));
 			Assert.NotNull(rival.Last("StartPvP"));
@@ -336,7 +522,7 @@ public class SocialTests
 			Assert.True(game.Run(() => game.Show().Contains("Btn_result [button]")));
 			Assert.Contains("Lab_hp \"0\"", game.Show());
 			Assert.Equal("pvp/BattleFinish", game.Server.Requests.Last());
-			Assert.Contains(game.User["USER"]["WAR_RECORD"].AsArray(), w => (int)w["CN"] == 20003);
+			Assert.Equal(new[] { 1, 0 }, new[] { War(game, MyId, 20003), War(game, MyId, 20002) });  // the war records: a loss
 			Assert.Null(game.User["RIVALS"]);
 			Assert.True(game.Run(() => Settled("multiplay") || !Touch.Tap("Btn_result", 1) && false));
 			Assert.False(GameStateManager.IsPvP);
@@ -374,8 +560,7 @@ public class SocialTests
 			Assert.True(game.Run(() => PhotonDataBase.GetInst()?.GetInAreaPlayerNum() == 2));
 			rival.LeaveRoom();
 			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Could not connect to the server.\"")));
-			Assert.Contains(game.User["USER"]["WAR_RECORD"].AsArray(), w => (int)w["CN"] == 20002);
-			Assert.Contains(User(game, 900)["USER"]["WAR_RECORD"].AsArray(), w => (int)w["CN"] == 20003);
+			Assert.Equal(new[] { 1, 1 }, new[] { War(game, MyId, 20002), War(game, 900, 20003) });  // our win, the rival's loss
 			Assert.NotNull(User(game, 900)["USER"]["STATUS"]["PVP"]["ESCAPE_LAST"]);
 			game.Tap("btn_close");
 			Assert.True(game.Run(() => Settled("multiplay") && !PhotonNetwork.inRoom));
@@ -411,7 +596,7 @@ public class SocialTests
 			Refuses(game, "AP");
 			game.Run(() => false, 0.5);
 			Assert.False(Screen_MultiplayPvP.IsSceneChangedBattle);
-			Assert.Empty(game.User["USER"]["WAR_RECORD"].AsArray());
+			Assert.Equal(0, War(game, MyId, 20001));  // no PvP battle started
 			Assert.Null(rival.Last("FinishPvPRequest"));
 		}
 	}
