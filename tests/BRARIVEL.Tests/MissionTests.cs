@@ -470,26 +470,29 @@ public class MissionTests
 		}
 	}
 
+	// A quest cleared on the server, as the replay lists it.
+	static JsonObject Cleared(int cn) => new JsonObject { ["CN"] = cn, ["CLEAR"] = 1, ["ACHIEVE"] = new JsonArray(),
+		["SECTION"] = new JsonArray(Enumerable.Range(1, 2).Select(no => (JsonNode)new JsonObject { ["NO"] = no, ["CHAL"] = 1, ["CLEAR"] = 1, ["RANK"] = 0, ["BATTLE"] = new JsonArray() }).ToArray()) };
+
+	// The replay from home by taps (the player info's setup, btn_kairoku): the cleared incident 11 and free mission 21 are
+	// listed by chapter; the incident's story plays again and goes home with no quest request. (A new account's first
+	// start skips its achievement list, which the player info reads: it is fetched as the next start does.)
 	[Fact]
 	public void J16_ReplayOfAClearedIncidentSendsNoQuestRequest()
 	{
-		using (Game game = Begin())
+		using (Game game = Home(setup: s => { JsonArray q = s.State["newUser"]["QUEST"]["LIST"].AsArray(); q.Add(Cleared(11)); q.Add(Cleared(21)); }))
 		{
-			Assert.True(StartQuest(game, 11));
-			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 11 }));
-			Assert.True(StartQuest(game, 21));
-			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 21 }));
-			GameStateManager.Init();
-			// The setup screen from its layout, as the player info's Btn_set_up opens it; its btn_kairoku opens the replay.
-			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Setup/Setup_Screen")).GetComponent<Setup_Screen>().Init();
+			Assert.True(game.Send(new ReqAchieveList()));
+			game.Tap("ConfigButton");
+			game.Tap("Btn_set_up");
 			game.Tap("btn_kairoku");
-			Setup_Kairoku kairoku = UnityEngine.Object.FindObjectOfType<Setup_Kairoku>();
-			Assert.Contains("Lab_number \"Chapter 一\"", game.Show());
+			Setup_Kairoku kairoku = null;
+			Assert.True(game.Run(() => (kairoku = UnityEngine.Object.FindObjectOfType<Setup_Kairoku>()) != null && game.Show().Contains("Lab_number \"Chapter 一\"")));
 			Func<bool, int[]> list = tokumu => ((System.Collections.Generic.List<MissionInfo>)Call(kairoku, "GetMissionList", tokumu, 1)).Select(m => m.CN).ToArray();
 			Assert.Equal(new[] { 11 }, list(false));
 			Assert.Equal(new[] { 21 }, list(true));
 			game.Tap("Setup_Chapter_Select_Button(Clone)");
-			Assert.Contains("Lab_02 \"Quest 11\"", game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("Lab_02 \"Quest 11\"")));
 			int requests = game.Server.Requests.Count;
 			game.Tap("Setup_Story_Select_Button(Clone)");
 			game.Tap("btn_yes");
