@@ -312,14 +312,15 @@ public class SocialTests
 		game.Tap("btn_yes");
 	}
 
-	// A co-op battle entered from the board, held out by taps: the summon ended (Btn_ok), the first battle's tips closed,
+	// A co-op battle entered from the board, held out by taps: the summon ended (Btn_ok, Btn_yes), the first battle's tips closed,
 	// the turn ended; at round 2 the spot is held, tactics/BattleFinish is sent and the result's taps go back to the board.
 	static void HoldOut(Game game)
 	{
 		Assert.True(game.Run(() => BattleMain.GetInst() != null && !SceneChanger.Instance.IsExec));
 		BattleMain main = BattleMain.GetInst();
-		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon));
+		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
 		game.Tap("Btn_ok");
+		game.Tap("Btn_yes");
 		game.Tap("Btn_tutorial_ok");
 		game.Tap("Btn_popup_ok");
 		Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && main.Round == 2));
@@ -329,7 +330,7 @@ public class SocialTests
 
 	// From home the host makes the room and invites Aoi, who joins; on the board the host picks its route (B-2) and
 	// sorties: tactics/QuestStart, and the piece marches to B-2, an enemy spot: its battle (tactics/BattleStart) is held
-	// out. Back on the board the host taps the enemy's home (C-2) and marches on (btn_wait): its battle won clears the
+	// out. Back on the board the host taps the enemy's home (C-2) and marches on (btn_wait): its battle held out clears the
 	// operation; the host sends tactics/QuestFinish with each member's contribution, and Multiplay_Result shows the
 	// ranking, the rewards and the details; button_end goes back to the multiplay lobby.
 	[Fact]
@@ -367,6 +368,8 @@ public class SocialTests
 			Assert.Equal(2, (int)tactics["STATUS"]);
 			Assert.Equal(new[] { 5, 7 }, tactics["CLEARED"].AsArray().Select(x => (int)x));
 			Assert.Equal(new[] { MyId, invited }, tactics["RESULT"].AsArray().Select(r => (int)r["USER_ID"]));
+			Assert.Contains("Lab_score \"" + (int)tactics["RESULT"][0]["TACTICS_EXP"] + "\"", shown);  // the host's contribution, shown and kept
+			Assert.True((int)tactics["RESULT"][0]["TACTICS_EXP"] > (int)tactics["RESULT"][1]["TACTICS_EXP"]);  // the host fought, Aoi did not
 			Assert.Equal(1, War(game, MyId, 10002));  // first of the operation
 
 			game.Tap("button_end");
@@ -441,15 +444,17 @@ public class SocialTests
 		}
 	}
 
-	// Home's Btn_04 changes to the multiplay scene; its top screen's Btn_pvp opens the PvP lobby, whose Btn_planning opens the
-	// deck choice, whose btn_select makes the room. The rival is a second client of the Photon stand-in.
+	// From home (the start from the title), Btn_04 opens the multiplay scene, its top screen's Btn_pvp the PvP lobby, whose
+	// Btn_planning opens the deck choice, whose btn_select makes the room. The rival is a second client of the Photon stand-in.
 	static PhotonRemoteClient PvPRoomWithRival(Game game)
 	{
-		Assert.True(Scenes.Change(ESceneID.eMULTIPLAY));
+		Home(game);
+		game.Tap("Btn_04");
 		Assert.True(game.Run(() => Settled("multiplay")));
-		game.Wait(0.2);
+		game.Wait(1);
 		game.Tap("Btn_pvp");
 		game.Tap("Btn_planning");
+		Assert.True(game.Run(() => game.Show().Contains("PGM_name \"Imp\"")));  // the deck to choose, with its demon
 		game.Tap("btn_select");
 		Assert.True(game.Run(() => PhotonNetwork.inRoom && game.Show().Contains("PGM_room_ID \"" + PhotonNetwork.room.name + "\"")));
 		Assert.True(game.Run(() => game.Show().Contains("PGM_time_count \"59:")));  // waiting for a rival
@@ -461,28 +466,107 @@ public class SocialTests
 		return rival;
 	}
 
+	// The room's start (PGM_start) opens the battle; its win conditions are closed and the rival's client enters it (its user
+	// object, ready at the turn's start).
+	static BattleMain PvPBattle(Game game, PhotonRemoteClient rival, out PhotonView view)
+	{
+		game.Tap("PGM_start");
+		Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
+		game.Tap("Btn_popup_ok");
+		view = rival.Instantiate("CoopPlay/PhotonPvPUser").GetComponent<PhotonView>();
+		rival.RPC(view, "PlayerReady", (int)PhotonUserData.eReadyStep.eTurnStart);
+		return BattleMain.GetInst();
+	}
+
+	// The room's start opens the battle with the rival's deck (friend/ShowDeck) as the enemy's; the rival's client enters it.
+	// A drag on the board summons our demon, which goes to the rival's board mirrored with our weapon; the rival summons its
+	// demon; our turn is ended by taps, and in round 2 the rival's demon strikes our summoner down: the loss goes to the
+	// server (pvp/BattleFinish), the PvP result shows, and its taps lead back to the multiplay scene.
 	[Fact]
-	public void J35_APvPRoomWaitsForARivalAndStartsTheBattle()
+	public void J35_APvPBattleIsFoughtWithTheRivalToItsResult()
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
-			Assert.True(game.Send(new ReqAchieveList())); // a new account's first achievements are skipped (Title_Screen); war records count from here
 			using PhotonRemoteClient rival = PvPRoomWithRival(game);
 			ExitGames.Client.Photon.Hashtable room = PhotonNetwork.room.customProperties;
 			Assert.Equal("PvP", room["Type"]);
 			Assert.Equal("0勝0敗", room["PvPRecorde"]);
 			Assert.InRange((float)room["PvPLimit"] - Time.time, 3500f, 3600f);
 
-			game.Tap("PGM_start");
-			Assert.True(game.Run(() => Screen_MultiplayPvP.IsSceneChangedBattle));
+			BattleMain main = PvPBattle(game, rival, out PhotonView view);
 			Assert.Equal(new[] { MyId, 900 }, NetworkManager.ResponseCache.FRIEND_DECK.LIST.Select(l => l.USER_ID));
 			Assert.Equal(new[] { MyId, 900 }, GameStateManager.PvPUserIds);
-			Assert.Equal(1, BRARIVELApp.UserData.PVPStartTimes);
+			Assert.Equal(1, War(game, MyId, 20001));  // the war record: a PvP battle started
 			Assert.Equal(15, (int)game.User["USER"]["STATUS"]["AP"]["NOW"]);
 			Assert.Equal(new[] { 900 }, game.User["RIVALS"].AsArray().Select(x => (int)x));
 			Assert.NotNull(rival.Last("StartPvP"));
 			Assert.Equal(true, rival.Last("FinishPvPRequest")[0]);
+			BattleController enemy = (BattleController)Get(main, "m_enemyCtrl");
+			Assert.Equal(NetworkManager.ResponseCache.FRIEND_DECK.LIST[1].DECK[0].DEMON.Length, enemy.GetAliveMajinNum());
+			Assert.Contains("Lab_name \"Aoi\"", game.Show());
+			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
+			game.Drag("Node_22", "Node_21");
+			game.Tap("Btn_summon");
+			Assert.True(game.Run(() => (bool)Get(main, "m_isStaging")));
+			game.Wait(1);
+			game.Press();
+			Assert.True(game.Run(() => rival.Last("SummonEnemyMajin") != null));
+			Assert.Equal(new object[] { 2, Battle.cGridColumnNum - 1 - 5, 0, false }, rival.Last("SummonEnemyMajin"));  // our demon on the rival's board, mirrored
+			Assert.NotNull(rival.Last("SummonEnemyWeapon"));
+			rival.RPC(view, "SummonEnemyMajin", 2, 1, 0, false);
+			Assert.True(game.Run(() => ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Count == 1));
+			Assert.Equal("Imp", ((LinkedList<BattleMajin>)Get(main, "m_playerMajins")).Single().MajinData.Name);
+			game.Tap("Btn_tutorial_ok");
+			game.Tap("Btn_ok");
+			game.Tap("Btn_yes");
+			Assert.True(game.Run(() => main.Round == 2 && main.m_mainStep == Battle.EMainStep.eSummon));
+			rival.RPC(view, "SendSummonerAttackDamage", Battle.cGridColumnNum, 2, 1000, 1, 2, 0);
+
+			Assert.True(game.Run(() => game.Show().Contains("Btn_result [button]")));
+			Assert.Contains("Lab_hp \"0\"", game.Show());
+			Assert.Equal("pvp/BattleFinish", game.Server.Requests.Last());
+			Assert.Equal(new[] { 1, 0 }, new[] { War(game, MyId, 20003), War(game, MyId, 20002) });  // the war records: a loss
+			Assert.Null(game.User["RIVALS"]);
+			Assert.True(game.Run(() => Settled("multiplay") || !Touch.Tap("Btn_result", 1) && false));
+			Assert.False(GameStateManager.IsPvP);
+		}
+	}
+
+	// The rival's deck sent in the battle (SendDeckData) becomes the enemy's list, every unit of it.
+	[Fact]
+	public void J35_TheRivalsDeckSentInTheBattleBecomesTheEnemysList()
+	{
+		using (Game game = new Game())
+		{
+			using PhotonRemoteClient rival = PvPRoomWithRival(game);
+			BattleMain main = PvPBattle(game, rival, out PhotonView view);
+			Assert.True(game.Run(() => PhotonDataBase.GetInst()?.GetInAreaPlayerNum() == 2));
+			int[] n(int a, int b) => new[] { a, b };
+			string[] t(string a, string b) => new[] { a, b };
+			rival.RPC(view, "SendDeckData", 1, n(1001, 1002), t("Imp", "Pixie"), n(3, 4), n(500, 400), n(10, 12), n(1, 1), n(2, 3), n(0, 0), n(1, 2),
+				n(5, 5), n(1, 1), n(10, 10), t("1", "1"), n(20, 20), n(0, 0), n(0, 0), n(1, 1), t("", ""), t("", ""), t("", ""), t("", ""), t("Imp", "Pixie"));
+			BattleController enemy = (BattleController)Get(main, "m_enemyCtrl");
+			Assert.Equal(new[] { "Imp", "Pixie" }, enemy.MajinList.Select(m => m.BaseData.Name));
+			Assert.Equal(new[] { 500, 400 }, enemy.MajinList.Select(m => m.BaseData.MaxHP));
+		}
+	}
+
+	// A rival who leaves the battle loses by escape: pvp/BattleFinish keeps our win and the rival's loss with its escape time,
+	// the popup's button leaves the room and goes back to the multiplay scene.
+	[Fact]
+	public void J35_ARivalWhoLeavesTheBattleLosesByEscape()
+	{
+		using (Game game = new Game())
+		{
+			using PhotonRemoteClient rival = PvPRoomWithRival(game);
+			PvPBattle(game, rival, out PhotonView view);
+			Assert.True(game.Run(() => PhotonDataBase.GetInst()?.GetInAreaPlayerNum() == 2));
+			rival.LeaveRoom();
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Could not connect to the server.\"")));
+			Assert.Equal(new[] { 1, 1 }, new[] { War(game, MyId, 20002), War(game, 900, 20003) });  // our win, the rival's loss
+			Assert.NotNull(User(game, 900)["USER"]["STATUS"]["PVP"]["ESCAPE_LAST"]);
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Settled("multiplay") && !PhotonNetwork.inRoom));
 		}
 	}
 
@@ -491,7 +575,6 @@ public class SocialTests
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
 			using PhotonRemoteClient rival = PvPRoomWithRival(game);
 			View_MultiplayPvPRoomTop view = UnityEngine.Object.FindObjectOfType<View_MultiplayPvPRoomTop>();
 			foreach (var (set, published) in new[] { (12.9f, 12.9f), (12.2f, 12.9f), (12.0f, 12.9f), (11.9f, 11.9f) })
@@ -508,7 +591,6 @@ public class SocialTests
 	{
 		using (Game game = new Game())
 		{
-			game.Login();
 			using PhotonRemoteClient rival = PvPRoomWithRival(game);
 			JsonNode ap = game.User["USER"]["STATUS"]["AP"];
 			ap["NOW"] = 0;
@@ -517,7 +599,7 @@ public class SocialTests
 			Refuses(game, "AP");
 			game.Run(() => false, 0.5);
 			Assert.False(Screen_MultiplayPvP.IsSceneChangedBattle);
-			Assert.Empty(game.User["USER"]["WAR_RECORD"].AsArray());
+			Assert.Equal(0, War(game, MyId, 20001));  // no PvP battle started
 			Assert.Null(rival.Last("FinishPvPRequest"));
 		}
 	}
