@@ -506,7 +506,7 @@ public class SocialTests
 			Assert.Contains("Lab_name \"Aoi\"", game.Show());
 			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eSummon && (int)Get(main, "m_subStep") == 8));
 			game.Drag("Node_22", "Node_21");
-			game.Tap("Btn_summon");
+			game.Tap("btn_recall");
 			Assert.True(game.Run(() => (bool)Get(main, "m_isStaging")));
 			game.Wait(1);
 			game.Press();
