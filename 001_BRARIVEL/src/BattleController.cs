@@ -232,11 +232,12 @@ public class BattleController : MonoBehaviour
 		return num;
 	}
 
+	//! 召喚できる魔人が残っていない（召喚済みか、エーテルが足りない）
 	public bool IsSummonedAll()
 	{
 		foreach( Battle.MajinData majinData in MajinList )
 		{
-			if( majinData != null && !majinData.Summoned )
+			if( majinData != null && !majinData.Summoned && majinData.BaseData.Cost <= m_myCost )
 			{
 				return false;
 			}

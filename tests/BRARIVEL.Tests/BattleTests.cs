@@ -19,6 +19,7 @@ public class BattleTests
 	static Game Boot(System.Action<GameServer> data = null)
 	{
 		Game game = new Game();
+		game.Server.State["newUser"]["TUTORIAL"] = JsonNode.Parse("[{\"CN\":2,\"CLEAR_COUNT\":1}]");  // past the opening mission: the start's Imp, not the tutorial's units
 		data?.Invoke(game.Server);
 		Title_Screen title = game.Login();
 		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));

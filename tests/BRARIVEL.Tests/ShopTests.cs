@@ -24,6 +24,7 @@ public class ShopTests
 		Game g = new Game();
 		// IABReceiver's static constructor makes this object once a process; a test's new start needs it again.
 		if (GameObject.Find("IABReceiver") == null) new GameObject("IABReceiver").AddComponent<IABReceiver>();
+		g.Server.State["newUser"]["TUTORIAL"] = JsonNode.Parse("[{\"CN\":2,\"CLEAR_COUNT\":1}]");  // past the opening mission: the start's Imp, not the tutorial's units
 		setup?.Invoke(g);
 		Title_Screen title = g.Login();
 		Assert.True(g.Step(title, "DownloadAssetBundleFileList") && g.Step(title, "AssetManagerBoot", (object)new[] { "System/LevelDefineManager", "System/AttackManager" }));

@@ -25,29 +25,31 @@ public class TutorialTests
 		return game;
 	}
 
+	// Goes on through the tutorial's talk and tips and the battle's cut-ins (a press skips them) until the condition holds.
+	static bool Talk(Game game, System.Func<bool> until) => game.Run(() =>
+	{
+		if (until()) return true;
+		BattleMain main = BattleMain.GetInst();
+		if (main != null && (bool)Game.Get(main, "m_isStaging")) Touch.Press();
+		else if (!Touch.Tap("Btn_talk", 0) && !Touch.Tap("TutorialTipsImage(Clone)", 0) && !Touch.Tap("Btn_select_01", 0)) Touch.Tap("Btn_tutorial_ok", 0);
+		return false;
+	}, 30);
+
 	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
 
-	// A new user's start: the title's start button and its download lead into the opening mission (quest 1), whose stage
-	// the tutorial leads by its own talk and pointers: the story's first talk, the tutorial's call about the marks, the
-	// guide's talk that starts the clock, the clock's search that finds the enemy, the enemy's icon, and its battle, where
-	// the tutorial talks, shows its tips, points at the board for the summon of its unit (701) and at the move, up to the
-	// battle's win; back on the stage the tutorial has set the deck to its two units (701, 901), and the story's second
-	// battle (quest 1's second section) opens, where the tutorial has the other unit (901) summoned. The seed's start
-	// grant doesn't hold the tutorial's units: the test gives the new user them.
+	// A new user from the seed (its start grant holds the tutorial's units 701 and 901 while the opening mission is to come):
+	// the title's start button and its download lead into the opening mission (quest 1), whose stage the tutorial leads
+	// by its own talk and pointers up to the first battle, where it has its unit (701) summoned and moved to the win; back
+	// on the stage it sets the deck to its two units, and the second battle plays as the tutorial scripts it: Red (901)
+	// summoned, the summons ending by themselves when the ether pays for no more, Red holding its node to strike, Prope
+	// summoned in round 2, the hold-out battle won at its last round. The mission ends home: the incidents open, the home
+	// step leads to the incidents' list and the tutorial's next mission (quest 2), whose script runs back home, where the
+	// draws open and the gacha step begins. Each step is kept on the server (tutorial/Regist 2-5).
 	[Fact]
-	public void J40_NewUserIsLedThroughTheOpeningMissionsStageAndBattles()
+	public void J40_NewUserIsLedFromTheTitleThroughTheOpeningMissionAndTheFirstIncidentToTheGacha()
 	{
 		using (Game game = new Game())
 		{
-			JsonArray demons = game.Server.Master["DEMON"]["LIST"].AsArray();
-			foreach ((int cn, string name) in new[] { (701, "Prope"), (901, "Red") })
-			{
-				JsonNode unit = demons[0].DeepClone();
-				unit["CN"] = cn;
-				foreach (string key in new[] { "NAME", "KANA", "DETAIL" }) unit[key] = name;
-				demons.Add(unit);
-			}
-			game.Server.State["start"]["DEMON"] = Rows(new[] { 701, 901 }, "COUNT");
 			game.Tap("btn_start");
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
 			game.Tap("btn_yes");
@@ -116,23 +118,35 @@ public class TutorialTests
 			Assert.True(game.Run(() => { if ((bool)Game.Get(BattleMain.GetInst(), "m_isStaging")) Touch.Press(); return game.Show().Contains("TUTORIAL04_02_01"); }));
 			Assert.Equal("Red", ((LinkedList<BattleMajin>)Game.Get(BattleMain.GetInst(), "m_playerMajins")).Single().MajinData.Name);
 			Assert.Equal(2, game.Server.Requests.Count(r => r == "quest/BattleStart"));
-		}
-	}
+			// Round 1: Red is the only one the ether pays for, so the summons end by themselves; the tutorial's talk and
+			// tips, then Red holds its node (a long press) and strikes the enemy beside it.
+			Assert.True(Talk(game, () => game.Show().Contains("Label \"長押し\"")));
+			Assert.Equal(Battle.EMainStep.eBattle, BattleMain.GetInst().m_mainStep);
+			game.Drag("Node_21", "Node_21");
+			// Round 2: the tutorial has Prope summoned beside Red, then its talk and tips again and Red's second strike.
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)\n            Label \"タップ\"")));
+			Assert.Equal(2, BattleMain.GetInst().Round);
+			game.Drag("Node_20", "Node_20");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
+			Assert.Contains("Lab_name \"Prope\"", game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("Label \"長押し\"")));
+			Assert.Equal(new[] { "Prope", "Red" }, ((LinkedList<BattleMajin>)Game.Get(BattleMain.GetInst(), "m_playerMajins")).Select(m => m.MajinData.Name).OrderBy(n => n));
+			game.Drag("Node_21", "Node_21");
+			// The tutorial lets go; Prope's own move ends the round, and the battle held to its last round is won.
+			Assert.True(Talk(game, () => !TutorialController.IsTapLimit && BattleMain.GetInst().m_mainStep == Battle.EMainStep.eBattle && (int)Game.Get(BattleMain.GetInst(), "m_subStep") == 11));
+			game.Drag("Node_20", "Node_19");
+			Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")));
+			Assert.Equal(2, game.Server.Requests.Count(r => r == "quest/BattleFinish"));
+			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30));
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"Well done.\"")));
 
-	// A player past the opening mission (its step and quest 1 cleared) starts from the title: at home the incidents'
-	// unlock popup, then the home step's talk leads to the incidents button, its list and the start of the incident it
-	// lists; each step is registered (tutorial/Regist) as it ends.
-	[Fact]
-	public void J40_AfterTheOpeningMissionTheHomeStepLeadsToTheIncidents()
-	{
-		using (Game game = new Game())
-		{
-			game.Server.State["newUser"]["TUTORIAL"] = Rows(new[] { 2 }, "CLEAR_COUNT");
-			game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(new[] { 1 }, "CLEAR");
-			game.Tap("btn_start");
-			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
-			game.Tap("btn_yes");
-			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Incidents are now open.\"")));
+			// The mission's end and home: the opening mission's step is kept, the incidents open (tutorial/Regist 3), the
+			// home talk points at the incidents, whose list offers the tutorial's next mission (quest 2).
+			game.Wait(1);
+			Assert.True(Talk(game, () => Scene == "home" && game.Show().Contains("Lab_popup \"Incidents are now open.\"")));
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 1)["CLEAR"]);
+			Assert.Equal(1, Cleared(game, 2));
 			game.Tap("btn_close");
 			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"This is home.\"")));
 			Assert.Equal(1, Cleared(game, 3));
@@ -141,6 +155,7 @@ public class TutorialTests
 			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button]\n              TutorialArrow(Clone)\n                Label \"タップ\"")));
 			game.Tap("btn_jihen");
 			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"Choose the incident.\"")));
+			Assert.Contains("Lab_02_tittle \"The Road\"", game.Show());
 			game.Wait(1);
 			game.Tap("Anchors_left");
 			game.Tap("listitem_03_jihen");
@@ -149,7 +164,15 @@ public class TutorialTests
 			game.Tap("btn_yes");
 			Assert.True(game.Run(() => Scene == "areamap"));
 			Assert.Equal(1, Cleared(game, 4));
-			Assert.Equal(2, game.Server.Requests.Count(r => r == "tutorial/Regist"));
+			Assert.Equal(3, game.Server.Requests.Count(r => r == "tutorial/Regist"));
+			Assert.Equal(2, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
+			Assert.True(TutorialController.IsTutorial);
+			// Quest 2 (the tutorial's incident) runs its script: the area map, the stage's talk and choice, back home, where
+			// the next step unlocks the gacha (tutorial/Regist 5) and the gacha step points at its button.
+			Assert.True(Talk(game, () => Scene == "home" && game.Show().Contains("Lab_popup \"Draws are now open.\"")));
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 2)["CLEAR"]);
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 5) == 1 && game.Show().Contains("Btn_03 [button]\n")));
 			Assert.True(TutorialController.IsTutorial);
 		}
 	}
