@@ -7,7 +7,8 @@
 //   drag FROM [TO ...]  a finger on a board that reads raw touches (Input.touches, as InputManager polls them): down on
 //                   the object FROM (its screen point through the camera of the board's InputManager), held 1 s, moved
 //                   to each TO in turn over half a second each (through the objects between), lifted; without TO it lifts
-//                   where it went down
+//                   where it went down; an NGUI drag-and-drop item (a deck's unit) is dragged as NGUI sends it and let go
+//                   over the last TO
 //   press [NAME]    a raw touch (down, then up) on the object NAME, or on the middle of the screen: skips a battle's cut-in
 using System;
 using System.Collections.Generic;
@@ -66,6 +67,13 @@ public static class Touch
 
 	public static bool Drag(string from, params string[] to)
 	{
+		Collider item = Until(() => Find<Collider>(from, x => x.enabled).FirstOrDefault(), 10);
+		if (item != null && item.GetComponent<UIDragDropItem>() != null)
+		{
+			GameObject surface = Until(() => Find<Transform>(to.LastOrDefault() ?? from, t => true).FirstOrDefault()?.gameObject, 10);
+			if (surface != null) Drop(item.gameObject, surface);
+			return surface != null;
+		}
 		Vector3?[] points = to.Prepend(from).Select(n => At(n)).ToArray();
 		if (points.Contains(null)) return false;
 		Vector3 p = points[0].Value;
@@ -81,6 +89,19 @@ public static class Touch
 		Frame();
 		Frame();
 		return true;
+	}
+
+	// NGUI's drag: press, drag start and a move on the item, then the release over the surface.
+	public static void Drop(GameObject item, GameObject surface)
+	{
+		item.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		item.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+		item.SendMessage("OnDrag", new Vector2(0, 10), SendMessageOptions.DontRequireReceiver);
+		UICamera.hoveredObject = surface;
+		item.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+		item.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		UICamera.hoveredObject = null;
+		Frame();
 	}
 
 	// The screen point of the active object of that name that takes touches, through the board's camera.

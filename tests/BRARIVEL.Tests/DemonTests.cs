@@ -34,12 +34,12 @@ public class DemonTests
 		using (Game game = Demons.Start("deckedit"))
 		{
 			game.Tap("Btn_redact");
-			Demons.Drag(game, Demons.Name(3), Demons.Slot(game, 2));
+			game.Drag(Demons.Name(3), "Deckedit_ListItem_EditDeck(Clone)");
 			Assert.Contains("PGM_Cost \"13\"", game.Show());
 			game.Tap("Btn_ok");
 			Assert.True(game.Run(() => game.Show().Contains("Lab_Cost1 \"13\"")));
 			JsonNode deck = game.User["DECK"]["LIST"][0];
-			Assert.Equal(new[] { (Demons.Id(0), 1), (Demons.Id(3), 2) }, deck["DEMON"].AsArray().Select(d => ((int)d["ID"], (int)d["DISP"])).OrderBy(d => d));
+			Assert.Equal(new[] { (Demons.Id(0), 1), (Demons.Id(3), 15) }, deck["DEMON"].AsArray().Select(d => ((int)d["ID"], (int)d["DISP"])).OrderBy(d => d));
 			Assert.Contains("Lab_Join1 \"3\"", game.Show());
 		}
 	}
@@ -52,7 +52,7 @@ public class DemonTests
 		using (Game game = Demons.Start("deckedit", s => s.Master["USER"]["RANK"][0]["DECK"]["CAPACITY"] = capacity))
 		{
 			game.Tap("Btn_redact");
-			Demons.Drag(game, Demons.Name(3), Demons.Slot(game, 2));
+			game.Drag(Demons.Name(3), "Deckedit_ListItem_EditDeck(Clone)");
 			game.Tap("Btn_ok");
 			if (saved) Assert.True(game.Run(() => game.User["DECK"]["LIST"][0]["DEMON"].AsArray().Count == 2));
 			else
@@ -70,7 +70,7 @@ public class DemonTests
 		using (Game game = Demons.Start("deckedit"))
 		{
 			game.Tap("Btn_redact");
-			Demons.Drag(game, Demons.Slot(game, 1), GameObject.Find("ContainerOwn"));
+			Touch.Drop(Demons.Slot(game, 1), GameObject.Find("ContainerOwn"));  // slot 1 back to the own list
 			game.Tap("Btn_ok");
 			Assert.False(game.Run(() => game.Server.Requests.Contains("deck/Formation"), 1));
 			Assert.Contains("Lab_popup \"" + Localization.Get("DECKEDIT_ERR_MAJIN_NONE") + "\"", game.Show());
@@ -393,25 +393,5 @@ static class Demons
 		Deckedit_ListItem_EditDeck slot = null;
 		Assert.True(game.Run(() => (slot = UnityEngine.Object.FindObjectsOfType<Deckedit_ListItem_EditDeck>().FirstOrDefault(s => s.Index == index)) != null, 5), "no slot " + index);
 		return slot.gameObject;
-	}
-
-	public static void Drag(Game game, string item, GameObject onto)
-	{
-		GameObject go = null;
-		Assert.True(game.Run(() => (go = GameObject.Find(item)) != null, 5), "no " + item + " to drag\n" + game.Show());
-		Drag(game, go, onto);
-	}
-
-	// A drag as NGUI sends it: press, drag start and moves on the item, then the release over the surface.
-	public static void Drag(Game game, GameObject item, GameObject onto)
-	{
-		item.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		item.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
-		item.SendMessage("OnDrag", new Vector2(0, 10), SendMessageOptions.DontRequireReceiver);
-		UICamera.hoveredObject = onto;
-		item.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
-		item.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		UICamera.hoveredObject = null;
-		game.Wait(0.1);
 	}
 }
