@@ -44,7 +44,7 @@ public class TutorialTests
 	// summoned, the summons ending by themselves when the ether pays for no more, Red holding its node to strike, Prope
 	// summoned in round 2, the hold-out battle won at its last round. The mission ends home: the incidents open, the home
 	// step leads to the incidents' list and the tutorial's next mission (quest 2), whose script runs back home, where the
-	// draws open and the gacha step begins. Each step is kept on the server (tutorial/Regist 2-5).
+	// draws open and the gacha step begins (its button Btn_03 open). Each step is kept on the server (tutorial/Regist 2-5).
 	[Fact]
 	public void J40_NewUserIsLedFromTheTitleThroughTheOpeningMissionAndTheFirstIncidentToTheGacha()
 	{
@@ -168,7 +168,7 @@ public class TutorialTests
 			Assert.Equal(2, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
 			Assert.True(TutorialController.IsTutorial);
 			// Quest 2 (the tutorial's incident) runs its script: the area map, the stage's talk and choice, back home, where
-			// the next step unlocks the gacha (tutorial/Regist 5) and the gacha step points at its button.
+			// the next step unlocks the draws (tutorial/Regist 5) and the gacha step opens the launcher's gacha button (Btn_03).
 			Assert.True(Talk(game, () => Scene == "home" && game.Show().Contains("Lab_popup \"Draws are now open.\"")));
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 2)["CLEAR"]);
 			game.Tap("btn_close");
