@@ -35,6 +35,9 @@ public class TutorialTests
 		return false;
 	}, 30);
 
+	// Goes on through the talk windows that the tutorial opens outside the stage (a tap on the window) until the condition holds.
+	static bool Point(Game game, System.Func<bool> until) => game.Run(() => until() || !Touch.Tap("Anchors_left", 0) && false, 30);
+
 	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
 
 	// A new user from the seed (its start grant holds the tutorial's units 701 and 901 while the opening mission is to come):
@@ -44,7 +47,8 @@ public class TutorialTests
 	// summoned, the summons ending by themselves when the ether pays for no more, Red holding its node to strike, Prope
 	// summoned in round 2, the hold-out battle won at its last round. The mission ends home: the incidents open, the home
 	// step leads to the incidents' list and the tutorial's next mission (quest 2), whose script runs back home, where the
-	// draws open and the gacha step begins (its button Btn_03 open). Each step is kept on the server (tutorial/Regist 2-5).
+	// draws open and the gacha step leads through two scripted draws back home. Each step is kept on the server
+	// (tutorial/Regist 2-6).
 	[Fact]
 	public void J40_NewUserIsLedFromTheTitleThroughTheOpeningMissionAndTheFirstIncidentToTheGacha()
 	{
@@ -174,6 +178,27 @@ public class TutorialTests
 			game.Tap("btn_close");
 			Assert.True(game.Run(() => Cleared(game, 5) == 1 && game.Show().Contains("Btn_03 [button]\n")));
 			Assert.True(TutorialController.IsTutorial);
+			// The gacha step: Btn_03 starts the tutorial's mission (tuto_mission2), which moves to the draws; the tutorial
+			// talks over the tabs and points at the single draw, whose result (Elizabeth, 802) it sets itself without a
+			// gacha/Lot; after its reveal, a second draw the same way; then home, where the step is kept (tutorial/Regist 6)
+			// and the deck edit's unlock comes.
+			game.Tap("Btn_03");
+			Assert.True(game.Run(() => Scene == "gacha" && game.Show().Contains("Lab_talk_0 \"TUTORIAL08_02\"")));
+			Assert.True(Point(game, () => game.Show().Contains("PGM_gacha_lotx01 [button]\n        TutorialArrow(Clone)")));
+			game.Tap("PGM_gacha_lotx01");
+			game.Tap("Btn_skip");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Elizabeth\"")));
+			game.Tap("Btn_back");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"TUTORIAL08_08\"")));
+			Assert.True(Point(game, () => game.Show().Contains("PGM_gacha_lotx01 [button]\n        TutorialArrow(Clone)")));
+			game.Tap("PGM_gacha_lotx01");
+			game.Tap("Btn_skip");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Elizabeth\"")));
+			game.Tap("Btn_back");
+			Assert.True(Point(game, () => Scene == "home" && game.Show().Contains("Lab_popup \"Deck edit is now open.\"")));
+			Assert.Equal(1, Cleared(game, 6));
+			Assert.Equal(1, game.Server.Requests.Count(r => r == "gacha/Status"));
+			Assert.DoesNotContain("gacha/Lot", game.Server.Requests);
 		}
 	}
 
