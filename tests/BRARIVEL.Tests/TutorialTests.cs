@@ -47,8 +47,8 @@ public class TutorialTests
 	// summoned, the summons ending by themselves when the ether pays for no more, Red holding its node to strike, Prope
 	// summoned in round 2, the hold-out battle won at its last round. The mission ends home: the incidents open, the home
 	// step leads to the incidents' list and the tutorial's next mission (quest 2), whose script runs back home, where the
-	// draws open and the gacha step leads through two scripted draws back home. Each step is kept on the server
-	// (tutorial/Regist 2-6).
+	// draws open and the gacha step leads through two scripted draws back home, then the deck edit step puts the
+	// tutorial's drawn unit into deck 1. Each step is kept on the server (tutorial/Regist 2-8).
 	[Fact]
 	public void J40_NewUserIsLedFromTheTitleThroughTheOpeningMissionAndTheFirstIncidentToTheGacha()
 	{
@@ -199,6 +199,28 @@ public class TutorialTests
 			Assert.Equal(1, Cleared(game, 6));
 			Assert.Equal(1, game.Server.Requests.Count(r => r == "gacha/Status"));
 			Assert.DoesNotContain("gacha/Lot", game.Server.Requests);
+			// The deck edit step: its unlock kept (tutorial/Regist 7), the tutorial sets deck 1 to its three units (701, 901,
+			// 802) and opens Btn_05; deck 1, then Rai (101) dragged into the slot it opens (4), its talk, Btn_ok keeps the
+			// deck, Btn_home goes home, where the step is kept (tutorial/Regist 8) and the incidents' button opens again.
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 7) == 1 && game.Show().Contains("Btn_05 [button]\n")));
+			game.Tap("Btn_05");
+			Assert.True(game.Run(() => Scene == "deckedit" && game.Show().Contains("Lab_talk_0 \"TUTORIAL09_01\"")));
+			Assert.True(Point(game, () => game.Show().Contains("Deckedit_ListItem_TopDeck(Clone) [button]\n")));
+			game.Tap("Deckedit_ListItem_TopDeck(Clone)");
+			Assert.True(Point(game, () => game.Show().Contains("TutorialSwipe(Clone)")));
+			Assert.Contains("PGM_name \"Elizab…\"", game.Show());
+			Touch.Drop(Object.FindObjectsOfType<Deckedit_ListItem_EditOwn>().Single(o => o.UnitData?.DemonData?.CN == 101).gameObject,
+				Object.FindObjectsOfType<Deckedit_ListItem_EditDeck>().Single(o => o.GetComponent<Collider>().enabled).gameObject);
+			Assert.True(Point(game, () => game.Show().Contains("Btn_ok [button]\n")));
+			Assert.Contains("PGM_Join \"4\"", game.Show());
+			game.Tap("Btn_ok");
+			Assert.True(game.Run(() => game.Show().Contains("Btn_home [button]\n")));
+			game.Tap("Btn_home");
+			Assert.True(game.Run(() => Scene == "home" && Cleared(game, 8) == 1 && game.Show().Contains("btn_jihen [button]\n")));
+			int[] deck = game.User["DECK"]["LIST"][0]["DEMON"].AsArray().OrderBy(d => (int)d["DISP"]).Select(d => (int)d["ID"]).ToArray();
+			Assert.Equal(new[] { 701, 901, 802, 101 }, deck.Select(id => (int)game.User["DEMON"].AsArray().Single(d => (int)d["ID"] == id)["CN"]));
+			Assert.Equal(4, (int)game.User["DECK"]["LIST"][0]["DEMON"].AsArray().Single(d => (int)d["ID"] == deck[3])["DISP"]);
 		}
 	}
 
