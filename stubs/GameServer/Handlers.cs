@@ -254,7 +254,7 @@ public partial class GameServer
 		if (!fresh) return;
 		u["USER"]["STATUS"]["LAST_LOGIN"] = T(Now);
 		u["USER"]["STATUS"]["AP"]["RECV_LAST"] = T(Now);
-		if (!A(u["TUTORIAL"]).Any(t => I(t["CN"]) == 2)) Grant(u, State["tutorialStart"]);  // the opening mission's units (its deck) while it is to come
+		if (!A(u["TUTORIAL"]).Any(t => I(t["CN"]) == 2)) Grant(u, State["tutorialStart"]);  // the tutorial's units (the opening mission's deck, the tutorial draws' 101 and 802) while it is to come
 		Grant(u, State["start"]);
 		var deck = A(u["DECK"]["LIST"]).FirstOrDefault() as JsonObject;
 		foreach (var d in A(u["DEMON"]).Take(deck == null ? 0 : 1)) Arr(deck, "DEMON").Add(new JsonObject { ["ID"] = I(d["ID"]), ["DISP"] = 1 });
