@@ -50,7 +50,7 @@ public class TutorialTests
 	// draws open and the gacha step leads through two scripted draws back home, then the deck edit step puts the
 	// tutorial's drawn unit into deck 1. Each step is kept on the server (tutorial/Regist 2-8).
 	[Fact]
-	public void J40_NewUserIsLedFromTheTitleThroughTheOpeningMissionTheFirstIncidentTheGachaAndTheDeck()
+	public void J40_NewUserIsLedFromTheTitleThroughTheOpeningMissionAndTheFirstIncidentToTheGacha()
 	{
 		using (Game game = new Game())
 		{
