@@ -8,7 +8,7 @@
 //                   the object FROM (its screen point through the camera of the board's InputManager), held 1 s, moved
 //                   to each TO in turn over half a second each (through the objects between), lifted; without TO it lifts
 //                   where it went down; an NGUI drag-and-drop item (a deck's unit) is dragged as NGUI sends it and let go
-//                   over the last TO
+//                   over the last TO (the newest of that name that takes touches)
 //   press [NAME]    a raw touch (down, then up) on the object NAME, or on the middle of the screen: skips a battle's cut-in
 using System;
 using System.Collections.Generic;
@@ -70,7 +70,7 @@ public static class Touch
 		Collider item = Until(() => Find<Collider>(from, x => x.enabled).FirstOrDefault(), 10);
 		if (item != null && item.GetComponent<UIDragDropItem>() != null)
 		{
-			GameObject surface = Until(() => Find<Transform>(to.LastOrDefault() ?? from, t => true).FirstOrDefault()?.gameObject, 10);
+			GameObject surface = Until(() => Find<Transform>(to.LastOrDefault() ?? from, t => t.GetComponent<Collider>()?.enabled ?? true).FirstOrDefault()?.gameObject, 10);
 			if (surface != null) Drop(item.gameObject, surface);
 			return surface != null;
 		}

@@ -117,6 +117,7 @@ public sealed class Game : IDisposable
 		PhotonNetwork.player.customProperties.Clear();
 		GameStateManager.TacticsId = GameStateManager.CoopRoomIdFromURLScheme = 0;
 		MissionManager.Reboot();
+		TutorialController.IsTutorial = TutorialController.IsTutorialFinish = false;
 		typeof(TutorialHomeUnlockManager).GetField("bLockFlag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		foreach (FieldInfo f in typeof(IABReceiver).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))) f.SetValue(null, null);
 		Engine.Reset();

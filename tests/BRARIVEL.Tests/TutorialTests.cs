@@ -210,8 +210,7 @@ public class TutorialTests
 			game.Tap("Deckedit_ListItem_TopDeck(Clone)");
 			Assert.True(Point(game, () => game.Show().Contains("TutorialSwipe(Clone)")));
 			Assert.Contains("PGM_name \"Elizab…\"", game.Show());
-			Touch.Drop(Object.FindObjectsOfType<Deckedit_ListItem_EditOwn>().Single(o => o.UnitData?.DemonData?.CN == 101).gameObject,
-				Object.FindObjectsOfType<Deckedit_ListItem_EditDeck>().Single(o => o.GetComponent<Collider>().enabled).gameObject);
+			game.Drag(Object.FindObjectsOfType<Deckedit_ListItem_EditOwn>().Single(o => o.UnitData?.DemonData?.CN == 101).name, "Deckedit_ListItem_EditDeck(Clone)");  // onto the one open slot
 			Assert.True(Point(game, () => game.Show().Contains("Btn_ok [button]\n")));
 			Assert.Contains("PGM_Join \"4\"", game.Show());
 			game.Tap("Btn_ok");
