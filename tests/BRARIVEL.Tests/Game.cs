@@ -60,6 +60,9 @@ public sealed class Game : IDisposable
 		return routine.Current;
 	}
 
+	// The quests that lead to the seed's incident 11 (the tutorial's missions 1-10), cleared, as an account past them holds them.
+	public static JsonArray IncidentsCleared() => new JsonArray(Enumerable.Range(1, 10).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR"] = 1 }).ToArray());
+
 	// Sends the requests in one batch as the screens do (APIHelper.ReqCommon); gives whether they succeeded.
 	public bool Send(params ReqBase[] requests) => (bool)Do(APIHelper.ReqCommon(requests));
 

@@ -18,6 +18,7 @@ public class MissionTests
 	static Game Begin()
 	{
 		Game game = new Game();
+		game.Server.State["newUser"]["QUEST"]["LIST"] = Game.IncidentsCleared();
 		Title_Screen title = game.Login();
 		Assert.True(game.Step(title, "DownloadAssetBundleFileList"));
 		foreach (string boot in new[] { "System/AdvSkyDefineManager", "System/AdvFxDefineManager", "System/CharaMotionDefineManager" }) Assert.True(game.Step(title, "AssetManagerBoot", boot));
@@ -62,6 +63,7 @@ public class MissionTests
 	static Game Home(JsonObject suspend = null, JsonObject cleared = null, Action<GameServer> setup = null)
 	{
 		Game game = new Game();
+		game.Server.State["newUser"]["QUEST"]["LIST"] = Game.IncidentsCleared();
 		setup?.Invoke(game.Server);
 		JsonNode user = game.Server.State["newUser"];
 		user["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
@@ -480,7 +482,7 @@ public class MissionTests
 	[Fact]
 	public void J16_ReplayOfAClearedIncidentSendsNoQuestRequest()
 	{
-		using (Game game = Home(setup: s => { JsonArray q = s.State["newUser"]["QUEST"]["LIST"].AsArray(); q.Add(Cleared(11)); q.Add(Cleared(21)); }))
+		using (Game game = Home(setup: s => s.State["newUser"]["QUEST"]["LIST"] = new JsonArray(Cleared(11), Cleared(21))))
 		{
 			Assert.True(game.Send(new ReqAchieveList()));
 			game.Tap("ConfigButton");

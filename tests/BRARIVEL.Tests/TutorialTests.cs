@@ -12,13 +12,19 @@ public class TutorialTests
 	static JsonArray Rows(IEnumerable<int> cns, string count) =>
 		new JsonArray(cns.Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, [count] = 1 }).ToArray());
 
+	// The tutorial's missions (quest CNs) in the order that it plays them.
+	static readonly int[] Missions = { 1, 2, 3, 4, 5, 6, 7, 39, 99, 8, 9, 10, 40, 11, 12, 13, 14, 41, 98 };
+
+	static Game Tutorial(params int[] cleared) => TutorialAt(0, cleared);
+
 	// The start by the title's start button and the download it asks for, for an account that has cleared the tutorial
-	// steps (tutorial/List) and the tutorial missions (quest/List) named; the title then plays the main tutorial.
-	static Game Tutorial(params int[] cleared)
+	// steps named (tutorial/List) and the tutorial's missions before the one named (quest/List; all of them for 0); the
+	// title then plays the main tutorial.
+	static Game TutorialAt(int mission, params int[] cleared)
 	{
 		Game game = new Game();
 		game.Server.State["newUser"]["TUTORIAL"] = Rows(cleared, "CLEAR_COUNT");
-		game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 39, 40, 41, 98, 99 }, "CLEAR");
+		game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(Missions.TakeWhile(cn => cn != mission), "CLEAR");
 		game.Tap("btn_start");
 		Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
 		game.Tap("btn_yes");
