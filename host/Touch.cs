@@ -4,6 +4,7 @@
 //   type NAME TEXT  gives the UIInput of that name the text and submits it
 //   show            prints the active screens and popups: each label's text, each button's name and state
 //   wait S          lets S seconds of frames pass
+//   wait TEXT       lets frames pass until `show` holds TEXT (a name, a label's "text"; up to 30 s)
 //   drag FROM [TO ...]  a finger on a board that reads raw touches (Input.touches, as InputManager polls them): down on
 //                   the object FROM (its screen point through the camera of the board's InputManager), held 1 s, moved
 //                   to each TO in turn over half a second each (through the objects between), lifted; without TO it lifts
@@ -33,7 +34,10 @@ public static class Touch
 			case "show": return Show();
 			case "drag": return w.Length > 1 && Drag(w[1], w.Length > 2 ? w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0]) ? null : "nothing to drag: " + line;
 			case "press": return Press(w.Length > 1 ? w[1] : null) ? null : "nothing to press: " + line;
-			case "wait": Wait(double.Parse(w.Length > 1 ? w[1] : "1", CultureInfo.InvariantCulture)); return null;
+			case "wait":
+				if (double.TryParse(w.Length > 1 ? w[1] : "1", NumberStyles.Float, CultureInfo.InvariantCulture, out double s)) Wait(s);
+				else if (Until(() => Show().Contains(line.Trim().Substring(5)) ? line : null, 30) == null) return "nothing came: " + line;
+				return null;
 		}
 		return "unknown command: " + line;
 	}
