@@ -20,9 +20,12 @@ public class TutorialTests
 	// The start by the title's start button and the download it asks for, for an account that has cleared the tutorial
 	// steps named (tutorial/List) and the tutorial's missions before the one named (quest/List; all of them for 0); the
 	// title then plays the main tutorial.
-	static Game TutorialAt(int mission, params int[] cleared)
+	static Game TutorialAt(int mission, params int[] cleared) => TutorialAt(mission, null, cleared);
+
+	static Game TutorialAt(int mission, System.Action<GameServer> setup, params int[] cleared)
 	{
 		Game game = new Game();
+		setup?.Invoke(game.Server);
 		game.Server.State["newUser"]["TUTORIAL"] = Rows(cleared, "CLEAR_COUNT");
 		game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(Missions.TakeWhile(cn => cn != mission), "CLEAR");
 		game.Tap("btn_start");
@@ -43,6 +46,9 @@ public class TutorialTests
 
 	// Goes on through the talk windows that the tutorial opens outside the stage (a tap on the window) until the condition holds.
 	static bool Point(Game game, System.Func<bool> until) => game.Run(() => until() || !Touch.Tap("Anchors_left", 0) && false, 30);
+
+	// Whether the tutorial's arrow points at the button named.
+	static bool Arrow(Game game, string name) => System.Text.RegularExpressions.Regex.IsMatch(game.Show(), name + @" \[button\]\n *TutorialArrow\(Clone\)");
 
 	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
 
@@ -275,6 +281,49 @@ public class TutorialTests
 			Assert.Equal(!cleared, started);
 			Assert.Equal(cleared ? new string[0] : new[] { "tutorial/Regist" }, game.Server.Requests.Skip(sent));
 			Assert.Equal(1, Cleared(game, 5));
+		}
+	}
+
+	// Segment B (quest 4, MajinEvolution, quests 5, 6, 7, 39, 99).
+	[Fact]
+	public void J40_SegmentB()
+	{
+		using (Game game = TutorialAt(4, s => s.State["start"]["DEMON"].AsArray().Add(new JsonObject { ["CN"] = 101, ["COUNT"] = 1 }), 2, 3, 4, 5, 6, 7, 8, 9, 10))
+		{
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("btn_jihen [button]")));
+			game.Tap("btn_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("listitem_03_jihen")));
+			game.Tap("listitem_03_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Tap("btn_yes");
+			Assert.True(Talk(game, () => Scene == "home" && game.Server.Requests.Contains("quest/QuestFinish") && game.Show().Contains("Btn_06 [button]")));
+			game.Tap("Btn_06");
+			Assert.True(game.Run(() => Scene == "majin_top"));
+			Assert.True(Point(game, () => Arrow(game, "Btn_rearrange")));
+			game.Tap("Btn_rearrange");
+			Assert.True(Point(game, () => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
+			game.Tap(Object.FindObjectsOfType<Majin_ListItem_Majin>().Single(o => o.DemonData.CN == 101).name);
+			Assert.True(Point(game, () => game.Show().Contains("Btn_select [button]\n")));
+			game.Tap("Btn_select");
+			Assert.True(Point(game, () => game.Show().Contains("PGM_select_button [button]\n              TutorialArrow(Clone)")));
+			game.Tap("PGM_select_button");
+			Assert.True(Point(game, () => game.Show().Contains("Btn_Sentaku [button]\n")));
+			game.Tap("Btn_Sentaku");
+			Assert.True(Point(game, () => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
+			for (int i = 0; i < 2; i++)
+			{
+				game.Tap(Object.FindObjectsOfType<MajinEvolutionTree_ListItem_MaterialSelect>().First(o => o.GetComponent<BoxCollider>().enabled).name);
+				game.Wait(0.1);
+			}
+			Assert.True(Point(game, () => game.Show().Contains("PGM_select_button [button]\n")));
+			game.Tap("PGM_select_button");
+			Assert.True(Point(game, () => Arrow(game, "PGM_yes")));
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => Object.FindObjectOfType<PopupOKMajinEvol>() != null));
+			game.Tap("btn_close");
+			Assert.True(Point(game, () => Scene == "home" && Cleared(game, 11) == 1 && game.Show().Contains("btn_jihen [button]\n")));
+			Assert.Equal(120001013, (int)game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 101)["MASS"][0]["PARTS_CN"]);
+			Assert.Empty(game.User["DEMON_PARTS"].AsArray());
 		}
 	}
 }
