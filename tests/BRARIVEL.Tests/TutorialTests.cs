@@ -324,6 +324,41 @@ public class TutorialTests
 			Assert.True(Point(game, () => Scene == "home" && Cleared(game, 11) == 1 && game.Show().Contains("btn_jihen [button]\n")));
 			Assert.Equal(120001013, (int)game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 101)["MASS"][0]["PARTS_CN"]);
 			Assert.Empty(game.User["DEMON_PARTS"].AsArray());
+			foreach (int cn in new[] { 5, 6, 7 })
+			{
+				game.Tap("btn_jihen");
+				Assert.True(game.Run(() => game.Show().Contains("Lab_02_tittle \"Quest " + cn + "\"")));
+				game.Tap("listitem_03_jihen");
+				Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+				game.Tap("btn_yes");
+				if (cn == 6)
+				{
+					Assert.True(Talk(game, () => Scene == "deckedit" && game.Show().Contains("Btn_sortile [button]")));
+					game.Wait(1);
+					game.Tap("Btn_sortile");
+					game.Tap("btn_yes");
+					Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")));
+					game.Wait(1);
+					game.Tap("Btn_popup_ok");
+					Assert.True(Talk(game, () => game.Show().Contains("Lab_talk_0 \"TUTORIAL36_05\"")));
+					game.Tap("Btn_talk");
+					Assert.True(game.Run(() => !TutorialController.IsTapLimit));
+					game.Drag("Node_21", "Node_20");
+					Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Imp\"")));
+					game.Tap("btn_recall");
+					Assert.True(Talk(game, () => game.Show().Contains("Btn_ok [button]\n")));
+					game.Tap("Btn_ok");
+					BattleMain main = BattleMain.GetInst();
+					Assert.True(Talk(game, () => main.m_mainStep == Battle.EMainStep.eBattle && (int)Game.Get(main, "m_subStep") == 11 && ((BattleController)Game.Get(main, "m_curCtrl")).m_controlType == EControlType.eManual));
+					game.Drag("Node_20", "Node_19");
+					Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")));
+					Assert.Equal(2, main.Round);
+					Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30));
+					Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"That was close.\"")));
+				}
+				bool ok = Talk(game, () => Scene == "home" && (int)(game.User["QUEST"]["LIST"].AsArray().SingleOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0) == 1 && game.Show().Contains("btn_jihen [button]\n"));
+				System.Console.WriteLine("ZZZ" + cn + " " + ok + game.Show());
+			}
 		}
 	}
 }
