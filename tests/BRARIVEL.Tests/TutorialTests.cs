@@ -25,9 +25,9 @@ public class TutorialTests
 	static Game TutorialAt(int mission, System.Action<GameServer> setup, params int[] cleared)
 	{
 		Game game = new Game();
-		setup?.Invoke(game.Server);
 		game.Server.State["newUser"]["TUTORIAL"] = Rows(cleared, "CLEAR_COUNT");
 		game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(Missions.TakeWhile(cn => cn != mission), "CLEAR");
+		setup?.Invoke(game.Server);
 		game.Tap("btn_start");
 		Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
 		game.Tap("btn_yes");
@@ -284,35 +284,46 @@ public class TutorialTests
 		}
 	}
 
-	// Segment B (quest 4, MajinEvolution, quests 5, 6, 7, 39, 99).
+	// Segment B: quest 4, the evolution step (11), quests 5, 6 (its battle under the tutorial's elements lesson) and 7, the
+	// black tag 39 through the special missions' screen and the Old Station's quest 99 (the incidents locked meanwhile).
+	// The account holds the tutorial's Rai (101), whose body the evolution step evolves with the two Cait Sith bodies that
+	// quest 4 rewards; it has cleared the black tag 21 too, so that the black tags list the tutorial's card alone (a tap
+	// by name takes the newest of a name, and the list's second card would be the next locked tag).
 	[Fact]
-	public void J40_SegmentB()
+	public void J40_SegmentB_Quest4EvolutionQuests5To7TheBlackTagAndTheOldStation()
 	{
-		using (Game game = TutorialAt(4, s => s.State["start"]["DEMON"].AsArray().Add(new JsonObject { ["CN"] = 101, ["COUNT"] = 1 }), 2, 3, 4, 5, 6, 7, 8, 9, 10))
+		using (Game game = TutorialAt(4, s => { s.State["start"]["DEMON"].AsArray().Add(new JsonObject { ["CN"] = 101, ["COUNT"] = 1 }); s.State["newUser"]["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = 21, ["CLEAR"] = 1 }); }, 2, 3, 4, 5, 6, 7, 8, 9, 10))
 		{
+			System.Func<int, int> clear = cn => (int)(game.User["QUEST"]["LIST"].AsArray().SingleOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0);
+			// Quest 4 from the incidents; its reward holds the evolution's materials.
 			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("btn_jihen [button]")));
 			game.Tap("btn_jihen");
-			Assert.True(game.Run(() => game.Show().Contains("listitem_03_jihen")));
+			Assert.True(game.Run(() => game.Show().Contains("Lab_02_tittle \"Quest 4\"")));
 			game.Tap("listitem_03_jihen");
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
 			game.Tap("btn_yes");
-			Assert.True(Talk(game, () => Scene == "home" && game.Server.Requests.Contains("quest/QuestFinish") && game.Show().Contains("Btn_06 [button]")));
+			Assert.True(Talk(game, () => Scene == "home" && clear(4) == 1 && game.Show().Contains("Btn_06 [button]")));
+			Assert.Equal(2, game.User["DEMON_PARTS"].AsArray().Count(p => (int)p["CN"] == 100401));
+			// The evolution step: the demons' hub, its evolution, Rai, the tree's evolved body, the material select with the
+			// two bodies, the confirmation, the result; then home (tutorial/Regist 11).
+			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button, disabled]")));
 			game.Tap("Btn_06");
 			Assert.True(game.Run(() => Scene == "majin_top"));
 			Assert.True(Point(game, () => Arrow(game, "Btn_rearrange")));
 			game.Tap("Btn_rearrange");
-			Assert.True(Point(game, () => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
+			Assert.True(Point(game, () => Scene == "majin_evolution" && game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
 			game.Tap(Object.FindObjectsOfType<Majin_ListItem_Majin>().Single(o => o.DemonData.CN == 101).name);
 			Assert.True(Point(game, () => game.Show().Contains("Btn_select [button]\n")));
 			game.Tap("Btn_select");
 			Assert.True(Point(game, () => game.Show().Contains("PGM_select_button [button]\n              TutorialArrow(Clone)")));
 			game.Tap("PGM_select_button");
-			Assert.True(Point(game, () => game.Show().Contains("Btn_Sentaku [button]\n")));
+			Assert.True(Point(game, () => Arrow(game, "Btn_Sentaku")));
 			game.Tap("Btn_Sentaku");
 			Assert.True(Point(game, () => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
 			for (int i = 0; i < 2; i++)
 			{
-				game.Tap(Object.FindObjectsOfType<MajinEvolutionTree_ListItem_MaterialSelect>().First(o => o.GetComponent<BoxCollider>().enabled).name);
+				Assert.True(game.Run(() => Object.FindObjectsOfType<MajinEvolutionTree_ListItem_MaterialSelect>().Any(o => o.GetComponent<BoxCollider>().enabled && !o.IsUsed)));
+				game.Tap(Object.FindObjectsOfType<MajinEvolutionTree_ListItem_MaterialSelect>().First(o => o.GetComponent<BoxCollider>().enabled && !o.IsUsed).name);
 				game.Wait(0.1);
 			}
 			Assert.True(Point(game, () => game.Show().Contains("PGM_select_button [button]\n")));
@@ -324,6 +335,9 @@ public class TutorialTests
 			Assert.True(Point(game, () => Scene == "home" && Cleared(game, 11) == 1 && game.Show().Contains("btn_jihen [button]\n")));
 			Assert.Equal(120001013, (int)game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 101)["MASS"][0]["PARTS_CN"]);
 			Assert.Empty(game.User["DEMON_PARTS"].AsArray());
+			// Quests 5, 6 and 7 from the incidents. Quest 6's stage leads into its battle (the deck's sortie), where the
+			// tutorial's elements lesson talks at the summon; the Imp is summoned, moved, and the battle held out to round 2;
+			// back on the stage its closing talk ends it.
 			foreach (int cn in new[] { 5, 6, 7 })
 			{
 				game.Tap("btn_jihen");
@@ -356,9 +370,35 @@ public class TutorialTests
 					Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30));
 					Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"That was close.\"")));
 				}
-				bool ok = Talk(game, () => Scene == "home" && (int)(game.User["QUEST"]["LIST"].AsArray().SingleOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0) == 1 && game.Show().Contains("btn_jihen [button]\n"));
-				System.Console.WriteLine("ZZZ" + cn + " " + ok + game.Show());
+				Assert.True(Talk(game, () => Scene == "home" && clear(cn) == 1 && game.Show().Contains("btn_jihen [button]\n")));
 			}
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 6)["SECTION"][0]["BATTLE"][1]["CLEAR"]);
+			// Quest 7 opens the black tag (39): its notice, then the special missions' screen (its first talk), the black
+			// tags' card lists it; its quest runs back home.
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Black Tag is now open.\"")));
+			game.Tap("btn_close");
+			game.Tap("btn_tokumu");
+			Assert.True(Point(game, () => game.Show().Contains("Btn_huda_kuro [button]")));
+			game.Tap("Btn_huda_kuro");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Black Tag\"")));
+			game.Tap("listitem_03_tokumu(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Tap("btn_yes");
+			Assert.True(Talk(game, () => Scene == "home" && clear(39) == 1 && game.Show().Contains("t_spot_08")));
+			// Quest 99: the incidents are locked while it waits; the special missions' screen shows the Old Station (t_spot_08),
+			// whose list holds it; back home the incidents open again and the next segment's notice comes.
+			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button, disabled]")));
+			game.Tap("btn_tokumu");
+			game.Tap("Btn_station01_h_t2");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Old Station\"")));
+			game.Tap("listitem_03_tokumu(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Tap("btn_yes");
+			Assert.True(Talk(game, () => Scene == "home" && clear(99) == 1 && game.Show().Contains("Lab_popup \"Multiplay is now open.\"")));
+			Assert.Contains("btn_jihen [button]\n", game.Show());
+			Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { 4, 5, 6, 7, 39, 99 }.Select(clear));
+			Assert.Equal(1, Cleared(game, 11));
+			Assert.Equal(0, Cleared(game, 12));
 		}
 	}
 }
