@@ -277,4 +277,63 @@ public class TutorialTests
 			Assert.Equal(1, Cleared(game, 5));
 		}
 	}
+
+	// Part C (Tutorial_Main's UnlockMultiplay, quests 8, 9, 10, 40, 11, UnlockShop, Shop): from home, the multiplay unlock's
+	// popup (tutorial/Regist 12); the incidents 8, 9, 10, each through the incidents' button that the tutorial marks; the
+	// black tag it opens (quest 40, "now open" at home) through the special missions' button, the black tags' button and
+	// its card, each marked; incident 11; the shop's unlock (tutorial/Regist 13), and the shop step: the launcher's shop
+	// button (marked) starts the tutorial's script (tuto_mission4) into the shop, whose back button leads home (14).
+	[Fact]
+	public void J40_FromTheMultiplayUnlockThroughIncidentsAndTheBlackTagToTheShop()
+	{
+		using (Game game = TutorialAt(8, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11))
+		{
+			// The seed's own black tags (21 open, 22 behind it) stand beside the tutorial's: with 21 cleared the list holds its card alone.
+			game.User["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = 21, ["CLEAR"] = 1 });
+			static bool Marked(string path) => GameObject.Find(path.Split('/')[0])?.transform.Find(path.Substring(path.IndexOf('/') + 1)) != null;
+			int Clear(int cn) => (int)(game.User["QUEST"]["LIST"].AsArray().LastOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0);
+			void Play(string list, string card, int cn)
+			{
+				game.Tap(list);
+				Assert.True(Point(game, () => game.Show().Contains("Lab_popup \"Start Quest " + cn + "?\"") || !Touch.Tap(card, 0) && false));
+				game.Tap("btn_yes");
+				Assert.True(Talk(game, () => Scene == "home" && Clear(cn) == 1 && BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.GetDataFromCN(cn).CLEAR == 1));
+			}
+
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Multiplay is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 12) == 1 && TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Multiplay)));
+			foreach (int cn in new[] { 8, 9, 10 })
+			{
+				Assert.True(game.Run(() => Scene == "home" && Marked("btn_jihen/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+				Play("btn_jihen", "listitem_03_jihen", cn);
+			}
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Quest 40 is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Marked("btn_tokumu/TutorialPoint_in/TutorialNextPointIcon(Clone)") && Marked("Btn_huda_kuro/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			game.Tap("btn_tokumu");
+			Assert.True(Point(game, () => !game.Show().Contains("TalkWindow")));
+			game.Tap("Btn_huda_kuro");
+			Assert.True(game.Run(() => game.Show().Contains("listitem_03_tokumu(Clone) [button]\n                Lab_title \"Quest 40\"")));
+			Assert.True(Marked("listitem_03_tokumu(Clone)/anime/TutorialPoint_in/TutorialNextPointTokumuIcon(Clone)"));
+			Play("listitem_03_tokumu(Clone)", "listitem_03_tokumu(Clone)", 40);
+			Assert.True(game.Run(() => Marked("btn_jihen/TutorialPoint_in/TutorialNextPointIcon(Clone)") && !Marked("Btn_huda_kuro/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			Play("btn_jihen", "listitem_03_jihen", 11);
+
+			// The shop: its unlock, then the shop step marks the launcher's shop button and keeps the incidents shut until home.
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"The shop is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 13) == 1 && game.Show().Contains("Btn_02 [button]\n") && Marked("Btn_02/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			Assert.False(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Jihen));
+			game.Tap("Btn_02");
+			Assert.True(game.Run(() => Scene == "shop" && game.Show().Contains("Btn_back [button]")));
+			Assert.Equal("tuto_mission4", GameStateManager.Mission.FileName);
+			game.Tap("Btn_back");
+			Assert.True(game.Run(() => Scene == "home" && Cleared(game, 14) == 1 && game.Show().Contains("btn_jihen [button]")));
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Jihen));
+			Assert.All(new[] { 12, 13, 14 }, cn => Assert.Equal(1, Cleared(game, cn)));
+			Assert.All(new[] { 8, 9, 10, 40, 11 }, cn => Assert.Equal(1, Clear(cn)));
+			Assert.True(TutorialController.IsTutorial);
+		}
+	}
 }
