@@ -292,12 +292,11 @@ public class TutorialTests
 			game.User["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = 21, ["CLEAR"] = 1 });
 			static bool Marked(string path) => GameObject.Find(path.Split('/')[0])?.transform.Find(path.Substring(path.IndexOf('/') + 1)) != null;
 			int Clear(int cn) => (int)(game.User["QUEST"]["LIST"].AsArray().LastOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0);
-			void Play(string list, string card, int cn)
+			void Play(int cn)
 			{
-				game.Tap(list);
-				Assert.True(Point(game, () => game.Show().Contains("Lab_popup \"Start Quest " + cn + "?\"") || !Touch.Tap(card, 0) && false));
+				Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Start Quest " + cn + "?\"")));
 				game.Tap("btn_yes");
-				Assert.True(Talk(game, () => Scene == "home" && Clear(cn) == 1 && BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.GetDataFromCN(cn).CLEAR == 1));
+				Assert.True(Talk(game, () => Scene == "home" && Clear(cn) == 1 && BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.GetDataFromCN(cn)?.CLEAR == 1));
 			}
 
 			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Multiplay is now open.\"")));
@@ -306,7 +305,9 @@ public class TutorialTests
 			foreach (int cn in new[] { 8, 9, 10 })
 			{
 				Assert.True(game.Run(() => Scene == "home" && Marked("btn_jihen/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
-				Play("btn_jihen", "listitem_03_jihen", cn);
+				game.Tap("btn_jihen");
+				game.Tap("listitem_03_jihen");
+				Play(cn);
 			}
 			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Quest 40 is now open.\"")));
 			game.Tap("btn_close");
@@ -316,9 +317,12 @@ public class TutorialTests
 			game.Tap("Btn_huda_kuro");
 			Assert.True(game.Run(() => game.Show().Contains("listitem_03_tokumu(Clone) [button]\n                Lab_title \"Quest 40\"")));
 			Assert.True(Marked("listitem_03_tokumu(Clone)/anime/TutorialPoint_in/TutorialNextPointTokumuIcon(Clone)"));
-			Play("listitem_03_tokumu(Clone)", "listitem_03_tokumu(Clone)", 40);
+			game.Tap("listitem_03_tokumu(Clone)");
+			Play(40);
 			Assert.True(game.Run(() => Marked("btn_jihen/TutorialPoint_in/TutorialNextPointIcon(Clone)") && !Marked("Btn_huda_kuro/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
-			Play("btn_jihen", "listitem_03_jihen", 11);
+			game.Tap("btn_jihen");
+			game.Tap("listitem_03_jihen");
+			Play(11);
 
 			// The shop: its unlock, then the shop step marks the launcher's shop button and keeps the incidents shut until home.
 			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"The shop is now open.\"")));
