@@ -1,6 +1,7 @@
 // Stand-in for the touch screen and the display: typed commands between frames.
-//   tap NAME        waits up to 10 s for an active object of that name that takes touches (an enabled collider, as
-//                   NGUI needs) and sends it the touch as NGUI does: OnPress(true), OnPress(false), OnClick
+//   tap NAME [TEXT] waits up to 10 s for an active object of that name that takes touches (an enabled collider, as
+//                   NGUI needs; with TEXT, one that holds a label of that text: one card of a list) and sends it the
+//                   touch as NGUI does: OnPress(true), OnPress(false), OnClick
 //   type NAME TEXT  gives the UIInput of that name the text and submits it
 //   show            prints the active screens and popups: each label's text, each button's name and state
 //   wait S          lets S seconds of frames pass
@@ -29,7 +30,7 @@ public static class Touch
 		if (w.Length == 0 || w[0].StartsWith("#")) return null;
 		switch (w[0])
 		{
-			case "tap": return Tap(w.Length > 1 ? w[1] : "") ? null : "nothing to tap: " + line;
+			case "tap": return Tap(w.Length > 1 ? w[1] : "", 10, w.Length > 2 ? w[2] : null) ? null : "nothing to tap: " + line;
 			case "type": return Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? w[2] : "") ? null : "no input: " + line;
 			case "show": return Show();
 			case "drag": return w.Length > 1 && Drag(w[1], w.Length > 2 ? w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0]) ? null : "nothing to drag: " + line;
@@ -42,9 +43,9 @@ public static class Touch
 		return "unknown command: " + line;
 	}
 
-	public static bool Tap(string name, double seconds = 10)
+	public static bool Tap(string name, double seconds = 10, string text = null)
 	{
-		GameObject target = Until(() => Find<Collider>(name, c => c.enabled).FirstOrDefault()?.gameObject, seconds);
+		GameObject target = Until(() => Find<Collider>(name, c => c.enabled && (text == null || c.GetComponentsInChildren<UILabel>().Any(l => l.text == text))).FirstOrDefault()?.gameObject, seconds);
 		if (target == null) return false;
 		UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = target, current = target };
 		UICamera.hoveredObject = target;

@@ -38,7 +38,7 @@ public sealed class Game : IDisposable
 	}
 
 	// The touch screen and the display, as the host's typed commands (host/Touch.cs).
-	public void Tap(string name) => Assert(Touch.Tap(name), "nothing named " + name + " to tap");
+	public void Tap(string name, string text = null) => Assert(Touch.Tap(name, 10, text), "nothing named " + name + " to tap");
 	public void Type(string name, string text) => Assert(Touch.Type(name, text), "no input named " + name);
 	public string Show() => Touch.Show();
 	public void Wait(double seconds) => Touch.Wait(seconds);

@@ -287,12 +287,11 @@ public class TutorialTests
 	// Segment B: quest 4, the evolution step (11), quests 5, 6 (its battle under the tutorial's elements lesson) and 7, the
 	// black tag 39 through the special missions' screen and the Old Station's quest 99 (the incidents locked meanwhile).
 	// The account holds the tutorial's Rai (101), whose body the evolution step evolves with the two Cait Sith bodies that
-	// quest 4 rewards; it has cleared the black tag 21 too, so that the black tags list the tutorial's card alone (a tap
-	// by name takes the newest of a name, and the list's second card would be the next locked tag).
+	// quest 4 rewards.
 	[Fact]
 	public void J40_SegmentB_Quest4EvolutionQuests5To7TheBlackTagAndTheOldStation()
 	{
-		using (Game game = TutorialAt(4, s => { s.State["start"]["DEMON"].AsArray().Add(new JsonObject { ["CN"] = 101, ["COUNT"] = 1 }); s.State["newUser"]["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = 21, ["CLEAR"] = 1 }); }, 2, 3, 4, 5, 6, 7, 8, 9, 10))
+		using (Game game = TutorialAt(4, s => { s.State["start"]["DEMON"].AsArray().Add(new JsonObject { ["CN"] = 101, ["COUNT"] = 1 }); }, 2, 3, 4, 5, 6, 7, 8, 9, 10))
 		{
 			System.Func<int, int> clear = cn => (int)(game.User["QUEST"]["LIST"].AsArray().SingleOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0);
 			// Quest 4 from the incidents; its reward holds the evolution's materials.
@@ -381,7 +380,7 @@ public class TutorialTests
 			Assert.True(Point(game, () => game.Show().Contains("Btn_huda_kuro [button]")));
 			game.Tap("Btn_huda_kuro");
 			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Black Tag\"")));
-			game.Tap("listitem_03_tokumu(Clone)");
+			game.Tap("listitem_03_tokumu(Clone)", "Black Tag");
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
 			game.Tap("btn_yes");
 			Assert.True(Talk(game, () => Scene == "home" && clear(39) == 1 && game.Show().Contains("t_spot_08")));
@@ -399,6 +398,67 @@ public class TutorialTests
 			Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { 4, 5, 6, 7, 39, 99 }.Select(clear));
 			Assert.Equal(1, Cleared(game, 11));
 			Assert.Equal(0, Cleared(game, 12));
+		}
+	}
+
+	// Part C (Tutorial_Main's UnlockMultiplay, quests 8, 9, 10, 40, 11, UnlockShop, Shop): from home, the multiplay unlock's
+	// popup (tutorial/Regist 12); the incidents 8, 9, 10, each through the incidents' button that the tutorial marks; the
+	// black tag it opens (quest 40, "now open" at home) through the special missions' button, the black tags' button and
+	// its card, each marked; incident 11; the shop's unlock (tutorial/Regist 13), and the shop step: the launcher's shop
+	// button (marked) starts the tutorial's script (tuto_mission4) into the shop, whose back button leads home (14).
+	[Fact]
+	public void J40_FromTheMultiplayUnlockThroughIncidentsAndTheBlackTagToTheShop()
+	{
+		using (Game game = TutorialAt(8, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11))
+		{
+			static bool Marked(string path) => GameObject.Find(path.Split('/')[0])?.transform.Find(path.Substring(path.IndexOf('/') + 1)) != null;
+			int Clear(int cn) => (int)(game.User["QUEST"]["LIST"].AsArray().LastOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0);
+			void Play(int cn)
+			{
+				Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Start Quest " + cn + "?\"")));
+				game.Tap("btn_yes");
+				Assert.True(Talk(game, () => Scene == "home" && Clear(cn) == 1 && BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.GetDataFromCN(cn)?.CLEAR == 1));
+			}
+
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Multiplay is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 12) == 1 && TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Multiplay)));
+			foreach (int cn in new[] { 8, 9, 10 })
+			{
+				Assert.True(game.Run(() => Scene == "home" && Marked("btn_jihen/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+				game.Tap("btn_jihen");
+				game.Tap("listitem_03_jihen");
+				Play(cn);
+			}
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Quest 40 is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Marked("btn_tokumu/TutorialPoint_in/TutorialNextPointIcon(Clone)") && Marked("Btn_huda_kuro/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			game.Tap("btn_tokumu");
+			Assert.True(Point(game, () => !game.Show().Contains("TalkWindow")));
+			game.Tap("Btn_huda_kuro");
+			Assert.True(game.Run(() => game.Show().Contains("listitem_03_tokumu(Clone) [button]\n                Lab_title \"Quest 40\"")));
+			Assert.True(Marked("listitem_03_tokumu(Clone)/anime/TutorialPoint_in/TutorialNextPointTokumuIcon(Clone)"));
+			game.Tap("listitem_03_tokumu(Clone)", "Quest 40");
+			Play(40);
+			Assert.True(game.Run(() => Marked("btn_jihen/TutorialPoint_in/TutorialNextPointIcon(Clone)") && !Marked("Btn_huda_kuro/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			game.Tap("btn_jihen");
+			game.Tap("listitem_03_jihen");
+			Play(11);
+
+			// The shop: its unlock, then the shop step marks the launcher's shop button and keeps the incidents shut until home.
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"The shop is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 13) == 1 && game.Show().Contains("Btn_02 [button]\n") && Marked("Btn_02/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			Assert.False(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Jihen));
+			game.Tap("Btn_02");
+			Assert.True(game.Run(() => Scene == "shop" && game.Show().Contains("Btn_back [button]")));
+			Assert.Equal("tuto_mission4", GameStateManager.Mission.FileName);
+			game.Tap("Btn_back");
+			Assert.True(game.Run(() => Scene == "home" && Cleared(game, 14) == 1 && game.Show().Contains("btn_jihen [button]")));
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Jihen));
+			Assert.All(new[] { 12, 13, 14 }, cn => Assert.Equal(1, Cleared(game, cn)));
+			Assert.All(new[] { 8, 9, 10, 40, 11 }, cn => Assert.Equal(1, Clear(cn)));
+			Assert.True(TutorialController.IsTutorial);
 		}
 	}
 }
