@@ -5,12 +5,16 @@
 //   type NAME TEXT  gives the UIInput of that name the text and submits it
 //   show            prints the active screens and popups: each label's text, each button's name and state
 //   wait S          lets S seconds of frames pass
-//   wait TEXT       lets frames pass until `show` holds TEXT (a name, a label's "text"; up to 30 s)
+//   wait TEXT       lets frames pass until `show` holds TEXT (a name, a label's "text"; \n for the next line, as
+//                   `Btn_ok [button]\nTutorialArrow(Clone)`, an arrow on the button; up to 30 s)
 //   drag FROM [TO ...]  a finger on a board that reads raw touches (Input.touches, as InputManager polls them): down on
 //                   the object FROM (its screen point through the camera of the board's InputManager), held 1 s, moved
 //                   to each TO in turn over half a second each (through the objects between), lifted; without TO it lifts
 //                   where it went down; an NGUI drag-and-drop item (a deck's unit) is dragged as NGUI sends it and let go
 //                   over the last TO (the newest of that name that takes touches)
+//   talk TEXT       reads on until `show` holds TEXT (up to 60 s): each frame a tap on the talk or tips window that is up
+//                   (Btn_talk, Anchors_left, TutorialTipsImage(Clone), Btn_select_01, Btn_tutorial_ok), or a press
+//                   through a battle's cut-in
 //   press [NAME]    a raw touch (down, then up) on the object NAME, or on the middle of the screen: skips a battle's cut-in
 using System;
 using System.Collections.Generic;
@@ -34,10 +38,11 @@ public static class Touch
 			case "type": return Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? w[2] : "") ? null : "no input: " + line;
 			case "show": return Show();
 			case "drag": return w.Length > 1 && Drag(w[1], w.Length > 2 ? w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0]) ? null : "nothing to drag: " + line;
+			case "talk": return Talk(() => Shows(line)) ? null : "nothing came: " + line;
 			case "press": return Press(w.Length > 1 ? w[1] : null) ? null : "nothing to press: " + line;
 			case "wait":
 				if (double.TryParse(w.Length > 1 ? w[1] : "1", NumberStyles.Float, CultureInfo.InvariantCulture, out double s)) Wait(s);
-				else if (Until(() => Show().Contains(line.Trim().Substring(5)) ? line : null, 30) == null) return "nothing came: " + line;
+				else if (Until(() => Shows(line) ? line : null, 30) == null) return "nothing came: " + line;
 				return null;
 		}
 		return "unknown command: " + line;
@@ -114,6 +119,23 @@ public static class Touch
 	{
 		Collider c = Until(() => Find<Collider>(name, x => x.enabled).FirstOrDefault(), seconds);
 		return c == null ? null : Board()?.WorldToScreenPoint(c.transform.position);
+	}
+
+	// Whether the screen shows the command's TEXT (after its word), its lines as `show` prints them without their indent.
+	static bool Shows(string line) =>
+		string.Join("\n", Show().Split('\n').Select(l => l.Trim())).Contains(line.Trim().Split(' ', 2)[1].Replace("\\n", "\n"));
+
+	public static bool Talk(Func<bool> until, double seconds = 60)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!until())
+		{
+			if (DateTime.UtcNow > end) return false;
+			BattleMain main = BattleMain.GetInst();
+			if (main != null && (bool)typeof(BattleMain).GetField("m_isStaging", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(main)) Press();
+			else if (!new[] { "Btn_talk", "Anchors_left", "TutorialTipsImage(Clone)", "Btn_select_01", "Btn_tutorial_ok" }.Any(n => Tap(n, 0))) Frame();
+		}
+		return true;
 	}
 
 	public static bool Press(string name = null)

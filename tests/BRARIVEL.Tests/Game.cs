@@ -121,6 +121,7 @@ public sealed class Game : IDisposable
 		GameStateManager.TacticsId = GameStateManager.CoopRoomIdFromURLScheme = 0;
 		MissionManager.Reboot();
 		TutorialController.IsTutorial = TutorialController.IsTutorialFinish = false;
+		TutorialHomeIconManager.ClearNextPoint(); TutorialHomeSpotIconManager.ClearNextPoint(); TutorialHomeHudaIconManager.ClearNextPoint(); TutorialHomeTokumuIconManager.ClearNextPoint();
 		typeof(TutorialHomeUnlockManager).GetField("bLockFlag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		foreach (FieldInfo f in typeof(IABReceiver).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))) f.SetValue(null, null);
 		Engine.Reset();
