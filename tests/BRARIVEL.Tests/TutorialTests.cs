@@ -44,6 +44,9 @@ public class TutorialTests
 	// Goes on through the talk windows that the tutorial opens outside the stage (a tap on the window) until the condition holds.
 	static bool Point(Game game, System.Func<bool> until) => game.Run(() => until() || !Touch.Tap("Anchors_left", 0) && false, 30);
 
+	// The home button that the tutorial's next-point icon marks (TutorialHomeIconManager).
+	static bool Pointed(string button) => GameObject.Find("TutorialNextPointIcon(Clone)")?.transform.parent.parent.name == button;
+
 	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
 
 	// A new user from the seed (its start grant holds the tutorial's units 701 and 901 while the opening mission is to come):
@@ -275,6 +278,80 @@ public class TutorialTests
 			Assert.Equal(!cleared, started);
 			Assert.Equal(cleared ? new string[0] : new[] { "tutorial/Regist" }, game.Server.Requests.Skip(sent));
 			Assert.Equal(1, Cleared(game, 5));
+		}
+	}
+	// Part A of the tutorial's later part: quest 3 (Tutorial_Mission02), UnlockMajin (step 9), MajinBuildup (step 10).
+	// A new user past the deck step (steps 2-8, quests 1-2) whose deck 1 holds the tutorial's units (701, 901, 802, 101),
+	// as the deck step leaves it.
+	[Fact]
+	public void J40_PartA_Quest3TheDeckBeforeItsSecondBattleThenUnitsAndBuildup()
+	{
+		using (Game game = new Game())
+		{
+			JsonNode user = game.Server.State["newUser"];
+			user["TUTORIAL"] = Rows(new[] { 2, 3, 4, 5, 6, 7, 8 }, "CLEAR_COUNT");
+			user["QUEST"]["LIST"] = Rows(new[] { 1, 2 }, "CLEAR");
+			int[] units = { 701, 901, 802, 101 };
+			user["DEMON"] = new JsonArray(units.Select((cn, i) => (JsonNode)new JsonObject { ["ID"] = 90001 + i, ["CN"] = cn, ["LEVEL"] = new JsonObject { ["EXP"] = 0, ["LEVEL"] = 1, ["CAP"] = 10, ["CAP_BREAK"] = 0 }, ["MASS"] = new JsonArray(), ["EQUIP_JUNK"] = 0, ["CUSTODY"] = 0, ["GET"] = "2015/01/01 00:00:00" }).ToArray());
+			user["DECK"]["LIST"][0]["DEMON"] = new JsonArray(units.Skip(1).Select((cn, i) => (JsonNode)new JsonObject { ["ID"] = 90002 + i, ["DISP"] = 2 + i }).ToArray());
+			game.Tap("btn_start");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "home" && Pointed("btn_jihen") && game.Show().Contains("btn_jihen [button]\n")), game.Show());
+			game.Tap("btn_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("listitem_03_jihen")), game.Show());
+			game.Tap("listitem_03_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")), game.Show());
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"Enemies ahead.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_popup_ok");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_20");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("TutorialSwipe(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_18");
+			Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")), game.Show());
+			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30), game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"More of them. Pick your deck.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "deckedit" && game.Show().Contains("Lab_talk_0 \"TUTORIAL35_01\"")), game.Show());
+			Assert.True(Point(game, () => game.Show().Contains("Btn_sortile [button]\n")), game.Show());
+			game.Tap("Btn_sortile");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYN_small") && game.Show().Contains("btn_yes [button]\n        TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_popup_ok");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_20");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_28", "Node_28");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("arrow_R");
+			Assert.True(game.Run(() => game.Show().Contains("btn_recall [button]\n")), game.Show());
+			Assert.Contains("Lab_name \"Kodama\"", game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("TutorialSwipe(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_18");
+			// The tutorial lets go; Kodama (at 4,3) has its own move: one node on, the round ends and the battle is won.
+			Assert.True(Talk(game, () => !TutorialController.IsTapLimit && BattleMain.GetInst().m_mainStep == Battle.EMainStep.eBattle && (int)Game.Get(BattleMain.GetInst(), "m_subStep") == 11), game.Show());
+			game.Drag("Node_28", "Node_27");
+			Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")), game.Show());
+			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30), game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"That will do.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("PopupOK")), game.Show());
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 3)["CLEAR"]);
+			Assert.Contains("Lab_popup \"Units are now open.\"", game.Show());
 		}
 	}
 }
