@@ -39,7 +39,7 @@ public static class Program
 		["deckedit"] = new[] { "Deckedit_Scene\n.Objects = @Deckedit/Deckedit_Screen_Top, @Deckedit/Deckedit_Screen_Edit\n.BookRoot = @Deckedit/Deckedit_Book\n.BookAnimation = @Deckedit/Deckedit_Book" },
 		["dummy_battle"] = new[] { "DummyBattle" },
 		["reboot"] = new[] { "RebootController" },
-		["majin_buildup"] = new[] { "MajinBuildup_Scene\n.Objects = @Majin/MajinBuildup_Screen_Top" },
+		["majin_buildup"] = new[] { "MajinBuildup_Scene\n.Objects = @Majin/MajinBuildup_Screen_Top", "MissionManager" },
 		["majin_evolution"] = new[] { "MajinEvolution_Scene\n.Objects = @Majin/MajinEvolution_Screen_Top" },
 		["majin_limitbreak"] = new[] { "MajinLimitbreak_Scene\n.Objects = @Majin/MajinLimitbreak_Screen_Top" },
 		["sortie"] = new[] { "Sortie_Screen" },

@@ -100,10 +100,10 @@ public class DemonTests
 		using (Game game = Demons.Start("majin_buildup"))
 		{
 			game.Tap(Demons.Name(0));
-			game.Tap("Btn_select");
+			game.Tap("Btn_sentaku");
 			game.Tap(Demons.Material(0));
 			game.Tap(Demons.Material(1));
-			game.Tap("Btn_decide");
+			game.Tap("Btn_Enter");
 			Assert.Contains("PGM_00_count \"3\"", game.Show());
 			game.Tap("PGM_yes");
 			Assert.True(game.Run(() => UnityEngine.Object.FindObjectOfType<PopupOKMajinBuildup>() != null));

@@ -47,6 +47,9 @@ public class TutorialTests
 	// The home button that the tutorial's next-point icon marks (TutorialHomeIconManager).
 	static bool Pointed(string button) => GameObject.Find("TutorialNextPointIcon(Clone)")?.transform.parent.parent.name == button;
 
+	// The list item that the tutorial's arrow follows (TutorialArrowLink).
+	static string Linked() => Object.FindObjectOfType<TutorialArrowLink>()?.LinkTransform?.name;
+
 	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
 
 	// A new user from the seed (its start grant holds the tutorial's units 701 and 901 while the opening mission is to come):
@@ -280,9 +283,14 @@ public class TutorialTests
 			Assert.Equal(1, Cleared(game, 5));
 		}
 	}
-	// Part A of the tutorial's later part: quest 3 (Tutorial_Mission02), UnlockMajin (step 9), MajinBuildup (step 10).
-	// A new user past the deck step (steps 2-8, quests 1-2) whose deck 1 holds the tutorial's units (701, 901, 802, 101),
-	// as the deck step leaves it.
+	// Part A of the tutorial's later part (Tutorial_Main from quest 3 to MajinBuildup): a new user past the deck step (steps
+	// 2-8, quests 1-2) whose deck 1 holds the tutorial's units (701, 901, 802, 101), as the deck step leaves it. Quest 3
+	// (Tutorial_Mission02) from the marked incidents' button: its stage leads to battle 1, where the tutorial has Rai (101)
+	// summoned and moved; back on the stage the next battle goes through the deck edit's sortie (Btn_sortile, yes), and in
+	// battle 2 the tutorial adds Kodama (401) to the list and has Elizabeth (802) and Kodama summoned (arrow_R turns the
+	// list to Kodama) and Elizabeth moved; Kodama's own move ends the round and the battle. Home: the units' unlock (step 9),
+	// then the buildup step (10): Btn_06 leads to the buildup (tuto_mission7), Prope is raised by the three Growth Stones
+	// quest 3 gave (20301), the result popup closes and tuto_mission8 goes home.
 	[Fact]
 	public void J40_PartA_Quest3TheDeckBeforeItsSecondBattleThenUnitsAndBuildup()
 	{
@@ -352,6 +360,43 @@ public class TutorialTests
 			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("PopupOK")), game.Show());
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 3)["CLEAR"]);
 			Assert.Contains("Lab_popup \"Units are now open.\"", game.Show());
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 9) == 1 && Pointed("Btn_06") && game.Show().Contains("Btn_06 [button]\n")), game.Show());
+			game.Tap("Btn_06");
+			Assert.True(game.Run(() => Scene == "majin_buildup" && game.Show().Contains("Lab_talk_0 \"TUTORIAL21_03\"")), game.Show());
+			string prope = game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 701)["ID"].ToString().PadLeft(16, '0');
+			Assert.True(Point(game, () => Linked() == prope && game.Show().Contains(prope + " [button]\n")), game.Show());
+			game.Tap(prope);
+			Assert.True(game.Run(() => game.Show().Contains("Btn_sentaku [button]\n")), game.Show());
+			Assert.Contains("TutorialArrow(Clone)", game.Show());
+			game.Tap("Btn_sentaku");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"TUTORIAL21_04\"")), game.Show());
+			// Three of the Growth Stones (20301) that quest 3 gave, each when the tutorial's arrow points at it.
+			string[] stones = game.User["MATERIAL"].AsArray().Where(m => (int)m["CN"] == 20301).Select(m => m["ID"].ToString().PadLeft(16, '0')).ToArray();
+			var tapped = new List<string>();
+			for (int i = 0; i < 3; i++)
+			{
+				string stone = null;
+				Assert.True(Point(game, () => (stone = Linked()) != null && stones.Contains(stone) && !tapped.Contains(stone) && game.Show().Contains(stone + " [button]\n")), game.Show());
+				game.Tap(stone);
+				tapped.Add(stone);
+			}
+			Assert.True(Point(game, () => game.Show().Contains("Btn_Enter [button]\n")), game.Show());
+			game.Tap("Btn_Enter");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_yes [button]\n") && GameObject.Find("TutorialArrow(Clone)")?.transform.parent.name == "PGM_yes"), game.Show());
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => Object.FindObjectOfType<PopupOKMajinBuildup>() != null), game.Show());
+			Assert.Contains("Lab_Lv02 \"Lv.3\"", game.Show());
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"TUTORIAL21_06\"")), game.Show());
+			Assert.True(Point(game, () => Scene == "home" && Cleared(game, 10) == 1 && game.Show().Contains("btn_jihen [button]\n")), game.Show());
+			// Home, where the next segment begins: the step kept, Prope raised on the server by the three stones, the units'
+			// button open and the incidents' button marked for the next mission (quest 4).
+			Assert.Equal(3, (int)game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 701)["LEVEL"]["LEVEL"]);
+			Assert.DoesNotContain(game.User["MATERIAL"].AsArray(), m => (int)m["CN"] == 20301);
+			Assert.Contains("Btn_06 [button]\n", game.Show());
+			Assert.True(game.Run(() => Pointed("btn_jihen")), game.Show());
+			Assert.True(TutorialController.IsTutorial);
 		}
 	}
 }
