@@ -283,14 +283,15 @@ public class TutorialTests
 			Assert.Equal(1, Cleared(game, 5));
 		}
 	}
+
 	// Part A of the tutorial's later part (Tutorial_Main from quest 3 to MajinBuildup): a new user past the deck step (steps
 	// 2-8, quests 1-2) whose deck 1 holds the tutorial's units (701, 901, 802, 101), as the deck step leaves it. Quest 3
-	// (Tutorial_Mission02) from the marked incidents' button: its stage leads to battle 1, where the tutorial has Rai (101)
-	// summoned and moved; back on the stage the next battle goes through the deck edit's sortie (Btn_sortile, yes), and in
-	// battle 2 the tutorial adds Kodama (401) to the list and has Elizabeth (802) and Kodama summoned (arrow_R turns the
-	// list to Kodama) and Elizabeth moved; Kodama's own move ends the round and the battle. Home: the units' unlock (step 9),
-	// then the buildup step (10): Btn_06 leads to the buildup (tuto_mission7), Prope is raised by the three Growth Stones
-	// quest 3 gave (20301), the result popup closes and tuto_mission8 goes home.
+	// (Tutorial_Mission02) from the marked incidents' button, in the four sections its code counts on (a talk, battle 1,
+	// a talk, battle 2): in battle 1 the tutorial has Rai (101) summoned and moved; on the next stage battle 2 goes through
+	// the deck edit's sortie (Btn_sortile, yes), and there the tutorial adds Kodama (401) to the list and has Elizabeth
+	// (802) and Kodama summoned (arrow_R turns the list to Kodama) and Elizabeth moved; Kodama's own move ends the round and
+	// the battle. Home: the units' unlock (step 9), then the buildup step (10): Btn_06 leads to the buildup (tuto_mission7),
+	// Prope is raised by the three Growth Stones quest 3 gave (20301), the result popup closes and tuto_mission8 goes home.
 	[Fact]
 	public void J40_PartA_Quest3TheDeckBeforeItsSecondBattleThenUnitsAndBuildup()
 	{
@@ -314,6 +315,10 @@ public class TutorialTests
 			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"Enemies ahead.\"")), game.Show());
 			game.Wait(1);
 			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"There they are!\"")), game.Show());
+			Assert.Equal(2, (int)game.User["QUEST"]["SUSPEND"]["SECTION_NO"]);
+			game.Wait(1);
+			game.Tap("Btn_talk");
 			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")), game.Show());
 			game.Wait(1);
 			game.Tap("Btn_popup_ok");
@@ -326,6 +331,10 @@ public class TutorialTests
 			Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")), game.Show());
 			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30), game.Show());
 			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"More of them. Pick your deck.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"Here they come.\"")), game.Show());
+			Assert.Equal(4, (int)game.User["QUEST"]["SUSPEND"]["SECTION_NO"]);
 			game.Wait(1);
 			game.Tap("Btn_talk");
 			Assert.True(game.Run(() => Scene == "deckedit" && game.Show().Contains("Lab_talk_0 \"TUTORIAL35_01\"")), game.Show());
