@@ -47,6 +47,12 @@ public class TutorialTests
 	// Goes on through the talk windows that the tutorial opens outside the stage (a tap on the window) until the condition holds.
 	static bool Point(Game game, System.Func<bool> until) => game.Run(() => until() || !Touch.Tap("Anchors_left", 0) && false, 30);
 
+	// The home button that the tutorial's next-point icon marks (TutorialHomeIconManager).
+	static bool Pointed(string button) => GameObject.Find("TutorialNextPointIcon(Clone)")?.transform.parent.parent.name == button;
+
+	// The list item that the tutorial's arrow follows (TutorialArrowLink).
+	static string Linked() => Object.FindObjectOfType<TutorialArrowLink>()?.LinkTransform?.name;
+
 	// Whether the tutorial's arrow points at the button named.
 	static bool Arrow(Game game, string name) => System.Text.RegularExpressions.Regex.IsMatch(game.Show(), name + @" \[button\]\n *TutorialArrow\(Clone\)");
 
@@ -281,6 +287,131 @@ public class TutorialTests
 			Assert.Equal(!cleared, started);
 			Assert.Equal(cleared ? new string[0] : new[] { "tutorial/Regist" }, game.Server.Requests.Skip(sent));
 			Assert.Equal(1, Cleared(game, 5));
+		}
+	}
+
+	// Part A of the tutorial's later part (Tutorial_Main from quest 3 to MajinBuildup): a new user past the deck step (steps
+	// 2-8, quests 1-2) whose deck 1 holds the tutorial's units (701, 901, 802, 101), as the deck step leaves it. Quest 3
+	// (Tutorial_Mission02) from the marked incidents' button, in the four sections its code counts on (a talk, battle 1,
+	// a talk, battle 2): in battle 1 the tutorial has Rai (101) summoned and moved; on the next stage battle 2 goes through
+	// the deck edit's sortie (Btn_sortile, yes), and there the tutorial adds Kodama (401) to the list and has Elizabeth
+	// (802) and Kodama summoned (arrow_R turns the list to Kodama) and Elizabeth moved; Kodama's own move ends the round and
+	// the battle. Home: the units' unlock (step 9), then the buildup step (10): Btn_06 leads to the buildup (tuto_mission7),
+	// Prope is raised by the three Growth Stones quest 3 gave (20301), the result popup closes and tuto_mission8 goes home.
+	[Fact]
+	public void J40_PartA_Quest3TheDeckBeforeItsSecondBattleThenUnitsAndBuildup()
+	{
+		using (Game game = new Game())
+		{
+			JsonNode user = game.Server.State["newUser"];
+			user["TUTORIAL"] = Rows(new[] { 2, 3, 4, 5, 6, 7, 8 }, "CLEAR_COUNT");
+			user["QUEST"]["LIST"] = Rows(new[] { 1, 2 }, "CLEAR");
+			int[] units = { 701, 901, 802, 101 };
+			user["DEMON"] = new JsonArray(units.Select((cn, i) => (JsonNode)new JsonObject { ["ID"] = 90001 + i, ["CN"] = cn, ["LEVEL"] = new JsonObject { ["EXP"] = 0, ["LEVEL"] = 1, ["CAP"] = 10, ["CAP_BREAK"] = 0 }, ["MASS"] = new JsonArray(), ["EQUIP_JUNK"] = 0, ["CUSTODY"] = 0, ["GET"] = "2015/01/01 00:00:00" }).ToArray());
+			user["DECK"]["LIST"][0]["DEMON"] = new JsonArray(units.Skip(1).Select((cn, i) => (JsonNode)new JsonObject { ["ID"] = 90002 + i, ["DISP"] = 2 + i }).ToArray());
+			game.Tap("btn_start");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "home" && Pointed("btn_jihen") && game.Show().Contains("btn_jihen [button]\n")), game.Show());
+			game.Tap("btn_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("listitem_03_jihen")), game.Show());
+			game.Tap("listitem_03_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")), game.Show());
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"Enemies ahead.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"There they are!\"")), game.Show());
+			Assert.Equal(2, (int)game.User["QUEST"]["SUSPEND"]["SECTION_NO"]);
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_popup_ok");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_20");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("TutorialSwipe(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_18");
+			Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")), game.Show());
+			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30), game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"More of them. Pick your deck.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"Here they come.\"")), game.Show());
+			Assert.Equal(4, (int)game.User["QUEST"]["SUSPEND"]["SECTION_NO"]);
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "deckedit" && game.Show().Contains("Lab_talk_0 \"TUTORIAL35_01\"")), game.Show());
+			Assert.True(Point(game, () => game.Show().Contains("Btn_sortile [button]\n")), game.Show());
+			game.Tap("Btn_sortile");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYN_small") && game.Show().Contains("btn_yes [button]\n        TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_popup_ok");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_20");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_28", "Node_28");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("arrow_R");
+			Assert.True(game.Run(() => game.Show().Contains("btn_recall [button]\n")), game.Show());
+			Assert.Contains("Lab_name \"Kodama\"", game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("TutorialSwipe(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_18");
+			// The tutorial lets go; Kodama (at 4,3) has its own move: one node on, the round ends and the battle is won.
+			Assert.True(Talk(game, () => !TutorialController.IsTapLimit && BattleMain.GetInst().m_mainStep == Battle.EMainStep.eBattle && (int)Game.Get(BattleMain.GetInst(), "m_subStep") == 11), game.Show());
+			game.Drag("Node_28", "Node_27");
+			Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")), game.Show());
+			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30), game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"That will do.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("PopupOK")), game.Show());
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 3)["CLEAR"]);
+			Assert.Contains("Lab_popup \"Units are now open.\"", game.Show());
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 9) == 1 && Pointed("Btn_06") && game.Show().Contains("Btn_06 [button]\n")), game.Show());
+			game.Tap("Btn_06");
+			Assert.True(game.Run(() => Scene == "majin_buildup" && game.Show().Contains("Lab_talk_0 \"TUTORIAL21_03\"")), game.Show());
+			string prope = game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 701)["ID"].ToString().PadLeft(16, '0');
+			Assert.True(Point(game, () => Linked() == prope && game.Show().Contains(prope + " [button]\n")), game.Show());
+			game.Tap(prope);
+			Assert.True(game.Run(() => game.Show().Contains("Btn_sentaku [button]\n")), game.Show());
+			Assert.Contains("TutorialArrow(Clone)", game.Show());
+			game.Tap("Btn_sentaku");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"TUTORIAL21_04\"")), game.Show());
+			// Three of the Growth Stones (20301) that quest 3 gave, each when the tutorial's arrow points at it.
+			string[] stones = game.User["MATERIAL"].AsArray().Where(m => (int)m["CN"] == 20301).Select(m => m["ID"].ToString().PadLeft(16, '0')).ToArray();
+			var tapped = new List<string>();
+			for (int i = 0; i < 3; i++)
+			{
+				string stone = null;
+				Assert.True(Point(game, () => (stone = Linked()) != null && stones.Contains(stone) && !tapped.Contains(stone) && game.Show().Contains(stone + " [button]\n")), game.Show());
+				game.Tap(stone);
+				tapped.Add(stone);
+			}
+			Assert.True(Point(game, () => game.Show().Contains("Btn_Enter [button]\n")), game.Show());
+			game.Tap("Btn_Enter");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_yes [button]\n") && GameObject.Find("TutorialArrow(Clone)")?.transform.parent.name == "PGM_yes"), game.Show());
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => Object.FindObjectOfType<PopupOKMajinBuildup>() != null), game.Show());
+			Assert.Contains("Lab_Lv02 \"Lv.3\"", game.Show());
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"TUTORIAL21_06\"")), game.Show());
+			Assert.True(Point(game, () => Scene == "home" && Cleared(game, 10) == 1 && game.Show().Contains("btn_jihen [button]\n")), game.Show());
+			// Home, where the next segment begins: the step kept, Prope raised on the server by the three stones, the units'
+			// button open and the incidents' button marked for the next mission (quest 4).
+			Assert.Equal(3, (int)game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 701)["LEVEL"]["LEVEL"]);
+			Assert.DoesNotContain(game.User["MATERIAL"].AsArray(), m => (int)m["CN"] == 20301);
+			Assert.Contains("Btn_06 [button]\n", game.Show());
+			Assert.True(game.Run(() => Pointed("btn_jihen")), game.Show());
+			Assert.True(TutorialController.IsTutorial);
 		}
 	}
 
