@@ -155,9 +155,9 @@ public class MissionTests
 			Assert.Equal(new[] { 32, 31 }, Spot(7).Select(m => m.CN));
 			Assert.True(Spot(7).All(m => m.IsTokumu && m.IsFirstTry));
 			Assert.Equal(new[] { true, false }, Spot(7).Select(m => m.IsPatrolMission));
-			Assert.Equal(3, MissionInfo.GetQuestCount(7));
+			Assert.Equal(2, MissionInfo.GetQuestCount(7));	// the black tag at the spot (41) does not count
 			Assert.True(StartQuest(game, 31));
-			Assert.Equal(2, MissionInfo.GetQuestCount(7));
+			Assert.Equal(1, MissionInfo.GetQuestCount(7));
 			Assert.Equal(new[] { true, false }, Spot(7).Select(m => m.IsFirstTry));
 		}
 	}

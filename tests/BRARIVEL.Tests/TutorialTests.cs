@@ -277,4 +277,43 @@ public class TutorialTests
 			Assert.Equal(1, Cleared(game, 5));
 		}
 	}
+
+	// Segment D (quests 12, 13, 14, 41, 98, the weapon steps and the tutorial's end): from home after quest 11, the incidents'
+	// button offers the tutorial's next incident each time (12, 13, 14: a stage's talk, then home, the quest cleared); the
+	// last opens the tutorial's black tag (41), whose card the special missions' screen lists; the first visit there plays
+	// its talk (tutorial/Regist 24); the card's quest runs the same way back home.
+	[Fact]
+	public void J40_TutorialLeadsFromIncident12ThroughTheWeaponStepsToItsEnd()
+	{
+		using (Game game = TutorialAt(12, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14))
+		{
+			// The seed's own black tags (21, then 22 opened by it) cleared, so that the black tags' list holds the tutorial's
+			// card alone (it lists the first open one and the next locked one, and a tap by name takes the newest).
+			foreach (int cn in new[] { 21, 22 }) game.User["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = cn, ["CLEAR"] = 1 });
+			foreach (int cn in new[] { 12, 13, 14 })
+			{
+				Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("btn_jihen [button]")));
+				game.Tap("btn_jihen");
+				Assert.Contains("Lab_02_tittle \"Quest " + cn + "\"", game.Show());
+				game.Tap("listitem_03_jihen");
+				game.Tap("btn_yes");
+				Assert.True(game.Run(() => Scene == "stage"));
+				Assert.True(Talk(game, () => Scene == "home" && QuestCleared(game, cn) && game.Show().Contains("btn_jihen [button]")));
+			}
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Quest 41 is now open.\"")));
+			game.Tap("btn_close");
+			game.Tap("btn_tokumu");
+			Assert.True(Point(game, () => !game.Show().Contains("TalkWindow(Clone)") && Cleared(game, 24) == 1));
+			game.Tap("Btn_huda_kuro");
+			Assert.Contains("Lab_title \"Quest 41\"", game.Show());
+			game.Tap("listitem_03_tokumu(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "stage"));
+			Assert.True(Talk(game, () => Scene == "home" && QuestCleared(game, 41) && game.Show().Contains("btn_tokumu [button]")));
+			Assert.True(TutorialController.IsTutorial);
+		}
+	}
+
+	static bool QuestCleared(Game game, int cn) => game.User["QUEST"]["LIST"].AsArray().Any(q => (int)q["CN"] == cn && (int)q["CLEAR"] == 1);
 }
