@@ -29,7 +29,7 @@ public static class Program
 		["majin_dictionaly"] = new[] { "MajinDictionaly_Scene\n.Objects = @Majin/MajinDictionaly_Screen_Top" },
 		["majin_mylist"] = new[] { "MajinMyList_Scene\n.Objects = @Majin/MajinMyList_Screen_Top" },
 		["majin_exchange"] = new[] { "MajinExchange_Scene\n.Objects = @Majin/MajinExchange_Screen_Top" },
-		["weapon_test"] = new[] { "Weapon_Scene\n.Objects = @Weapon/Weapon_Screen" },
+		["weapon_test"] = new[] { "Weapon_Scene\n.Objects = @Weapon/Weapon_Screen", "MissionManager" },
 		["formation_test"] = new string[0],
 		["shop"] = new[] { "Screen_Shop\n.Objects = @Shop/View_ShopTop, @Shop/View_Shop, @Majin/MajinSell_Confirmation_Popup" },
 		["gacha"] = new[] { "Gacha_Scene\n.Objects = @Gacha/Gacha_Screen_Top, @Gacha/Gacha_Screen_Event, @Gacha/Gacha_Screen_Stepup, @Gacha/Gacha_Screen_ResultList" },

@@ -213,7 +213,7 @@ public class ShopTests
 			game.Tap("Btn_WeaponDictionary");
 			See(game, "Weapon_Dictionary");
 			string book = game.Show();
-			Assert.Equal(new[] { "No.001", "No.002", "No.003" }, new[] { "No.001", "No.002", "No.003", "No.004" }.Where(book.Contains));
+			Assert.Equal(new[] { "No.001", "No.002", "No.003", "No.004" }, new[] { "No.001", "No.002", "No.003", "No.004", "No.005" }.Where(book.Contains));
 		}
 	}
 

@@ -229,30 +229,6 @@ public class TutorialTests
 		}
 	}
 
-	// The main tutorial as the title starts it: every cleared step and tutorial mission is skipped while the home buttons
-	// are opened in their order; the first step not cleared (UnlockWeapon) shows its unlock popup at home, and its tap
-	// registers it (tutorial/Regist), then the main tutorial itself; at its end every home button is open.
-	[Fact]
-	public void J40_MainTutorialFromTheTitleSkipsClearedStepsPlaysTheNextAndOpensTheHome()
-	{
-		using (Game game = Tutorial(2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 16))
-		{
-			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("PopupOK")));
-			Assert.True(TutorialController.IsTutorial);
-			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Weapon));
-			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Shop));
-			Assert.False(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
-
-			game.Tap("btn_close");
-			Assert.True(game.Run(() => !TutorialController.IsTutorial && TutorialController.IsClear(BRARIVEL.TutorialDefine.Main)));
-			Assert.Equal(1, Cleared(game, 15));
-			Assert.Equal(1, Cleared(game, 1));
-			Assert.True(TutorialController.IsClear(BRARIVEL.TutorialDefine.UnlockWeapon));
-			Assert.All((TutorialHomeUnlockManager.HomeButton[])System.Enum.GetValues(typeof(TutorialHomeUnlockManager.HomeButton)), b => Assert.True(TutorialHomeUnlockManager.IsUnlock(b)));
-			Assert.True(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
-		}
-	}
-
 	// A "first time" step plays only while tutorial/List has it not cleared: then its popup is tapped, it is registered and
 	// calls its end; once cleared it starts nothing and sends nothing.
 	[Theory]
@@ -312,6 +288,61 @@ public class TutorialTests
 			Assert.True(game.Run(() => Scene == "stage"));
 			Assert.True(Talk(game, () => Scene == "home" && QuestCleared(game, 41) && game.Show().Contains("btn_tokumu [button]")));
 			Assert.True(TutorialController.IsTutorial);
+		}
+	}
+
+	// Segment D, its second part (the weapon steps and the tutorial's end): the main tutorial as the title starts it for a
+	// player past every tutorial mission and step up to the shop (a tutorial player holds no weapon yet): the cleared
+	// steps and missions are skipped while the home buttons open in their order; the weapons' unlock popup (step 15)
+	// shows at home, its tap registers it; the workshop step (16) points at Btn_01, whose scene change it turns into its
+	// own mission (tuto_mission3) to the workshop, where it opens the development tree, talks, points at its weapon
+	// (510011), the develop button and the popup's yes; the weapon is developed (inventory/DevelopWeapon), the popup's
+	// close leads to its talk and tips, then its mission (tuto_mission9) home; the step is registered and the tutorial
+	// ends (tutorial/Regist 1) with every home button open.
+	[Fact]
+	public void J40_TutorialLeadsThroughTheWeaponUnlockAndTheWorkshopToItsEnd()
+	{
+		using (Game game = new Game())
+		{
+			game.Server.State["start"]["WEAPON"] = new JsonArray();
+			game.Server.State["newUser"]["TUTORIAL"] = Rows(Enumerable.Range(2, 13), "CLEAR_COUNT");
+			game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(Missions, "CLEAR");
+			game.Tap("btn_start");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Weapons are now open.\"")));
+			Assert.True(TutorialController.IsTutorial);
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Weapon));
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Shop));
+			Assert.False(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
+
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 15) == 1 && game.Show().Contains("Btn_01 [button]\n")));
+			game.Tap("Btn_01");
+			Assert.True(game.Run(() => Scene == "weapon_test" && game.Show().Contains("Lab_talk_0 \"TUTORIAL13_02\"")));
+			Assert.True(Point(game, () => game.Show().Contains("000000000007c83b0 [touch]\n                    label_01_lebel \"Lv1\"\n                    button [button]\n                    icon [button]\n                    TutorialArrow(Clone)")));
+			game.Tap("000000000007c83b0");
+			Assert.True(game.Run(() => game.Show().Contains("debtnvelop [button]\n            TutorialArrow(Clone)")));
+			Assert.Contains("weponname_txt \"Pistol\"", game.Show());
+			game.Tap("debtnvelop");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_yes [button]\n        TutorialArrow(Clone)")));
+			Assert.Contains("PGM_no [button, disabled]", game.Show());
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Pistol was developed.\"")));
+			Assert.Equal(1, (int)game.User["LIBRARY"]["WEAPON"].AsArray().Single(w => (int)w["CN"] == 510011)["DEVELOPED"]);
+			game.Wait(1);
+			game.Tap("btn_close");
+			Assert.True(Point(game, () => game.Show().Contains("TutorialTipsImage(Clone)")));
+			game.Tap("TutorialTipsImage(Clone)");
+			game.Wait(1);
+			game.Tap("TutorialTipsImage(Clone)");
+			Assert.True(game.Run(() => Scene == "home" && !TutorialController.IsTutorial && TutorialController.IsClear(BRARIVEL.TutorialDefine.Main)));
+			Assert.Equal(1, Cleared(game, 16));
+			Assert.Equal(1, Cleared(game, 1));
+			Assert.Equal(3, game.Server.Requests.Count(r => r == "tutorial/Regist"));
+			Assert.All((TutorialHomeUnlockManager.HomeButton[])System.Enum.GetValues(typeof(TutorialHomeUnlockManager.HomeButton)), b => Assert.True(TutorialHomeUnlockManager.IsUnlock(b)));
+			Assert.True(TutorialDictionaryUnlockManager.IsUnlock(TutorialDictionaryUnlockManager.DictionaryButton.WeaponList));
+			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button]") && game.Show().Contains("Btn_03 [button]\n")));
 		}
 	}
 
