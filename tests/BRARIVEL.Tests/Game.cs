@@ -38,7 +38,7 @@ public sealed class Game : IDisposable
 	}
 
 	// The touch screen and the display, as the host's typed commands (host/Touch.cs).
-	public void Tap(string name) => Assert(Touch.Tap(name), "nothing named " + name + " to tap");
+	public void Tap(string name, string text = null) => Assert(Touch.Tap(name, 10, text), "nothing named " + name + " to tap");
 	public void Type(string name, string text) => Assert(Touch.Type(name, text), "no input named " + name);
 	public string Show() => Touch.Show();
 	public void Wait(double seconds) => Touch.Wait(seconds);
@@ -121,6 +121,7 @@ public sealed class Game : IDisposable
 		GameStateManager.TacticsId = GameStateManager.CoopRoomIdFromURLScheme = 0;
 		MissionManager.Reboot();
 		TutorialController.IsTutorial = TutorialController.IsTutorialFinish = false;
+		TutorialHomeIconManager.ClearNextPoint(); TutorialHomeSpotIconManager.ClearNextPoint(); TutorialHomeHudaIconManager.ClearNextPoint(); TutorialHomeTokumuIconManager.ClearNextPoint();
 		typeof(TutorialHomeUnlockManager).GetField("bLockFlag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		foreach (FieldInfo f in typeof(IABReceiver).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))) f.SetValue(null, null);
 		Engine.Reset();

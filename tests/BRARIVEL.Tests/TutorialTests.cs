@@ -20,11 +20,14 @@ public class TutorialTests
 	// The start by the title's start button and the download it asks for, for an account that has cleared the tutorial
 	// steps named (tutorial/List) and the tutorial's missions before the one named (quest/List; all of them for 0); the
 	// title then plays the main tutorial.
-	static Game TutorialAt(int mission, params int[] cleared)
+	static Game TutorialAt(int mission, params int[] cleared) => TutorialAt(mission, null, cleared);
+
+	static Game TutorialAt(int mission, System.Action<GameServer> setup, params int[] cleared)
 	{
 		Game game = new Game();
 		game.Server.State["newUser"]["TUTORIAL"] = Rows(cleared, "CLEAR_COUNT");
 		game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(Missions.TakeWhile(cn => cn != mission), "CLEAR");
+		setup?.Invoke(game.Server);
 		game.Tap("btn_start");
 		Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
 		game.Tap("btn_yes");
@@ -43,6 +46,15 @@ public class TutorialTests
 
 	// Goes on through the talk windows that the tutorial opens outside the stage (a tap on the window) until the condition holds.
 	static bool Point(Game game, System.Func<bool> until) => game.Run(() => until() || !Touch.Tap("Anchors_left", 0) && false, 30);
+
+	// The home button that the tutorial's next-point icon marks (TutorialHomeIconManager).
+	static bool Pointed(string button) => GameObject.Find("TutorialNextPointIcon(Clone)")?.transform.parent.parent.name == button;
+
+	// The list item that the tutorial's arrow follows (TutorialArrowLink).
+	static string Linked() => Object.FindObjectOfType<TutorialArrowLink>()?.LinkTransform?.name;
+
+	// Whether the tutorial's arrow points at the button named.
+	static bool Arrow(Game game, string name) => System.Text.RegularExpressions.Regex.IsMatch(game.Show(), name + @" \[button\]\n *TutorialArrow\(Clone\)");
 
 	static int Cleared(Game game, int cn) => (int)(game.User["TUTORIAL"].AsArray().SingleOrDefault(t => (int)t["CN"] == cn)?["CLEAR_COUNT"] ?? 0);
 
@@ -254,6 +266,309 @@ public class TutorialTests
 		}
 	}
 
+	// Part A of the tutorial's later part (Tutorial_Main from quest 3 to MajinBuildup): a new user past the deck step (steps
+	// 2-8, quests 1-2) whose deck 1 holds the tutorial's units (701, 901, 802, 101), as the deck step leaves it. Quest 3
+	// (Tutorial_Mission02) from the marked incidents' button, in the four sections its code counts on (a talk, battle 1,
+	// a talk, battle 2): in battle 1 the tutorial has Rai (101) summoned and moved; on the next stage battle 2 goes through
+	// the deck edit's sortie (Btn_sortile, yes), and there the tutorial adds Kodama (401) to the list and has Elizabeth
+	// (802) and Kodama summoned (arrow_R turns the list to Kodama) and Elizabeth moved; Kodama's own move ends the round and
+	// the battle. Home: the units' unlock (step 9), then the buildup step (10): Btn_06 leads to the buildup (tuto_mission7),
+	// Prope is raised by the three Growth Stones quest 3 gave (20301), the result popup closes and tuto_mission8 goes home.
+	[Fact]
+	public void J40_PartA_Quest3TheDeckBeforeItsSecondBattleThenUnitsAndBuildup()
+	{
+		using (Game game = new Game())
+		{
+			JsonNode user = game.Server.State["newUser"];
+			user["TUTORIAL"] = Rows(new[] { 2, 3, 4, 5, 6, 7, 8 }, "CLEAR_COUNT");
+			user["QUEST"]["LIST"] = Rows(new[] { 1, 2 }, "CLEAR");
+			int[] units = { 701, 901, 802, 101 };
+			user["DEMON"] = new JsonArray(units.Select((cn, i) => (JsonNode)new JsonObject { ["ID"] = 90001 + i, ["CN"] = cn, ["LEVEL"] = new JsonObject { ["EXP"] = 0, ["LEVEL"] = 1, ["CAP"] = 10, ["CAP_BREAK"] = 0 }, ["MASS"] = new JsonArray(), ["EQUIP_JUNK"] = 0, ["CUSTODY"] = 0, ["GET"] = "2015/01/01 00:00:00" }).ToArray());
+			user["DECK"]["LIST"][0]["DEMON"] = new JsonArray(units.Skip(1).Select((cn, i) => (JsonNode)new JsonObject { ["ID"] = 90002 + i, ["DISP"] = 2 + i }).ToArray());
+			game.Tap("btn_start");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "home" && Pointed("btn_jihen") && game.Show().Contains("btn_jihen [button]\n")), game.Show());
+			game.Tap("btn_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("listitem_03_jihen")), game.Show());
+			game.Tap("listitem_03_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")), game.Show());
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"Enemies ahead.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"There they are!\"")), game.Show());
+			Assert.Equal(2, (int)game.User["QUEST"]["SUSPEND"]["SECTION_NO"]);
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_popup_ok");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_20");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("TutorialSwipe(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_18");
+			Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")), game.Show());
+			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30), game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"More of them. Pick your deck.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "stage" && game.Show().Contains("Lab_talk1 \"Here they come.\"")), game.Show());
+			Assert.Equal(4, (int)game.User["QUEST"]["SUSPEND"]["SECTION_NO"]);
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "deckedit" && game.Show().Contains("Lab_talk_0 \"TUTORIAL35_01\"")), game.Show());
+			Assert.True(Point(game, () => game.Show().Contains("Btn_sortile [button]\n")), game.Show());
+			game.Tap("Btn_sortile");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYN_small") && game.Show().Contains("btn_yes [button]\n        TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_popup_ok");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_20");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")), game.Show());
+			game.Drag("Node_28", "Node_28");
+			Assert.True(game.Run(() => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")), game.Show());
+			game.Tap("arrow_R");
+			Assert.True(game.Run(() => game.Show().Contains("btn_recall [button]\n")), game.Show());
+			Assert.Contains("Lab_name \"Kodama\"", game.Show());
+			game.Tap("btn_recall");
+			Assert.True(Talk(game, () => game.Show().Contains("TutorialSwipe(Clone)")), game.Show());
+			game.Drag("Node_20", "Node_18");
+			// The tutorial lets go; Kodama (at 4,3) has its own move: one node on, the round ends and the battle is won.
+			Assert.True(Talk(game, () => !TutorialController.IsTapLimit && BattleMain.GetInst().m_mainStep == Battle.EMainStep.eBattle && (int)Game.Get(BattleMain.GetInst(), "m_subStep") == 11), game.Show());
+			game.Drag("Node_28", "Node_27");
+			Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")), game.Show());
+			Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30), game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"That will do.\"")), game.Show());
+			game.Wait(1);
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("PopupOK")), game.Show());
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 3)["CLEAR"]);
+			Assert.Contains("Lab_popup \"Units are now open.\"", game.Show());
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 9) == 1 && Pointed("Btn_06") && game.Show().Contains("Btn_06 [button]\n")), game.Show());
+			game.Tap("Btn_06");
+			Assert.True(game.Run(() => Scene == "majin_buildup" && game.Show().Contains("Lab_talk_0 \"TUTORIAL21_03\"")), game.Show());
+			string prope = game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 701)["ID"].ToString().PadLeft(16, '0');
+			Assert.True(Point(game, () => Linked() == prope && game.Show().Contains(prope + " [button]\n")), game.Show());
+			game.Tap(prope);
+			Assert.True(game.Run(() => game.Show().Contains("Btn_sentaku [button]\n")), game.Show());
+			Assert.Contains("TutorialArrow(Clone)", game.Show());
+			game.Tap("Btn_sentaku");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"TUTORIAL21_04\"")), game.Show());
+			// Three of the Growth Stones (20301) that quest 3 gave, each when the tutorial's arrow points at it.
+			string[] stones = game.User["MATERIAL"].AsArray().Where(m => (int)m["CN"] == 20301).Select(m => m["ID"].ToString().PadLeft(16, '0')).ToArray();
+			var tapped = new List<string>();
+			for (int i = 0; i < 3; i++)
+			{
+				string stone = null;
+				Assert.True(Point(game, () => (stone = Linked()) != null && stones.Contains(stone) && !tapped.Contains(stone) && game.Show().Contains(stone + " [button]\n")), game.Show());
+				game.Tap(stone);
+				tapped.Add(stone);
+			}
+			Assert.True(Point(game, () => game.Show().Contains("Btn_Enter [button]\n")), game.Show());
+			game.Tap("Btn_Enter");
+			Assert.True(game.Run(() => game.Show().Contains("PGM_yes [button]\n") && GameObject.Find("TutorialArrow(Clone)")?.transform.parent.name == "PGM_yes"), game.Show());
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => Object.FindObjectOfType<PopupOKMajinBuildup>() != null), game.Show());
+			Assert.Contains("Lab_Lv02 \"Lv.3\"", game.Show());
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"TUTORIAL21_06\"")), game.Show());
+			Assert.True(Point(game, () => Scene == "home" && Cleared(game, 10) == 1 && game.Show().Contains("btn_jihen [button]\n")), game.Show());
+			// Home, where the next segment begins: the step kept, Prope raised on the server by the three stones, the units'
+			// button open and the incidents' button marked for the next mission (quest 4).
+			Assert.Equal(3, (int)game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 701)["LEVEL"]["LEVEL"]);
+			Assert.DoesNotContain(game.User["MATERIAL"].AsArray(), m => (int)m["CN"] == 20301);
+			Assert.Contains("Btn_06 [button]\n", game.Show());
+			Assert.True(game.Run(() => Pointed("btn_jihen")), game.Show());
+			Assert.True(TutorialController.IsTutorial);
+		}
+	}
+
+	// Segment B: quest 4, the evolution step (11), quests 5, 6 (its battle under the tutorial's elements lesson) and 7, the
+	// black tag 39 through the special missions' screen and the Old Station's quest 99 (the incidents locked meanwhile).
+	// The account holds the tutorial's Rai (101), whose body the evolution step evolves with the two Cait Sith bodies that
+	// quest 4 rewards.
+	[Fact]
+	public void J40_SegmentB_Quest4EvolutionQuests5To7TheBlackTagAndTheOldStation()
+	{
+		using (Game game = TutorialAt(4, s => { s.State["start"]["DEMON"].AsArray().Add(new JsonObject { ["CN"] = 101, ["COUNT"] = 1 }); }, 2, 3, 4, 5, 6, 7, 8, 9, 10))
+		{
+			System.Func<int, int> clear = cn => (int)(game.User["QUEST"]["LIST"].AsArray().SingleOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0);
+			// Quest 4 from the incidents; its reward holds the evolution's materials.
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("btn_jihen [button]")));
+			game.Tap("btn_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_02_tittle \"Quest 4\"")));
+			game.Tap("listitem_03_jihen");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Tap("btn_yes");
+			Assert.True(Talk(game, () => Scene == "home" && clear(4) == 1 && game.Show().Contains("Btn_06 [button]")));
+			Assert.Equal(2, game.User["DEMON_PARTS"].AsArray().Count(p => (int)p["CN"] == 100401));
+			// The evolution step: the demons' hub, its evolution, Rai, the tree's evolved body, the material select with the
+			// two bodies, the confirmation, the result; then home (tutorial/Regist 11).
+			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button, disabled]")));
+			game.Tap("Btn_06");
+			Assert.True(game.Run(() => Scene == "majin_top"));
+			Assert.True(Point(game, () => Arrow(game, "Btn_rearrange")));
+			game.Tap("Btn_rearrange");
+			Assert.True(Point(game, () => Scene == "majin_evolution" && game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
+			game.Tap(Object.FindObjectsOfType<Majin_ListItem_Majin>().Single(o => o.DemonData.CN == 101).name);
+			Assert.True(Point(game, () => game.Show().Contains("Btn_select [button]\n")));
+			game.Tap("Btn_select");
+			Assert.True(Point(game, () => game.Show().Contains("PGM_select_button [button]\n              TutorialArrow(Clone)")));
+			game.Tap("PGM_select_button");
+			Assert.True(Point(game, () => Arrow(game, "Btn_Sentaku")));
+			game.Tap("Btn_Sentaku");
+			Assert.True(Point(game, () => game.Show().Contains("TutorialController\n    TutorialArrow(Clone)")));
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(game.Run(() => Object.FindObjectsOfType<MajinEvolutionTree_ListItem_MaterialSelect>().Any(o => o.GetComponent<BoxCollider>().enabled && !o.IsUsed)));
+				game.Tap(Object.FindObjectsOfType<MajinEvolutionTree_ListItem_MaterialSelect>().First(o => o.GetComponent<BoxCollider>().enabled && !o.IsUsed).name);
+				game.Wait(0.1);
+			}
+			Assert.True(Point(game, () => game.Show().Contains("PGM_select_button [button]\n")));
+			game.Tap("PGM_select_button");
+			Assert.True(Point(game, () => Arrow(game, "PGM_yes")));
+			game.Tap("PGM_yes");
+			Assert.True(game.Run(() => Object.FindObjectOfType<PopupOKMajinEvol>() != null));
+			game.Tap("btn_close");
+			Assert.True(Point(game, () => Scene == "home" && Cleared(game, 11) == 1 && game.Show().Contains("btn_jihen [button]\n")));
+			Assert.Equal(120001013, (int)game.User["DEMON"].AsArray().Single(d => (int)d["CN"] == 101)["MASS"][0]["PARTS_CN"]);
+			Assert.Empty(game.User["DEMON_PARTS"].AsArray());
+			// Quests 5, 6 and 7 from the incidents. Quest 6's stage leads into its battle (the deck's sortie), where the
+			// tutorial's elements lesson talks at the summon; the Imp is summoned, moved, and the battle held out to round 2;
+			// back on the stage its closing talk ends it.
+			foreach (int cn in new[] { 5, 6, 7 })
+			{
+				game.Tap("btn_jihen");
+				Assert.True(game.Run(() => game.Show().Contains("Lab_02_tittle \"Quest " + cn + "\"")));
+				game.Tap("listitem_03_jihen");
+				Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+				game.Tap("btn_yes");
+				if (cn == 6)
+				{
+					Assert.True(Talk(game, () => Scene == "deckedit" && game.Show().Contains("Btn_sortile [button]")));
+					game.Wait(1);
+					game.Tap("Btn_sortile");
+					game.Tap("btn_yes");
+					Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")));
+					game.Wait(1);
+					game.Tap("Btn_popup_ok");
+					Assert.True(Talk(game, () => game.Show().Contains("Lab_talk_0 \"TUTORIAL36_05\"")));
+					game.Tap("Btn_talk");
+					Assert.True(game.Run(() => !TutorialController.IsTapLimit));
+					game.Drag("Node_21", "Node_20");
+					Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Imp\"")));
+					game.Tap("btn_recall");
+					Assert.True(Talk(game, () => game.Show().Contains("Btn_ok [button]\n")));
+					game.Tap("Btn_ok");
+					BattleMain main = BattleMain.GetInst();
+					Assert.True(Talk(game, () => main.m_mainStep == Battle.EMainStep.eBattle && (int)Game.Get(main, "m_subStep") == 11 && ((BattleController)Game.Get(main, "m_curCtrl")).m_controlType == EControlType.eManual));
+					game.Drag("Node_20", "Node_19");
+					Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")));
+					Assert.Equal(2, main.Round);
+					Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30));
+					Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"That was close.\"")));
+				}
+				Assert.True(Talk(game, () => Scene == "home" && clear(cn) == 1 && game.Show().Contains("btn_jihen [button]\n")));
+			}
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 6)["SECTION"][0]["BATTLE"][1]["CLEAR"]);
+			// Quest 7 opens the black tag (39): its notice, then the special missions' screen (its first talk), the black
+			// tags' card lists it; its quest runs back home.
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Black Tag is now open.\"")));
+			game.Tap("btn_close");
+			game.Tap("btn_tokumu");
+			Assert.True(Point(game, () => game.Show().Contains("Btn_huda_kuro [button]")));
+			game.Tap("Btn_huda_kuro");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Black Tag\"")));
+			game.Tap("listitem_03_tokumu(Clone)", "Black Tag");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Tap("btn_yes");
+			Assert.True(Talk(game, () => Scene == "home" && clear(39) == 1 && game.Show().Contains("t_spot_08")));
+			// Quest 99: the incidents are locked while it waits; the special missions' screen shows the Old Station (t_spot_08),
+			// whose list holds it; back home the incidents open again and the next segment's notice comes.
+			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button, disabled]")));
+			game.Tap("btn_tokumu");
+			game.Tap("Btn_station01_h_t2");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Old Station\"")));
+			game.Tap("listitem_03_tokumu(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Tap("btn_yes");
+			Assert.True(Talk(game, () => Scene == "home" && clear(99) == 1 && game.Show().Contains("Lab_popup \"Multiplay is now open.\"")));
+			Assert.Contains("btn_jihen [button]\n", game.Show());
+			Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { 4, 5, 6, 7, 39, 99 }.Select(clear));
+			Assert.Equal(1, Cleared(game, 11));
+			Assert.Equal(0, Cleared(game, 12));
+		}
+	}
+
+	// Part C (Tutorial_Main's UnlockMultiplay, quests 8, 9, 10, 40, 11, UnlockShop, Shop): from home, the multiplay unlock's
+	// popup (tutorial/Regist 12); the incidents 8, 9, 10, each through the incidents' button that the tutorial marks; the
+	// black tag it opens (quest 40, "now open" at home) through the special missions' button, the black tags' button and
+	// its card, each marked; incident 11; the shop's unlock (tutorial/Regist 13), and the shop step: the launcher's shop
+	// button (marked) starts the tutorial's script (tuto_mission4) into the shop, whose back button leads home (14).
+	[Fact]
+	public void J40_FromTheMultiplayUnlockThroughIncidentsAndTheBlackTagToTheShop()
+	{
+		using (Game game = TutorialAt(8, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11))
+		{
+			static bool Marked(string path) => GameObject.Find(path.Split('/')[0])?.transform.Find(path.Substring(path.IndexOf('/') + 1)) != null;
+			int Clear(int cn) => (int)(game.User["QUEST"]["LIST"].AsArray().LastOrDefault(q => (int)q["CN"] == cn)?["CLEAR"] ?? 0);
+			void Play(int cn)
+			{
+				Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Start Quest " + cn + "?\"")));
+				game.Tap("btn_yes");
+				Assert.True(Talk(game, () => Scene == "home" && Clear(cn) == 1 && BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.GetDataFromCN(cn)?.CLEAR == 1));
+			}
+
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Multiplay is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 12) == 1 && TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Multiplay)));
+			foreach (int cn in new[] { 8, 9, 10 })
+			{
+				Assert.True(game.Run(() => Scene == "home" && Marked("btn_jihen/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+				game.Tap("btn_jihen");
+				game.Tap("listitem_03_jihen");
+				Play(cn);
+			}
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Quest 40 is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Marked("btn_tokumu/TutorialPoint_in/TutorialNextPointIcon(Clone)") && Marked("Btn_huda_kuro/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			game.Tap("btn_tokumu");
+			Assert.True(Point(game, () => !game.Show().Contains("TalkWindow")));
+			game.Tap("Btn_huda_kuro");
+			Assert.True(game.Run(() => game.Show().Contains("listitem_03_tokumu(Clone) [button]\n                Lab_title \"Quest 40\"")));
+			Assert.True(Marked("listitem_03_tokumu(Clone)/anime/TutorialPoint_in/TutorialNextPointTokumuIcon(Clone)"));
+			game.Tap("listitem_03_tokumu(Clone)", "Quest 40");
+			Play(40);
+			Assert.True(game.Run(() => Marked("btn_jihen/TutorialPoint_in/TutorialNextPointIcon(Clone)") && !Marked("Btn_huda_kuro/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			game.Tap("btn_jihen");
+			game.Tap("listitem_03_jihen");
+			Play(11);
+
+			// The shop: its unlock, then the shop step marks the launcher's shop button and keeps the incidents shut until home.
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"The shop is now open.\"")));
+			game.Tap("btn_close");
+			Assert.True(game.Run(() => Cleared(game, 13) == 1 && game.Show().Contains("Btn_02 [button]\n") && Marked("Btn_02/TutorialPoint_in/TutorialNextPointIcon(Clone)")));
+			Assert.False(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Jihen));
+			game.Tap("Btn_02");
+			Assert.True(game.Run(() => Scene == "shop" && game.Show().Contains("Btn_back [button]")));
+			Assert.Equal("tuto_mission4", GameStateManager.Mission.FileName);
+			game.Tap("Btn_back");
+			Assert.True(game.Run(() => Scene == "home" && Cleared(game, 14) == 1 && game.Show().Contains("btn_jihen [button]")));
+			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Jihen));
+			Assert.All(new[] { 12, 13, 14 }, cn => Assert.Equal(1, Cleared(game, cn)));
+			Assert.All(new[] { 8, 9, 10, 40, 11 }, cn => Assert.Equal(1, Clear(cn)));
+			Assert.True(TutorialController.IsTutorial);
+		}
+	}
+
 	// Segment D (quests 12, 13, 14, 41, 98, the weapon steps and the tutorial's end): from home after quest 11, the incidents'
 	// button offers the tutorial's next incident each time (12, 13, 14: a stage's talk, then home, the quest cleared); the
 	// last opens the tutorial's black tag (41), whose card the special missions' screen lists; the first visit there plays
@@ -302,14 +617,8 @@ public class TutorialTests
 	[Fact]
 	public void J40_TutorialLeadsThroughTheWeaponUnlockAndTheWorkshopToItsEnd()
 	{
-		using (Game game = new Game())
+		using (Game game = TutorialAt(0, s => s.State["start"]["WEAPON"] = new JsonArray(), Enumerable.Range(2, 13).ToArray()))
 		{
-			game.Server.State["start"]["WEAPON"] = new JsonArray();
-			game.Server.State["newUser"]["TUTORIAL"] = Rows(Enumerable.Range(2, 13), "CLEAR_COUNT");
-			game.Server.State["newUser"]["QUEST"]["LIST"] = Rows(Missions, "CLEAR");
-			game.Tap("btn_start");
-			Assert.True(game.Run(() => game.Show().Contains("PopupYNDownload")));
-			game.Tap("btn_yes");
 			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Weapons are now open.\"")));
 			Assert.True(TutorialController.IsTutorial);
 			Assert.True(TutorialHomeUnlockManager.IsUnlock(TutorialHomeUnlockManager.HomeButton.Weapon));
