@@ -569,12 +569,13 @@ public class TutorialTests
 		}
 	}
 
-	// Segment D (quests 12, 13, 14, 41, 98, the weapon steps and the tutorial's end): from home after quest 11, the incidents'
-	// button offers the tutorial's next incident each time (12, 13, 14: a stage's talk, then home, the quest cleared); the
-	// last opens the tutorial's black tag (41), whose card the special missions' screen lists; the first visit there plays
-	// its talk (tutorial/Regist 24); the card's quest runs the same way back home.
+	// Segment D (quests 12, 13, 14, 41, 98, the weapon steps and the tutorial's end), its first part: from home after quest
+	// 11, the incidents' button offers the tutorial's next incident each time (12, 13, 14: a stage's talk, then home, the
+	// quest cleared); the last opens the tutorial's black tag (41), whose card the special missions' screen lists; the first
+	// visit there plays its talk (tutorial/Regist 24); the card's quest runs the same way back home, where the tutorial
+	// waits for quest 98 (not in the seed yet).
 	[Fact]
-	public void J40_TutorialLeadsFromIncident12ThroughTheWeaponStepsToItsEnd()
+	public void J40_SegmentD_TutorialLeadsThroughIncidents12To14AndTheBlackTag41()
 	{
 		using (Game game = TutorialAt(12, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14))
 		{
