@@ -1,7 +1,8 @@
 // Stand-in for the touch screen and the display: typed commands between frames.
 //   tap NAME [TEXT] waits up to 10 s for an active object of that name that takes touches (an enabled collider, as
-//                   NGUI needs; with TEXT, one that holds a label of that text: one card of a list) and sends it the
-//                   touch as NGUI does: OnPress(true), OnPress(false), OnClick
+//                   NGUI needs; with TEXT, one that holds a label of that text: one card of a list; NAME * for any
+//                   name, as a unit's item named by its id) and sends it the touch as NGUI does: OnPress(true),
+//                   OnPress(false), OnClick
 //   type NAME TEXT  gives the UIInput of that name the text and submits it
 //   show            prints the active screens and popups: each label's text, each button's name and state
 //   wait S          lets S seconds of frames pass
@@ -193,7 +194,7 @@ public static class Touch
 
 	// The newest active objects of that name with a component of T that passes the check (a popup opens on top).
 	static IEnumerable<T> Find<T>(string name, Func<T, bool> ok) where T : Component =>
-		UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.name == name && ok(c)).Reverse();
+		UnityEngine.Object.FindObjectsOfType<T>().Where(c => (c.name == name || name == "*") && ok(c)).Reverse();
 
 	static T Until<T>(Func<T> get, double seconds) where T : class
 	{
