@@ -579,9 +579,6 @@ public class TutorialTests
 	{
 		using (Game game = TutorialAt(12, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14))
 		{
-			// The seed's own black tags (21, then 22 opened by it) cleared, so that the black tags' list holds the tutorial's
-			// card alone (it lists the first open one and the next locked one, and a tap by name takes the newest).
-			foreach (int cn in new[] { 21, 22 }) game.User["QUEST"]["LIST"].AsArray().Add(new JsonObject { ["CN"] = cn, ["CLEAR"] = 1 });
 			foreach (int cn in new[] { 12, 13, 14 })
 			{
 				Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("btn_jihen [button]")));
@@ -598,7 +595,7 @@ public class TutorialTests
 			Assert.True(Point(game, () => !game.Show().Contains("TalkWindow(Clone)") && Cleared(game, 24) == 1));
 			game.Tap("Btn_huda_kuro");
 			Assert.Contains("Lab_title \"Quest 41\"", game.Show());
-			game.Tap("listitem_03_tokumu(Clone)");
+			game.Tap("listitem_03_tokumu(Clone)", "Quest 41");
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
 			game.Tap("btn_yes");
 			Assert.True(game.Run(() => Scene == "stage"));
