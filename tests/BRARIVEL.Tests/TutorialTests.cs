@@ -656,5 +656,28 @@ public class TutorialTests
 		}
 	}
 
+	// Segment E (quest 98, the weapon battles): from home after the black tag 41, the tutorial marks the special missions'
+	// button and their Old Town spot (t_spot_01) and locks the incidents; the spot's list holds quest 98, which runs back
+	// home, cleared; the incidents open again and the weapons' unlock popup comes.
+	[Fact]
+	public void J40_SegmentE_Quest98FromTheOldTownSpotToTheWeaponUnlock()
+	{
+		using (Game game = TutorialAt(98, Enumerable.Range(2, 13).ToArray()))
+		{
+			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("btn_jihen [button, disabled]")));
+			Assert.True(game.Run(() => Pointed("btn_tokumu")));
+			game.Tap("btn_tokumu");
+			Assert.True(game.Run(() => GameObject.Find("TutorialNextPointSpotIcon(Clone)")?.transform.parent.parent.name == "t_spot_01"));
+			game.Tap("Btn_station01_h_t2", "Old Town");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Weapon Battles\"")));
+			game.Tap("listitem_03_tokumu(Clone)");
+			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
+			game.Tap("btn_yes");
+			Assert.True(Talk(game, () => Scene == "home" && QuestCleared(game, 98) && game.Show().Contains("Lab_popup \"Weapons are now open.\"")));
+			Assert.Contains("btn_jihen [button]\n", game.Show());
+			Assert.True(TutorialController.IsTutorial);
+		}
+	}
+
 	static bool QuestCleared(Game game, int cn) => game.User["QUEST"]["LIST"].AsArray().Any(q => (int)q["CN"] == cn && (int)q["CLEAR"] == 1);
 }
