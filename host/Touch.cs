@@ -124,7 +124,7 @@ public static class Touch
 
 	// Whether the screen shows the command's TEXT (after its word), its lines as `show` prints them without their indent.
 	static bool Shows(string line) =>
-		string.Join("\n", Show().Split('\n').Select(l => l.Trim())).Contains(line.Trim().Split(' ', 2)[1].Replace("\\n", "\n"));
+		string.Join("\n", Show().Split('\n').Select(l => l.Trim())).Contains(line.Trim().Split(' ', 2).Last().Replace("\\n", "\n"));
 
 	public static bool Talk(Func<bool> until, double seconds = 60)
 	{

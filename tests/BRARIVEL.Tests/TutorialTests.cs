@@ -35,14 +35,7 @@ public class TutorialTests
 	}
 
 	// Goes on through the tutorial's talk and tips and the battle's cut-ins (a press skips them) until the condition holds.
-	static bool Talk(Game game, System.Func<bool> until) => game.Run(() =>
-	{
-		if (until()) return true;
-		BattleMain main = BattleMain.GetInst();
-		if (main != null && (bool)Game.Get(main, "m_isStaging")) Touch.Press();
-		else if (!Touch.Tap("Btn_talk", 0) && !Touch.Tap("TutorialTipsImage(Clone)", 0) && !Touch.Tap("Btn_select_01", 0)) Touch.Tap("Btn_tutorial_ok", 0);
-		return false;
-	}, 30);
+	static bool Talk(Game game, System.Func<bool> until) => Touch.Talk(until, 30);
 
 	// Goes on through the talk windows that the tutorial opens outside the stage (a tap on the window) until the condition holds.
 	static bool Point(Game game, System.Func<bool> until) => game.Run(() => until() || !Touch.Tap("Anchors_left", 0) && false, 30);
