@@ -311,7 +311,7 @@ namespace UnityEngine
 				if (!moved)
 				{
 					stack.Pop();
-					if (stack.Count == 0) { done = true; return; }
+					if (stack.Count == 0) { done = true; Resume(); return; }
 					continue;
 				}
 				object cur = top.Current;
@@ -323,6 +323,13 @@ namespace UnityEngine
 				if (cur is CustomYieldInstruction y && !y.keepWaiting) continue;
 				return;
 			}
+		}
+
+		// The engine goes on with a coroutine that waits on this one in the frame this one ends.
+		void Resume()
+		{
+			foreach (Coroutine c in Engine.coroutines.ToArray())
+				if (c.wait == this && !c.done && !Object.IsNull(c.owner)) c.Run();
 		}
 	}
 }

@@ -494,7 +494,7 @@ public class TutorialTests
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
 			game.Tap("btn_yes");
 			Assert.True(Talk(game, () => Scene == "home" && clear(99) == 1 && game.Show().Contains("Lab_popup \"Multiplay is now open.\"")));
-			Assert.Contains("btn_jihen [button]\n", game.Show());
+			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button]\n")));
 			Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { 4, 5, 6, 7, 39, 99 }.Select(clear));
 			Assert.Equal(1, Cleared(game, 11));
 			Assert.Equal(0, Cleared(game, 12));
