@@ -646,13 +646,15 @@ public class TutorialTests
 		}
 	}
 
-	// Segment E (quest 98, the weapon battles), as far as it runs: from home after the black tag 41, the tutorial marks the
-	// special missions' button and their Old Town spot (t_spot_01) and locks the incidents; the spot's list holds quest 98,
-	// whose stage leads into its battle (the deck's sortie); there the tutorial summons its weapon (510011) at the first
-	// summon step, talks, and points at the node (4, 2), where the player summons the deck's unit. It stops there: the
-	// summon step that the tutorial ends (BattleMain.SummonStepEnd) does not end (the report says why).
+	// Segment E (quest 98, the weapon battles): from home after the black tag 41, the tutorial marks the special missions'
+	// button and their Old Town spot (t_spot_01) and locks the incidents; the spot's list holds quest 98, whose six
+	// sections (a talk before each of three battles) lead through the deck's sortie into its three battles. In each the
+	// tutorial summons its weapons at the first summon step (the Pistol 510011, four Rifles 550011 in a column, the Shotgun
+	// 540011), talks, and points at the node where the player summons the deck's unit ((4, 2), (5, 4), (6, 2)); the
+	// summon step ends as the summon does, the player's turn passes, the battle is held to its end and the tutorial talks
+	// over the result. The quest ends home, where the weapons' unlock (the next segment's start) shows.
 	[Fact]
-	public void J40_SegmentE_Quest98FromTheOldTownSpotIntoTheFirstWeaponBattle()
+	public void J40_SegmentE_Quest98FromTheOldTownSpotThroughItsThreeWeaponBattles()
 	{
 		using (Game game = TutorialAt(98, Enumerable.Range(2, 13).ToArray()))
 		{
@@ -665,21 +667,39 @@ public class TutorialTests
 			game.Tap("listitem_03_tokumu(Clone)");
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
 			game.Tap("btn_yes");
-			Assert.True(Talk(game, () => Scene == "deckedit" && game.Show().Contains("Btn_sortile [button]")));
-			game.Wait(1);
-			game.Tap("Btn_sortile");
-			game.Tap("btn_yes");
-			Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")));
-			Assert.Contains("quest/BattleStart", game.Server.Requests);
-			game.Wait(1);
-			game.Tap("Btn_popup_ok");
-			Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")));
-			Assert.Contains("Battle_Weapons(Clone)", game.Show());
-			game.Drag("Node_20", "Node_20");
-			game.Wait(1);
-			game.Tap("btn_recall");
-			Assert.True(Talk(game, () => game.Show().Contains("majin_player__eMajin_A")));
-			Assert.Equal(0, (int)(game.User["QUEST"]["LIST"].AsArray().SingleOrDefault(q => (int)q["CN"] == 98)?["CLEAR"] ?? 0));
+			string[] nodes = { "Node_20", "Node_37", "Node_22" };
+			int[] weapons = { 2, 5, 2 };
+			string[] results = { "TUTORIAL15_05_00", "TUTORIAL37_03", "TUTORIAL38_02" };
+			for (int b = 0; b < 3; b++)
+			{
+				Assert.True(Talk(game, () => Scene == "deckedit" && game.Show().Contains("Btn_sortile [button]")));
+				game.Wait(1);
+				game.Tap("Btn_sortile");
+				game.Tap("btn_yes");
+				Assert.True(game.Run(() => Scene == "battle_2D" && game.Show().Contains("Btn_popup_ok [button]")));
+				Assert.Equal(2 * b + 2, (int)game.User["QUEST"]["SUSPEND"]["SECTION_NO"]);
+				game.Wait(1);
+				game.Tap("Btn_popup_ok");
+				Assert.True(Talk(game, () => game.Show().Contains("operate_root\n          TutorialArrow(Clone)")));
+				Assert.Equal(weapons[b], System.Text.RegularExpressions.Regex.Matches(game.Show(), "Battle_Weapons").Count);
+				game.Drag(nodes[b], nodes[b]);
+				game.Wait(1);
+				game.Tap("btn_recall");
+				// The player's turn: the second battle's tutorial talks as it begins.
+				Assert.True(Talk(game, () => game.Show().Contains("Btn_ok [button]\n")));
+				game.Wait(1);
+				Assert.True(Talk(game, () => game.Show().Contains("Btn_ok [button]\n") && !game.Show().Contains("TalkWindow")));
+				Assert.Contains("majin_player__eMajin_A", game.Show());
+				game.Tap("Btn_ok");
+				game.Tap("Btn_yes");
+				Assert.True(game.Run(() => !game.Show().Contains("YesNoPopup")));
+				Assert.True(Talk(game, () => game.Show().Contains("Lab_talk_0 \"" + results[b] + "\"")));
+				Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")));
+				Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30));
+			}
+			Assert.True(Talk(game, () => Scene == "home" && game.Show().Contains("Lab_popup \"Weapons are now open.\"")));
+			Assert.True(QuestCleared(game, 98));
+			Assert.Equal(3, game.Server.Requests.Count(r => r == "quest/BattleFinish"));
 		}
 	}
 
