@@ -484,10 +484,11 @@ public class TutorialTests
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
 			game.Tap("btn_yes");
 			Assert.True(Talk(game, () => Scene == "home" && clear(39) == 1 && game.Show().Contains("t_spot_08")));
-			// Quest 99: the incidents are locked while it waits; the special missions' screen shows the Old Station (t_spot_08),
+			// Quest 99: the incidents are locked while it waits; the special missions' screen marks the Old Station (t_spot_08),
 			// whose list holds it; back home the incidents open again and the next segment's notice comes.
 			Assert.True(game.Run(() => game.Show().Contains("btn_jihen [button, disabled]")));
 			game.Tap("btn_tokumu");
+			Assert.True(game.Run(() => GameObject.Find("TutorialNextPointSpotIcon(Clone)")?.transform.parent.parent.name == "t_spot_08"));
 			game.Tap("Btn_station01_h_t2");
 			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Old Station\"")));
 			game.Tap("listitem_03_tokumu(Clone)");
