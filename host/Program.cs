@@ -1,7 +1,8 @@
 // The start: plays the engine's part. It builds each scene's root objects from a table (scenes and prefabs are
 // engine data that is not written; "A+B" is one object carrying both components, their references to each other set
 // as the inspector would), creates the persistent _System managers that BootStrap would load, boots Boot_Scene and
-// runs the player loop.
+// runs the player loop. URLSchemeListener is a root of the home scene, not a _System manager: it keeps itself across
+// scenes, drops a second copy, and reads the tutorial list that only the login loads.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,14 +10,14 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController\n.Objects = @Tutorial/TutorialArrow, @Tutorial/TutorialSwipe, @Tutorial/TutorialSwipeIcon, @Tutorial/TutorialTipsImage, @Tutorial/TutorialMaskImage", "TalkWindowManager\n.TalkWindowPrefab = @Common/TalkWindow", "PurchaseSelector+PurchaseManager", "URLSchemeListener", "ResourcesManager", "@System/UICamera" };
+	static readonly string[] SystemManagers = { "BRARIVEL.Net.Master.MasterDataManager", "AssetBundleManager", "PopupManager", "Sound_Manager+Sound_Music+Sound_Music_Manager+Sound_Se+Sound_Vo", "LockInputManager", "TutorialController\n.Objects = @Tutorial/TutorialArrow, @Tutorial/TutorialSwipe, @Tutorial/TutorialSwipeIcon, @Tutorial/TutorialTipsImage, @Tutorial/TutorialMaskImage", "TalkWindowManager\n.TalkWindowPrefab = @Common/TalkWindow", "PurchaseSelector+PurchaseManager", "ResourcesManager", "@System/UICamera" };
 
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{
 		["boot"] = new[] { "Boot_Scene" },
 		["logo"] = new[] { "Logo_Screen" },
 		["title"] = new[] { "Title_Scene\n.Objects = @Title/Title_Screen\n.BGM_Title = @Sound/BGM_Title", "BRARIVELApp+BRARIVEL.Net.BRARIVELNetwork\n.connectingIconPrefab = @System/ConnectingIcon", "MissionManager" },
-		["home"] = new[] { "Home_Scene\n.Objects = @Home/Home_Screen", "MissionManager" },
+		["home"] = new[] { "Home_Scene\n.Objects = @Home/Home_Screen", "MissionManager", "URLSchemeListener" },
 		["areamap"] = new[] { "@AreaMap/AreaMap_Scene", "MissionManager" },
 		["battle_2D"] = new[] { "Battle_Scene\n.Battle_Screen_Prefab = @Battle/Battle_Screen_Prefab\n.Battle_ChargeAttack_Bg_Prefab = @Battle/Battle_ChargeAttack_Bg_Prefab" },
 		["stage"] = new[] { "@Adv2/Stage_Scene", "MissionManager" },

@@ -17,6 +17,8 @@
 //                   (Btn_talk, Anchors_left, TutorialTipsImage(Clone), Btn_select_01, Btn_tutorial_ok), or a press
 //                   through a battle's cut-in
 //   press [NAME]    a raw touch (down, then up) on the object NAME, or on the middle of the screen: skips a battle's cut-in
+//   link URL        the phone's system opening a link into the app (demonsgate://...): the URL stored under the pref
+//                   URLScheme, then the app sent to the background and back (OnApplicationPause true, then false)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,6 +43,10 @@ public static class Touch
 			case "drag": return w.Length > 1 && Drag(w[1], w.Length > 2 ? w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0]) ? null : "nothing to drag: " + line;
 			case "talk": return Talk(() => Shows(line)) ? null : "nothing came: " + line;
 			case "press": return Press(w.Length > 1 ? w[1] : null) ? null : "nothing to press: " + line;
+			case "link":
+				if (w.Length < 2) return "no link: " + line;
+				Link(w[1]);
+				return null;
 			case "wait":
 				if (double.TryParse(w.Length > 1 ? w[1] : "1", NumberStyles.Float, CultureInfo.InvariantCulture, out double s)) Wait(s);
 				else if (Until(() => Shows(line) ? line : null, 30) == null) return "nothing came: " + line;
@@ -149,6 +155,17 @@ public static class Touch
 		Frame();
 		Frame();
 		return true;
+	}
+
+	// A link opened into the app: the phone's system stores it under URLScheme and resumes the app.
+	public static void Link(string url)
+	{
+		PlayerPrefs.SetString("URLScheme", url);
+		PlayerPrefs.Save();
+		Engine.Pause(true);
+		Frame();
+		Engine.Pause(false);
+		Frame();
 	}
 
 	// The camera that the board's InputManager casts its touches through.

@@ -93,6 +93,13 @@ namespace UnityEngine
 			Time.Reset(); Random.InitState(0); PlayerPrefs.Reset(); Application.Reset(); Prefab.Reset();
 		}
 
+		// The app sent to the background (true) and back (false), as a phone does when a link opens it: each behaviour hears it.
+		public static void Pause(bool paused)
+		{
+			foreach (MonoBehaviour m in behaviours.ToArray())
+				if (m.started && !m.destroyed && m.isActiveAndEnabled) Invoke(m, "OnApplicationPause", paused, out _);
+		}
+
 		static void Message(MonoBehaviour[] all, string name)
 		{
 			foreach (MonoBehaviour m in all)

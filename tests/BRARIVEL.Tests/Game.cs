@@ -119,6 +119,7 @@ public sealed class Game : IDisposable
 		Run(() => PhotonNetwork.connectionStateDetailed == PeerState.PeerCreated, 5);
 		PhotonNetwork.player.customProperties.Clear();
 		GameStateManager.TacticsId = GameStateManager.CoopRoomIdFromURLScheme = 0;
+		GameStateManager.MadeCoopRoomId.Clear(); GameStateManager.ReceivedCampaignIds.Clear();
 		MissionManager.Reboot();
 		TutorialController.IsTutorial = TutorialController.IsTutorialFinish = false;
 		TutorialHomeIconManager.ClearNextPoint(); TutorialHomeSpotIconManager.ClearNextPoint(); TutorialHomeHudaIconManager.ClearNextPoint(); TutorialHomeTokumuIconManager.ClearNextPoint();

@@ -19,7 +19,8 @@ public class HomeTests
 	static int After(Game g, string api, int from) => g.Server.Requests.Skip(from).Count(r => r == api);
 	static void Home(Game g) { foreach (IEnumerator c in Home_Scene.GetRequestList()) Assert.True((bool)g.Do(c)); }
 	static long Seq => NetworkManager.ResponseCache.API.SEQ;
-	static void Resume() => UnityEngine.Object.FindObjectOfType<URLSchemeListener>().gameObject.SendMessage("OnApplicationPause", false);
+	// A link opened into the app, as the host's command gives it (the URLScheme pref, then the pause and the resume).
+	static void Link(string url) => Assert.Null(Touch.Run("link " + url));
 
 	// Home as the player meets it: a user past the tutorial starts the game (the fixture's start-up), the achievement list
 	// of the next start arrives (a new account skips its first), and the code's own scene change goes home. A fresh
@@ -179,31 +180,43 @@ public class HomeTests
 	[Fact]
 	public void J36_ASerialCodeLinkIsSentOnceAndItsRewardGoesToThePresentBox()
 	{
-		using (Game game = new Game())
+		using (Game game = AtHome())
 		{
-			game.Login();
 			int presents = NetworkManager.ResponseCache.PRESENT.COUNT;
-			PlayerPrefs.SetString("URLScheme", "demonsgate://serialcampaign/?cid=welcome&scd=WELCOME2016");
-			Resume();
+			Link("demonsgate://serialcampaign/?cid=welcome&scd=WELCOME2016");
 			Assert.True(game.Run(() => NetworkManager.ResponseCache.PRESENT.COUNT == presents + 1));
 			Assert.Equal(new[] { "welcome:WELCOME2016" }, game.User["SERIALS"].AsArray().Select(k => (string)k));
 			Assert.False(PlayerPrefs.HasKey("URLScheme"));
-			PlayerPrefs.SetString("URLScheme", "demonsgate://serialcampaign/?cid=welcome&scd=WELCOME2016");
-			Resume();
+			Link("demonsgate://serialcampaign/?cid=welcome&scd=WELCOME2016");
 			Assert.Single(GameStateManager.ReceivedCampaignIds, p => p.Value == "WELCOME2016");
+		}
+	}
+
+	// The phone stored the link before the program started: home, the first scene past the login, takes it.
+	[Fact]
+	public void J36_ALinkStoredBeforeTheStartIsTakenAtHome()
+	{
+		using (Game game = AtHome(g =>
+		{
+			PlayerPrefs.SetString("URLScheme", "demonsgate://serialcampaign/?cid=welcome&scd=WELCOME2016");
+			PlayerPrefs.Save();
+			Program.Boot(g.Server.Url, g.Data, "title");
+		}))
+		{
+			Assert.Equal("The reward was sent to the present box.", game.TapServerPopup());
+			Assert.Equal(new[] { "welcome:WELCOME2016" }, game.User["SERIALS"].AsArray().Select(k => (string)k));
+			Assert.False(PlayerPrefs.HasKey("URLScheme"));
 		}
 	}
 
 	[Fact]
 	public void J36_AnUnknownSerialCodeIsRefused()
 	{
-		using (Game game = new Game())
+		using (Game game = AtHome())
 		{
-			game.Login();
 			int presents = game.User["PRESENT"].AsArray().Count;
 			long seq = Seq;
-			PlayerPrefs.SetString("URLScheme", "demonsgate://serialcampaign/?cid=welcome&scd=NOPE");
-			Resume();
+			Link("demonsgate://serialcampaign/?cid=welcome&scd=NOPE");
 			Assert.True(game.Run(() => Seq > seq));
 			Assert.Equal("SERIAL", NetworkManager.ResponseCache.API.ERROR_CODE);
 			Assert.Equal(presents, game.User["PRESENT"].AsArray().Count);
@@ -211,24 +224,17 @@ public class HomeTests
 		}
 	}
 
-	[Theory]
-	[InlineData(false, 42)]
-	public void J36_ACoopLinkTakesTheRoomAndGoesHomeOnceCoopIsOpen(bool coop, int room)
+	[Fact]
+	public void J36_ACoopLinkIsDroppedWhileTheTutorialKeepsCoopShut()
 	{
-		using (Game game = new Game())
+		using (Game game = AtHome())
 		{
-			game.Login();
-			if (coop)
-			{
-				game.User["TUTORIAL"].AsArray().Add(new JsonObject { ["CN"] = (int)TutorialDefine.CoopCreate, ["CLEAR_COUNT"] = 1 });
-				Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqTutorialList>()));
-			}
+			game.User["TUTORIAL"].AsArray().RemoveAt((int)TutorialDefine.CoopCreate - 1);
+			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqTutorialList>()));
 			int n = game.Server.Requests.Count;
-			PlayerPrefs.SetString("URLScheme", "demonsgate://coop/?room_id=" + room);
-			Resume();
-			Assert.Equal(coop, game.Run(() => SceneManager.GetActiveScene().name == "home", coop ? 20 : 1));
-			Assert.Equal(coop ? room : 0, GameStateManager.CoopRoomIdFromURLScheme);
-			Assert.Equal(coop ? 1 : 0, After(game, "tactics/RecruitList", n));
+			Link("demonsgate://coop/?room_id=42");
+			Assert.False(game.Run(() => game.Server.Requests.Count > n, 1));
+			Assert.Equal(0, GameStateManager.CoopRoomIdFromURLScheme);
 			Assert.False(PlayerPrefs.HasKey("URLScheme"));
 		}
 	}
@@ -240,14 +246,10 @@ public class HomeTests
 	[InlineData("demonsgate://serialcampaign/?x=1")]
 	public void J36_LinksOfAnyOtherShapeAreDropped(string link)
 	{
-		using (Game game = new Game())
+		using (Game game = AtHome())
 		{
-			game.Login();
-			game.User["TUTORIAL"].AsArray().Add(new JsonObject { ["CN"] = (int)TutorialDefine.CoopCreate, ["CLEAR_COUNT"] = 1 });
-			Assert.True((bool)game.Do(APIHelper.ReqCommon<ReqTutorialList>()));
 			int n = game.Server.Requests.Count;
-			PlayerPrefs.SetString("URLScheme", link);
-			Resume();
+			Link(link);
 			Assert.False(game.Run(() => game.Server.Requests.Count > n, 1));
 			Assert.Equal(0, GameStateManager.CoopRoomIdFromURLScheme);
 			Assert.False(PlayerPrefs.HasKey("URLScheme"));
@@ -397,8 +399,7 @@ public class HomeTests
 		using (Game game = AtHome())
 		{
 			int n = game.Server.Requests.Count;
-			PlayerPrefs.SetString("URLScheme", "demonsgate://coop/?room_id=43");
-			Resume();
+			Link("demonsgate://coop/?room_id=43");
 			Assert.True(game.Run(() => After(game, "tactics/RecruitList", n) == 1 && Settled("home") && Shown(game, "Home_Screen(Clone)") != null));
 			Assert.Equal(43, GameStateManager.CoopRoomIdFromURLScheme);
 			Assert.False(PlayerPrefs.HasKey("URLScheme"));
