@@ -51,8 +51,11 @@ public class UIGrid : UIWidgetContainer
 
 public class UITable : UIWidgetContainer
 {
+	public enum Sorting { None, Alphabetic }
+
 	public int columns;
 	public bool repositionNow;
+	public Sorting sorting;
 
 	public void Reposition()
 	{
@@ -60,6 +63,7 @@ public class UITable : UIWidgetContainer
 		List<Transform> l = new List<Transform>();
 		for (int i = 0; i < transform.childCount; i++)
 			if (transform.GetChild(i).gameObject.activeSelf) l.Add(transform.GetChild(i));
+		if (sorting == Sorting.Alphabetic) l.Sort((a, b) => string.Compare(a.name, b.name));
 		Bounds[] b = l.ConvertAll(t => NGUIMath.WidgetBounds(t, t)).ToArray();
 		int cols = columns > 0 ? columns : Math.Max(1, l.Count);
 		float[] w = new float[cols], h = new float[(l.Count + cols - 1) / cols];

@@ -304,6 +304,13 @@ public class ShopTests
 			game.Tap("Btn_Buy");
 			See(game, "Lab_name \"Gacha Ticket\"");
 			See(game, "Lab_name \"Coffee\"");
+			// The goods as the list lays them out, top to bottom and left to right.
+			string[] Goods() => UnityEngine.Object.FindObjectsOfType<ListItem_ShopItem>().OrderBy(i => -i.transform.localPosition.y).ThenBy(i => i.transform.localPosition.x).Select(i => i.GetScript<UILabel>("Lab_name").text).ToArray();
+			Assert.Equal(new[] { "Soul Shard", "Charm", "Coffee", "Gacha Ticket" }, Goods());
+			game.Tap("Btn_sort");
+			game.Tap("sort", "名前");
+			game.Tap("btn_ok");
+			Assert.True(game.Run(() => Goods().SequenceEqual(new[] { "Charm", "Coffee", "Gacha Ticket", "Soul Shard" })), string.Join(", ", Goods()));
 			game.Tap("Btn_etcetera");
 			See(game, "Lab_need_money \"0\"");
 			game.Tap("Btn_plus");
