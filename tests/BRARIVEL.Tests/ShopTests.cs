@@ -214,6 +214,8 @@ public class ShopTests
 			See(game, "Weapon_Dictionary");
 			string book = game.Show();
 			Assert.Equal(new[] { "No.001", "No.002", "No.003", "No.004" }, new[] { "No.001", "No.002", "No.003", "No.004", "No.005" }.Where(book.Contains));
+			game.Tap("Btn_weapon", "No.001");
+			See(game, "Lab_wepontxt \"A plain gun.\"");
 		}
 	}
 
