@@ -222,7 +222,7 @@ public class ShopTests
 	[Fact]
 	public void J28_GachaRevealsItsDrawsAndListsThem()
 	{
-		using (Game game = AtHome())
+		using (Game game = AtHome(g => g.Server.State["start"]["ITEM"].AsArray().Single(i => (int)i["CN"] == 20001)["COUNT"] = 2))
 		{
 			// The title's download: the demons' models and motions, which the reveal builds before it shows the demon.
 			AssetBundleManager.LoadRequestAll();
@@ -233,7 +233,7 @@ public class ShopTests
 			See(game, "PGM_00_count \"1\"");
 			game.Tap("PGM_yes");
 			See(game, "Gacha_View_ResultMajinData(Clone)");
-			Assert.Equal((0, 2), (Held(game.User, 20001), game.User["DEMON"].AsArray().Count));
+			Assert.Equal((1, 2), (Held(game.User, 20001), game.User["DEMON"].AsArray().Count));
 			See(game, "Lab_name \"" + ((int)game.User["DEMON"][1]["CN"] == 1004 ? "Cait Sith" : "Cerberus") + "\"");
 			game.Tap("Btn_back");
 			See(game, "Gacha_Screen_Top(Clone)");
@@ -255,6 +255,12 @@ public class ShopTests
 			See(game, "Gacha_Screen_Top(Clone)");
 			Assert.Equal((sephirah - 50, 12), (Held(game.User, 30001) + Held(game.User, 30002), game.User["DEMON"].AsArray().Count));
 			Assert.All(game.User["DEMON"].AsArray().Skip(1), d => Assert.Contains((int)d["CN"], new[] { 1004, 1005 }));
+
+			// The event's tab draws Pixie, whose model the reveal builds too.
+			game.Tap("Gacha_ListItem_TopButton(Clone)", "Mythology");
+			game.Tap("PGM_gacha_lotx01");
+			game.Tap("PGM_yes");
+			See(game, "Lab_name \"Pixie\"");
 		}
 	}
 
