@@ -410,6 +410,9 @@ public class MissionTests
 		{
 			RedTag(game);
 			int yen = (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"];
+			game.Tap("btn_condition");
+			Assert.True(game.Run(() => game.Show().Contains("label_mission_s \"Win 1 battle(s)\"")));
+			game.Tap("PGM_close");
 			game.Tap("B-2");
 			game.Tap("btn_wait");
 			Assert.True(game.Run(() => Settled("deckedit")));
