@@ -214,13 +214,15 @@ public class ShopTests
 			See(game, "Weapon_Dictionary");
 			string book = game.Show();
 			Assert.Equal(new[] { "No.001", "No.002", "No.003", "No.004" }, new[] { "No.001", "No.002", "No.003", "No.004", "No.005" }.Where(book.Contains));
+			game.Tap("Btn_weapon", "No.001");
+			See(game, "Lab_wepontxt \"A plain gun.\"");
 		}
 	}
 
 	[Fact]
 	public void J28_GachaRevealsItsDrawsAndListsThem()
 	{
-		using (Game game = AtHome())
+		using (Game game = AtHome(g => g.Server.State["start"]["ITEM"].AsArray().Single(i => (int)i["CN"] == 20001)["COUNT"] = 2))
 		{
 			// The title's download: the demons' models and motions, which the reveal builds before it shows the demon.
 			AssetBundleManager.LoadRequestAll();
@@ -231,7 +233,7 @@ public class ShopTests
 			See(game, "PGM_00_count \"1\"");
 			game.Tap("PGM_yes");
 			See(game, "Gacha_View_ResultMajinData(Clone)");
-			Assert.Equal((0, 2), (Held(game.User, 20001), game.User["DEMON"].AsArray().Count));
+			Assert.Equal((1, 2), (Held(game.User, 20001), game.User["DEMON"].AsArray().Count));
 			See(game, "Lab_name \"" + ((int)game.User["DEMON"][1]["CN"] == 1004 ? "Cait Sith" : "Cerberus") + "\"");
 			game.Tap("Btn_back");
 			See(game, "Gacha_Screen_Top(Clone)");
@@ -253,6 +255,12 @@ public class ShopTests
 			See(game, "Gacha_Screen_Top(Clone)");
 			Assert.Equal((sephirah - 50, 12), (Held(game.User, 30001) + Held(game.User, 30002), game.User["DEMON"].AsArray().Count));
 			Assert.All(game.User["DEMON"].AsArray().Skip(1), d => Assert.Contains((int)d["CN"], new[] { 1004, 1005 }));
+
+			// The event's tab draws Pixie, whose model the reveal builds too.
+			game.Tap("Gacha_ListItem_TopButton(Clone)", "Mythology");
+			game.Tap("PGM_gacha_lotx01");
+			game.Tap("PGM_yes");
+			See(game, "Lab_name \"Pixie\"");
 		}
 	}
 
@@ -304,6 +312,13 @@ public class ShopTests
 			game.Tap("Btn_Buy");
 			See(game, "Lab_name \"Gacha Ticket\"");
 			See(game, "Lab_name \"Coffee\"");
+			// The goods as the list lays them out, top to bottom and left to right.
+			string[] Goods() => UnityEngine.Object.FindObjectsOfType<ListItem_ShopItem>().OrderBy(i => -i.transform.localPosition.y).ThenBy(i => i.transform.localPosition.x).Select(i => i.GetScript<UILabel>("Lab_name").text).ToArray();
+			Assert.Equal(new[] { "Soul Shard", "Charm", "Coffee", "Gacha Ticket" }, Goods());
+			game.Tap("Btn_sort");
+			game.Tap("sort", "名前");
+			game.Tap("btn_ok");
+			Assert.True(game.Run(() => Goods().SequenceEqual(new[] { "Charm", "Coffee", "Gacha Ticket", "Soul Shard" })), string.Join(", ", Goods()));
 			game.Tap("Btn_etcetera");
 			See(game, "Lab_need_money \"0\"");
 			game.Tap("Btn_plus");
