@@ -17,6 +17,11 @@
 //                   (Btn_talk, Anchors_left, TutorialTipsImage(Clone), Btn_select_01, Btn_tutorial_ok), or a press
 //                   through a battle's cut-in
 //   press [NAME]    a raw touch (down, then up) on the object NAME, or on the middle of the screen: skips a battle's cut-in
+//   other ID NAME [ROOM]  another player's client on the Photon server (another device): the server's user ID named NAME.
+//                   It joins the room on screen (waiting up to 10 s for one): a co-op board gets its user object with its player data, it takes the
+//                   slot the board gives it and gets ready; a PvP room gets its lobby object. With ROOM it makes the
+//                   co-op room of that id instead (the master data's first co-op quest), which the player can join; when
+//                   the player does, it enters the board as its master and gives the player the next slot
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,6 +46,9 @@ public static class Touch
 			case "drag": return w.Length > 1 && Drag(w[1], w.Length > 2 ? w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0]) ? null : "nothing to drag: " + line;
 			case "talk": return Talk(() => Shows(line)) ? null : "nothing came: " + line;
 			case "press": return Press(w.Length > 1 ? w[1] : null) ? null : "nothing to press: " + line;
+			case "other":
+				string[] o = (w.Length > 2 ? w[2] : "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				return int.TryParse(w.Length > 1 ? w[1] : "", out int id) && o.Length > 0 && Other(id, o[0], o.Length > 1 ? o[1] : null) != null ? null : "no room for: " + line;
 			case "wait":
 				if (double.TryParse(w.Length > 1 ? w[1] : "1", NumberStyles.Float, CultureInfo.InvariantCulture, out double s)) Wait(s);
 				else if (Until(() => Shows(line) ? line : null, 30) == null) return "nothing came: " + line;
@@ -149,6 +157,54 @@ public static class Touch
 		Frame();
 		Frame();
 		return true;
+	}
+
+	// Another player's client, as its device plays it: its Photon name is the user's name with PhotonLobby's suffix, its
+	// player data as the client's lobby sets it (rank 3, deck 1, tactics rank 1, no PvP record). Null where it can't join.
+	public static PhotonRemoteClient Other(int userId, string name, string roomId = null)
+	{
+		PhotonRemoteClient other = new PhotonRemoteClient(name + "隊");
+		if (roomId == null && Until(() => PhotonNetwork.room, 10) == null) return null;
+		bool coop = roomId != null || (PhotonNetwork.room?.customProperties[GameDefine.PhotonCustomPropertiesKey.Type] as string) == "Coop";
+		other.player.SetCustomProperties(coop
+			? new ExitGames.Client.Photon.Hashtable { [GameDefine.PhotonCustomPropertiesKey.Rank] = "3", [GameDefine.PhotonCustomPropertiesKey.UserId] = userId, [GameDefine.PhotonCustomPropertiesKey.DeckID] = 1, [GameDefine.PhotonCustomPropertiesKey.TacticsRank] = "1" }
+			: new ExitGames.Client.Photon.Hashtable { [GameDefine.PhotonCustomPropertiesKey.Rank] = "3", [GameDefine.PhotonCustomPropertiesKey.HP] = "3", [GameDefine.PhotonCustomPropertiesKey.UserId] = userId.ToString(), [GameDefine.PhotonCustomPropertiesKey.DeckID] = "1", [GameDefine.PhotonCustomPropertiesKey.PvPDeckName] = "Deck 1", [GameDefine.PhotonCustomPropertiesKey.PvPRecorde] = "0勝0敗" });
+		if (roomId != null) return CoopRoom(other, userId, int.TryParse(roomId, out int room) ? room : 0) ? other : null;
+		if (!other.JoinRoom(PhotonNetwork.room.name)) return null;
+		if (!coop)
+		{
+			other.Instantiate("CoopPlay/PhotonPvPLobby");
+			return other;
+		}
+		PhotonView view = other.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
+		if (Until(() => PhotonDataBase.GetPlayerIdArr().Contains(other.player.ID) ? view : null, 10) == null) return null;
+		int slot = Array.IndexOf(PhotonDataBase.GetPlayerIdArr(), other.player.ID);
+		other.Serialize(view.GetComponent<PhotonSerializeView>(), slot, true, false, false, false);  // its slot, ready, not in battle, not master, no piece moved
+		other.RPC(view, "SetCoopReady", slot, true);
+		Frame();
+		return other;
+	}
+
+	// The co-op room as Screen_MultiplayCoop.CreateRoom makes it on the other device (the operation it would make on the
+	// game's server is not made: the room names tactics 0); the player who joins finds its user object on the board.
+	static bool CoopRoom(PhotonRemoteClient other, int userId, int roomId)
+	{
+		BRARIVEL.Net.Master.MstQuest.List quest = BRARIVEL.Net.Master.MasterDataManager.Master.QUEST.LIST.FirstOrDefault(q => q.TYPE == 601);
+		if (roomId <= 0 || quest == null) return false;
+		ExitGames.Client.Photon.Hashtable p = new ExitGames.Client.Photon.Hashtable
+		{
+			[GameDefine.PhotonCustomPropertiesKey.HostName] = other.player.name, [GameDefine.PhotonCustomPropertiesKey.HostRank] = "3",
+			[GameDefine.PhotonCustomPropertiesKey.HostId] = userId, [GameDefine.PhotonCustomPropertiesKey.RoomId] = roomId.ToString("D6"),
+			[GameDefine.PhotonCustomPropertiesKey.QuestCN] = quest.CN.ToString(), [GameDefine.PhotonCustomPropertiesKey.Type] = "Coop",
+			[GameDefine.PhotonCustomPropertiesKey.TacticsId] = "0", [GameDefine.PhotonCustomPropertiesKey.Secret] = "Normal",
+		};
+		other.playerConnected = player =>
+		{
+			PhotonView view = other.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
+			other.Serialize(view.GetComponent<PhotonSerializeView>(), 0, false, false, true, false);  // PLAYER0, not ready, not in battle, master, no piece moved
+			other.RPC(view, "SetPlayerIds", new[] { other.player.ID, player.ID, -1, -1 });
+		};
+		return other.CreateRoom("CoopRoom_" + roomId.ToString("D6"), new RoomOptions { maxPlayers = 4, customRoomProperties = p, customRoomPropertiesForLobby = p.Keys.Cast<string>().ToArray() });
 	}
 
 	// The camera that the board's InputManager casts its touches through.

@@ -117,6 +117,8 @@ public static class PhotonNetwork
 			}
 			Enter(r);
 			Send("OnJoinedRoom");
+			foreach (PhotonRemoteClient c in PhotonRemoteClient.clients)
+				if (c.room == r && c.playerConnected != null) { PhotonRemoteClient other = c; Later(() => other.playerConnected(player)); }
 		});
 		return true;
 	}
@@ -178,6 +180,7 @@ public static class PhotonNetwork
 
 	internal static Room FindRoom(string roomName) => rooms.TryGetValue(roomName, out Room r) ? r : null;
 	internal static void Forget(Room r) => rooms.Remove(r.name);
+	internal static void Open(Room r) => rooms[r.name] = r;
 
 	internal static void Notify(string method, PhotonPlayer other) => Later(() => Send(method, other));
 

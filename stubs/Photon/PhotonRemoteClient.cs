@@ -1,5 +1,6 @@
 // Stand-in for Photon PUN 1.x: another player's client on the loopback server, driven from outside the program (a test
-// plays the other side of a room with it). It joins the program's room as a second player, makes its networked objects
+// or the host's `other` command plays the other side of a room with it). It joins the program's room as a second player
+// or makes a room of its own that the program may join (it is told when the program does), makes its networked objects
 // there as the program sees them (owned by it), calls RPCs on them and keeps every RPC the program sends to the others.
 using System;
 using System.Collections.Generic;
@@ -13,7 +14,18 @@ public sealed class PhotonRemoteClient : IDisposable
 	public readonly List<KeyValuePair<string, object[]>> received = new List<KeyValuePair<string, object[]>>();
 	public Room room { get; private set; }
 
+	// OnPhotonPlayerConnected on this client's side: the program joined its room.
+	public Action<PhotonPlayer> playerConnected;
+
 	public PhotonRemoteClient(string name) { player.name = name; }
+
+	// Makes a room and enters it as its master client.
+	public bool CreateRoom(string roomName, RoomOptions options)
+	{
+		if (PhotonNetwork.FindRoom(roomName) != null) return false;
+		PhotonNetwork.Open(new Room(roomName, options));
+		return JoinRoom(roomName);
+	}
 
 	public bool JoinRoom(string roomName)
 	{
@@ -21,6 +33,7 @@ public sealed class PhotonRemoteClient : IDisposable
 		if (r == null || !r.open || (r.maxPlayers > 0 && r.playerCount >= r.maxPlayers)) return false;
 		player.ID = ++r.lastActorId;
 		r.players.Add(player);
+		if (r.masterClientId == 0) r.masterClientId = player.ID;
 		room = r;
 		clients.Add(this);
 		if (PhotonNetwork.room == r) PhotonNetwork.Notify("OnPhotonPlayerConnected", player);

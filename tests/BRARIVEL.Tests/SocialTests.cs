@@ -282,7 +282,8 @@ public class SocialTests
 	}
 
 	// The board after the room is made: the first board's tips are closed (contribution, then the troop's name); Aoi answers
-	// the invite: a second Photon client joins, its view reaches the board with its player data and gets ready.
+	// the invite: a second Photon client joins (the host's `other` command), its view reaches the board with its player data
+	// and gets ready.
 	static PhotonRemoteClient CoopBoard(Game game, int aoiUserId = 0)
 	{
 		Home(game);
@@ -293,14 +294,9 @@ public class SocialTests
 		game.Tap("btn_close");
 		Assert.True(game.Run(() => game.Show().Contains("Lab_02_name  \"")));
 		game.Tap("btn_close");
-		PhotonRemoteClient aoi = new PhotonRemoteClient("Aoi");
-		aoi.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["Rank"] = "3", ["UserId"] = aoiUserId, ["DeckId"] = 1, ["TacticsRank"] = "1" });
-		Assert.True(aoi.JoinRoom(PhotonNetwork.room.name));
-		PhotonView view = aoi.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
-		Assert.True(game.Run(() => PhotonDataBase.GetPlayerIdArr()[1] == aoi.player.ID));
-		aoi.Serialize(view.GetComponent<PhotonSerializeView>(), 1, true, false, false, false);  // PLAYER1, ready, not in battle, not master, no piece moved
-		aoi.RPC(view, "SetCoopReady", 1, true);
-		Assert.True(game.Run(() => game.Show().Contains("Lab_team \"Aoi\"")));
+		PhotonRemoteClient aoi = Touch.Other(aoiUserId, "Aoi");  // the host's `other` command
+		Assert.Equal(aoi.player.ID, PhotonDataBase.GetPlayerIdArr()[1]);
+		Assert.True(game.Run(() => game.Show().Contains("Lab_team \"Aoi隊\"")));
 		return aoi;
 	}
 
@@ -444,8 +440,47 @@ public class SocialTests
 		}
 	}
 
+	// Co-op's join (Btn_join) asks the difficulty (Btn_01), enters the lobby and lists its open rooms. A search by an id that
+	// no room has (Btn_search_03, the id typed and confirmed) is refused; the id of the room that another player made (the
+	// host's `other` command) lists it, with its mission and host on a tap, and btn_in_room joins it: the board opens with
+	// that player as its master and the player in the next slot.
+	[Fact]
+	public void J34_ARoomIsFoundByItsIdAndJoined()
+	{
+		using (Game game = new Game())
+		{
+			Home(game);
+			game.Tap("Btn_04");
+			Assert.True(game.Run(() => Settled("multiplay")));
+			game.Wait(0.2);
+			game.Tap("Btn_planning");
+			game.Tap("Btn_join");
+			using PhotonRemoteClient aoi = Touch.Other(900, "Aoi", "123456");
+			game.Tap("Btn_01");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_popup \"Showing all rooms.\"")));
+			game.Tap("btn_close");
+			game.Tap("Btn_search_03");
+			game.Type("UIInput_ID", "654321");
+			game.Tap("btn_yes");
+			Assert.Contains("Lab_popup \"The room was not found.\"", game.Show());
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<ListItem_MultiplayCoopJoinRoom>());
+			game.Tap("btn_close");
+			game.Tap("Btn_search_03");
+			game.Type("UIInput_ID", "123456");
+			game.Tap("btn_yes");
+			game.Tap("ListItem_MultiplayCoopJoinRoom(Clone)");
+			Assert.Contains("Lab_team \"Aoi隊\"", game.Show());  // the room's mission info names its host
+			game.Tap("btn_in_room");
+			Assert.True(game.Run(() => Settled("coop_lobby") && PhotonDataBase.GetInst()?.GetLocalPlayerNum() == PhotonDataBase.ePlayerNum.PLAYER1));
+			Assert.True(game.Run(() => game.Show().Contains("Lab_room_ID \"123456\"") && game.Show().Contains("Lab_team \"Aoi隊\"")));
+			Assert.Equal(new[] { aoi.player.ID, PhotonNetwork.player.ID, -1, -1 }, PhotonDataBase.GetPlayerIdArr());
+			Assert.False(PhotonNetwork.isMasterClient);
+		}
+	}
+
 	// From home (the start from the title), Btn_04 opens the multiplay scene, its top screen's Btn_pvp the PvP lobby, whose
-	// Btn_planning opens the deck choice, whose btn_select makes the room. The rival is a second client of the Photon stand-in.
+	// Btn_planning opens the deck choice, whose btn_select makes the room. The rival is a second client of the Photon stand-in
+	// (the host's `other` command).
 	static PhotonRemoteClient PvPRoomWithRival(Game game)
 	{
 		Home(game);
@@ -458,10 +493,7 @@ public class SocialTests
 		game.Tap("btn_select");
 		Assert.True(game.Run(() => PhotonNetwork.inRoom && game.Show().Contains("PGM_room_ID \"" + PhotonNetwork.room.name + "\"")));
 		Assert.True(game.Run(() => game.Show().Contains("PGM_time_count \"59:")));  // waiting for a rival
-		PhotonRemoteClient rival = new PhotonRemoteClient("Aoi隊");
-		rival.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["Rank"] = "3", ["Hp"] = "3", ["UserId"] = "900", ["DeckId"] = "1", ["DeckName"] = "Deck 1", ["PvPRecorde"] = "0勝0敗" });
-		Assert.True(rival.JoinRoom(PhotonNetwork.room.name));
-		rival.Instantiate("CoopPlay/PhotonPvPLobby");
+		PhotonRemoteClient rival = Touch.Other(900, "Aoi");  // the host's `other` command: it joins with its lobby object
 		Assert.True(game.Run(() => game.Show().Contains("Lab_name \"Aoi隊\"")));
 		return rival;
 	}
