@@ -18,10 +18,11 @@
 //                   through a battle's cut-in
 //   press [NAME]    a raw touch (down, then up) on the object NAME, or on the middle of the screen: skips a battle's cut-in
 //   other ID NAME [ROOM]  another player's client on the Photon server (another device): the server's user ID named NAME.
-//                   It joins the room on screen (waiting up to 10 s for one): a co-op board gets its user object with its player data, it takes the
-//                   slot the board gives it and gets ready; a PvP room gets its lobby object. With ROOM it makes the
-//                   co-op room of that id instead (the master data's first co-op quest), which the player can join; when
-//                   the player does, it enters the board as its master and gives the player the next slot
+//                   It joins the room on screen (waiting up to 10 s for one): a co-op board gets its user object with
+//                   its player data, it takes the slot the board gives it and gets ready; a PvP room gets its lobby
+//                   object. With ROOM it makes the co-op room of that id instead (the master data's first co-op quest),
+//                   which the player can join; when the player does, it enters the board as its master and gives the
+//                   player the next slot
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -177,7 +178,11 @@ public static class Touch
 			return other;
 		}
 		PhotonView view = other.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
-		if (Until(() => PhotonDataBase.GetPlayerIdArr().Contains(other.player.ID) ? view : null, 10) == null) return null;
+		if (Until(() => PhotonDataBase.GetPlayerIdArr().Contains(other.player.ID) ? view : null, 10) == null)
+		{
+			other.LeaveRoom();
+			return null;
+		}
 		int slot = Array.IndexOf(PhotonDataBase.GetPlayerIdArr(), other.player.ID);
 		other.Serialize(view.GetComponent<PhotonSerializeView>(), slot, true, false, false, false);  // its slot, ready, not in battle, not master, no piece moved
 		other.RPC(view, "SetCoopReady", slot, true);
