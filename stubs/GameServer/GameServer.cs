@@ -186,6 +186,7 @@ public partial class GameServer
 			else if (!NoSession.Contains(api)) throw new Refuse("SES", "Not logged in.", 5, -1);
 			else if (c.Ses["USER_ID"] != null) c.U = User(I(c.Ses["USER_ID"]));
 			h(c);
+			CountAchieve(c, api);
 			if (c.NewSession != 0) { s = Sessions[c.NewSession.ToString()].AsObject(); cnt = L(s["CNT"]); }
 			if (s != null)
 			{

@@ -590,6 +590,24 @@ public partial class GameServer
 		return a;
 	}
 
+	// Each achievement of the list moves on with the requests that do what its type counts (the data's "achieveCount":
+	// type → API paths, as the quests' clears); one that reaches its goal is cleared, its reward left to
+	// achieve/CollectReward. The answer carries the list, so the next home visit shows the medal.
+	void CountAchieve(Ctx c, string api)
+	{
+		var kinds = (State["achieveCount"] as JsonObject ?? new JsonObject()).Where(p => A(p.Value).Any(x => S(x) == api)).Select(p => p.Key).ToList();
+		if (c.U == null || kinds.Count == 0) return;
+		foreach (var r in A(Master["ACHIEVE"]["LIST"]).Where(r => kinds.Contains(I(r["TYPE"]).ToString())))
+		{
+			var e = Find(c.U["ACHIEVE"]["LIST"], "CN", I(r["CN"]));
+			if (e == null) Arr(c.U["ACHIEVE"].AsObject(), "LIST").Add(e = new JsonObject { ["CN"] = I(r["CN"]), ["PROGRESS"] = 0, ["CLEAR_DATE"] = "", ["REWARD_DATE"] = "" });
+			if ((S(e["CLEAR_DATE"]) ?? "") != "") continue;
+			Add(e, "PROGRESS", 1);
+			if (I(e["PROGRESS"]) >= I(r["GOAL_COUNT"])) e["CLEAR_DATE"] = T(Now);
+		}
+		c.Out["ACHIEVE"] = Achieve(c.U);
+	}
+
 	void LoginCollect(Ctx c)
 	{
 		var lb = c.U["LOGIN"];

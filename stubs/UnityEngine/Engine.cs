@@ -47,7 +47,7 @@ namespace UnityEngine
 			{
 				MonoBehaviour m = startQueue[i];
 				m.startQueued = false;
-				if (m.destroyed || m.started || !m.isActiveAndEnabled) continue;
+				if (m.destroyed || m.started || !m.isActiveAndEnabled || Dying(m)) continue;
 				m.started = true;
 				if (Invoke(m, "Start", null, out _) is IEnumerator e) m.StartCoroutine(e);
 			}
@@ -82,6 +82,14 @@ namespace UnityEngine
 				Message(behaviours.ToArray(), "OnApplicationQuit");
 				PlayerPrefs.Save();
 			}
+		}
+
+		// A component that a Destroy of this frame takes (itself or an object above it) is not started, as in the engine.
+		static bool Dying(MonoBehaviour m)
+		{
+			foreach (var d in destroyQueue)
+				if (d.at <= Time.time && (ReferenceEquals(d.obj, m) || d.obj is GameObject g && m.transform.IsChildOf(g.transform))) return true;
+			return false;
 		}
 
 		public static void Reset()

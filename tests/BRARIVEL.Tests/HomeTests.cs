@@ -322,13 +322,15 @@ public class HomeTests
 		}
 	}
 
+	// A quest's clear (quest/QuestFinish) moves on the medals that count clears; the one it completes shows its popup at the
+	// next home visit.
 	[Fact]
 	public void J7_AMedalEarnedSinceTheLastHomeVisitShowsItsPopupAndItsRewardIsCollected()
 	{
 		using (Game game = AtHome(g =>
 		{
 			JsonNode second = g.Server.Master["ACHIEVE"]["LIST"][0].DeepClone();
-			second["CN"] = 2; second["NAME"] = "Second Clear"; second["GOAL_COUNT"] = 2;
+			second["CN"] = 2; second["NAME"] = "Second Clear";
 			g.Server.Master["ACHIEVE"]["LIST"].AsArray().Add(second);
 		}))
 		{
@@ -337,14 +339,15 @@ public class HomeTests
 			Assert.True(game.Run(() => Shown(game, "PopupLoginbonus(Clone)") != null));
 			Assert.Null(Shown(game, "Popupkunsho(Clone)"));
 			game.Tap("btn_close_new");
-			game.User["ACHIEVE"]["LIST"].AsArray().Add(JsonNode.Parse("{\"CN\":2,\"PROGRESS\":2,\"CLEAR_DATE\":\"2016/05/01 00:00:00\",\"REWARD_DATE\":\"\"}"));
-			Assert.True(game.Send(new ReqAchieveList()));
+			Assert.True(game.Send(new ReqQuestQuestStart { QUEST_CN = 32 }));
+			Assert.True(game.Send(new ReqQuestQuestFinish { QUEST_CN = 32 }));
+			Assert.Equal(1, (int)game.User["ACHIEVE"]["LIST"].AsArray().Single(a => (int)a["CN"] == 3)["PROGRESS"]);
 			int free = BRARIVELApp.InventoryData.FreeSephirah;
 			GoHome(game);
 			Assert.True(game.Run(() => Shown(game, "Popupkunsho(Clone)") != null));
 			Assert.Contains("label_01 \"Second Clear\"", Shown(game, "Popupkunsho(Clone)"));
 			Assert.Equal(free + 5, BRARIVELApp.InventoryData.FreeSephirah);
-			Assert.NotEqual("", (string)game.User["ACHIEVE"]["LIST"][1]["REWARD_DATE"]);
+			Assert.NotEqual("", (string)game.User["ACHIEVE"]["LIST"].AsArray().Single(a => (int)a["CN"] == 2)["REWARD_DATE"]);
 			game.Tap("btn_close");
 			Assert.True(game.Run(() => Shown(game, "Popupkunsho(Clone)") == null));
 			PlayerInfo(game);

@@ -402,12 +402,15 @@ public class MissionTests
 	// Quest 401's map (start A-1; B-2 holds battle 1; the goal C-1 has none) by taps: B-2 chosen and the go button take it
 	// (indep/LocationStart) to the sortie and the battle, won by taps (indep/BattleFinish); back on the map the battle's
 	// achievement shows its reward, the spot is taken (indep/LocationFinish), then C-1 is the goal: the quest's finish
-	// (indep/QuestFinish) shows the result, whose tap goes home with the quest cleared on the server.
+	// (indep/QuestFinish) shows the result, whose tap goes home with the quest cleared on the server. Nothing throws on the
+	// map (its co-op piece, whose component the map destroys as it builds, is not started).
 	[Fact]
 	public void J14_RedTagMissionIsPlayedByTapsFromHomeToItsFinish()
 	{
 		using (Game game = Home())
 		{
+			string thrown = null;
+			Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception && Scene == "special_mission_map") thrown = thrown ?? message + stack; };
 			RedTag(game);
 			int yen = (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"];
 			game.Tap("B-2");
@@ -447,6 +450,7 @@ public class MissionTests
 			Assert.Equal(yen + 400, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"]);
 			game.Tap("Btn_tap");
 			Assert.True(game.Run(() => Settled("home")));
+			Assert.True(thrown == null, thrown);
 		}
 	}
 

@@ -116,7 +116,7 @@ public class SocialTests
 		{
 			game.Login();
 			Refused(game, "USER", new ReqLetterSend { USER_ID = 4242, TITLE = "Title", TEXT = "Text" });
-			Assert.DoesNotContain(game.Server.Users, u => u.Value["LETTER"] is JsonArray l && l.Count > 0);
+			Assert.DoesNotContain(game.Server.Users, u => u.Value["LETTER"] is JsonArray l && l.Any(x => (string)x["TITLE"] == "Title"));
 		}
 	}
 
