@@ -393,21 +393,28 @@ public class HomeTests
 		}
 	}
 
+	// Another player's room (the host's `other` command) that a co-op link names: the link goes home, Btn_call's invitation
+	// lists the room, and a tap on it joins: the room's board with that player as its master and the player in the next slot.
 	[Fact]
-	public void J36_ACoopLinkGoesHomeWhereItsInvitationPopupOpensAndCloses()
+	public void J36_ACoopLinkGoesHomeWhereItsInvitationListsTheRoomAndJoinsIt()
 	{
 		using (Game game = AtHome())
 		{
+			using PhotonRemoteClient aoi = Touch.Other(900, "Aoi", "43");
 			int n = game.Server.Requests.Count;
 			Link("demonsgate://coop/?room_id=43");
 			Assert.True(game.Run(() => After(game, "tactics/RecruitList", n) == 1 && Settled("home") && Shown(game, "Home_Screen(Clone)") != null));
 			Assert.Equal(43, GameStateManager.CoopRoomIdFromURLScheme);
 			Assert.False(PlayerPrefs.HasKey("URLScheme"));
 			game.Tap("Btn_call");
-			Assert.True(game.Run(() => Shown(game, "PopupCoopCall(Clone)") != null));
+			Assert.True(game.Run(() => Shown(game, "ListItem_MultiplayCoopJoinRoom(Clone)") != null));
 			Assert.Contains("Lab_txt \"" + Localization.Get("HOME_ROOM_TITLE_REQUEST") + "\"", Shown(game, "PopupCoopCall(Clone)"));
-			game.Tap("Btn_close");
-			Assert.True(game.Run(() => Shown(game, "PopupCoopCall(Clone)") == null));
+			Assert.Contains("Lab_score \"Aoi隊\"", Shown(game, "ListItem_MultiplayCoopJoinRoom(Clone)"));
+			game.Tap("ListItem_MultiplayCoopJoinRoom(Clone)");
+			Assert.True(game.Run(() => Settled("coop_lobby") && PhotonDataBase.GetInst()?.GetLocalPlayerNum() == PhotonDataBase.ePlayerNum.PLAYER1));
+			Assert.True(game.Run(() => game.Show().Contains("Lab_room_ID \"000043\"") && game.Show().Contains("Lab_team \"Aoi隊\"")));
+			Assert.Equal(new[] { aoi.player.ID, PhotonNetwork.player.ID, -1, -1 }, PhotonDataBase.GetPlayerIdArr());
+			Assert.Null(Shown(game, "PopupCoopCall(Clone)"));
 			Assert.Equal(0, GameStateManager.CoopRoomIdFromURLScheme);
 		}
 	}
