@@ -308,6 +308,12 @@ public partial class BattleMain : MonoBehaviour
 	/// <returns>コルーチン</returns>
 	IEnumerator NetEndQuestBattle()
 	{
+		// A replay (IsKairoku) sends no quest request, as the section's start and finish do not.
+		if(GameStateManager.IsKairoku){
+			yield return true;
+			yield break;
+		}
+
 		bool isError = false;
 
 		//------------------------------

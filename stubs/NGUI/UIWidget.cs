@@ -30,9 +30,12 @@ public class UIWidgetContainer : MonoBehaviour { }
 
 public class UILabel : UIWidget
 {
-	public string text = "";
+	string mText = "";
 	public int fontSize = 16;
 	public Color effectColor = Color.black;
+
+	// NGUI keeps an empty text for null.
+	public string text { get { return mText; } set { mText = value ?? ""; } }
 }
 
 public class UIBasicSprite : UIWidget

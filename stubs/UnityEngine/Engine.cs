@@ -47,7 +47,7 @@ namespace UnityEngine
 			{
 				MonoBehaviour m = startQueue[i];
 				m.startQueued = false;
-				if (m.destroyed || m.started || !m.isActiveAndEnabled) continue;
+				if (m.destroyed || m.started || !m.isActiveAndEnabled || Dying(m)) continue;
 				m.started = true;
 				if (Invoke(m, "Start", null, out _) is IEnumerator e) m.StartCoroutine(e);
 			}
@@ -83,6 +83,9 @@ namespace UnityEngine
 				PlayerPrefs.Save();
 			}
 		}
+
+		// A behaviour destroyed in this frame (itself or an object above it) gets no Start, as in the engine.
+		static bool Dying(MonoBehaviour m) => destroyQueue.Exists(d => d.at <= Time.time && (d.obj == m || d.obj is GameObject g && m.transform.IsChildOf(g.transform)));
 
 		public static void Reset()
 		{

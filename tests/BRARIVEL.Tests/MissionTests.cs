@@ -408,6 +408,11 @@ public class MissionTests
 	{
 		using (Game game = Home())
 		{
+			game.Wait(1);
+			// Past the first home's medal check (a new account's first start reads no achievement list, see J16), no
+			// exception or error is logged.
+			var faults = new System.Collections.Generic.List<string>();
+			Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception || type == LogType.Error) faults.Add(message); };
 			RedTag(game);
 			int yen = (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"];
 			game.Tap("B-2");
@@ -445,6 +450,7 @@ public class MissionTests
 			Assert.Null(game.User["QUEST"]["SUSPEND"]);
 			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 401)["CLEAR"]);
 			Assert.Equal(yen + 400, (int)game.User["ITEM"].AsArray().Single(i => (int)i["CN"] == 30004)["COUNT"]);
+			Assert.Empty(faults);
 			game.Tap("Btn_tap");
 			Assert.True(game.Run(() => Settled("home")));
 		}
@@ -476,13 +482,14 @@ public class MissionTests
 	static JsonObject Cleared(int cn) => new JsonObject { ["CN"] = cn, ["CLEAR"] = 1, ["ACHIEVE"] = new JsonArray(),
 		["SECTION"] = new JsonArray(Enumerable.Range(1, 2).Select(no => (JsonNode)new JsonObject { ["NO"] = no, ["CHAL"] = 1, ["CLEAR"] = 1, ["RANK"] = 0, ["BATTLE"] = new JsonArray() }).ToArray()) };
 
-	// The replay from home by taps (the player info's setup, btn_kairoku): the cleared incident 11 and free mission 21 are
-	// listed by chapter; the incident's story plays again and goes home with no quest request. (A new account's first
-	// start skips its achievement list, which the player info reads: it is fetched as the next start does.)
+	// The replay from home by taps (the player info's setup, btn_kairoku): the cleared incidents 6 and 11 and free mission 21
+	// are listed by chapter; incident 6's story plays again with its battle (a replay's battle plays its talk, battle 6's
+	// script, and ends won) and goes home with no quest request. (A new account's first start skips its achievement list,
+	// which the player info reads: it is fetched as the next start does.)
 	[Fact]
-	public void J16_ReplayOfAClearedIncidentSendsNoQuestRequest()
+	public void J16_ReplayOfAClearedIncidentWithItsBattleSendsNoQuestRequest()
 	{
-		using (Game game = Home(setup: s => s.State["newUser"]["QUEST"]["LIST"] = new JsonArray(Cleared(11), Cleared(21))))
+		using (Game game = Home(setup: s => s.State["newUser"]["QUEST"]["LIST"] = new JsonArray(Cleared(6), Cleared(11), Cleared(21))))
 		{
 			Assert.True(game.Send(new ReqAchieveList()));
 			game.Tap("ConfigButton");
@@ -491,17 +498,24 @@ public class MissionTests
 			Setup_Kairoku kairoku = null;
 			Assert.True(game.Run(() => (kairoku = UnityEngine.Object.FindObjectOfType<Setup_Kairoku>()) != null && game.Show().Contains("Lab_number \"Chapter 一\"")));
 			Func<bool, int[]> list = tokumu => ((System.Collections.Generic.List<MissionInfo>)Call(kairoku, "GetMissionList", tokumu, 1)).Select(m => m.CN).ToArray();
-			Assert.Equal(new[] { 11 }, list(false));
+			Assert.Equal(new[] { 11, 6 }, list(false));
 			Assert.Equal(new[] { 21 }, list(true));
 			game.Tap("Setup_Chapter_Select_Button(Clone)");
 			Assert.True(game.Run(() => game.Show().Contains("Lab_02 \"Quest 11\"")));
 			int requests = game.Server.Requests.Count;
-			game.Tap("Setup_Story_Select_Button(Clone)");
+			game.Tap("Setup_Story_Select_Button(Clone)", "Quest 6");
 			game.Tap("btn_yes");
 			Assert.True(GameStateManager.IsKairoku);
 			Assert.True(game.Run(() => Settled("stage")));
+			ReadStory(game, () => Scene != "stage" || game.Show().Contains("Lab_talk1 \"That was close.\""));
+			Assert.True(game.Run(() => Settled("battle_2D") && game.Show().Contains("Btn_popup_ok [button]")));
+			game.Tap("Btn_popup_ok");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"Hold them here.\"")));
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"They fell back.\"")));
+			game.Tap("Btn_talk");
+			Assert.True(game.Run(() => Settled("stage") && game.Show().Contains("Lab_talk1 \"That was close.\"")));
 			ReadStory(game, () => Scene != "stage");
-			game.Tap("Btn_select_01");
 			Assert.True(game.Run(() => Scene == "home", 30));
 			Assert.Equal(MissionInfo.EState.eNone, GameStateManager.Mission.State);
 			Assert.DoesNotContain(game.Server.Requests.Skip(requests), r => r.StartsWith("quest/") && r != "quest/List");
