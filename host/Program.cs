@@ -36,7 +36,7 @@ public static class Program
 		["multiplay"] = new[] { "Scene_Multiplay\n.Objects = @Multiplay/Screen_MultiplayTop, @Multiplay/Screen_MultiplayCoop, @Multiplay/Screen_MultiplayPvP" },
 		["mail"] = new[] { "@Mail/Screen_Mail" },
 		["areamap_move"] = new[] { "@AreaMap/AreaMap_Move_Scene" },
-		["deckedit"] = new[] { "Deckedit_Scene\n.Objects = @Deckedit/Deckedit_Screen_Top, @Deckedit/Deckedit_Screen_Edit\n.BookRoot = @Deckedit/Deckedit_Book\n.BookAnimation = @Deckedit/Deckedit_Book" },
+		["deckedit"] = new[] { "Deckedit_Scene+UIDragDropRoot\n.Objects = @Deckedit/Deckedit_Screen_Top, @Deckedit/Deckedit_Screen_Edit\n.BookRoot = @Deckedit/Deckedit_Book\n.BookAnimation = @Deckedit/Deckedit_Book" },
 		["dummy_battle"] = new[] { "DummyBattle" },
 		["reboot"] = new[] { "RebootController" },
 		["majin_buildup"] = new[] { "MajinBuildup_Scene\n.Objects = @Majin/MajinBuildup_Screen_Top", "MissionManager" },
@@ -52,7 +52,7 @@ public static class Program
 
 	static Type Find(string name)
 	{
-		Type t = typeof(Boot_Scene).Assembly.GetType(name);
+		Type t = typeof(Boot_Scene).Assembly.GetType(name) ?? typeof(UIPanel).Assembly.GetType(name);
 		if (t == null) Debug.LogError("The class named " + name + " could not be found.");
 		return t;
 	}

@@ -240,34 +240,63 @@ public class UICenterOnClick : MonoBehaviour
 	}
 }
 
+// NGUI's UIDragDropRoot: an item being dragged is parented to it.
+public class UIDragDropRoot : MonoBehaviour
+{
+	public static Transform root;
+
+	void OnEnable() { root = transform; }
+	void OnDisable() { if (root == transform) root = null; }
+}
+
 public class UIDragDropItem : MonoBehaviour
 {
+	// With cloneOnDrag a copy is dragged (the touch's later events go to it) and destroyed when let go, as in NGUI.
+	public bool cloneOnDrag;
 	bool mDragging;
 	Transform mParent;
+	UIDragDropItem mClone;
 
 	protected virtual void Start() { }
 
 	void OnDragStart() { StartDragging(); }
 
-	void OnDrag(Vector2 delta) { if (mDragging) OnDragDropMove(delta); }
+	void OnDrag(Vector2 delta) { if (mClone != null) mClone.OnDrag(delta); else if (mDragging) OnDragDropMove(delta); }
 
-	void OnDragEnd() { if (mDragging) OnDragDropRelease(UICamera.hoveredObject); }
+	void OnDragEnd()
+	{
+		if (mClone != null) { mClone.OnDragEnd(); mClone = null; }
+		else if (mDragging) OnDragDropRelease(UICamera.hoveredObject);
+	}
 
 	protected virtual void StartDragging()
 	{
-		if (mDragging) return;
+		if (mDragging || mClone != null) return;
+		if (cloneOnDrag)
+		{
+			GameObject clone = NGUITools.AddChild(transform.parent.gameObject, gameObject);
+			clone.transform.localPosition = transform.localPosition;
+			clone.transform.localScale = transform.localScale;
+			mClone = clone.GetComponent<UIDragDropItem>();
+			mClone.mDragging = true;
+			mClone.mParent = transform.parent;
+			mClone.Start();
+			mClone.OnDragDropStart();
+			return;
+		}
 		mDragging = true;
 		mParent = transform.parent;
 		OnDragDropStart();
 	}
 
-	protected virtual void OnDragDropStart() { }
+	protected virtual void OnDragDropStart() { if (UIDragDropRoot.root != null) transform.parent = UIDragDropRoot.root; }
 
 	protected virtual void OnDragDropMove(Vector2 delta) { transform.localPosition += new Vector3(delta.x, delta.y, 0f); }
 
 	protected virtual void OnDragDropRelease(GameObject surface)
 	{
 		mDragging = false;
+		if (cloneOnDrag) { Destroy(gameObject); return; }
 		transform.parent = mParent;
 		UIGrid g = mParent != null ? mParent.GetComponent<UIGrid>() : null;
 		if (g != null) g.repositionNow = true;

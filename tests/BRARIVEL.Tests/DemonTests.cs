@@ -36,6 +36,15 @@ public class DemonTests
 			game.Tap("Btn_redact");
 			game.Drag(Demons.Name(3), "Deckedit_ListItem_EditDeck(Clone)");
 			Assert.Contains("PGM_Cost \"13\"", game.Show());
+			// The slot's unit dragged back to the list (NGUI drags a copy of the slot) and in again.
+			var faults = new System.Collections.Generic.List<string>();
+			Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
+			game.Drag("Deckedit_ListItem_EditDeck(Clone)", "ContainerOwn");
+			game.Wait(0.5);
+			Assert.Contains("PGM_Cost \"8\"", game.Show());
+			Assert.Empty(faults);
+			game.Drag(Demons.Name(3), "Deckedit_ListItem_EditDeck(Clone)");
+			Assert.Contains("PGM_Cost \"13\"", game.Show());
 			game.Tap("Btn_ok");
 			Assert.True(game.Run(() => game.Show().Contains("Lab_Cost1 \"13\"")));
 			JsonNode deck = game.User["DECK"]["LIST"][0];
