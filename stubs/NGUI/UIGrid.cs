@@ -279,7 +279,6 @@ public class UIDragDropItem : MonoBehaviour
 			clone.transform.localScale = transform.localScale;
 			mClone = clone.GetComponent<UIDragDropItem>();
 			mClone.mDragging = true;
-			mClone.mParent = transform.parent;
 			mClone.Start();
 			mClone.OnDragDropStart();
 			return;
