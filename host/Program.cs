@@ -37,7 +37,7 @@ public static class Program
 		["multiplay"] = new[] { "Scene_Multiplay\n.Objects = @Multiplay/Screen_MultiplayTop, @Multiplay/Screen_MultiplayCoop, @Multiplay/Screen_MultiplayPvP" },
 		["mail"] = new[] { "@Mail/Screen_Mail" },
 		["areamap_move"] = new[] { "@AreaMap/AreaMap_Move_Scene" },
-		["deckedit"] = new[] { "Deckedit_Scene\n.Objects = @Deckedit/Deckedit_Screen_Top, @Deckedit/Deckedit_Screen_Edit\n.BookRoot = @Deckedit/Deckedit_Book\n.BookAnimation = @Deckedit/Deckedit_Book" },
+		["deckedit"] = new[] { "Deckedit_Scene+UIDragDropRoot\n.Objects = @Deckedit/Deckedit_Screen_Top, @Deckedit/Deckedit_Screen_Edit\n.BookRoot = @Deckedit/Deckedit_Book\n.BookAnimation = @Deckedit/Deckedit_Book" },
 		["dummy_battle"] = new[] { "DummyBattle" },
 		["reboot"] = new[] { "RebootController" },
 		["majin_buildup"] = new[] { "MajinBuildup_Scene\n.Objects = @Majin/MajinBuildup_Screen_Top", "MissionManager" },
@@ -47,13 +47,13 @@ public static class Program
 		["friend"] = new[] { "Friend_Scene\n.Objects = @Friend/Friend_Screen_Top" },
 		["warpgate"] = new[] { "@AreaMap/Warp_Scene", "MissionManager" },
 		["mission_movie"] = new[] { "@Movie/MissionMovie_Scene", "MissionManager" },
-		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController\n.Objects = @SpecialMission/View_CoopMapBase, @SpecialMission/View_HUD, @SpecialMission/View_Stick, @SpecialMission/2D_anime_special_mission_start" },
+		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController\n.Objects = @SpecialMission/View_CoopMapBase, @SpecialMission/View_HUD, @SpecialMission/View_Stick, @SpecialMission/2D_anime_special_mission_start, @SpecialMission/2D_anime_special_mission_win" },
 		["credit"] = new[] { "Credit_Scene\n.Objects = @Setup/Setup_Credit" },
 	};
 
 	static Type Find(string name)
 	{
-		Type t = typeof(Boot_Scene).Assembly.GetType(name);
+		Type t = typeof(Boot_Scene).Assembly.GetType(name) ?? typeof(UIPanel).Assembly.GetType(name);
 		if (t == null) Debug.LogError("The class named " + name + " could not be found.");
 		return t;
 	}
