@@ -255,7 +255,9 @@ public partial class GameServer
 		u["USER"]["STATUS"]["LAST_LOGIN"] = T(Now);
 		u["USER"]["STATUS"]["AP"]["RECV_LAST"] = T(Now);
 		if (!A(u["TUTORIAL"]).Any(t => I(t["CN"]) == 2)) Grant(u, State["tutorialStart"]);  // the tutorial's units (the opening mission's deck, the tutorial draws' 101 and 802) while it is to come
-		Grant(u, State["start"]);
+		var start = C(State["start"]).AsObject();
+		if (!A(u["TUTORIAL"]).Any(t => I(t["CN"]) == 16)) start.Remove("WEAPON");  // a weapon once the tutorial's workshop step (16), where a player develops the first, is behind
+		Grant(u, start);
 		var deck = A(u["DECK"]["LIST"]).FirstOrDefault() as JsonObject;
 		foreach (var d in A(u["DEMON"]).Take(deck == null ? 0 : 1)) Arr(deck, "DEMON").Add(new JsonObject { ["ID"] = I(d["ID"]), ["DISP"] = 1 });
 		foreach (var w in A(u["WEAPON"]).Take(deck == null ? 0 : 1)) Arr(deck, "WEAPON").Add(new JsonObject { ["ID"] = I(w["ID"]), ["DISP"] = 1 });

@@ -141,7 +141,6 @@ public class SocialTests
 			game.Login();
 			Assert.Equal(new[] { 901 }, game.User["RECV"].AsArray().Select(x => (int)x));  // a new account holds Ren's request
 			Befriend(game, 900, "SENT", "RECV");
-			User(game, 900)["USER"]["WAR_RECORD"] = Json("{'L':[{'CN':20002,'VALUE':7}]}")["L"].DeepClone();
 			OpenFriends(game);
 
 			game.Tap("PGM_tab_01");

@@ -609,7 +609,7 @@ public class TutorialTests
 	[Fact]
 	public void J40_TutorialLeadsThroughTheWeaponUnlockAndTheWorkshopToItsEnd()
 	{
-		using (Game game = TutorialAt(0, s => s.State["start"]["WEAPON"] = new JsonArray(), Enumerable.Range(2, 13).ToArray()))
+		using (Game game = TutorialAt(0, Enumerable.Range(2, 13).ToArray()))
 		{
 			Assert.True(game.Run(() => Scene == "home" && game.Show().Contains("Lab_popup \"Weapons are now open.\"")));
 			Assert.True(TutorialController.IsTutorial);
@@ -669,7 +669,7 @@ public class TutorialTests
 			Assert.True(game.Run(() => game.Show().Contains("PopupYNTokumu")));
 			game.Tap("btn_yes");
 			string[] nodes = { "Node_20", "Node_37", "Node_22" };
-			int[] weapons = { 2, 5, 2 };
+			int[] weapons = { 1, 4, 1 };
 			string[] results = { "TUTORIAL15_05_00", "TUTORIAL37_03", "TUTORIAL38_02" };
 			for (int b = 0; b < 3; b++)
 			{
