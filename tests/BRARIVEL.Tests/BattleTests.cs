@@ -89,7 +89,7 @@ public class BattleTests
 			Assert.Equal(new SNodePos(2, 1), enemy.NodePos);
 
 			game.Tap("Btn_ok");
-			Assert.Contains("Lab_text \"End the battle?\"", game.Show());
+			Assert.Contains("Lab_text \"End your summons?\"", game.Show());
 			game.Tap("Btn_yes");
 			game.Tap("Btn_popup_ok");
 			Assert.True(game.Run(() => main.m_mainStep == Battle.EMainStep.eResult && Object.FindObjectOfType<BattleResultUIManager>() != null));
