@@ -17,7 +17,7 @@ public class DemonTests
 	[InlineData("Btn_composition", "majin_limitbreak")]
 	[InlineData("Btn_rearrange", "majin_evolution")]
 	[InlineData("Btn_other", "majin_sell")]
-	public void J18_HubButtonsOpenTheirScenes(string button, string scene)
+	public void J18_HubButtonsOpenTheirScenesAndTheHubGoesHome(string button, string scene)
 	{
 		using (Game game = Demons.Start("majin_top"))
 		{
@@ -25,6 +25,8 @@ public class DemonTests
 			Assert.True(game.Run(() => Game.Settled(scene)));
 			game.Tap("Btn_back");
 			Assert.True(game.Run(() => Game.Settled("majin_top")));
+			game.Tap("Btn_home");
+			Assert.True(game.Run(() => Game.Settled("home")));
 		}
 	}
 
