@@ -319,7 +319,7 @@ public partial class GameServer
 			u["LIMIT"]["WEAPON"] = I(r["WEAPON"]["LIMIT"]);
 			u["DECK"]["CAPACITY"] = I(r["DECK"]["CAPACITY"]);
 		}
-		return new JsonObject { ["EXP"] = exp, ["POWER"] = 100, ["BEFORE"] = exp };
+		return new JsonObject { ["EXP"] = exp, ["POWER"] = 10000, ["BEFORE"] = exp };
 	}
 
 	static JsonObject NewGet()
