@@ -156,7 +156,7 @@ public class Weapon_Dictionaly : UIBase
 
 
 						WeaponDetails_View.SharedInstance.SetBookActive(true);
-					});
+					}, false);
 					
 				}else {
 					// 未開発の場合

@@ -257,12 +257,12 @@ public partial class GameServer
 		if (!A(u["TUTORIAL"]).Any(t => I(t["CN"]) == 2)) Grant(u, State["tutorialStart"]);  // the tutorial's units (the opening mission's deck, the tutorial draws' 101 and 802) while it is to come
 		var start = C(State["start"]).AsObject();
 		if (!A(u["TUTORIAL"]).Any(t => I(t["CN"]) == 16)) start.Remove("WEAPON");  // a weapon once the tutorial's workshop step (16), where a player develops the first, is behind
-		Grant(u, start);
-		Grant(u, u["START"]);  // a seed user's own holdings beside the start's (902's Pixie, outside its deck)
+		var got = Grant(u, start);
+		Grant(u, u["START"]);  // a seed user's own grant beside the start's (902's Pixie, outside its deck)
 		u.Remove("START");
 		var deck = A(u["DECK"]["LIST"]).FirstOrDefault() as JsonObject;
 		foreach (var d in A(u["DEMON"]).Take(deck == null ? 0 : 1)) Arr(deck, "DEMON").Add(new JsonObject { ["ID"] = I(d["ID"]), ["DISP"] = 1 });
-		foreach (var w in A(u["WEAPON"]).Take(deck == null ? 0 : 1)) Arr(deck, "WEAPON").Add(new JsonObject { ["ID"] = I(w["ID"]), ["DISP"] = 1 });
+		foreach (var w in A(got["WEAPON"]).Take(deck == null ? 0 : 1)) Arr(deck, "WEAPON").Add(new JsonObject { ["ID"] = I(w["ID"]), ["DISP"] = 1 });  // the start's, not one the seed's user holds
 	}
 
 	void Login(Ctx c)

@@ -216,6 +216,9 @@ public class ShopTests
 			Assert.Equal(new[] { "No.001", "No.002", "No.003", "No.004" }, new[] { "No.001", "No.002", "No.003", "No.004", "No.005" }.Where(book.Contains));
 			game.Tap("Btn_weapon", "No.001");
 			See(game, "Lab_wepontxt \"A plain gun.\"");
+			game.Tap("Btn_back_eject");  // back to the book, where a family not developed yet is refused
+			game.Tap("Btn_weapon", "No.002");
+			See(game, "Lab_popup \"" + Localization.Get("WEAPON_DONT_GET") + "\"");
 		}
 	}
 
