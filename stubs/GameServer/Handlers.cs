@@ -258,7 +258,7 @@ public partial class GameServer
 		var start = C(State["start"]).AsObject();
 		if (!A(u["TUTORIAL"]).Any(t => I(t["CN"]) == 16)) start.Remove("WEAPON");  // a weapon once the tutorial's workshop step (16), where a player develops the first, is behind
 		var got = Grant(u, start);
-		Grant(u, u["START"]);  // a seed user's own grant beside the start's (902's Pixie, outside its deck)
+		Grant(u, u["START"]);  // a seed user's own grant beside the start's (902's Pixie outside its deck, a second Gacha Ticket)
 		u.Remove("START");
 		var deck = A(u["DECK"]["LIST"]).FirstOrDefault() as JsonObject;
 		foreach (var d in A(u["DEMON"]).Take(deck == null ? 0 : 1)) Arr(deck, "DEMON").Add(new JsonObject { ["ID"] = I(d["ID"]), ["DISP"] = 1 });
