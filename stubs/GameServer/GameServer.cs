@@ -1,4 +1,5 @@
-// Stand-in for the game's server: an HTTP server on 127.0.0.1 that speaks the client's protocol, answering from a state seeded from seed.json.
+// Stand-in for the game's server: an HTTP server on 127.0.0.1 that speaks the client's protocol, answering from a state seeded from seed.json
+// (a --data file's top-level keys laid over it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,8 +50,10 @@ public partial class GameServer
 
 	public GameServer(string dataFile = null)
 	{
-		string file = Path.GetFullPath(dataFile ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
-		State = JsonNode.Parse(File.ReadAllText(file)).AsObject();
+		string seed = Path.Combine(AppContext.BaseDirectory, "seed.json"), file = Path.GetFullPath(dataFile ?? seed);
+		State = JsonNode.Parse(File.ReadAllText(seed)).AsObject();
+		// a data file's top-level keys take the place of the seed's (a "popup", or a whole state)
+		if (dataFile != null) foreach (var kv in JsonNode.Parse(File.ReadAllText(file)).AsObject().ToList()) State[kv.Key] = kv.Value?.DeepClone();
 		assetDir = Path.Combine(Path.GetDirectoryName(file), "assets");
 		if (!Directory.Exists(assetDir)) assetDir = Path.Combine(AppContext.BaseDirectory, "assets");
 		if (State["sessions"] == null) State["sessions"] = new JsonObject();
