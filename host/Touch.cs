@@ -1,8 +1,8 @@
 // Stand-in for the touch screen and the display: typed commands between frames.
 //   tap NAME [TEXT] waits up to 10 s for an active object of that name that takes touches (an enabled collider, as
-//                   NGUI needs; with TEXT, one that holds a label of that text: one card of a list; NAME * for any
-//                   name, as a unit's item named by its id) and sends it the touch as NGUI does: OnPress(true),
-//                   OnPress(false), OnClick
+//                   NGUI needs; with TEXT, one that holds a label of that text: one card of a list, else the one whose
+//                   nearest ancestor holds it: a button of that card; NAME * for any name, as a unit's item named by
+//                   its id) and sends it the touch as NGUI does: OnPress(true), OnPress(false), OnClick
 //   type NAME TEXT  gives the UIInput of that name the text and submits it
 //   show            prints the active screens and popups: each label's text, each button's name and state
 //   wait S          lets S seconds of frames pass
@@ -12,7 +12,8 @@
 //                   the object FROM (its screen point through the camera of the board's InputManager), held 1 s, moved
 //                   to each TO in turn over half a second each (through the objects between), lifted; without TO it lifts
 //                   where it went down; an NGUI drag-and-drop item (a deck's unit) is dragged as NGUI sends it and let go
-//                   over the last TO (the newest of that name that takes touches)
+//                   over the last TO (the newest of that name that takes touches); FROM or TO as NAME@TEXT names the
+//                   one of several as tap NAME TEXT does
 //   talk TEXT       reads on until `show` holds TEXT (up to 60 s): each frame a tap on the talk or tips window that is up
 //                   (Btn_talk, Anchors_left, TutorialTipsImage(Clone), Btn_select_01, Btn_tutorial_ok), or a press
 //                   through a battle's cut-in
@@ -66,7 +67,7 @@ public static class Touch
 
 	public static bool Tap(string name, double seconds = 10, string text = null)
 	{
-		GameObject target = Until(() => Find<Collider>(name, c => c.enabled && (text == null || c.GetComponentsInChildren<UILabel>().Any(l => l.text == text))).FirstOrDefault()?.gameObject, seconds);
+		GameObject target = Until(() => Find<Collider>(name, c => c.enabled, text).FirstOrDefault()?.gameObject, seconds);
 		if (target == null) return false;
 		UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = target, current = target };
 		UICamera.hoveredObject = target;
@@ -270,9 +271,23 @@ public static class Touch
 		return true;
 	}
 
-	// The newest active objects of that name with a component of T that passes the check (a popup opens on top).
-	static IEnumerable<T> Find<T>(string name, Func<T, bool> ok) where T : Component =>
-		UnityEngine.Object.FindObjectsOfType<T>().Where(c => (c.name == name || name == "*") && ok(c)).Reverse();
+	// The newest active objects of that name with a component of T that passes the check (a popup opens on top); with TEXT
+	// (or NAME@TEXT) those with a label of that text in them or in an ancestor, the nearest first: one that holds it, then
+	// one whose list item (the nearest ancestor that holds it) does.
+	static IEnumerable<T> Find<T>(string name, Func<T, bool> ok, string text = null) where T : Component
+	{
+		string[] n = name.Split('@', 2);
+		text ??= n.ElementAtOrDefault(1);
+		HashSet<Transform> near = text == null ? null : UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.text == text).SelectMany(l => Up(l.transform)).ToHashSet();
+		return UnityEngine.Object.FindObjectsOfType<T>().Where(c => (c.name == n[0] || n[0] == "*") && ok(c) && (near == null || Up(c.transform).Any(near.Contains))).Reverse()
+			.OrderBy(c => near == null ? 0 : Up(c.transform).TakeWhile(t => !near.Contains(t)).Count());
+	}
+
+	// The object and its ancestors, upwards.
+	static IEnumerable<Transform> Up(Transform t)
+	{
+		for (; t != null; t = t.parent) yield return t;
+	}
 
 	static T Until<T>(Func<T> get, double seconds) where T : class
 	{

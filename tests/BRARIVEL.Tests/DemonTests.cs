@@ -81,7 +81,7 @@ public class DemonTests
 		using (Game game = Demons.Start("deckedit"))
 		{
 			game.Tap("Btn_redact");
-			Touch.Drop(Demons.Slot(game, 1), GameObject.Find("ContainerOwn"));  // slot 1 back to the own list
+			game.Drag("Deckedit_ListItem_EditDeck(Clone)@Imp", "ContainerOwn");  // the Imp's slot (slot 1) back to the own list
 			game.Tap("Btn_ok");
 			Assert.False(game.Run(() => game.Server.Requests.Contains("deck/Formation"), 1));
 			Assert.Contains("Lab_popup \"" + Localization.Get("DECKEDIT_ERR_MAJIN_NONE") + "\"", game.Show());
@@ -396,13 +396,5 @@ static class Demons
 		JsonNode e = list.FirstOrDefault(x => (int)x["CN"] == cn);
 		if (e == null) list.Add(new JsonObject { ["CN"] = cn, ["COUNT"] = count });
 		else e["COUNT"] = count;
-	}
-
-	// The deck slot of that number on the edit screen.
-	public static GameObject Slot(Game game, int index)
-	{
-		Deckedit_ListItem_EditDeck slot = null;
-		Assert.True(game.Run(() => (slot = UnityEngine.Object.FindObjectsOfType<Deckedit_ListItem_EditDeck>().FirstOrDefault(s => s.Index == index)) != null, 5), "no slot " + index);
-		return slot.gameObject;
 	}
 }
