@@ -1,7 +1,6 @@
 // Stand-in for the game's server: the weapon workshop, step-up gacha, item sale and fortune-telling handlers, answering from the users' state.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -99,7 +98,7 @@ public partial class GameServer
 	}
 
 	static bool Developed(JsonObject u, int cn) { return I(Find(u["LIBRARY"]["WEAPON"], "CN", cn)?["DEVELOPED"]) >= 1; }
-	bool Repairing(JsonNode w) { return DateTimeOffset.TryParse(S(w["REPAIR"]), CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) && d > Now; }
+	bool Repairing(JsonNode w) { return P(w["REPAIR"]) > Now; }
 	static JsonObject Steps(JsonObject u) { return new JsonObject { ["PROGRESS"] = C(u["STEP"] ?? new JsonArray()) }; }
 
 	bool EventHas(string kind, int cn)

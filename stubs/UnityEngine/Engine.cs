@@ -33,6 +33,9 @@ namespace UnityEngine
 		{
 			Application.persistentDataPath = Path.Combine(dataDir, "persistent");
 			Application.dataPath = Path.Combine(dataDir, "data");
+			// The device's zone: the program reads the server's zone-less times as its local time, the server's +09:00.
+			Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+			TimeZoneInfo.ClearCachedData();
 		}
 
 		public static void Step()

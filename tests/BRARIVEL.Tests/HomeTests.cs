@@ -283,10 +283,11 @@ public class HomeTests
 	[Fact]
 	public void J6_TheBonusCalendarOpensAtHomeOnlyWhenTodaysBonusIsNewAndItsGiftGoesToThePresents()
 	{
-		DateTimeOffset now = Noon;
+		DateTimeOffset now = Noon.AddSeconds(30);
 		using (Game game = AtHome(g => g.Server.Clock = () => now))
 		{
 			Assert.True(game.Run(() => Shown(game, "PopupLoginbonus(Clone)") != null));
+			Assert.Contains("lab_time \"十一時間五十九分\"", Shown(game, "Loginbonus_View(Clone)"));	// to the server's midnight (+09:00)
 			Assert.Equal(3, Count(Shown(game, "grid__listitem_login_get"), "listitem_login_get(Clone)"));
 			Assert.Contains("PGM_item_number_new \"5 ", Shown(game, "PopupLoginbonus(Clone)"));
 			game.Tap("btn_close_new");

@@ -123,7 +123,7 @@ public class ShopTests
 		using (Game game = AtHome())
 		{
 			game.Server.Clock = () => new DateTimeOffset(2016, 5, 10, 12, 0, 0, TimeSpan.FromHours(9));
-			game.User["WEAPON"][0]["REPAIR"] = "2016/05/10 13:00:00 +09:00";
+			game.User["WEAPON"][0]["REPAIR"] = "2016/05/10 13:00:00";
 			Assert.True(game.Send(new ReqInventoryListWeapon()));
 			Open(game, "Btn_01", "weapon_test");
 			game.Tap("CommonDictionary_Button(Clone)");
