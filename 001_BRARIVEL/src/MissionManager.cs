@@ -382,8 +382,9 @@ public class MissionManager : MonoBehaviour {
 	/// <returns></returns>
 	public static IEnumerator NetSectionFinish()
 	{
-		// Always reports success here, nothing is sent and the section index does not move.
+		// Always reports success here and nothing is sent; a replay's section index moves on as a sent finish moves it.
 		if(GameStateManager.IsKairoku || Adv2.AdvMain.IsSpecialMission){
+			if(GameStateManager.IsKairoku){ GameStateManager.Mission.IncIndexMstSection(); }
 			yield return true;	// 放浪塔や、SpecialMissionは強制確定でtrue
 			yield break;
 		}

@@ -488,7 +488,8 @@ public class MissionTests
 
 	// The replay from home by taps (the player info's setup, btn_kairoku): the cleared incidents 6 and 11 and free mission 21
 	// are listed by chapter; incident 6's story plays again with its battle (a replay's battle plays its talk, battle 7's
-	// script, and ends won) and goes home with no quest request. (A new account's first start skips its achievement list,
+	// script, and ends won; its section's finish, unsent, moves the replay on to the next section, whose battles a later
+	// section's story finds) and goes home with no quest request. (A new account's first start skips its achievement list,
 	// which the player info reads: it is fetched as the next start does.)
 	[Fact]
 	public void J16_ReplayOfAClearedIncidentWithItsBattleSendsNoQuestRequest()
@@ -519,6 +520,7 @@ public class MissionTests
 			Assert.True(game.Run(() => game.Show().Contains("Lab_talk_0 \"They fell back.\"")));
 			game.Tap("Btn_talk");
 			Assert.True(game.Run(() => Settled("stage") && game.Show().Contains("Lab_talk1 \"That was close.\"")));
+			Assert.Equal(1, GameStateManager.Mission.IndexMstSection);
 			ReadStory(game, () => Scene != "stage");
 			Assert.True(game.Run(() => Scene == "home", 30));
 			Assert.Equal(MissionInfo.EState.eNone, GameStateManager.Mission.State);
