@@ -64,9 +64,9 @@ public class MissionTests
 	{
 		Game game = new Game();
 		game.Server.State["newUser"]["QUEST"]["LIST"] = Game.IncidentsCleared();
-		setup?.Invoke(game.Server);
 		JsonNode user = game.Server.State["newUser"];
 		user["TUTORIAL"] = new JsonArray(Enumerable.Range(1, 40).Select(cn => (JsonNode)new JsonObject { ["CN"] = cn, ["CLEAR_COUNT"] = 1 }).ToArray());
+		setup?.Invoke(game.Server);
 		if (suspend != null)
 		{
 			int cn = (int)suspend["QUEST_CN"];
@@ -144,6 +144,34 @@ public class MissionTests
 			Assert.Null(NetworkManager.ResponseCache.QUEST.SUSPEND);
 			Assert.DoesNotContain("quest/QuestGiveUp", game.Server.Requests);
 			Assert.Equal(32, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
+		}
+	}
+
+	// The patrol (quest 32) from home by taps: its script from the served bundle opens its stage, whose clock starts the
+	// search; a player who has not had the tutorial's first patrol (step 25, begun at GoTokumu) gets its talk there, and
+	// the step is kept; the stage's talk read, the quest is cleared at home.
+	[Fact]
+	public void J8_PatrolRunsToHomeWithTheTutorialsFirstPatrolStep()
+	{
+		using (Game game = Home(setup: s => s.State["newUser"]["TUTORIAL"].AsArray().RemoveAt(24)))
+		{
+			game.Tap("btn_tokumu");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_stagename \"Harbor\"")));
+			game.Tap("Btn_station01_h_t2");
+			Assert.True(game.Run(() => game.Show().Contains("Lab_title \"Quest 32\"")));
+			game.Tap("listitem_03_tokumu(Clone)", "Quest 32");
+			game.Tap("btn_yes");
+			Assert.True(game.Run(() => Settled("stage") && game.Show().Contains("TUTORIAL27_01")));
+			Assert.True(TutorialController.IsPlaying);
+			game.Wait(1);
+			game.Tap("Anchors_left");
+			Assert.True(game.Run(() => game.Show().Contains("TUTORIAL27_02")));
+			game.Wait(1);
+			game.Tap("Anchors_left");
+			Assert.True(game.Run(() => TutorialController.IsClear(BRARIVEL.TutorialDefine.FirstFreeMissionPlay) && !TutorialController.IsPlaying));
+			ReadStory(game, () => Scene == "home");
+			Assert.True(game.Run(() => Scene == "home", 30));
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 32)["CLEAR"]);
 		}
 	}
 
