@@ -47,7 +47,7 @@ public static class Program
 		["friend"] = new[] { "Friend_Scene\n.Objects = @Friend/Friend_Screen_Top" },
 		["warpgate"] = new[] { "@AreaMap/Warp_Scene", "MissionManager" },
 		["mission_movie"] = new[] { "@Movie/MissionMovie_Scene", "MissionManager" },
-		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController\n.Objects = @SpecialMission/View_CoopMapBase, @SpecialMission/View_HUD, @SpecialMission/View_Stick, @SpecialMission/2D_anime_special_mission_start, @SpecialMission/2D_anime_special_mission_win" },
+		["special_mission_map"] = new[] { "SpecialMission.Map.MainViewController\n.Objects = @SpecialMission/View_CoopMapBase, @SpecialMission/View_HUD, @SpecialMission/View_Stick, @SpecialMission/2D_anime_special_mission_start, @SpecialMission/2D_anime_special_mission_win, @SpecialMission/2D_anime_special_mission_lose, @SpecialMission/anime_lastboss" },
 		["credit"] = new[] { "Credit_Scene\n.Objects = @Setup/Setup_Credit" },
 	};
 

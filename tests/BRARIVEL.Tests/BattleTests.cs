@@ -372,7 +372,7 @@ public class BattleTests
 	}
 
 	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a failed quest
-	// is given up (indep/QuestGiveUp).
+	// is given up (indep/QuestGiveUp) with its loss's animation.
 	[Fact]
 	public void J14_FailedMissionIsGivenUpAndARefusedLocationStaysWhereItIs()
 	{
@@ -388,7 +388,10 @@ public class BattleTests
 
 			SM.Manager.QuestResult = SM.eQuestResult.Failed;
 			int failures = BRARIVELApp.LocalEventData.FailureCount;
+			var faults = new List<string>();
+			Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error) faults.Add(message); };
 			State(game, map, "State_QuestFinish");
+			Assert.Empty(faults);
 			Assert.Equal("indep/QuestGiveUp", game.Server.Requests.Last());
 			Assert.Null(game.User["QUEST"]["SUSPEND"]);
 			Assert.Equal(failures + 1, BRARIVELApp.LocalEventData.FailureCount);

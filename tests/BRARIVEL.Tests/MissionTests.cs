@@ -399,11 +399,11 @@ public class MissionTests
 		Assert.Equal(401, (int)game.User["QUEST"]["SUSPEND"]["QUEST_CN"]);
 	}
 
-	// Quest 401's map (start A-1; B-2 holds battle 1; the goal C-1 has none) by taps: B-2 chosen and the go button take it
-	// (indep/LocationStart) to the sortie and the battle, won by taps (indep/BattleFinish); back on the map the battle's
-	// achievement shows its reward, the spot is taken (indep/LocationFinish), then C-1 is the goal: the quest's finish
-	// (indep/QuestFinish) shows the result, whose tap goes home with the quest cleared on the server. Nothing throws on the
-	// map (its co-op piece, whose component the map destroys as it builds, is not started).
+	// Quest 401's map (start A-1; B-2 holds battle 6; the goal C-1 has none) by taps: B-2 chosen and the go button take it
+	// (indep/LocationStart) to the sortie and the battle, won by taps (indep/BattleFinish); back on the map the goal shows
+	// (the boss's cut-in), the battle's achievement shows its reward, the spot is taken (indep/LocationFinish), then C-1
+	// is the goal: the quest's finish (indep/QuestFinish) shows the result, whose tap goes home with the quest cleared on
+	// the server. Nothing throws on the map (its co-op piece, whose component the map destroys as it builds, is not started).
 	[Fact]
 	public void J14_RedTagMissionIsPlayedByTapsFromHomeToItsFinish()
 	{
@@ -438,7 +438,7 @@ public class MissionTests
 			Assert.True(game.Run(() => game.Show().Contains("PopupEventMissionGet")));
 			Assert.Contains("PGM_lab_mission \"Win 1 battle(s)\"", game.Show());
 			Assert.Contains("label_02_Number \"100", game.Show());
-			Assert.Equal(new[] { 1 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
+			Assert.Equal(new[] { 6 }, game.User["QUEST"]["SUSPEND"]["BATTLE_CLEARED"].AsArray().Select(x => (int)x));
 			game.Tap("btn_close");
 
 			Assert.True(game.Run(() => game.Show().Contains("Lab_txt_center \"Choose a spot.\"")));
