@@ -24,7 +24,8 @@
 //                   its player data, it takes the slot the board gives it and gets ready; a PvP room gets its lobby
 //                   object. With ROOM it makes the co-op room of that id instead (the master data's first co-op quest),
 //                   which the player can join; when the player does, it enters the board as its master and gives the
-//                   player the next slot
+//                   player the next slot. Typed again once the PvP battle is open, that client enters the battle
+//                   (its user object, ready at the turn's start)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -181,7 +182,13 @@ public static class Touch
 	// player data as the client's lobby sets it (rank 3, deck 1, tactics rank 1, no PvP record). Null where it can't join.
 	public static PhotonRemoteClient Other(int userId, string name, string roomId = null)
 	{
-		PhotonRemoteClient other = new PhotonRemoteClient(name + "隊");
+		PhotonRemoteClient other = PhotonRemoteClient.InRoom(name + "隊");
+		if (other != null && GameStateManager.IsPvP && BattleMain.GetInst() != null)
+		{
+			EnterBattle(other);
+			return other;
+		}
+		other = new PhotonRemoteClient(name + "隊");
 		if (roomId == null && Until(() => PhotonNetwork.room, 10) == null) return null;
 		bool coop = roomId != null || (PhotonNetwork.room?.customProperties[GameDefine.PhotonCustomPropertiesKey.Type] as string) == "Coop";
 		other.player.SetCustomProperties(coop
@@ -195,6 +202,8 @@ public static class Touch
 			return other;
 		}
 		PhotonView view = other.Instantiate("CoopPlay/PhotonUser").GetComponent<PhotonView>();
+		NW_BattleController battle = view.GetComponent<NW_BattleController>();
+		battle.m_playerName = battle.m_codeName = name;  // as its board's first tips set them (CoopPlayManager.Navigation)
 		if (Until(() => PhotonDataBase.GetPlayerIdArr().Contains(other.player.ID) ? view : null, 10) == null)
 		{
 			other.LeaveRoom();
@@ -205,6 +214,14 @@ public static class Touch
 		other.RPC(view, "SetCoopReady", slot, true);
 		Frame();
 		return other;
+	}
+
+	// The rival's client entering the PvP battle as its device does: its user object, ready at the turn's start.
+	public static PhotonView EnterBattle(PhotonRemoteClient rival)
+	{
+		PhotonView view = rival.Instantiate("CoopPlay/PhotonPvPUser").GetComponent<PhotonView>();
+		rival.RPC(view, "PlayerReady", (int)PhotonUserData.eReadyStep.eTurnStart);
+		return view;
 	}
 
 	// The co-op room as Screen_MultiplayCoop.CreateRoom makes it on the other device (the operation it would make on the

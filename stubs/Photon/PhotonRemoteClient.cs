@@ -51,6 +51,9 @@ public sealed class PhotonRemoteClient : IDisposable
 		room = null;
 	}
 
+	// The client of that player name in the program's room, if one is there.
+	public static PhotonRemoteClient InRoom(string name) => clients.Find(c => c.room == PhotonNetwork.room && c.player.name == name);
+
 	public void Dispose() => LeaveRoom();
 
 	// The program's copy of this client's networked object (PhotonNetwork.Instantiate on the other side).

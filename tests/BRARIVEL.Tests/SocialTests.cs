@@ -364,6 +364,7 @@ public class SocialTests
 			Assert.Equal(new[] { 5, 7 }, tactics["CLEARED"].AsArray().Select(x => (int)x));
 			Assert.Equal(new[] { MyId, invited }, tactics["RESULT"].AsArray().Select(r => (int)r["USER_ID"]));
 			Assert.Contains("Lab_score \"" + (int)tactics["RESULT"][0]["TACTICS_EXP"] + "\"", shown);  // the host's contribution, shown and kept
+			Assert.Matches("Lab_code \"Aoi\"\\s+Lab_name \"Aoi\"", shown);  // Aoi's row, named as its device names it
 			Assert.True((int)tactics["RESULT"][0]["TACTICS_EXP"] > (int)tactics["RESULT"][1]["TACTICS_EXP"]);  // the host fought, Aoi did not
 			Assert.Equal(1, War(game, MyId, 10002));  // first of the operation
 
@@ -504,8 +505,7 @@ public class SocialTests
 		game.Tap("PGM_start");
 		Assert.True(game.Run(() => Settled("battle_2D") && BattleMain.GetInst() != null));
 		game.Tap("Btn_popup_ok");
-		view = rival.Instantiate("CoopPlay/PhotonPvPUser").GetComponent<PhotonView>();
-		rival.RPC(view, "PlayerReady", (int)PhotonUserData.eReadyStep.eTurnStart);
+		view = Touch.EnterBattle(rival);  // the host's `other` command, typed again
 		return BattleMain.GetInst();
 	}
 
