@@ -407,7 +407,7 @@ public class HomeTests
 			using PhotonRemoteClient aoi = Touch.Other(900, "Aoi", "43");
 			int n = game.Server.Requests.Count;
 			Link("demonsgate://coop/?room_id=43");
-			Assert.True(game.Run(() => After(game, "tactics/RecruitList", n) == 1 && Settled("home") && Shown(game, "Home_Screen(Clone)") != null));
+			Assert.True(game.Run(() => After(game, "tactics/RecruitList", n) == 1 && Settled("home") && Shown(game, "Home_Screen(Clone)") != null, 40));
 			Assert.Equal(43, GameStateManager.CoopRoomIdFromURLScheme);
 			Assert.False(PlayerPrefs.HasKey("URLScheme"));
 			game.Tap("Btn_call");
