@@ -289,15 +289,17 @@ public static class Touch
 	}
 
 	// The newest active objects of that name with a component of T that passes the check (a popup opens on top); with TEXT
-	// (or NAME@TEXT) those with a label of that text in them or in an ancestor, the nearest first: one that holds it, then
-	// one whose list item (the nearest ancestor that holds it) does.
+	// (or NAME@TEXT) only those nearest a label of that text: one that holds it, else one whose list item (the nearest
+	// ancestor that holds it) does; when those don't pass the check, none.
 	static IEnumerable<T> Find<T>(string name, Func<T, bool> ok, string text = null) where T : Component
 	{
 		string[] n = name.Split('@', 2);
 		text ??= n.ElementAtOrDefault(1);
 		HashSet<Transform> near = text == null ? null : UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.text == text).SelectMany(l => Up(l.transform)).ToHashSet();
-		return UnityEngine.Object.FindObjectsOfType<T>().Where(c => (c.name == n[0] || n[0] == "*") && ok(c) && (near == null || Up(c.transform).Any(near.Contains))).Reverse()
-			.OrderBy(c => near == null ? 0 : Up(c.transform).TakeWhile(t => !near.Contains(t)).Count());
+		T[] named = UnityEngine.Object.FindObjectsOfType<T>().Where(c => (c.name == n[0] || n[0] == "*") && (near == null || Up(c.transform).Any(near.Contains))).Reverse().ToArray();
+		int Distance(T c) => near == null ? 0 : Up(c.transform).TakeWhile(t => !near.Contains(t)).Count();
+		int nearest = named.Select(Distance).DefaultIfEmpty().Min();
+		return named.Where(c => Distance(c) == nearest && ok(c));
 	}
 
 	// The object and its ancestors, upwards.

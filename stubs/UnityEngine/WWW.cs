@@ -33,7 +33,8 @@ namespace UnityEngine
 
 	public partial class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false });
+		// A pooled connection is dropped after 10 s idle, before the server's listener closes it (15 s).
+		static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false, PooledConnectionIdleTimeout = TimeSpan.FromSeconds(10) });
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		readonly Task task;
 		byte[] data;
