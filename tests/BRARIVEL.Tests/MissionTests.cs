@@ -360,7 +360,7 @@ public class MissionTests
 
 	// The free missions' route map from home: the Harbor station lists quest 31 (the movie mission, listed after the patrol
 	// 32), whose start by taps runs its script's movie command: mission_movie plays the movie until it ends (or a tap
-	// skips it), then the script goes on.
+	// skips it), then the script goes on to the area map (or straight to the stage), the stage's talk, and home, cleared.
 	[Theory]
 	[InlineData(false, "areamap")]
 	[InlineData(true, "stage")]
@@ -385,8 +385,11 @@ public class MissionTests
 			if (tap) game.Tap("MissionMovie_Scene");
 			Assert.True(game.Run(() => Settled(next)));
 			Assert.InRange(Time.time - shown, tap ? 0f : 1f, 4f);
-			Assert.Equal(3, mission.NextExecLine);
 			Assert.False(mission.IsWarpSkip);
+			Assert.True(game.Run(() => Settled("stage")));
+			ReadStory(game, () => Scene == "home");
+			Assert.True(game.Run(() => Scene == "home", 30));
+			Assert.Equal(1, (int)game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 31)["CLEAR"]);
 		}
 	}
 
