@@ -2,7 +2,8 @@
 //   tap NAME [TEXT] waits up to 10 s for an active object of that name that takes touches (an enabled collider, as
 //                   NGUI needs; with TEXT, one that holds a label of that text: one card of a list, else the one whose
 //                   nearest ancestor holds it: a button of that card; NAME * for any name, as a unit's item named by
-//                   its id) and sends it the touch as NGUI does: OnPress(true), OnPress(false), OnClick
+//                   its id; none when the nearest doesn't take touches) and sends it the touch as NGUI does:
+//                   OnPress(true), OnPress(false), OnClick
 //   type NAME TEXT  gives the UIInput of that name the text and submits it
 //   show            prints the active screens and popups: each label's text, each button's name and state
 //   wait S          lets S seconds of frames pass
