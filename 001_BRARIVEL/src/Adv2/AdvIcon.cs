@@ -70,8 +70,8 @@ namespace Adv2
 		{
 			string name = string.Empty;
 			switch( type ) {
-				case EIconType.eTarget:		name = "adv_target_icon03_important";	break;
-				case EIconType.eImportant:	name = "adv_target_icon02";			break;
+				case EIconType.eTarget:		name = "adv_target_icon02";			break;
+				case EIconType.eImportant:	name = "adv_target_icon03_important";	break;
 				case EIconType.eTalking:	name = "adv_target_icon01";				break;
 			}
 
