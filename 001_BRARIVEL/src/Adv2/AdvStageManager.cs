@@ -107,7 +107,7 @@ namespace Adv2
         //------------------------------------------------------------------------------------
         public IEnumerator ReadBinaryFile(int areaID, int stageID)
         {
-            // Stays an empty asset if loading fails, and the read below then runs on it.
+            // Stays an empty asset if loading fails, and the load then stops.
             TextAsset raw = new TextAsset();
             yield return StartCoroutine(ResourceManager.LoadAssetData(GetFileName(areaID, stageID), (assetObj, isError) =>
             {
@@ -118,6 +118,10 @@ namespace Adv2
                 GameObject gameObject = assetObj as GameObject;
                 raw = gameObject.GetComponent<TextAssetData>().TextData;
             }));
+            if (raw == null || raw.bytes == null || raw.bytes.Length == 0)
+            {
+                yield break;
+            }
             int offset = 0;
             // The result is bytes read, used only as a running count.
             offset = m_stageData.ReadBinalyData(raw.bytes, offset);
@@ -145,7 +149,11 @@ namespace Adv2
                         requestObj = assetObj;
                     }));
                 }
-                // Instantiate runs even if the load failed and requestObj stayed null.
+                // Objects whose prefab failed to load are skipped.
+                if (requestObj == null)
+                {
+                    continue;
+                }
                 GameObject obj = Instantiate(requestObj) as GameObject;
                 obj.transform.SetParent(m_ObjectRoot.transform);
                 obj.transform.localPosition = info.pos;
@@ -166,6 +174,10 @@ namespace Adv2
             }));
             foreach (SEvCamera info in m_stageData.CameraList)
             {
+                if (evCameraPrefab == null)
+                {
+                    break;
+                }
                 GameObject obj = Instantiate(evCameraPrefab) as GameObject;
                 obj.transform.SetParent(m_locMng.transform);
                 obj.transform.localPosition = info.position;
