@@ -143,9 +143,9 @@ namespace Adv2 {
                 if (topY > cameraHeight && buttomY < cameraHeight) {
                     pos.y -= (topY - cameraHeight);
                 } else if (buttomY < -cameraHeight && topY > -cameraHeight) {
-                    // An icon crossing the bottom edge is moved up by (cameraHeight - buttomY);
-                    // with a half-height of 20 this leaves its bottom 40 units above the top edge.
-                    pos.y += (cameraHeight - buttomY);
+                    // An icon crossing the bottom edge is moved up by (-cameraHeight - buttomY)
+                    // so that its bottom lies on the bottom edge.
+                    pos.y += (-cameraHeight - buttomY);
                 }
 
                 icon.transform.localPosition = pos;
