@@ -197,7 +197,7 @@ public class AdvMenu : MonoBehaviour
 			Adv2.AdvMain.EndAdv_SpecialMission();
 			Sound_Manager.SE.Stop();
 		    Sound_Manager.VO.Stop();
-			Scenes.Change( ESceneID.eHOME );
+			StartCoroutine(MissionGiveUp());
 		});
 		
 	}
