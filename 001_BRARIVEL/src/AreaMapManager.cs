@@ -186,9 +186,9 @@ public class AreaMapManager : MonoBehaviour
 					}
 					else
 					{
-						// A NextAreaID that differs from AreaID means a departure is pending, so
+						// A nonzero NextAreaID that differs from AreaID means a departure is pending, so
 						// the departure animation plays.
-						if(GameStateManager.Mission.AreaID != GameStateManager.Mission.NextAreaID)
+						if(GameStateManager.Mission.NextAreaID != 0 && GameStateManager.Mission.AreaID != GameStateManager.Mission.NextAreaID)
 						{
 							//エリア移動アニメ再生
 							PlayAreaMoveAnim(false);
