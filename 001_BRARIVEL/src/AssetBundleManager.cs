@@ -359,7 +359,7 @@ public class AssetBundleManager : MonoBehaviour
     {
         if (SharedInstance != null)
         {
-            Destroy(SharedInstance.gameObject);
+            Destroy(gameObject);
             return;
         }
         SharedInstance = this;
@@ -543,6 +543,15 @@ public class AssetBundleManager : MonoBehaviour
         {
             yield return null;
         }
+        if (req.assetBundle == null)
+        {
+            if (didLoad != null)
+            {
+                didLoad(null, true);
+            }
+            m_bLoading = false;
+            yield break;
+        }
         //ロード時にメインアセットを取得
         UnityEngine.Object asset2 = req.assetBundle.mainAsset;
         //呼び出し元に返す
@@ -618,6 +627,14 @@ public class AssetBundleManager : MonoBehaviour
         }
         //アセットバンドルにて取得
         AssetBundle req = AssetBundle.LoadFromFile(ClientDefine.AssetBundleDirectory + MD5.ComputeHash(path));
+        if (req == null)
+        {
+            if (didLoad != null)
+            {
+                didLoad(null, true);
+            }
+            return;
+        }
         //ロード時にメインアセットを取得
         UnityEngine.Object asset2 = req.mainAsset;
         //呼び出し元に返す
