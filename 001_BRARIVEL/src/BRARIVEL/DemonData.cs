@@ -597,7 +597,7 @@ namespace BRARIVEL
         public bool HasParts( EMajinPart p )
         {
             // Demons built from a CN alone have no inventory record and report no parts.
-            if( m_resData == null )
+            if( m_resData == null || m_resData.MASS == null )
             {
                 return false;
             }
