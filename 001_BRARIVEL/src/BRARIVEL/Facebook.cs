@@ -214,17 +214,30 @@ public class FBObject : MonoBehaviour
 			bool bFinished = false;
 
 			WWWForm data = new WWWForm();
-			// The image is read synchronously from a local path; a missing file throws here, the
-			// callback is skipped and the object is never destroyed.
-			data.AddBinaryData("image", System.IO.File.ReadAllBytes(imageUri));
-			data.AddField("caption", caption);
+			// The image is read synchronously from a local path; a missing or unreadable file is
+			// reported as failure through the callback.
+			byte[] imageBytes = null;
+			try
+			{
+				imageBytes = System.IO.File.ReadAllBytes(imageUri);
+			}
+			catch (Exception)
+			{
+				bFinished = true;
+			}
 
-			FB.API("me/photos", Facebook.HttpMethod.POST,
-				delegate (FBResult result)
-				{
-					ret = result.Error == null;
-					bFinished = true;
-				}, data);
+			if (imageBytes != null)
+			{
+				data.AddBinaryData("image", imageBytes);
+				data.AddField("caption", caption);
+
+				FB.API("me/photos", Facebook.HttpMethod.POST,
+					delegate (FBResult result)
+					{
+						ret = result.Error == null;
+						bFinished = true;
+					}, data);
+			}
 
 			while (!bFinished)
 			{
