@@ -142,6 +142,7 @@ namespace BRARIVEL.Net.Master
                             // 別スレッドでディスクキャッシュから展開
                             thread = new Thread(new ParameterizedThreadStart(ThreadProc_LoadToCacheFromFile));
                             thread.Start(new System.Object[] { ID, onFinishDelegate });
+                            return;
                         }
                     }
                     else
@@ -152,9 +153,8 @@ namespace BRARIVEL.Net.Master
                         isError = true;
                     }
                 }
-                // The callback fires here, right after the worker starts and before that worker
-                // finishes; when a worker does start, the worker calls the same callback a second
-                // time.
+                // The callback fires here only when no worker was started; a started worker
+                // calls it once it finishes.
                 if (onFinishDelegate != null)
                 {
                     onFinishDelegate(isError);
