@@ -438,8 +438,7 @@ namespace BRARIVEL.Net
             var onces = this.GetOnceDataFromCN(cn);
             // One-off entries are checked first, then daily, then weekly, and the first open match
             // returns true. The order only affects which list ends the search early, not the
-            // result. Any of the three helpers throws if its array is null, because they iterate
-            // it without a null check.
+            // result. The three helpers treat a missing schedule list as empty.
             foreach (var once in onces) {
                 // 開催期間内の場合
                 if ( once.IsOpen() )return true;
@@ -605,12 +604,12 @@ namespace BRARIVEL.Net
         public int[] GetListDataFromGachaCN(int cn)
         {
             var resList = new List<int>();
-            // A null GACHA array on any event makes Array.Find throw ArgumentNullException. Unlike
-            // the drop-bonus lookup, this loop does not skip such events.
+            // An event with a null GACHA array is treated as having no draws, like the drop-bonus
+            // lookup.
             foreach (var i in DATA.EVENT.LIST)
             {
                 // ガチャ情報を取得
-                var gacha = Array.Find<Gacha>(i.GACHA, (Gacha a) => { return a.CN == cn; });
+                var gacha = Array.Find<Gacha>(i.GACHA ?? new Gacha[0], (Gacha a) => { return a.CN == cn; });
                 // ガチャ情報がない場合
                 if (gacha == null) continue;
                 // リストに追加
@@ -626,12 +625,12 @@ namespace BRARIVEL.Net
         public int[] GetListDataFromGachastepCN(int cn)
         {
             var resList = new List<int>();
-            // A null GACHASTEP array on any event makes Array.Find throw, just as with GACHA
+            // A null GACHASTEP array on any event is treated as empty, just as with GACHA
             // above.
             foreach (var i in DATA.EVENT.LIST)
             {
                 // ガチャ情報を取得
-                var gacha = Array.Find<Gachastep>(i.GACHASTEP, (Gachastep a) => { return a.CN == cn; });
+                var gacha = Array.Find<Gachastep>(i.GACHASTEP ?? new Gachastep[0], (Gachastep a) => { return a.CN == cn; });
                 // ガチャ情報がない場合
                 if (gacha == null) continue;
                 // リストに追加
@@ -674,7 +673,7 @@ namespace BRARIVEL.Net
             foreach (var i in DATA.EVENT.LIST)
             {
                 // クエスト情報を取得
-                var q = Array.Find<Quest>(i.QUEST, (Quest a) => { return a.CN == questCN; });
+                var q = Array.Find<Quest>(i.QUEST ?? new Quest[0], (Quest a) => { return a.CN == questCN; });
                 // クエスト情報がない場合
                 if (q == null) continue;
                 // イベント番号の返し
@@ -696,7 +695,7 @@ namespace BRARIVEL.Net
             foreach (var i in DATA.EVENT.LIST)
             {
                 // クエスト情報を取得
-                var quest = Array.Find<Quest>(i.QUEST, (Quest a) => { return a.CN == cn; });
+                var quest = Array.Find<Quest>(i.QUEST ?? new Quest[0], (Quest a) => { return a.CN == cn; });
                 // クエスト情報がない場合
                 if (quest == null) continue;
                 // リストに追加
@@ -711,9 +710,9 @@ namespace BRARIVEL.Net
         public Once[] GetOnceDataFromCN(int cn)
         {
             var resList = new List<Once>();
-            // ONCE, DAILY and WEEKLY are iterated without null checks here, unlike in CheckEvent,
-            // so a missing list in the response throws.
-            foreach (var i in DATA.EVENT.ONCE)
+            // A missing ONCE, DAILY or WEEKLY list in the response is treated as empty here, as
+            // in CheckEvent.
+            foreach (var i in DATA.EVENT.ONCE ?? new Once[0])
             {
                 // 指定した番号でない場合
                 if (i.CN != cn) continue;
@@ -729,7 +728,7 @@ namespace BRARIVEL.Net
         public Daily[] GetDailyDataFromCN(int cn)
         {
             var resList = new List<Daily>();
-            foreach (var i in DATA.EVENT.DAILY)
+            foreach (var i in DATA.EVENT.DAILY ?? new Daily[0])
             {
                 // 指定した番号でない場合
                 if (i.CN != cn) continue;
@@ -745,7 +744,7 @@ namespace BRARIVEL.Net
         public Weekly[] GetWeeklyDataFromCN(int cn)
         {
             var resList = new List<Weekly>();
-            foreach (var i in DATA.EVENT.WEEKLY)
+            foreach (var i in DATA.EVENT.WEEKLY ?? new Weekly[0])
             {
                 // 指定した番号でない場合
                 if (i.CN != cn) continue;
