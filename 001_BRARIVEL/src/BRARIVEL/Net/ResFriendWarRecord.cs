@@ -43,7 +43,9 @@ namespace BRARIVEL.Net
             public WarRecord GetRecordDataFromCN( int cn )
             {
                 // Returns the first record with this category number, or null if none matches. A
-                // null WAR_RECORD array throws.
+                // null WAR_RECORD array yields null.
+                if( WAR_RECORD == null )
+                    return null;
                 var data = Array.Find<WarRecord>(
                     WAR_RECORD,
                     i => i.CN == cn
