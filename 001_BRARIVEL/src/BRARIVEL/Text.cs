@@ -9,13 +9,12 @@ namespace BRARIVEL {
 			var str = new StringBuilder(text);
 
 			for(;;){
-				// Each pass removes the span from the first '<' to the first '>'; if the first '>'
-				// comes before the first '<', the removal length is negative and this throws.
+				// Each pass removes the span from the first '<' to the first '>' that follows it.
 				int first = str.ToString().IndexOf("<");
 				if(first == -1)
 					break;
 				
-				int end = str.ToString().IndexOf(">");
+				int end = str.ToString().IndexOf(">", first);
 				if(end == -1)
 					break;
 		
