@@ -91,12 +91,11 @@ public class BattleCameraController : MonoBehaviour
 				return true;
 			}
 		}
-		// Stored before the clip check, so the flag tracks the last request even when no clip gets
-		// loaded.
-		m_isEnemy = isEnemy;
+		// Stored after the clip check, so the flag always matches the loaded clip.
 		if(cIsMoaniMotion[(int)motion] == false){
 			return false;
 		}
+		m_isEnemy = isEnemy;
 		
 		m_moani.Reset();
 		m_type = (int)majinType;
@@ -110,6 +109,7 @@ public class BattleCameraController : MonoBehaviour
 		if(m_moani.Load(path) == true){
 			return true;
 		}
+		m_type = -1;
 		return false;
 	}
 
