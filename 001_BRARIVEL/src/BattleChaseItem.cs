@@ -50,7 +50,7 @@ public class BattleChaseItem : UIBase
 
 		// アセットを取得 アイコンのテクスチャを設定
 		AssetBundleManager.GetAsset( path + name , (UnityEngine.Object asset, bool isError) => {
-			if (isError)
+			if (isError || m_curIndexIcon >= m_majinIconList.Count)
 			{
 				return;
 			}
