@@ -1483,7 +1483,7 @@ public partial class BattleMain : UnityEngine.MonoBehaviour {
 								// can attribute the chain.
 								m_enemyCtrl.SendEnemyMainAttacker( m_actMajin.NodePos.column, m_actMajin.NodePos.row );
 								damagedMajin.SetDamage(
-										battleMajin5.GetPower( damagedMajin, GameDefine.EHitState.eNormalHit ),
+										battleMajin5.GetPower( damagedMajin, hitState4 ),
 										battleMajin5,
 										hitState4
 								);
