@@ -344,14 +344,13 @@ public partial class BattleMain : MonoBehaviour
    }
   }
 
-  // The old range is cleared using the new direction, so cells that are only in the old range are
-  // not reset here.
+  // The old range is cleared using the previous direction before the new range is drawn.
   if( m_prevDir != m_actMajin.Direction )
   {
    // 攻撃対象選択範囲消去
    foreach( SNodePos offset in m_actMajin.AttackData.Range )
    {
-    BattleGridNode node = m_gridMng.GetGridNode(Battle.GetDirectionNode( m_actMajin.NodePos, offset, m_actMajin.Direction));
+    BattleGridNode node = m_gridMng.GetGridNode(Battle.GetDirectionNode( m_actMajin.NodePos, offset, m_prevDir));
 
     if( node != null )
     {
