@@ -213,15 +213,16 @@ public partial class BattleMain : MonoBehaviour
                                 m_actMajin = m_tmpMajin;
                                 Sound_Manager.SE.PlaySE(ESEKind.eACT);
                                 {
-                                    // The sent route always runs from the list's first node to its
-                                    // last, even when the unit was placed on an earlier cell by
-                                    // the backward walk.
+                                    // The sent route runs from the list's first node to the cell
+                                    // where the unit was placed, which may be earlier than the
+                                    // last node after the backward walk.
                                     LinkedListNode<BattleGridNode> info = itrNode.List.First;
                                     List<SNodePos> newroute = new List<SNodePos>();
                                     {
                                         while (info != null)
                                         {
                                             newroute.Add(info.Value.NodePos);
+                                            if (info == itrNode) { break; }
                                             info = info.Next;
                                         }
                                     }
@@ -676,7 +677,7 @@ public partial class BattleMain : MonoBehaviour
             }
             // Selection highlight follows the display state: eNone clears it, any other state
             // keeps it on.
-            m_checkObj.SetSelectEnable(m_dispMajinInfo == Battle.EDispMajinInfo.eNone ? false : true);
+            if (m_checkObj != null) m_checkObj.SetSelectEnable(m_dispMajinInfo == Battle.EDispMajinInfo.eNone ? false : true);
         }
 
 
