@@ -811,9 +811,9 @@ public partial class BattleMain : MonoBehaviour
 		}
 
 		m_listMoveNodes.Clear();
-		for (int i = 0; i < column.Length-1; i++)
+		for (int i = 0; i < column.Length; i++)
 		{
-			m_listMoveNodes.AddLast( m_gridMng.GetGridNode( new SNodePos(column[i + 1], row[i + 1])) );
+			m_listMoveNodes.AddLast( m_gridMng.GetGridNode( new SNodePos(column[i], row[i])) );
 		}
 		
 		// 以降、移動開始スポットとして使用する
@@ -829,14 +829,14 @@ public partial class BattleMain : MonoBehaviour
 			majin = m_gridMng.GetGridNode( new SNodePos(column[0], row[0])).Majin;
 			if ( majin == null ) { return; }
 			// 敵の動きを出力
-			m_gridMng.SetObjectOnNode(majin, column[column.Length - 1], row[row.Length - 1], false);
 			m_gridMng.GetGridNode( new SNodePos(column[0], row[0])).Majin = null;
+			m_gridMng.SetObjectOnNode(majin, column[column.Length - 1], row[row.Length - 1], false);
 		}
 		else
 		{
 			// 敵の動きを出力
-			m_gridMng.SetObjectOnNode(majin, column[column.Length - 1], row[row.Length - 1], false);
 			m_gridMng.GetGridNode( new SNodePos(column[0], row[0])).SetFriendMajin(null, friendIndex);
+			m_gridMng.SetObjectOnNode(majin, column[column.Length - 1], row[row.Length - 1], false);
 		}
 	}
 

@@ -546,6 +546,8 @@ public class SocialTests
 			Assert.NotNull(rival.Last("SummonEnemyWeapon"));
 			rival.RPC(view, "SummonEnemyMajin", 2, 1, 0, false);
 			Assert.True(game.Run(() => ((LinkedList<BattleMajin>)Get(main, "m_enemyMajins")).Count == 1));
+			rival.RPC(view, "MoveEnemyMajin", new[] { 2 }, new[] { 1 });  // a move that ends where it began: a route of one cell
+			Assert.True(game.Run(() => enemy.IsIdle() && main.m_gridMng.GetGridNode(1, 2).Majin != null, 2));
 			Assert.Equal("Imp", ((LinkedList<BattleMajin>)Get(main, "m_playerMajins")).Single().MajinData.Name);
 			game.Tap("Btn_tutorial_ok");
 			game.Tap("Btn_ok");
