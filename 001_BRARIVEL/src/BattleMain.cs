@@ -666,7 +666,8 @@ public partial class BattleMain : MonoBehaviour
 			{
 				if (GameStateManager.IsCoopPlay)
 				{
-					if (!PhotonDataBase.GetInst().GetMyBattleController().m_isBattleAreaLeader)
+					if (!PhotonDataBase.GetInst().GetMyBattleController().m_isBattleAreaLeader
+						&& PhotonDataBase.GetInst().GetLeaderBattleController() != null)
 					{
 						SetRoundNum(PhotonDataBase.GetInst().GetLeaderBattleController().m_roundNum);
 					}
