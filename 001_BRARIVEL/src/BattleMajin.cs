@@ -1002,7 +1002,7 @@ public class BattleMajin : BattleObjBase
 
 		float cyclePower = 0f;
 		// 敵悪魔の悪魔ドロップ決定テーブルを作る
-		if (!TutorialController.IsTapLimit && GameStateManager.IsPvP == false)
+		if (!TutorialController.IsTapLimit && GameStateManager.IsPvP == false && BtlData.BaseData.TempDemonData != null)
 			cyclePower = BRARIVEL.Net.Master.MasterDataManager.SharedInstance.Cache.DEMON.GetCyclePower(BtlData.BaseData.TempDemonData.Race, BRARIVEL.Net.NetworkManager.ServerTime.DateTime) / GameDefine.cMaxMoonPower;
 		float calcRate = Mathf.Lerp(1f, 1f + BattleMain.GetInst().cMoonDropRateBonus, cyclePower);
 		switch (isChooseType)
