@@ -457,11 +457,12 @@ public class BattleResultUIManager : UIBase
 		//2ランク以上上がった分の計算
 		if (!isMaxRank)
 		{
-			// Each pass takes away one rank span and counts one rank-up for the animation. Note
-			// that m_rankUpPoint is not updated here, so every pass uses the first rank's span.
-			while (m_tempNextRankPoint >= m_rankUpPoint)
+			// Each pass takes away one rank span and counts one rank-up for the animation. The
+			// span is updated after each pass, so every pass uses the span of the rank it leaves.
+			int span = m_rankUpPoint;
+			while (span > 0 && m_tempNextRankPoint >= span)
 			{
-				m_tempNextRankPoint -= m_rankUpPoint;
+				m_tempNextRankPoint -= span;
 				m_loopNum++;
 				//次のランクも現在のランクに
 				m_tempNextRank++;
@@ -481,6 +482,12 @@ public class BattleResultUIManager : UIBase
 				{
 					m_tempNextRankPoint = 0;
 					break;
+				}
+				span = nextRankinfo.EXP - currentRank.EXP;
+				// At the top rank there is no next rank, so the gauge ends empty there.
+				if (span == 0)
+				{
+					m_tempNextRankPoint = 0;
 				}
 			}
 		}
@@ -683,13 +690,24 @@ public class BattleResultUIManager : UIBase
 	}
 
 	/// <summary>
-	/// Shows the final rank and the end-point experience at once. m_rankUpPoint is still the first
+	/// Shows the final rank and the end-point experience at once. m_rankUpPoint is set to the final
 	/// rank's span, so after several rank-ups the remaining value uses that span.
 	/// </summary>
 	private IEnumerator Skip()
 	{
 		m_rankLabel.text = m_tempNextRank.ToString("D3");
 		m_isSkip = true;
+		m_CurrentRank = m_tempNextRank;
+		BRARIVEL.Net.Master.MstUser.Rank mstRank = BRARIVEL.Net.Master.MasterDataManager.SharedInstance.Cache.USER.GetRankInfoFromRank(m_tempNextRank);
+		BRARIVEL.Net.Master.MstUser.Rank mstNextRank = BRARIVEL.Net.Master.MasterDataManager.SharedInstance.Cache.USER.GetRankInfoFromRank(m_tempNextRank + 1);
+		if (mstNextRank == null)
+		{
+			mstNextRank = mstRank;
+		}
+		if (mstRank != null)
+		{
+			m_rankUpPoint = mstNextRank.EXP - mstRank.EXP;
+		}
 		if (m_tempRank != m_tempNextRank)
 		{
 			m_rankUpEff.SetActive(true);
@@ -844,7 +862,7 @@ public class BattleResultUIManager : UIBase
 	}
 
 	/// <summary>
-	/// Pops items until one is browsed and shows its detail popup after a delay. When the queue
+	/// Pops items until one is not yet browsed and shows its detail popup after a delay. When the queue
 	/// empties, the list cells become tappable again.
 	/// </summary>
 	IEnumerator DispNewItemWindow()
@@ -862,7 +880,7 @@ public class BattleResultUIManager : UIBase
 			for (int i = 0; i < GetItemList.Length; i++)
 			{
 				Getitem = m_dropNewItemList.Dequeue();
-				if (Getitem.Browse)
+				if (!Getitem.Browse)
 					break;
 			}
 		}

@@ -466,6 +466,8 @@ public class TutorialTests
 					game.Drag("Node_20", "Node_19");
 					Assert.True(Talk(game, () => game.Show().Contains("Btn_result [button]")));
 					Assert.Equal(2, main.Round);
+					Assert.True(game.Run(() => game.Show().Contains("PopupRankUp(Clone)") || !Touch.Tap("Btn_result", 1) && false, 30));  // quest 6 raises the rank, also when the gauge is skipped
+					game.Tap("btn_close");
 					Assert.True(game.Run(() => Scene == "stage" || !Touch.Tap("Btn_result", 1) && false, 30));
 					Assert.True(game.Run(() => game.Show().Contains("Lab_talk1 \"That was close.\"")));
 				}
