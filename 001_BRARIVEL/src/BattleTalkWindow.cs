@@ -293,7 +293,7 @@ public class BattleTalkWindow : MonoBehaviour
 
         // Lines beyond the number of talk slots are dropped, for example five lines with four
         // slots shows four.
-        int loopNum = Mathf.Clamp(textArray.Length, 0, m_sTalk.Length);
+        int loopNum = Mathf.Clamp(textArray.Length, 0, m_labTalk2.Length);
         for (int num = 0; num < loopNum; ++num)
         {
             //1文章ずつ実行.
