@@ -293,8 +293,8 @@ public class BattleUIStatus : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Thresholds are checked lowest first, so a value of 30% or below picks e30 before e60. The
-	/// method never switches back to e100, even when HP rises above 60%.
+	/// Thresholds are checked lowest first, so a value of 30% or below picks e30 before e60. Above
+	/// 60% the method switches back to e100.
 	/// </summary>
 	public void SetAura() {
 		float hpPel = (float)m_data.m_curHP / (float)m_data.m_maxHP * 100.0f;
@@ -311,6 +311,10 @@ public class BattleUIStatus : MonoBehaviour {
 				isChange = true;
 			}
 
+		}
+		else if (m_hpAuraKind != eHpAuraKind.e100) {
+			m_hpAuraKind = eHpAuraKind.e100;
+			isChange = true;
 		}
 		// Auras are only touched on a change, so exactly one aura stays active after the first
 		// change.
