@@ -32,27 +32,34 @@ public class BattleUISummonWeaponListItem : UIBase
 		
 			m_labLv.text = string.Empty;
 		
-			// Level and rarity are only set when BRARIVELWeaponData exists, yet later lines read it
-			// without that check.
+			// Level and rarity are only set when BRARIVELWeaponData exists, and later lines that read it
+			// check the same way.
 			if( m_weaponData.BRARIVELWeaponData != null )
 			{
 				m_labLv.text = m_weaponData.BRARIVELWeaponData.LevelText;
 				m_sprRarity.spriteName = m_weaponData.BRARIVELWeaponData.AssetRarityName;
 			}
 		
-			TextureGetter.GetWeaponsTextureKari( m_weaponData.BRARIVELWeaponData, m_texPicture );
+			if( m_weaponData.BRARIVELWeaponData != null )
+			{
+				TextureGetter.GetWeaponsTextureKari( m_weaponData.BRARIVELWeaponData, m_texPicture );
+			}
 		
 			m_sprElements.spriteName = Battle.GetElementsIconName( m_weaponData.Elements );
 		
-			m_labFocus.text = m_weaponData.BRARIVELWeaponData.Aim.ToString();
+			m_labFocus.text = string.Empty;
+			if( m_weaponData.BRARIVELWeaponData != null )
+			{
+				m_labFocus.text = m_weaponData.BRARIVELWeaponData.Aim.ToString();
 
-			Attack attack = Attack.GetAttackData( m_weaponData.BRARIVELWeaponData );
+				Attack attack = Attack.GetAttackData( m_weaponData.BRARIVELWeaponData );
 
-			// The triangle chart takes max HP, armor and attack power, in that order.
-			int[]				diagramParam	= new int[]{ m_weaponData.MaxHP, m_weaponData.Armor, attack.Power };
-			m_diagram.SetParam( diagramParam );
+				// The triangle chart takes max HP, armor and attack power, in that order.
+				int[]				diagramParam	= new int[]{ m_weaponData.MaxHP, m_weaponData.Armor, attack.Power };
+				m_diagram.SetParam( diagramParam );
+			}
 
-			bool broken = (m_weaponData.BRARIVELWeaponData.IsRepairing || (m_weaponData.CurrentHP <= 0));
+			bool broken = ((m_weaponData.BRARIVELWeaponData != null && m_weaponData.BRARIVELWeaponData.IsRepairing) || (m_weaponData.CurrentHP <= 0));
 			// In co-op, a weapon this player has reserved counts as broken even when it is intact.
 			if ( GameStateManager.IsCoopPlay && !broken ) {
 				broken = m_weaponData.CoopBroken;	//自分から予約した武器があるならそれを壊れた扱いとする。
@@ -92,6 +99,9 @@ public class BattleUISummonWeaponListItem : UIBase
 	{
 		if( m_parentTable.transform.childCount > 0 ){
 			m_parentTable.DestroyAllChild( false );
+		}
+		if( m_weaponData.BRARIVELWeaponData == null ){
+			return;
 		}
 		Attack attack		= Attack.GetAttackData(m_weaponData.BRARIVELWeaponData);
 		// The cell prefab is chosen by skill type name, so a prefab named "collar_" plus that name
