@@ -314,6 +314,7 @@ public class BattleUiUnitInfo : MonoBehaviour {
         // The first status is shown at once, so GetCCStatusString must return at least one entry.
         // Update cycles the rest.
         m_Statstext = majin.GetCCStatusString();
+        m_StatstextIndex = 0;
         m_labStatus.text = m_Statstext[0];
 
         // For example, "Critical 2/5".
