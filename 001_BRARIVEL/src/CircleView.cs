@@ -228,6 +228,10 @@ public class CircleView : UIBase
 
 	private float GetAngleFromIndex( int index )
 	{
+		if ( m_itemList.Count == 0 ) {
+			return 0.0f;
+		}
+
 		return 360.0f * index / m_itemList.Count;
 	}
 
