@@ -105,12 +105,12 @@ public class CommonTalkLab : MonoBehaviour
 
 		// Splits the text into tokens at every "<" and after every "</rubi>". Example:
 		// "a<rubi=か>漢</rubi>b" gives "a", "<rubi=か>漢", "b".
-		string replaceTalk	= orgTalk.Replace( cRubiEnd, "\n" );
+		string replaceTalk	= orgTalk.Replace( cRubiEnd, "\u0001" );
 		// This also splits at other tags that begin with "<". Such tokens lack "<rubi=" and are
 		// appended to the main text unchanged.
-		replaceTalk			= replaceTalk.Replace( cRubiStart2, "\n" + cRubiStart2 );
+		replaceTalk			= replaceTalk.Replace( cRubiStart2, "\u0001" + cRubiStart2 );
 
-		string[] talkToken	= replaceTalk.Split('\n');
+		string[] talkToken	= replaceTalk.Split('\u0001');
 		
 		int rubiBasePos = 0;
 		for( int i=0; i<talkToken.Length; ++i )
@@ -258,7 +258,7 @@ public class CommonTalkLab : MonoBehaviour
 			lastS	= searchS;
 		}
 
-		m_labMainTalk.text = m_mainTalk.Substring( 0, lastPos + 1 );
+		m_labMainTalk.text = ( length > 0 ) ? m_mainTalk.Substring( 0, lastPos + 1 ) : string.Empty;
 
 		// 非表示なRubi表示チェック
 		for( int i=0; i<m_listRubi.Count; ++i )
