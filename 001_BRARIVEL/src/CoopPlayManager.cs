@@ -1517,11 +1517,10 @@ public class CoopPlayManager : MonoBehaviour {
 			ExitGames.Client.Photon.Hashtable ht=player.customProperties;
             string playerName = string.Empty + player.name;
 			int rank=0;
-			// TryParse keeps rank and userId at 0 on bad text, but a missing key would still fail
-			// at ToString before TryParse runs.
-			int.TryParse(ht[GameDefine.PhotonCustomPropertiesKey.Rank].ToString(), out rank);
+			// TryParse keeps rank and userId at 0 on bad text or a missing key.
+			int.TryParse(Convert.ToString(ht[GameDefine.PhotonCustomPropertiesKey.Rank]), out rank);
 			int userId=0;
-			int.TryParse(ht[GameDefine.PhotonCustomPropertiesKey.UserId].ToString(), out userId);
+			int.TryParse(Convert.ToString(ht[GameDefine.PhotonCustomPropertiesKey.UserId]), out userId);
 
             int userNameColorIndex = 0;
             if (ht.ContainsKey(GameDefine.PhotonCustomPropertiesKey.EscapeLastPvP) && GameDefine.IsNameRed(ht[GameDefine.PhotonCustomPropertiesKey.EscapeLastPvP].ToString()))
