@@ -304,7 +304,8 @@ public class Deckedit_ListItem_EditOwn : UIDragDropItem
                 // Custody is refreshed from the inventory after the detail screen closes; Find
                 // returns null when the ID is missing.
                 WeaponData Data = BRARIVELApp.InventoryData.WeaponList.Find(i => i.ID == UnitData.WeaponData.ID);
-                UnitData.WeaponData.Custody = Data.Custody;
+                if( Data != null )
+                    UnitData.WeaponData.Custody = Data.Custody;
                 Deckedit_Screen_Edit.SharedInstance.UpdateDisp();
             });
         }
