@@ -35,10 +35,9 @@ public class Deckedit_View_EditDeck : UIBase
     /// </summary>
     private void Awake()
     {
-        // On a duplicate this removes the existing instance's component, not the new object, and
-        // leaves SharedInstance pointing at it.
+        // On a duplicate this removes the new component and keeps SharedInstance on the existing one.
         if (Deckedit_View_EditDeck.SharedInstance != null){
-            Destroy(Deckedit_View_EditDeck.SharedInstance);
+            Destroy(this);
             return;
         }
 
@@ -55,6 +54,7 @@ public class Deckedit_View_EditDeck : UIBase
     /// </summary>
     private void Start()
     {
+        if (Deckedit_View_EditDeck.SharedInstance != this) { return; }
         this.Init();
     }
 
