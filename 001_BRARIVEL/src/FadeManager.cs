@@ -90,9 +90,9 @@ public class FadeManager : MonoSingleton<FadeManager>
 	/// </summary>
 	public void FadeStart( EFadeType fadeType )
 	{
-		// The argument is ignored: this always starts a fade-in with no chained request.
+		// Starts the requested fade with no chained request.
 		m_flag	= true;
-		m_type = EFadeType.eFADE_IN;
+		m_type = fadeType;
 		m_nextReq = EFadeType.eFADE_NONE;
 		m_progress = 0.0f;
 	}
