@@ -370,8 +370,8 @@ public class Gacha_Screen_Top : UIBase
 			MstGacha.Basic gacha = data.BasicData;
 			ItemData itemdata = GetPriceItemData(count==1?gacha.PRICE.PRICE_1:gacha.PRICE.PRICE_10, false);
 			
-			// The stock check must come before the popup. itemdata is assumed non-null here; a
-			// missing price entry would throw.
+			// The stock check must come before the popup. A missing price entry ends the tap here.
+			if(itemdata == null) return;
 			if(itemdata.Count > BRARIVELApp.InventoryData.GetItemCountFromAliasCN(itemdata.CN))
 			{
 				BRARIVELApp.InventoryData.ShortagePopupFromList(new object[]{itemdata}, null);
