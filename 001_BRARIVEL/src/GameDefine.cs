@@ -911,8 +911,8 @@ public static class GameDefine
     /// </summary>
     public static float GetElementBonus(int[] atkMajinElement, int[] defMajinElement)
     {
-        // advantage is never reset inside the loop, so it accumulates across elements; an element
-        // with zero power still inherits the running total from earlier ones.
+        // advantage is reset for each element, so each element's bonus sign depends only on its
+        // own affinity against the defender.
         int advantage = 0;
         int maxPower = 0;
         float bonus = 1.0f;
@@ -922,6 +922,7 @@ public static class GameDefine
         for (int element = (int)EFiveElements.eTree; element <= (int)EFiveElements.eWater; element++)
         {
             int power = atkMajinElement[element];
+            advantage = 0;
 
             if (power > 0)
             {
@@ -937,7 +938,7 @@ public static class GameDefine
                 }
             }
 
-            // While the running total is neutral the element cannot change the bonus, so a 1:1
+            // While the element's advantage is neutral it cannot change the bonus, so a 1:1
             // balance of weak and tolerant hits stays at 1.0.
             if (advantage == 0)
             {
