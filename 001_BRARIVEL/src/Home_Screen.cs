@@ -405,7 +405,7 @@ public class Home_Screen : UIBase
                 // アチーブメント.
                 foreach (AchieveData achivement in temporaryAchivementSet)
                 {
-                    if (!m_achivementSet.Contains(achivement))
+                    if (m_achivementSet != null && !m_achivementSet.Contains(achivement))
                         remakeAchivementSet.Add(achivement);
                 }
             }
