@@ -178,7 +178,7 @@ public class Item_MultiplayCoopMissionPlayerInfo : UIBase
         rank = _rank;
         userId = _userId;
 
-        m_labList[(int)ELabelType.eName].text			= string.Empty;
+        m_labList[(int)ELabelType.eName].text			= name;
 		// D2 pads to two digits, e.g. rank 7 shows as "07"; three-digit ranks are not cut.
 		m_labList[(int)ELabelType.eRank].text			= rank.ToString( "D2" );
 	}
