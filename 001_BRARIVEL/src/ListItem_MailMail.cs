@@ -36,7 +36,7 @@ public class ListItem_MailMail : UIBase
     {
         foreach (BoxCollider box in GetScript<UIButton>(name).gameObject.GetComponents<BoxCollider>())
         {
-            box.enabled = true;
+            box.enabled = flag;
         }
     }
 
