@@ -140,11 +140,13 @@ public class ListItem_ShopItem:ScrollListItem
 		CheckObject.SetActive(ShopItemData.SelectedCount > 0);
 		SoldOutObject.SetActive(ShopItemData.Stock == 0);
 
-		// A LongPressHandler is added on every Init call, so a reused list item collects one more
-		// handler each time.
-		LongPressHandler inc = IncreaseButton.gameObject.AddComponent<LongPressHandler>();
+		// A LongPressHandler is added only when the button has none yet, so a reused list item
+		// keeps one handler per button.
+		LongPressHandler inc = IncreaseButton.gameObject.GetComponent<LongPressHandler>();
+		if (inc == null) inc = IncreaseButton.gameObject.AddComponent<LongPressHandler>();
 		inc.SetActionLongPress(OnTapIncreaseButton);
-		LongPressHandler dec = DecreaseButton.gameObject.AddComponent<LongPressHandler>();
+		LongPressHandler dec = DecreaseButton.gameObject.GetComponent<LongPressHandler>();
+		if (dec == null) dec = DecreaseButton.gameObject.AddComponent<LongPressHandler>();
 		dec.SetActionLongPress(OnTapDecreaseButton);
 
 		// 所持数
