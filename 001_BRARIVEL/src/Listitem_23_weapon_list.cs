@@ -158,7 +158,7 @@ public class Listitem_23_weapon_list : UIBase
 			});
 			// Custody can change inside the detail view, so the badge is re-read from the
 			// inventory copy. Find returns null if the weapon is no longer there.
-			GetScript<UISprite>("PGM_custody").gameObject.SetActive(weaponData.Custody == 1);
+			GetScript<UISprite>("PGM_custody").gameObject.SetActive(weaponData != null && weaponData.Custody == 1);
 		});
 
 	}
