@@ -87,7 +87,7 @@ public class Listitem_25_wepon_syuuri : UIBase
 		GetScript<UILabel>("label03_time_now").text = string.Empty;
 		GetScript<UILabel>("label04_time_last").text = string.Empty;
 		GetScript<UILabel>("Label").text = string.Empty;
-		GetScript<UISprite>("Texture").spriteName = string.Empty;
+		GetScript<UITexture>("Texture").mainTexture = null;
 		m_playerWeapons = null;
 	}
 
@@ -195,8 +195,7 @@ public class Listitem_25_wepon_syuuri : UIBase
 	}
 
 	/// <summary>
-	/// Input stays locked for both server calls. Because the early exit after the first call skips
-	/// the unlock, a failed repair request leaves input locked.
+	/// Input stays locked for both server calls and is unlocked again on every exit path.
 	/// </summary>
 	private IEnumerator Repair(int id, int iid)
 	{
@@ -211,6 +210,7 @@ public class Listitem_25_wepon_syuuri : UIBase
 
 		if (!(bool)coroutine.Current)
 		{
+			LockInputManager.SharedInstance.IsLock = false;
 			isRunning = false;
 			yield break;
 		}
