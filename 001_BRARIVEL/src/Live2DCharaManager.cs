@@ -15,11 +15,11 @@ public class Live2DCharaManager : UnityEngine.MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		// If an instance already exists, its GameObject is destroyed and this one does not
+		// If an instance already exists, this one's GameObject is destroyed and this one does not
 		// register itself.
 		if( SharedInstance != null )
 		{
-			Destroy( SharedInstance.gameObject );
+			Destroy( this.gameObject );
 			return;
 		}
 		SharedInstance = this;
@@ -53,7 +53,8 @@ public class Live2DCharaManager : UnityEngine.MonoBehaviour
 	{
 		if( null != m_live2DChara )
 		{
-			Destroy( m_live2DChara );
+			Destroy( m_live2DChara.gameObject );
+			m_live2DCharaModel = null;
 		}
 
 		UnityEngine.GameObject instance = Instantiate( Live2DCharaPrefab ) as UnityEngine.GameObject;
