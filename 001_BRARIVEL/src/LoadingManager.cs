@@ -45,7 +45,7 @@ public class LoadingManager : UIBase
 	{
 		if ( SharedInstance != null )
 		{
-			Destroy( SharedInstance );
+			Destroy( gameObject );
 			return;
 		}
 		SharedInstance = this;
