@@ -19,6 +19,10 @@ public class LocalEventData : LocalSaveData {
 		set
 		{
 
+			if(bLoaded == false){
+				Load ();
+				bLoaded = true;
+			}
 			Set (_ClearCountKey, value);
 			Save (); 
 		}
@@ -37,6 +41,10 @@ public class LocalEventData : LocalSaveData {
 		set
 		{
 
+			if(bLoaded == false){
+				Load ();
+				bLoaded = true;
+			}
 			Set (_FailureCountKey, value);
 			Save (); 
 		}
@@ -55,6 +63,10 @@ public class LocalEventData : LocalSaveData {
 		set
 		{
 
+			if(bLoaded == false){
+				Load ();
+				bLoaded = true;
+			}
 			Set (_EntryCountKey, value);
 			Save (); 
 		}
