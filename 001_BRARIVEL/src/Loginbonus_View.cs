@@ -52,7 +52,7 @@ public class Loginbonus_View : UIBase
 		GetScript<UILabel>("PGM_label_Month/lab_month").text = Localization.Get("HOME_MONTH_" + resLoginbonus.MONTH.ToString("d2"));  // 何月か
 
 		// ログボ数を取得
-		bonusNumber = serverData.COUNT;
+		bonusNumber = serverData != null ? serverData.COUNT : -1;
 
 		// A count above BONUS_COUNT means every calendar day is done, so the completed stamp is
 		// shown.
@@ -69,9 +69,9 @@ public class Loginbonus_View : UIBase
 			obj.GetComponent<listitem_login_get>().Init(normal);
 			// Days before today's count are shown as already taken; the day equal to the count
 			// becomes the one animated after the intro.
-			if(normal.NO < serverData.COUNT){
+			if(normal.NO < bonusNumber){
 				obj.GetComponent<listitem_login_get>().SetClose(); // 未解放表示
-			} else if (normal.NO == serverData.COUNT){
+			} else if (normal.NO == bonusNumber){
 				m_targetBonus = obj;
 			} else {
 				// 何もしない
@@ -100,12 +100,12 @@ public class Loginbonus_View : UIBase
 
 		// Reaching exactly BONUS_COUNT unlocks the perfect reward; going past it unlocks the extra
 		// reward instead, so at most one branch in OnFinished applies.
-		if(serverData.COUNT == BONUS_COUNT){ // 皆勤賞解放
+		if(bonusNumber == BONUS_COUNT){ // 皆勤賞解放
 			perfectFlag = true;
 		} else {
 			// 何もしない
 		}
-		if(serverData.COUNT > BONUS_COUNT){ // 追加報酬解放
+		if(bonusNumber > BONUS_COUNT){ // 追加報酬解放
 			extraFlag = true;
 		} else {
 			// 何もしない
@@ -131,6 +131,11 @@ public class Loginbonus_View : UIBase
 		if(!extraFlag && !perfectFlag){
 			// Requires m_targetBonus, which is set only when some drawn entry's NO equals the
 			// count.
+			if (m_targetBonus == null) {
+				LockInputManager.SharedInstance.IsLock = false;
+				PopupManager.Create<PopupLoginbonus>("PopupLoginbonus").InitSanpai(m_didTapClose);
+				return;
+			}
 			m_targetBonus.GetComponent<listitem_login_get>().Play(delegate() {
 				LockInputManager.SharedInstance.IsLock = false;
 				PopupManager.Create<PopupLoginbonus>("PopupLoginbonus").InitSanpai(m_didTapClose); // 3枚ねる
@@ -144,12 +149,19 @@ public class Loginbonus_View : UIBase
 					// Input is locked again while the perfect reward animation plays and released
 					// before its pop-up.
 					LockInputManager.SharedInstance.IsLock = true;
-					ActiveAnimation animationPerfect = ActiveAnimation.Play(obj.GetScript<Animation>("anime"), AnimationOrTween.Direction.Forward);
+					ActiveAnimation animationPerfect = obj != null ? ActiveAnimation.Play(obj.GetScript<Animation>("anime"), AnimationOrTween.Direction.Forward) : null;
 					if (animationPerfect != null) {
 						EventDelegate.Set(animationPerfect.onFinished, delegate() {
 							LockInputManager.SharedInstance.IsLock = false;
 							PopupManager.Create<PopupLoginbonus>("PopupLoginbonus").InitKaikin(m_didTapClose);
 						});
+					} else {
+						LockInputManager.SharedInstance.IsLock = false;
+						if (obj != null) {
+							PopupManager.Create<PopupLoginbonus>("PopupLoginbonus").InitKaikin(m_didTapClose);
+						} else if (m_didTapClose != null) {
+							m_didTapClose();
+						}
 					}
 				});
 			});
