@@ -34,8 +34,9 @@ public class MajinCapsule : MonoBehaviour
 		PlayProc(animName);
 		particleAnimRoot.SetActive(true);
 
-		// Started by name with endDelay as its argument. A new PlayAnim replaces the callback, but
-		// an earlier wait coroutine keeps running.
+		// Started by name with endDelay as its argument. A new PlayAnim replaces the callback and
+		// stops an earlier wait coroutine.
+		StopCoroutine("WaitAnimEnd");
 		StartCoroutine("WaitAnimEnd", endDelay);
 	}
 	public void StopAnim()
