@@ -13,7 +13,7 @@ public class MajinCommonSortPopup : CommonSortPopup
 {
 	/// <summary>
 	/// Part codes and level, awakening and evolution codes share values ("1" is both LEFT_ARM and
-	/// FRONT_FOOT), so the branch order in FilterImpl decides which condition a code means.
+	/// LEVEL_MAX_UNDER), so each code is only compared within its own condition list in FilterImpl.
 	/// </summary>
 	private readonly string ALL		= "0"; 
 	private readonly string LEFT_ARM	= "1";
@@ -21,11 +21,11 @@ public class MajinCommonSortPopup : CommonSortPopup
 	private readonly string WING		= "3";
 	private readonly string LEG		= "4";
 	/// <summary>
-	/// FRONT_FOOT and BACK_FOOT equal LEFT_ARM and RIGHT_ARM, so their branches in FilterImpl are
-	/// only reached through the arm branches that test first.
+	/// FRONT_FOOT and BACK_FOOT have codes of their own, so their branches in FilterImpl are
+	/// reached independently of the arm branches that test first.
 	/// </summary>
-	private readonly string FRONT_FOOT	= "1";
-	private readonly string BACK_FOOT	= "2";
+	private readonly string FRONT_FOOT	= "5";
+	private readonly string BACK_FOOT	= "6";
 	private readonly string LEVEL_MAX		= "0";
 	private readonly string LEVEL_MAX_UNDER	= "1";
 	private readonly string AWAKENING		= "0";
@@ -73,9 +73,9 @@ public class MajinCommonSortPopup : CommonSortPopup
 		m_buttonName_filterString["btn_no_evolution_m_t0"] = NO_EVOLUTION;
 		m_buttonName_filterString["btn_evolution_m_t0"]    = EVOLUTION;
 
-		// This key ends in "_m_to" unlike the others, so a toggle whose name ends in "_m_t0" is
-		// not found by the ContainsKey check in Filter and adds nothing.
-		m_buttonName_filterString ["btn_parts07_m_to"] = ALL; 
+		// This key ends in "_m_t0" like the others, so the ContainsKey check in Filter finds the
+		// toggle of that name.
+		m_buttonName_filterString ["btn_parts07_m_t0"] = ALL; 
 		m_buttonName_filterString ["btn_parts01_m_t0"] = LEFT_ARM;
 		m_buttonName_filterString ["btn_parts02_m_t0"] = RIGHT_ARM;
 		m_buttonName_filterString ["btn_parts06_m_t0"] = WING;
