@@ -158,7 +158,7 @@ public class MajinDictionaryManager : MonoBehaviour
 				{
 					script.Set2(i+MAJIN_ITEM_MAX, listData.name, 1, "icon_majin_" + listData.book_id.ToString("D3")
 						, MAJIN_RARITY_NAME + listData.rarity.ToString("D2")
-						, MAJIN_ELEMENT_NAME + listData.defend_attr.ToString("D2"));
+						, MAJIN_ELEMENT_NAME + (listData.defend_attr-1).ToString("D2"));
 				}
 				else
 				{
