@@ -31,6 +31,7 @@ public class MajinEvol_InfoView : UIBase
     private System.Action m_didTapClose;
 
     UIGrid m_gridNeedItem;
+    private bool m_evolBlocked;
     /// <summary>
     /// Both callbacks are optional; a null one makes the matching button tap do nothing here.
     /// </summary>
@@ -107,6 +108,7 @@ public class MajinEvol_InfoView : UIBase
         GetScript<UILabel>("Lab03_expense/score").text = cExpenseEvol.ToString();
         if(!bEnable)
             bEnable = BRARIVELApp.InventoryData.Yen < cExpenseEvol;
+        m_evolBlocked = bEnable;
         
         this.m_StatusDiagram[(int)EDiagramType.eBase].ClearParam();
         float[] paramlist = basePart.DiagramParam;
@@ -168,9 +170,9 @@ public class MajinEvol_InfoView : UIBase
 
     void Update()
     {
-        // Re-checked every frame, so the enter button follows the selection state of the material
-        // items; this overrides the value SetBasePart set.
-        GetScript<UIButton>("Btn_Enter").isEnabled = IsSelectAll();
+        // Re-checked every frame, so the enter button follows the blocked flag that SetBasePart or
+        // SetSelectPart set and the selection state of the material items.
+        GetScript<UIButton>("Btn_Enter").isEnabled = !m_evolBlocked && IsSelectAll();
     }
 
     /// <summary>
@@ -208,6 +210,7 @@ public class MajinEvol_InfoView : UIBase
         GetScript<UILabel>("Lab03_expense/score").text = "0";
         if (!bEnable)
             bEnable = BRARIVELApp.InventoryData.Yen < cExpenseEvol;
+        m_evolBlocked = bEnable;
 
         this.m_StatusDiagram[(int)EDiagramType.eBase].ClearParam();
         float[] paramlist = basePart.DiagramParam;
