@@ -24,6 +24,7 @@ public class MajinEvolutionTree_Popup_Confirmation : UIBase {
 		}, true);
 		
 		AssetBundleManager.GetAsset(data1.AssetIconPath + data1.AssetModelName, (Object asset, bool isError) => {
+			if(this == null) return;
 			if(isError) return;
 			UITexture tex = (asset as GameObject).GetComponent<UITexture>();
 			GetScript<UITexture>("PGM_parts_icon01").mainTexture = tex.mainTexture;
