@@ -126,6 +126,8 @@ public class MajinEvolutionTree_View : UIBase
             var tabItem = InstantiatePrefab( GetScript<UIGrid>( "grid" ).gameObject, "MajinEvolutionTree_TabButton" ).GetComponent<MajinEvolutionTree_TabButton>();
             tabItem.Init( parts, item =>
             {
+                m_evolutionDemonParts = null;
+                IsSelectButton = false;
                 UpdateTree( item.DemonPartsData );
             } );
             tabItem.LabelTabName = TabTextList[tabCount];
