@@ -99,7 +99,7 @@ public class MajinParts : MajinBase {
 	//========================================
 	// Note: Parts 独自処理
 	//========================================
-	public bool IsLvMax { get { return (Lv <= LvLimit); } }
+	public bool IsLvMax { get { return (Lv >= LvLimit); } }
 	/// <summary>
 	/// Uses only Exp modulo 100. For example, Exp 250 gives 0.5.
 	/// </summary>
@@ -156,10 +156,13 @@ public class MajinParts : MajinBase {
 		ret.Name = Name;
 		ret.Neurotransmission = Neurotransmission;
 		ret.PictureBookNumber = PictureBookNumber;
+		ret.Power = Power;
 		ret.Race = Race;
 		ret.Rarity = Rarity;
 		ret.Sighting = Sighting;
 		ret.Skill = Skill;
+		ret.Skill_02 = Skill_02;
+		ret.Skill_03 = Skill_03;
 		ret.SkillDetail = SkillDetail;
 		ret.Speed = Speed;
 		ret.Type = Type;
