@@ -422,7 +422,16 @@ public class MajinReinforcementManager : MonoBehaviour {
         m_majinUtil.ChangeActiveObj( m_reinforecmentBtnDisabled , m_reinforecmentBtnEnabled );
         m_majinUtil.ChangeActiveObj( m_evolutionBtnEnabled , m_evolutionBtnDisabled  );
 
-        if ( int.Parse(m_moneyLabel.text) - int.Parse(m_expenseLabel.text) < 0 )
+        bool enoughMaterial = true;
+        foreach ( NeedMaterialListItem needMaterial in m_needMaterialPrefabRoot.GetComponentsInChildren<NeedMaterialListItem>() )
+        {
+            if ( needMaterial.HavinigNum - needMaterial.NeedNum < 0 )
+            {
+                enoughMaterial = false;
+                break;
+            }
+        }
+        if ( !enoughMaterial || int.Parse(m_moneyLabel.text) - int.Parse(m_expenseLabel.text) < 0 )
         {
             m_majinUtil.ChangeActiveObj( m_reinforcementConfirmBtnDisabled , m_reinforcementConfirmBtnEnabled );
         }
@@ -643,6 +652,15 @@ public class MajinReinforcementManager : MonoBehaviour {
         TutorialController.UpdatePoint("MAJIN_REINFORCEMENT_CONFIRM_ACCEPT");
         m_popup1RFoRoot.SetActive(false);
 
+        Majin majin = m_majinList[m_baseMajinNo];
+        MajinParts majinParts = majin.GetMajinPart(m_selectPart);
+
+        // 魔人の部位を取得できていない
+        if ( majinParts == null )
+        {
+            return;
+        }
+
         List<UserInfo.SItemInfo> itemList = GameStateManager.UserData.m_itemInfoList;
         // マテリアル減らす
         for( int ct = 0; ct < itemList.Count; ct++ )
@@ -678,14 +696,6 @@ public class MajinReinforcementManager : MonoBehaviour {
             }
         }
 
-        Majin majin = m_majinList[m_baseMajinNo];
-        MajinParts majinParts = majin.GetMajinPart(m_selectPart);
-
-        // 魔人の部位を取得できていない
-        if ( majinParts == null )
-        {
-            return;
-        }
         // These amounts are the gains previewed in DispStatusCapacity; change both places
         // together.
         majinParts.MaxHP += 100;
