@@ -106,14 +106,13 @@ public class CoopMapData
 			SpotData a = GetSpotWithLocationNo(r.END.A);
 			SpotData b = GetSpotWithLocationNo(r.END.B);
 				
-			// A road whose end is not a known spot stops the build, so later roads are never
-			// added.
+			// A road whose end is not a known spot is skipped.
 			if (a == null) {
-				return;
+				continue;
 			}
 
 			if (b == null) {
-                return;
+                continue;
 			}
 
 			// Both ends get the road, so adjacency is symmetric.
@@ -448,11 +447,12 @@ public class CoopMapData
 			if(currentSpotId == endId)
 				break;
 
-			// If no neighbour has a smaller distance the spot does not change and the loop never
-			// ends.
+			// A zero-length road to an equal-distance spot not yet on the route also counts as a
+			// step; if no step is found the route is cleared and the walk ends.
 			SpotData currentSpot = GetSpotWithSpotId(currentSpotId);
 			if(currentSpot == null)
 				break;
+			int prevSpotId = currentSpotId;
 
 			foreach(SpotData spot in currentSpot.NearSpots)
 			{
@@ -467,7 +467,8 @@ public class CoopMapData
 
 				// A start that is ignored still has no entry, since ignored spots never get a
 				// distance.
-				if(currentPoint <= pointMap[spot.SpotId])
+				int nextPoint = pointMap[spot.SpotId];
+				if(currentPoint < nextPoint || (currentPoint == nextPoint && route.Contains(spot.SpotId)))
 					continue;
 
 				RoadData road = spot.GetRoad(currentSpot);
@@ -476,11 +477,20 @@ public class CoopMapData
 
 				if(bCheckRoadVisible && !road.IsVisible)
 					continue;
+
+				if(currentPoint == nextPoint && (!GameStateManager.IsSpecialMission || road.Road.LENGTH != 0))
+					continue;
 					
 				currentPoint = pointMap[spot.SpotId];
 				currentSpotId = spot.SpotId;
 				if(currentSpotId == endId)
 					break;
+			}
+
+			if(currentSpotId == prevSpotId)
+			{
+				route.Clear();
+				break;
 			}
 		}
 

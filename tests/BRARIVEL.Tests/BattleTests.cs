@@ -371,6 +371,26 @@ public class BattleTests
 		Assert.Equal(route, map.SearchRoute(1, 4, ignore.ToList(), checkVisible));
 	}
 
+	// A zero-length road on the shortest way (walked at no cost on a special mission's map): the walk takes it and ends.
+	[Fact]
+	public void J14_RouteSearchTakesAZeroLengthRoad()
+	{
+		GameStateManager.IsSpecialMission = true;
+		try
+		{
+			CoopMapData map = new CoopMapData();
+			map.Init(LitJson.JsonMapper.ToObject<BRARIVEL.Net.Master.MstQuest.Map>(new GameServer().Master["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 401)["MAP"].ToJsonString()));
+			map.GetRoadWithSpotId(1, 2).Road.LENGTH = 0;
+			var search = System.Threading.Tasks.Task.Run(() => map.SearchRoute(1, 4));
+			Assert.True(search.Wait(5000));
+			Assert.Equal(new[] { 1, 2, 4 }, search.Result);
+		}
+		finally
+		{
+			GameStateManager.IsSpecialMission = false;
+		}
+	}
+
 	// Error paths: a location that is not on the quest's map is refused and the map stays at LocationStart; a failed quest
 	// is given up (indep/QuestGiveUp) with its loss's animation.
 	[Fact]
