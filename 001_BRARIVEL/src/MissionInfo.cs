@@ -547,7 +547,7 @@ public class MissionInfo
     public BRARIVEL.Net.Master.MstQuest.Battle GetMstQuestBattleFromCN( int cn )
     {
         BRARIVEL.Net.Master.MstQuest.Section section = GetCurMstSection();
-        if( section == null )
+        if( section == null || section.BATTLE == null )
         {
             return null;
         }
@@ -570,7 +570,7 @@ public class MissionInfo
             for( int i = m_indexMstSection; i < m_quest.SECTION.Length; i++)
             {
                 section = m_quest.SECTION[i];
-                if( section == null )
+                if( section == null || section.BATTLE == null )
                 {
                     continue;
                 }
@@ -1346,7 +1346,7 @@ public class MissionInfo
                     MissionInfo msInfo = new MissionInfo();
                     msInfo.SetFrom( l );
 
-                    if( BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.LIST != null )
+                    if( BRARIVEL.Net.NetworkManager.ResponseCache.QUEST != null && BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.LIST != null )
                     {
                         BRARIVEL.Net.ResQuest.Quest q = Array.Find( BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.LIST, delegate (BRARIVEL.Net.ResQuest.Quest data) { return data.CN == l.CN; } );
                         // IsFirstTry is true only when the response cache has no record for this
@@ -1388,7 +1388,7 @@ public class MissionInfo
                     msInfo = new MissionInfo();
                     msInfo.SetFrom( l );
 
-                    if( BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.LIST != null )
+                    if( BRARIVEL.Net.NetworkManager.ResponseCache.QUEST != null && BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.LIST != null )
                     {
                         BRARIVEL.Net.ResQuest.Quest q = Array.Find( BRARIVEL.Net.NetworkManager.ResponseCache.QUEST.LIST, delegate (BRARIVEL.Net.ResQuest.Quest data) { return data.CN == l.CN; } );
                         msInfo.IsFirstTry = (q == null);
