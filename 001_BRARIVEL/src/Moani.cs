@@ -458,9 +458,8 @@ public class Moani : MonoBehaviour {
 			{
 				int worldKeySize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(MAFOBJKEY_O));
 				memPoint = System.Runtime.InteropServices.Marshal.AllocHGlobal (worldKeySize);
-				// m_BaseNo is 0 here, so this reads the keys of object 0 and not those of object
-				// i.
-				System.Runtime.InteropServices.Marshal.Copy (data, (int)(m_offsetTable.m_Object[objHead.m_BaseNo] + System.Runtime.InteropServices.Marshal.SizeOf (typeof(MAFOBJHEAD))), memPoint, worldKeySize);
+				// This reads the key of object i, which follows its head.
+				System.Runtime.InteropServices.Marshal.Copy (data, (int)(m_offsetTable.m_Object[i] + System.Runtime.InteropServices.Marshal.SizeOf (typeof(MAFOBJHEAD))), memPoint, worldKeySize);
 				m_worldKey = (MAFOBJKEY_O)System.Runtime.InteropServices.Marshal.PtrToStructure (memPoint, typeof(MAFOBJKEY_O));
 				System.Runtime.InteropServices.Marshal.FreeHGlobal (memPoint);
 			}
