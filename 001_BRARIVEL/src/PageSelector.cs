@@ -379,12 +379,13 @@ public class PageSelector
 
         tmp -= 2;
 
-        // A move to page 0 or below clamps to the first spread. tmp is still assigned to PageNum
-        // after the branch, so a negative tmp is stored when the else below is not taken.
+        // A move to page 0 or below clamps to the first spread. tmp is clamped as well, because it
+        // is assigned to PageNum after the branch.
         if (tmp <= 0)
         {
 
             PageNum = 0;
+            tmp = 0;
 
             if (m_params.leftOriginalArrow != null && m_params.leftSkipArrow != null)
             {
