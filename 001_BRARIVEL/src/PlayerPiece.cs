@@ -422,6 +422,7 @@ public class PlayerPiece : MonoBehaviour
 				PhotonDataBase.GetInst().PhotonView.RPC("LoadSpotIconType", PhotonTargets.All, (int)IconSpotType.RESCUE, spotId1);
                 SetSpotProperties(Spot.eIconType.RESCUE, m_playerNum, spotId1);
                     PhotonDataBase.GetInst().PhotonView.RPC("SetBattleLogLabel", PhotonTargets.All, (int)m_playerNum, (int)eMessageKind.RESCUE, targetSpot.SpotName);          
+                m_playerState = ePlayerState.PREPARE_MOVE;
                 break;
             case ePlayerState.CLEAR:
                 break;
