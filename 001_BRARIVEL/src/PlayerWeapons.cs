@@ -153,11 +153,12 @@ public class PlayerWeapons : Weapons
         ResBattle.WeaponInfo enemyWeaponInfo = NetworkManager.ResponseCache.BATTLE.GetEnemyWeaponInfo(enemyWeapon.CN);
         WeaponData eWeaponData = new WeaponData(enemyWeaponInfo.BASE_CN);
         PlayerWeapons playerWeapons = GetPlayerWeaponsByWeaponData(eWeaponData);
-        // CurrentHP was set from the base MaxHP and is not updated to the overridden HP.
+        // CurrentHP was set from the base MaxHP and is updated to the overridden HP below.
         playerWeapons.Rarity = enemyWeaponInfo.RARITY;
 
         // HP調整
         playerWeapons.MaxHP = enemyWeaponInfo.HP;
+        playerWeapons.CurrentHP = enemyWeaponInfo.HP;
 
         // 防御力調整
         playerWeapons.Armor = enemyWeaponInfo.DEF;
