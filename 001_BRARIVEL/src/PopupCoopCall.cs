@@ -173,11 +173,12 @@ public class PopupCoopCall : UIBase
 
 			//ルーム参加
 			m_photonLobby.JoinRoom( m_selectJoinRoom.Info.name );
-			// Input lock may also be released in OnJointedCallback, so with lockFlag set
-			// UnlockBlockEnd can run twice.
+			// Input lock is released here once; the flag is cleared so OnJointedCallback and
+			// PopupClose do not release it again.
 			if (m_lockFlag)
 			{
 				LockInputManager.SharedInstance.UnlockBlockEnd();
+				m_lockFlag = false;
 			}
 
 			// 処理したのでクリアしとく
