@@ -10,11 +10,11 @@ public class PopupManager : UIBase
 	
 	private void Awake()
 	{
-		// A second instance destroys the existing one's object and returns without registering
+		// A second instance destroys its own object and returns without registering
 		// itself.
 		if (SharedInstance != null)
 		{
-			Destroy (SharedInstance.gameObject);
+			Destroy (gameObject);
 			return;
 		}
 
