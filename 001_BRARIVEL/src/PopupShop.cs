@@ -59,7 +59,9 @@ public class PopupShop : UIBase
 	{
 		if (this.onCloseCallback != null)
 		{
-			this.onCloseCallback();
+			Action callback = this.onCloseCallback;
+			this.onCloseCallback = null;
+			callback();
 		}
 		// Clears the global click hook so taps after this popup is destroyed do not call into it.
 		UICamera.onClick = null;
