@@ -87,8 +87,8 @@ public class PopupUranai : UIBase
 			// Higher PRIORITY first; e.g. 10 before 3.
 			return shopItemDataBuy2.Master.PRIORITY - shopItemDataBuy.Master.PRIORITY;
 		});
-		// Rows are made only on the first build; later builds reuse rows in order and assume the
-		// item count has not grown, else itemList[num] goes out of range.
+		// Rows are made on the first build; later builds reuse rows in order, hide unused rows and
+		// add rows for any extra items.
 		if (base.GetScript<Transform>("PGM_grid__ListItem_home_uranai").childCount == 0)
 		{
 			foreach (ShopItemData shopItemData in this.itemList)
@@ -104,9 +104,19 @@ public class PopupUranai : UIBase
 			{
 				if (transform.gameObject.GetComponent<PopupUranai_ListItem>() != null)
 				{
-					transform.gameObject.GetComponent<PopupUranai_ListItem>().Init(this.itemList[num] as ShopItemDataBuy, base.GetScript<Animation>("anime2"));
+					bool inUse = num < this.itemList.Count;
+					transform.gameObject.SetActive(inUse);
+					if (inUse)
+					{
+						transform.gameObject.GetComponent<PopupUranai_ListItem>().Init(this.itemList[num] as ShopItemDataBuy, base.GetScript<Animation>("anime2"));
+					}
 					num++;
 				}
+			}
+			for (; num < this.itemList.Count; num++)
+			{
+				GameObject gameObject = this.InstantiatePrefab(base.GetScript<Transform>("PGM_grid__ListItem_home_uranai").gameObject, "PopupUranai_ListItem");
+				gameObject.GetComponent<PopupUranai_ListItem>().Init(this.itemList[num] as ShopItemDataBuy, base.GetScript<Animation>("anime2"));
 			}
 		}
 		base.GetScript<UIScrollView>("ScrollView").ResetPosition();
