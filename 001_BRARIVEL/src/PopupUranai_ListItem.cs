@@ -223,8 +223,11 @@ public class PopupUranai_ListItem : UIBase
 			ActiveAnimation anime = ActiveAnimation.Play( m_uranaiAnime, AnimationOrTween.Direction.Forward );
 			if (anime != null) {
 				EventDelegate.Set(anime.onFinished, OnFinished);
+				yield break;
 			}
 		}
+		// No animation plays, so finish straight away.
+		OnFinished();
 	}
 
     /// <summary>
@@ -289,7 +292,7 @@ public class PopupUranai_ListItem : UIBase
 	void OnFinished()
 	{
         LockInputManager.SharedInstance.IsLock = false;
-		m_uranaiAnime.gameObject.SetActive(false);
+		if (m_uranaiAnime != null) m_uranaiAnime.gameObject.SetActive(false);
 
 		// D4 pads to at least four digits, e.g. m_benedictionCn 12 gives key
 		// "BENEDICTION_RESULT_0012".
