@@ -92,11 +92,6 @@ public class SceneChanger : MonoBehaviour {
 
 		if ( m_bExec ) { return false;}
 		
-		m_sceneList.Add( new SceneData( sceneName,option ) );
-		if( m_sceneList.Count > 10 ) {
-			m_sceneList.RemoveAt(0);
-		}
-		
 		StartCoroutine(Exec( sceneName,option,isCache) );
 		return true;
 	}
@@ -128,6 +123,7 @@ public class SceneChanger : MonoBehaviour {
 	private IEnumerator Exec( string sceneName, Hashtable option = null, bool isCache = false) {
 		using( new ScopedBackkeyLock() ) {
 			bool isChangingBattle = false;
+			bool isBack = IsSceneBack;
 
 			//変更前に変更を中断するかを確認する
 			if (m_changeInterrupt != null)
@@ -228,6 +224,13 @@ public class SceneChanger : MonoBehaviour {
 				
 			}
 
+
+			if( !isBack ) {
+				m_sceneList.Add( new SceneData( sceneName,option ) );
+				if( m_sceneList.Count > 10 ) {
+					m_sceneList.RemoveAt(0);
+				}
+			}
 
 			// Set only here, so IsExec covers the fade and load but not the server requests above.
 			m_bExec = true;

@@ -292,6 +292,21 @@ public class DemonTests
 		}
 	}
 
+	// The exchange refused outside its period is no step back to: from the dictionary, back leads to the scene before it.
+	[Fact]
+	public void J23_BackAfterTheClosedExchangeLeadsToTheSceneBefore()
+	{
+		using (Game game = Demons.Start("majin_top", s => { foreach (JsonNode e in s.Master["SHOP"]["LIST"].AsArray().Where(e => (int)e["TYPE"] == 6)) e["CLOSE_DATE"] = "2016/01/31 23:59:59"; }))
+		{
+			Scenes.Change("majin_dictionaly");
+			Assert.True(game.Run(() => Game.Settled("majin_dictionaly")));
+			Scenes.Change(ESceneID.eMAJIN_EXCHANGE);
+			game.Tap("btn_close");
+			game.Tap("Btn_back");
+			Assert.True(game.Run(() => Game.Settled("majin_top")));
+		}
+	}
+
 	[Theory]
 	[InlineData(6, "2016/01/01 00:00:00", true)]
 	[InlineData(6, "2016/01/31 23:59:59", true)]
