@@ -76,9 +76,9 @@ public class SceneNetworkUnitTest : MonoBehaviour
 			CSDebug.Log("########## 通信テスト開始 ##########");
 
 			isError = false;
-			// Started by name, so this coroutine can be stopped by name as well; Start does not
-			// wait on it directly but polls NetworkManager.IsExec.
-			StartCoroutine("UnitTestMain");
+			// Started by name, so this coroutine can be stopped by name as well; Start waits on it
+			// until the whole chain of requests has finished.
+			yield return StartCoroutine("UnitTestMain");
 		}
 
 		while (BRARIVEL.Net.NetworkManager.IsExec) yield return null;
