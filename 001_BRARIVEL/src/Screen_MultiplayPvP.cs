@@ -424,9 +424,12 @@ public class Screen_MultiplayPvP : UIBase {
 
 	public void StartPvP()
 	{
-		// Guard against the StartPvP RPC arriving twice; ReadyBtnEvent clears it.
+		// Guard against the StartPvP RPC arriving twice; ReadyBtnEvent or a failed attempt clears it.
 		if (this.IsStarted) return;
 		this.IsStarted = true;
+		this.IsStartRequestFinished = false;
+		this.IsStartRequestSucceed = false;
+		this.StartRequestPopupString = string.Empty;
 
 		StartCoroutine(_StartPvP());
 	}
@@ -470,7 +473,10 @@ public class Screen_MultiplayPvP : UIBase {
 			IEnumerator co = this.ConnectReq_ShowDeck();
 			yield return StartCoroutine(co);
 			if (!(bool)co.Current)
+			{
+				this.IsStarted = false;
 				yield break;
+			}
 		}
 
 		// Disconnection is checked after each await, since it can happen during any request or
@@ -509,7 +515,10 @@ public class Screen_MultiplayPvP : UIBase {
 			IEnumerator co = coStart;
 			yield return StartCoroutine(co);
 			if (!(bool)co.Current)
+			{
+				this.IsStarted = false;
 				yield break;
+			}
 		}
 
 		if (this.IsPlayerDisconnected)
