@@ -205,16 +205,16 @@ public class SortData
         }
 		else if(Regex.Match(this.SortType, "最大射程").Success)
         {
-            // These three keys have no padding, so 10 sorts before 9 as text.
-            return majin.AttackMaxRange.ToString() + majin.Name;
+            // These three keys are padded like the others, so 9 sorts before 10 as text.
+            return majin.AttackMaxRange.ToString("d16") + majin.Name;
         }
 		else if(Regex.Match(this.SortType, "反撃率").Success)
         {
-            return majin.Counter.ToString() + majin.Name;
+            return majin.Counter.ToString("d16") + majin.Name;
         }
 		else if(Regex.Match(this.SortType, "照準").Success)
         {
-            return majin.Aim.ToString() + majin.Name;
+            return majin.Aim.ToString("d16") + majin.Name;
         }
 		else if(Regex.Match(this.SortType, "属性・木").Success)
         {
@@ -439,8 +439,7 @@ public class SortData
     //->システム入手アイテム
     public string SortScoreName(BRARIVEL.ItemData item)
     {
-        // A null rarity counts as 0 for the rarity and kind keys, but the 属性 branch still reads
-        // item.Rarity.CN directly.
+        // A null rarity counts as 0 for the rarity, kind and 属性 keys.
         int cn = item.Rarity == null ? 0 : item.Rarity.CN;
         if (Regex.Match(this.SortType, "入手").Success)
         {
@@ -464,7 +463,7 @@ public class SortData
             BRARIVEL.MaterialData material = item as BRARIVEL.MaterialData;
             if (material != null)
             {
-                return material.Elements.ToString("d4") + item.Rarity.CN.ToString("d4") + item.Furigana;
+                return material.Elements.ToString("d4") + cn.ToString("d4") + item.Furigana;
             }
         }
         return "ffffffffffffffff";

@@ -106,6 +106,29 @@ public class DemonTests
 	}
 
 	[Fact]
+	public void J17_DeckEditSortsTheAimAsANumber()
+	{
+		// The Pixie's legs add 40 to the aim of its body: 110, against the Imps' 70.
+		using (Game game = Demons.Start("deckedit", s =>
+		{
+			JsonNode legs = s.Master["DEMON"]["PARTS"].AsArray().Single(p => (int)p["CN"] == 100202);
+			legs["AIM_MIN"] = 40;
+			legs["AIM_MAX"] = 40;
+		}))
+		{
+			new SortData("DeckeditDemonItemList") { SortType = "照準", OrderType = "昇順" }.Save();
+			try
+			{
+				game.Tap("Btn_redact");
+				Assert.True(game.Run(() => Deckedit_Screen_Edit.SharedInstance != null));
+				UIGrid grid = Deckedit_Screen_Edit.SharedInstance.OwnGrid;
+				Assert.Equal(new[] { 70, 70, 70, 110 }, grid.GetChildList().Select(t => t.GetComponent<Deckedit_ListItem_EditOwn>().UnitData.DemonData.Aim));
+			}
+			finally { new SortData("DeckeditDemonItemList") { SortType = "入手", OrderType = "昇順" }.Save(); }
+		}
+	}
+
+	[Fact]
 	public void J19_BuildupRaisesLevelAndStats()
 	{
 		using (Game game = Demons.Start("majin_buildup"))
