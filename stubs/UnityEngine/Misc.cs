@@ -23,6 +23,7 @@ namespace UnityEngine
 		public void Play(ulong delay) => PlayDelayed(delay / 44100f);
 		public void PlayDelayed(float delay) { playing = true; start = Time.time + delay; }
 		public void Pause() => playing = false;
+		public void UnPause() => playing = true;
 		public void Stop() => playing = false;
 	}
 
