@@ -105,7 +105,7 @@ public class Spot : UIBase
 				// removal once the object is shown.
 				if (bOccupyDeleteDelay) {
 						bOccupyDeleteDelay = false;
-						StartCoroutine(WaitAndRemoveIcon());
+						StartCoroutine("WaitAndRemoveIcon");
 				}
 		}
 
@@ -237,7 +237,7 @@ public class Spot : UIBase
 
 				//前回のアイコンを削除
 				bOccupyDeleteDelay = false;
-				StopCoroutine(WaitAndRemoveIcon());
+				StopCoroutine("WaitAndRemoveIcon");
 				if (goIcon != null) {
 						Destroy(goIcon);
 						goIcon = null;
@@ -258,7 +258,7 @@ public class Spot : UIBase
 						// icons stay until the next status change.
 						if (type == 0 || type == 2) {
 								if (gameObject.activeSelf) {
-										StartCoroutine(WaitAndRemoveIcon());        //表示しているときは一定時間表示後削除
+										StartCoroutine("WaitAndRemoveIcon");        //表示しているときは一定時間表示後削除
 								} else {
 										bOccupyDeleteDelay = true;
 								}
