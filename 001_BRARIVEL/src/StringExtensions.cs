@@ -55,7 +55,8 @@ public static class StringExtensions
 	{
 		// Destroy only takes effect at the end of the frame, so the children are still there right
 		// after the call returns.
-		foreach ( Transform t in self.transform ) {
+		for ( int i = self.transform.childCount - 1; i >= 0; i-- ) {
+			Transform t = self.transform.GetChild( i );
 			if ( isImmediate ) {
 				GameObject.DestroyImmediate( t.gameObject );
 			} else {
