@@ -247,7 +247,7 @@ namespace Sys
 			}
 			else{
 				this.transform.localPosition = m_vBasePosi;
-				this.transform.localRotation = new Quaternion( 0.0f, 0.0f, 0.0f, 0.0f );
+				this.transform.localRotation = Quaternion.identity;
 			}
 			m_bReverse = enable;
 		}
