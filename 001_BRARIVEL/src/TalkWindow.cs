@@ -21,6 +21,7 @@ public class TalkWindow : UIBase
 	string m_name_rubi = null;
 	string m_text = null;
 	string m_name = null;
+	int m_nameType = -1;
 	
 	public bool IsMessageWait
 	{
@@ -53,12 +54,13 @@ public class TalkWindow : UIBase
 		}
 
 		var window = m_textWindowArray[(int)type];
-		// The talk text is cleared every time, but the name is set again only when it changes.
+		// The talk text is cleared every time, but the name is set again only when it or the window changes.
 		window.ClearTalk();
 
-		if( !name.Equals(m_name) )
+		if( !name.Equals(m_name) || m_nameType != (int)type )
 		{
 			m_name = name;
+			m_nameType = (int)type;
 			window.SetName(m_name,string.Empty);
 		}
 
