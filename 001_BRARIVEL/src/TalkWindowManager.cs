@@ -11,11 +11,10 @@ public class TalkWindowManager : MonoBehaviour
 	
 	private void Awake()
 	{
-		// A second instance destroys the existing shared one and leaves SharedInstance pointing at
-		// it until it is gone; this one is not registered and stays alive.
+		// A second instance destroys itself; the existing shared one stays registered and alive.
 		if (SharedInstance != null)
 		{
-			Destroy(SharedInstance.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		SharedInstance = this;
