@@ -16,7 +16,7 @@ public class TexturePacker : MonoBehaviour
     // Returns the first texture whose name matches exactly, or null when none does.
     foreach (Texture texture in TextureList)
     {
-      if (texture.name != name) continue;
+      if (texture == null || texture.name != name) continue;
 
       return texture;
     }
