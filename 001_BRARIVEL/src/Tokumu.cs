@@ -102,9 +102,13 @@ public class Tokumu : UIBase
 		{
 			if(GetComponent<TweenPosition>() == null)
 			{
-				// The tween is created only when the object has none, so m_tween stays null if a
-				// TweenPosition already existed.
+				// The tween is created only when the object has none; otherwise the existing one is
+				// reused.
 				m_tween = gameObject.AddComponent<TweenPosition>();
+			}
+			else
+			{
+				m_tween = GetComponent<TweenPosition>();
 			}
 
 			TweenPosition.Begin(m_tween.gameObject, 0.2F, new Vector3(m_tokumuX - m_tokumuXOffset, POSITION.y, 0));
@@ -176,14 +180,23 @@ public class Tokumu : UIBase
 		didTapTokumu = act;
 		m_missionInfo = tmp;
 		m_title.text = tmp.MissionName;
+		GetScript<Transform>("Lab_03_stars").gameObject.SetActive(true);
+		GetScript<Transform>("Lab_04_AP").gameObject.SetActive(true);
+		GetScript<Transform>("Lab_05_battle").gameObject.SetActive(true);
+		GetScript<Transform>("Lab_01_number").gameObject.SetActive(true);
 
 		// 敵の情報を設置
 		GetScript<UILabel>("Lab_03_stars").text = tmp.LevelText;
 		GetScript<UISprite>("Lab_03_stars/star").fillAmount = tmp.LevelStar;
+		for(var i = 0; i < 3; i++)
+		{
+			m_majin[i].text = string.Empty;
+			GetScript<UISprite>("Lab_06_majin_" + (i+1).ToString("d2") + "/icon_rarity").spriteName = string.Empty;
+		}
 		if(tmp.DemonAppearance != null)
 		{
 			// At most three enemies are shown; extra entries are ignored and slots past the list
-			// keep their old text.
+			// stay blank.
 			for(var i = 0; i < 3 && i < tmp.DemonAppearance.Count; i++)
 			{
 				m_majin[i].text = tmp.DemonAppearance[i].Name;
@@ -205,6 +218,9 @@ public class Tokumu : UIBase
 		{
 			GetScript<Transform>("sprite_set/0" + i).gameObject.SetActive(false);
 		}
+
+		GetScript<Transform>("03_lock").gameObject.SetActive(false);
+		GetScript<Transform>("anime/set").gameObject.SetActive(true);
 
 		switch(tmp.Type)
 		{
