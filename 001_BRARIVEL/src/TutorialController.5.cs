@@ -758,6 +758,11 @@ public partial class TutorialController : UIBase
 		// 格子
 		GameObject gridRoot = GetScrollViewEvolutionMaterial();
 
+		if(gridRoot == null)
+		{
+			return ret;
+		}
+
 		// 格子の子供(ListItem)
 		foreach(MajinEvolutionTree_ListItem_MaterialSelect comp in gridRoot.GetComponentsInChildren<MajinEvolutionTree_ListItem_MaterialSelect>())
 		{
