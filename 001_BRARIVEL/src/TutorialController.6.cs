@@ -1097,14 +1097,13 @@ public partial class TutorialController : UIBase
 
 	/// <summary>
 	/// Singleton setup: the first instance becomes SharedInstance and survives scene loads. When
-	/// one already exists, the existing instance's GameObject is destroyed and this Awake returns
-	/// early, so the newer instance is left without SharedInstance set and without its step and
-	/// point dictionaries.
+	/// one already exists, this newer instance's GameObject is destroyed and this Awake returns
+	/// early, so the existing instance stays registered with its step and point dictionaries.
 	/// </summary>
 	private void Awake()
 	{
 		if (SharedInstance != null) {
-			Destroy(SharedInstance.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 
