@@ -170,17 +170,17 @@ public class UserInfo
 		for (int pageNum = 0; pageNum < DECK_MAX; ++pageNum)
 		{
 			m_DeckArray[pageNum] = new Deck ();
-			// Each deck takes Count / DECK_MAX weapons but starts reading at pageNum * DECK_SIZE;
+			// Each deck takes Count / DECK_MAX weapons and starts reading at pageNum times that share;
 			// with 12 weapons, deck 1 gets indices 4..7, and the leftover Count % DECK_MAX are
 			// never placed.
 			for (int memberNum = 0; memberNum < m_deckBuilder.weaponList.Count / DECK_MAX; ++memberNum) {
-				var index = pageNum * DECK_SIZE + memberNum;
+				var index = pageNum * (m_deckBuilder.weaponList.Count / DECK_MAX) + memberNum;
 				m_DeckArray[pageNum].Add( m_deckBuilder.weaponList[index] ,-1);
 			}
 			for (int memberNum = 0; memberNum < m_deckBuilder.majinList.Count / DECK_MAX; ++memberNum) {
-				// With MAJIN_SIZE of 1 the starting points are 0, 1 and 2, so once there are six
-				// or more majins the ranges read by different decks overlap.
-				var index = pageNum * MAJIN_SIZE + memberNum;
+				// Each deck starts at pageNum times its share, so the ranges read by different
+				// decks do not overlap.
+				var index = pageNum * (m_deckBuilder.majinList.Count / DECK_MAX) + memberNum;
 				m_DeckArray[pageNum].Add( m_deckBuilder.majinList[index] ,-1);
 			}
 			m_DeckArray [pageNum].name = "黒ノ八号師士隊";
