@@ -125,6 +125,7 @@ public class View_Comp : UIBase
 		// shortfall.
 		m_labUserYenRed.text	= BRARIVELApp.InventoryData.Yen.ToString();
 		m_labCostYen.text		= "0";
+		m_labUserYen.gameObject.SetActive(true);
 		m_labUserYenRed.gameObject.SetActive(false);
 	}
 
