@@ -262,7 +262,7 @@ public class View_MailPresent : UIBase
 	private string[] GetPresentName()
 	{
 		// Maps display name to a count string such as "3体". The same name across categories shares
-		// one entry, so later categories parse with their own unit.
+		// one entry, whose count is read whatever unit it carries.
 		Dictionary<string,string> positionDictionary = new Dictionary<string, string> ();
 
 		ResGet get = NetworkManager.ResponseCache.GET;
@@ -287,9 +287,9 @@ public class View_MailPresent : UIBase
 			char unit = weaponData.Unit;
 
 			if( positionDictionary.ContainsKey( name ) ){
-				int num = int.Parse( positionDictionary[name].Split (unit)[0] );
-				// Unlike the first entry, this adds a space before the unit. Split(unit) still
-				// returns the number with a trailing space, which int.Parse accepts.
+				int num = ParseCount( positionDictionary[name] );
+				// Unlike the first entry, this adds a space before the unit. ParseCount reads only
+				// the number before it.
 				positionDictionary[name] = (num + 1).ToString() + " " +  unit;
 			}else{
 				positionDictionary[name] = "1" + unit;
@@ -310,7 +310,7 @@ public class View_MailPresent : UIBase
 			}
 
 			if( positionDictionary.ContainsKey( name ) ){
-				int num = int.Parse( positionDictionary[name].Split (unit)[0]);
+				int num = ParseCount( positionDictionary[name] );
 				// Items add their COUNT, not 1. For example, 100 then 50 of one item gives "150"
 				// plus the unit.
 				positionDictionary[name] = (num + info.COUNT).ToString() + unit;
@@ -322,7 +322,7 @@ public class View_MailPresent : UIBase
 		foreach( ResGet.GetCatalogItem info in get.JUNK ){
 			string name = MasterDataManager.SharedInstance.Cache.JUNK.GetListDataFromCN (info.CN).NAME.RemoveTag ();
 			if( positionDictionary.ContainsKey( name ) ){
-				int num = int.Parse( positionDictionary[name].Split ('個')[0] );
+				int num = ParseCount( positionDictionary[name] );
 				positionDictionary[name] = (num + 1).ToString() + "個";
 			}else{
 				positionDictionary[name] = "1個";
@@ -332,7 +332,7 @@ public class View_MailPresent : UIBase
 		foreach( ResGet.GetCatalogItem info in get.MATERIAL ){
 			string name = MasterDataManager.SharedInstance.Cache.MATERIAL.GetListDataFromCN (info.CN).NAME.RemoveTag();
 			if( positionDictionary.ContainsKey( name ) ){
-				int num = int.Parse( positionDictionary[name].Split ('個')[0] );
+				int num = ParseCount( positionDictionary[name] );
 				positionDictionary[name] = (num + 1).ToString() + "個";
 			}else{
 				positionDictionary[name] = "1個";
@@ -343,7 +343,7 @@ public class View_MailPresent : UIBase
 		foreach( ResGet.GetCatalogItem info in get.PARTS ){
 			string name = MasterDataManager.SharedInstance.Cache.DEMON.GetPartsDataFromCN (info.CN).NAME.RemoveTag();
 			if( positionDictionary.ContainsKey( name ) ){
-				int num = int.Parse( positionDictionary[name].Split ('個')[0] );
+				int num = ParseCount( positionDictionary[name] );
 				positionDictionary[name] = (num + 1).ToString() + "個";
 			}else{
 				positionDictionary[name] = "1個";
@@ -361,4 +361,14 @@ public class View_MailPresent : UIBase
 
 		return presentNameList.ToArray();
     }
+
+	// Reads the leading number of a count string, whatever unit follows it.
+	private int ParseCount(string count)
+	{
+		int i = 0;
+		while( i < count.Length && char.IsDigit( count[i] ) ){
+			i++;
+		}
+		return int.Parse( count.Substring( 0, i ) );
+	}
 }
