@@ -230,9 +230,9 @@ public class View_MultiplayPvPRoomTop : UIBase
 		}
 		else
 		{
-			// Non-masters wait until the master has published the deadline, otherwise LimitTime
+			// Non-masters wait until the master has published the remaining time, otherwise LeftTime
 			// would read 0 and expire at once.
-			while(GetRoomProperty(GameDefine.PhotonCustomPropertiesKey.PvPLimitTime) == null)
+			while(GetRoomProperty(GameDefine.PhotonCustomPropertiesKey.PvPLeftTime) == null)
 			{
 				yield return null;
 			}
@@ -280,7 +280,7 @@ public class View_MultiplayPvPRoomTop : UIBase
 		SetVsAnm(false);
 
 		// 時間オーバー
-		while (LimitTime > Time.time)
+		while (PhotonNetwork.isMasterClient ? LimitTime > Time.time : LeftTime > 0f)
 		{
 			if (bError)
 			{
@@ -331,7 +331,8 @@ public class View_MultiplayPvPRoomTop : UIBase
 			LimitTime = Time.time + sc_limitTimeMax;
 		}
 
-		while (LimitTime > Time.time)
+		// Only the master compares the deadline with its own clock; others follow the shared remaining time.
+		while (PhotonNetwork.isMasterClient ? LimitTime > Time.time : LeftTime > 0f)
 		{
 			if (bError)
 			{
