@@ -389,7 +389,7 @@ public class View_MultiplayPvPSearchRoom : UIBase
 	{
 		// 検索情報を更新して、リストを更新する
 		m_searchRoomID = string.Empty;
-		m_isSearchRoomID = true;
+		m_isSearchRoomID = false;
 		m_isSearchFriend = false;
 		UpdateList(false);
 	}
