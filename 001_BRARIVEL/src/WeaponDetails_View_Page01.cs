@@ -112,7 +112,7 @@ public class WeaponDetails_View_Page01 : UIBase
     this.GetScript<UILabel>("Lab_Effect").gameObject.SetActive(false);
     // Only weapons with exactly one skill get an effect label, and the SKILL_CN value picks which
     // label.
-    if (weapon.Skills != null && weapon.Skills.Length == 1)
+    if (weapon.Skills != null && weapon.Skills.Length == 1 && weapon.Skills[0] != null)
     {
       int sKILLCN = weapon.Skills[0].SKILL_CN;
       if (sKILLCN == 1 || sKILLCN == 403)
