@@ -70,8 +70,8 @@ public class Weapon_Dictionaly : UIBase
         if (book != null)
         {
 
-     		// The page count is fixed at 2 no matter how many weapons there are.
-     		book.m_pageMax  = 2;
+     		// The page count is at least 2 and grows with the number of weapons.
+     		book.m_pageMax  = Mathf.Max(2, (m_weaponDataList.Count - 1) / (CONTENTS_NUMBER_PER_ONEPAGE * 2) + 1);
     		// 矢印の設定
      		book.buttonArrowLeft =GetScript<UIButton>("Btn_arrow_left");
      		book.buttonArrowRight =GetScript<UIButton>("Btn_arrow_right");
