@@ -4,11 +4,10 @@ public class WebViewManager : UIBase {
 	public static WebViewManager SharedInstance;
 
 	private void Awake(){
-		// Like TalkWindowManager, a newer instance destroys the existing one and does not register
-		// itself.
+		// A newer instance destroys itself and leaves the existing one registered.
 		if (SharedInstance != null)
 		{
-			Destroy(SharedInstance.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		SharedInstance = this;
