@@ -28,6 +28,7 @@ public class listitem_24_wepon_sell : UIBase
 	private System.Action<listitem_24_wepon_sell> m_didTap;
 	private WeaponData m_weapons;
 	private bool m_isSelected = false;
+	private bool m_checkLimited = false;
 	private int m_index;
 
 	public void Init(WeaponData data, int index, System.Action<listitem_24_wepon_sell> didTap, System.Action<listitem_24_wepon_sell> didTapDetail)
@@ -83,10 +84,11 @@ public class listitem_24_wepon_sell : UIBase
 
 	/// <summary>
 	/// Only acts when flag is false. It disables unselected rows but keeps selected ones enabled so
-	/// they can still be unmarked. A true flag changes nothing.
+	/// they can still be unmarked. A true flag lifts that limit on the next state check.
 	/// </summary>
 	public void SetButtonCheck(bool flag = true)
 	{
+		m_checkLimited = !flag;
 		if (!flag && !m_isSelected)
 		{
 			GetScript<UIButton>("button_check").isEnabled = false;
@@ -114,7 +116,7 @@ public class listitem_24_wepon_sell : UIBase
 		}
 		else
 		{
-			GetScript<UIButton>("button_check").isEnabled = true;
+			GetScript<UIButton>("button_check").isEnabled = !m_checkLimited || m_isSelected;
 		}
 	}
 

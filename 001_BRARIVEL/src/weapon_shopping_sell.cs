@@ -270,6 +270,7 @@ public class weapon_shopping_sell : UIBase
 				if (child.gameObject.GetComponent<listitem_24_wepon_sell>() != null)
 				{
 					listitem_24_wepon_sell item = child.gameObject.GetComponent<listitem_24_wepon_sell>();
+					item.SetButtonCheck();
 					item.ChangeLock();
 				}
 			}

@@ -117,6 +117,30 @@ public class ShopTests
 		}
 	}
 
+	// Five weapons at most are picked for a sale: the other rows' check buttons stay off until a pick is let go.
+	[Fact]
+	public void J26_SellPicksStopAtFiveUntilOneIsLetGo()
+	{
+		using (Game game = AtHome())
+		{
+			int id = 5000;
+			foreach (int cn in new[] { 2002, 2003, 2004, 2005, 510011, 540011 })
+				game.User["WEAPON"].AsArray().Add(new JsonObject { ["ID"] = ++id, ["CN"] = cn, ["EQUIP_JUNK"] = 0, ["CUSTODY"] = 0, ["GET"] = "2016/05/10 12:00:00" });
+			Assert.True(game.Send(new ReqInventoryListWeapon()));
+			Open(game, "Btn_01", "weapon_test");
+			game.Tap("Btn_wepon_shop");
+			game.Tap("Btn_sell");
+			foreach (string name in new[] { "Rifle", "Field Gun", "Mortar", "Howitzer", "Pistol" }) game.Tap("button_check", name);
+			See(game, "Lab_05_name \"Pistol\"");
+			game.Wait(0.5);
+			UIButton shotgun = UnityEngine.Object.FindObjectsOfType<listitem_24_wepon_sell>().Single(r => r.WeaponData.Name == "Shotgun").GetComponentsInChildren<UIButton>(true).Single(b => b.name == "button_check");
+			Assert.False(shotgun.isEnabled);
+			game.Tap("Btn_cancel05");
+			game.Tap("button_check", "Shotgun");
+			See(game, "Lab_05_name \"Shotgun\"");
+		}
+	}
+
 	[Fact]
 	public void J26_WeaponListRepairsAndLocks()
 	{
