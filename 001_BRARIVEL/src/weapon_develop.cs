@@ -26,6 +26,8 @@ public class weapon_develop : UIBase
 
 	private Action<weapon_develop> m_didTap;
 
+	private UICamera.BoolDelegate m_prevOnPress;
+
 	public static int m_lastSelectedConditionId;
 
 	/// <summary>
@@ -68,6 +70,10 @@ public class weapon_develop : UIBase
 				}
 			}
 		}
+		if (UICamera.onPress == (UICamera.BoolDelegate)DidTapBackground)
+		{
+			UICamera.onPress = m_prevOnPress;
+		}
 		Clear();
 		base.OnDestroy();
 	}
@@ -81,6 +87,10 @@ public class weapon_develop : UIBase
 		// inventory change while this screen owns the listener.
 		BRARIVELApp.InventoryData.InventoryUpdateListener = delegate
 		{
+			if (status == null)
+			{
+				return;
+			}
 			status.Set();
 			status.SetForWeapon(true);
 		};
@@ -125,6 +135,7 @@ public class weapon_develop : UIBase
 		GetScript<PinchZoom>("Grid").maxScale = 1.2f;
 		// Replaces the global NGUI press handler, so any other onPress subscriber is dropped while
 		// this screen is up.
+		m_prevOnPress = UICamera.onPress;
 		UICamera.onPress = DidTapBackground;
 		// Hides every tree and then shows only the machine-gun tree, which is the default tab.
 		DisableSkillTree();
