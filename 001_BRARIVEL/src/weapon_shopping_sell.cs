@@ -74,7 +74,7 @@ public class weapon_shopping_sell : UIBase
 	        return;	        
 	    }
 
-		if(m_selectedItemListForSell.Count == 0)
+		if(m_isVending || m_selectedItemListForSell.Count == 0)
         {
 			return;
 		}
@@ -133,6 +133,7 @@ public class weapon_shopping_sell : UIBase
     bool success = (bool)coroutine.Current;
     if(!success)
     {
+			m_isVending = false;
 			yield break;
 		}
 
