@@ -441,9 +441,7 @@ public class View_MultiplayCoopJoinRoom : UIBase
     void DidTapRoomIDNo( popup_input_set s )
     {
         m_searchRoomID = string.Empty;
-        // Cancel still sets search mode with an empty ID, which matches no room, so the list
-        // empties without a popup.
-        m_isSearchRoomID = true;
+        m_isSearchRoomID = false;
         m_isFriendRoom = false;
         UpdateList( false );
     }

@@ -466,6 +466,9 @@ public class SocialTests
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<ListItem_MultiplayCoopJoinRoom>());
 			game.Tap("btn_close");
 			game.Tap("Btn_search_03");
+			game.Tap("btn_no");  // a cancelled id search lists all rooms again
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<ListItem_MultiplayCoopJoinRoom>());
+			game.Tap("Btn_search_03");
 			game.Type("UIInput_ID", "123456");
 			game.Tap("btn_yes");
 			game.Tap("ListItem_MultiplayCoopJoinRoom(Clone)");
