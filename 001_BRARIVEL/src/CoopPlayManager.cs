@@ -1553,7 +1553,7 @@ public class CoopPlayManager : MonoBehaviour {
         }
 
         playerInfo.SetTeamInfo(index, name, m_NameColor[userNameColorIndex]);
-        playerInfo.SetPlayerInfo(string.Empty, rank, userId);
+        playerInfo.SetPlayerInfo(name, rank, userId);
 
         if(this.m_isLobby)
         {
