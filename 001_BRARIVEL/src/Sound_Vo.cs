@@ -121,15 +121,15 @@ public class Sound_Vo : Sound_Base {
 	
 	public void	Resume(){
 		foreach( GameObject go in m_vgoList ){
-			go.GetComponent<AudioSource>().Pause();
+			go.GetComponent<AudioSource>().UnPause();
 		}
-		m_bPause = true;
+		m_bPause = false;
 	}
 	public void	Suspend(){
 		foreach( GameObject go in m_vgoList ){
-			go.GetComponent<AudioSource>().Play();
+			go.GetComponent<AudioSource>().Pause();
 		}
-		m_bPause = false;
+		m_bPause = true;
 	}
 	
 	public void	Stop(){
