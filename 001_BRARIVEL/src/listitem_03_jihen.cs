@@ -4,7 +4,7 @@ using System;
 using BRARIVEL;
 
 /// <summary>
-/// Event mission row. Only one instance is kept: a newer one destroys the previous one's object.
+/// Event mission row. Only one instance is kept: a newer one destroys its own object.
 /// </summary>
 public class listitem_03_jihen : UIBase
 {
@@ -15,11 +15,11 @@ public class listitem_03_jihen : UIBase
 
 	void Awake()
 	{
-		// When an instance already exists, the older object is destroyed and this newer one is not
+		// When an instance already exists, this newer object is destroyed and the older one stays
 		// registered.
 		if(SharedInstance != null)
 		{
-			Destroy(SharedInstance.gameObject);
+			Destroy(gameObject);
 			return ;
 		}
 
