@@ -225,7 +225,7 @@ public class BattleTests
 
 	static BattleMajin Player(BattleMain main) => Piece(main, Battle.ESummonerType.ePlayer, Majin.GetMajinDataByDemonData(BRARIVELApp.InventoryData.DemonList[0]));
 
-	// Issue 6: a chase hit as the battle step eChase registers it (BattleMain.BattlePhase): the attacker's hit roll against the
+	// A chase hit as the battle step eChase registers it (BattleMain.BattlePhase): the attacker's hit roll against the
 	// target's avoid, its power, the target's armor (CalcDamage), GameDefine's element bonus of the wood attacker against
 	// the target's element, and the charge rate on a critical hit.
 	[Theory]

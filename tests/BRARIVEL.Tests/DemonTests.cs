@@ -89,7 +89,7 @@ public class DemonTests
 	}
 
 	[Fact]
-	public void Issue8_DeckEditListFollowsTheSavedSort()
+	public void DeckEditListFollowsTheSavedSort()
 	{
 		using (Game game = Demons.Start("deckedit", null, u => u["DEMON"][2]["LEVEL"]["LEVEL"] = 7))
 		{
