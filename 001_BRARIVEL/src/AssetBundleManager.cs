@@ -667,12 +667,12 @@ public class AssetBundleManager : MonoBehaviour
     #region スタティック関数
     public static bool FileExists(string file)
     {
-        AssetBundleManager san = AssetBundleManager.SharedInstance;
-        if (san == null)
+        AssetBundleManager manager = AssetBundleManager.SharedInstance;
+        if (manager == null)
             return false;
 
         // Needs the file list to be loaded.
-        return san.m_fileList.datas.ContainsKey(file);
+        return manager.m_fileList.datas.ContainsKey(file);
     }
 
     #endregion

@@ -279,7 +279,7 @@ public partial class BattleMain : MonoBehaviour
   {
    if( m_inputMng.TouchPhase == TouchPhase.Began )
    {	// 魔人選択
-    bool isShit = false;
+    bool isInRange = false;
     int selectedDir = (int)Battle.EDirection.cNum;
 
     // 下か上攻撃の場合.
@@ -295,11 +295,11 @@ public partial class BattleMain : MonoBehaviour
 
       if( node != null && node == selectedNode )
       {
-       if( isShit == false )
+       if( isInRange == false )
        {
         selectedDir = (int)m_actMajin.Direction;
         targetNode = selectedNode;
-        isShit = true;
+        isInRange = true;
        }
       }
      }
@@ -309,7 +309,7 @@ public partial class BattleMain : MonoBehaviour
      // the majin.
      m_actMajin.Direction = (Battle.EDirection)selectedDir;
     }
-    if( isShit == false )
+    if( isInRange == false )
     {
      Vector2 direc = m_inputMng.TouchPosW - m_actMajin.transform.position;
 

@@ -522,14 +522,14 @@ public partial class BattleMain : MonoBehaviour
                     // route do not stay lit.
                     m_gridMng.SetAllNodeStateIdle();
 
-                    LinkedListNode<BattleGridNode> nade = m_nodeLinkedList.First;
-                    DispMoveRange(m_tmpMajin, nade.Value.NodePos, false);
+                    LinkedListNode<BattleGridNode> node = m_nodeLinkedList.First;
+                    DispMoveRange(m_tmpMajin, node.Value.NodePos, false);
 
                     int i = 0;
-                    while (nade != null)
+                    while (node != null)
                     {
-                        m_gridMng.SetNodeState(Battle.ENodeState.eSummon, nade.Value.NodePos, -1.0f);
-                        nade = nade.Next;
+                        m_gridMng.SetNodeState(Battle.ENodeState.eSummon, node.Value.NodePos, -1.0f);
+                        node = node.Next;
                         i++;
                     }
 

@@ -1902,15 +1902,15 @@ public abstract class BattleObjBase : MonoBehaviour {
 		m_cloneHp = m_curHp = HP;
 
 		//毒で死亡をチェック
-		BattleMajin RayaMajin = this as BattleMajin;
-		if (RayaMajin != null) {
+		BattleMajin majin = this as BattleMajin;
+		if (majin != null) {
 
 			// Majin copy their HP and defeat state to their battle data, unless a revive is
 			// pending.
-			RayaMajin.BtlData.CurHP = HP;
+			majin.BtlData.CurHP = HP;
 
 			if (HP <= 0 && ItemEffect != GameDefine.EItemEffectType.eRevive){
-				RayaMajin.BtlData.Defeated = true;
+				majin.BtlData.Defeated = true;
 			}
 
 			//毒状態異常で敵が倒れた時の処理。

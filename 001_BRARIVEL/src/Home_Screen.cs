@@ -50,21 +50,21 @@ public class Home_Screen : UIBase
 	public void Init(bool friendFlag)
 	{
 		m_homeMain = InstantiatePrefab(gameObject, "home_main");
-		home_main mohon = m_homeMain.GetComponent<home_main>();
-		mohon.Init(DidTapSpot);
+		home_main homeMain = m_homeMain.GetComponent<home_main>();
+		homeMain.Init(DidTapSpot);
 		m_anime_set3 = GetScript<Transform>("anime_set_03__Tokumu_futo").gameObject;
 		m_tokumuRoot = GetScript<Transform>("Scroll View_03/Grid").gameObject;
-		m_btnJihen = mohon.GetScript<UIButton>("btn_jihen");
+		m_btnJihen = homeMain.GetScript<UIButton>("btn_jihen");
 		m_grandMenuManager = InstantiatePrefab(gameObject, "home_grandmenu").gameObject.GetComponent<GrandMenumanager>();
 		GameObject launcher_obj = InstantiatePrefab(gameObject, "home_01_launcher");
 		m_launcher_setobj = launcher_obj.transform.Find("set").gameObject;
 		UIBase launcher = m_launcher_setobj.AddComponent<UIBase>();
 		//左ブレ　魔神　地偏メニュー
-		EventDelegate.Set(mohon.GetScript<UIButton>("btn_jihen").onClick, OnJihen);
-		EventDelegate.Set(mohon.GetScript<UIButton>("btn_tokumu").onClick, () => OnChooseTokumu());
-		EventDelegate.Set(mohon.GetScript<UIButton>("btn_04_mail").onClick, OnMail);
+		EventDelegate.Set(homeMain.GetScript<UIButton>("btn_jihen").onClick, OnJihen);
+		EventDelegate.Set(homeMain.GetScript<UIButton>("btn_tokumu").onClick, () => OnChooseTokumu());
+		EventDelegate.Set(homeMain.GetScript<UIButton>("btn_04_mail").onClick, OnMail);
 
-		m_btnBack = mohon.GetComponent<UIBase>().GetScript<UIButton>("Btn_back").gameObject;
+		m_btnBack = homeMain.GetComponent<UIBase>().GetScript<UIButton>("Btn_back").gameObject;
 		m_btnBack.SetActive(false);
 
 		//右ブレ　その他メニュー

@@ -643,12 +643,12 @@ public class MissionInfo
                 // 条件を満たしているクエストですフラグが立っている場合は対象ミッション.
                 foreach( BRARIVEL.Net.Master.MstUnlock.Info info in unlockMaster.LIST )
                 {
-                    foreach( BRARIVEL.Net.Master.MstUnlock.Terms kuros in info.QUEST )
+                    foreach( BRARIVEL.Net.Master.MstUnlock.Terms terms in info.QUEST )
                     {
                         // Finds unlock entries that list this quest as a term. It then returns the
                         // first quest opened by such an entry that is kurohuda, unlocked and not
                         // cleared.
-                        if( CN == kuros.CN )
+                        if( CN == terms.CN )
                         {
                             // QUEST
                             BRARIVEL.Net.Master.MstQuest questMaster = BRARIVEL.Net.Master.MasterDataManager.SharedInstance.Cache.QUEST;

@@ -959,13 +959,13 @@ public partial class TutorialController : UIBase
 	/// </summary>
 	T FindObjectFromName<T>(GameObject root, string name) where T : Component
 	{
-		var tactildah = root.GetComponentsInChildren<T>(true);
+		var components = root.GetComponentsInChildren<T>(true);
 
-		foreach (T tac in tactildah)
+		foreach (T component in components)
 		{
-			if (name == tac.name)
+			if (name == component.name)
 			{
-				return tac;
+				return component;
 			}
 		}
 		return null;

@@ -171,7 +171,7 @@ public partial class TutorialController : UIBase
 		}
 	}
 
-	IEnumerator SlideImage( string[] files, bool bUnko = false )
+	IEnumerator SlideImage( string[] files, bool bWhiteFade = false )
 	{
 		// Fade out and wait until the fade ends, so the slide prefab is created while the screen
 		// is covered.
@@ -199,10 +199,10 @@ public partial class TutorialController : UIBase
 				yield return null;
 			}
 		}
-		if( bUnko )
+		if( bWhiteFade )
 		{
-			// With bUnko set the closing fade goes to white over one second instead of the default
-			// fade.
+			// With bWhiteFade set the closing fade goes to white over one second instead of the
+			// default fade.
 			MonoSingleton<FadeManager>.instance.FadeOutTpye( 1.0f, Color.white,  EFadeType.eFADE_NONE );
 		}
 		else

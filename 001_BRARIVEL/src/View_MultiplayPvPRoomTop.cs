@@ -358,8 +358,8 @@ public class View_MultiplayPvPRoomTop : UIBase
 				PhotonNetwork.LeaveRoom();
 				m_step = Step.Pause;
 				
-				PopupOK unko = PopupManager.Create<PopupOK>("PopupOK");
-				unko.Init(Localization.Get("PVP_ROOM_ANNOUNCE_KICKED"), () =>
+				PopupOK popup = PopupManager.Create<PopupOK>("PopupOK");
+				popup.Init(Localization.Get("PVP_ROOM_ANNOUNCE_KICKED"), () =>
 				{
                     if (m_didEnd != null)
                         m_didEnd();

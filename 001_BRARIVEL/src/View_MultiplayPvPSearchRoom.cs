@@ -145,8 +145,8 @@ public class View_MultiplayPvPSearchRoom : UIBase
 			}
 			else
 			{
-				var poopup = PopupManager.Create<PopupOK>("PopupOK");
-				poopup.Init(Localization.Get(isExsit ? "PVP_ROOM_ANNOUNCE_PICKUP_ALL" : "PVP_ROOM_ANNOUNCE_NOUSR"));
+				var popup = PopupManager.Create<PopupOK>("PopupOK");
+				popup.Init(Localization.Get(isExsit ? "PVP_ROOM_ANNOUNCE_PICKUP_ALL" : "PVP_ROOM_ANNOUNCE_NOUSR"));
 			}
 		}
 	}

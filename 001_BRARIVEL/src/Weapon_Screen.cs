@@ -264,9 +264,9 @@ public class Weapon_Screen : UIBase
         // The repair count is recounted from the refreshed inventory. Example: 5 weapons with 2 of
         // them repairing gives the text "2".
         int repnum = 0;
-        foreach(WeaponData keyval in BRARIVELApp.InventoryData.WeaponList)
+        foreach(WeaponData weapon in BRARIVELApp.InventoryData.WeaponList)
         {
-            if(keyval.IsRepairing)
+            if(weapon.IsRepairing)
             {
                 repnum++;
             }
@@ -381,9 +381,9 @@ public class Weapon_Screen : UIBase
 
 	                    // 修理数のテキスト更新.
 	                    int repnum = 0;
-	                    foreach(WeaponData keyval in BRARIVELApp.InventoryData.WeaponList)
+	                    foreach(WeaponData weapon in BRARIVELApp.InventoryData.WeaponList)
 	                    {
-	                        if(keyval.IsRepairing)
+	                        if(weapon.IsRepairing)
 	                        {
 	                            repnum++;
 	                        }
@@ -628,9 +628,9 @@ public class Weapon_Screen : UIBase
 
 			m_weaponListPrefab.GetComponent<UIBase>().GetScript<UILabel>("label_01_shoji").text		= BRARIVELApp.InventoryData.WeaponList.Count.ToString();
 			int repnum = 0;
-			foreach(WeaponData keyval in BRARIVELApp.InventoryData.WeaponList)
+			foreach(WeaponData weapon in BRARIVELApp.InventoryData.WeaponList)
 			{
-				if(keyval.IsRepairing)
+				if(weapon.IsRepairing)
 				{
 					repnum++;
 				}

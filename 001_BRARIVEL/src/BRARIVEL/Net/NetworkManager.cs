@@ -726,9 +726,9 @@ namespace BRARIVEL.Net
         /// </summary>
         public static void ConnectBy(ReqBase[] apis)
         {
-            for (int botoru = 0; botoru < apis.Length; botoru++)
+            for (int i = 0; i < apis.Length; i++)
             {
-                CSDebug.Log("[NetworkManager] Connect by " + apis[botoru].GetType());
+                CSDebug.Log("[NetworkManager] Connect by " + apis[i].GetType());
             }
             SharedInstance.requestList.AddRange(apis);
         }
