@@ -338,7 +338,7 @@ public partial class BattleMain : MonoBehaviour
 			{
 				// When Kairoku's battle-end message shows, the enemy summoner takes int.MaxValue
 				// damage to force a defeat, so the result step sees a win.
-				this.m_enemySummoner.SetDamage(2147483647, (BattleObjBase)null, GameDefine.EHitState.eNormalHit);
+				this.m_enemySummoner.SetDamage(int.MaxValue, null, GameDefine.EHitState.eNormalHit);
 				this.SetMainStep(Battle.EMainStep.eResult);
 			}
 			return true;

@@ -30,7 +30,7 @@ public class ShopReceiptSell : MonoBehaviour
 	/// </summary>
 	public void AddGetMoney(int value)
 	{
-		if (this.TotalGetMoney + value > 99999999)
+		if (this.TotalGetMoney + value > MaxMoney)
 		{
 			return;
 		}

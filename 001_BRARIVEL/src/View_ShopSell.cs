@@ -40,8 +40,8 @@ public class View_ShopSell : View_ShopBase
 
         itemList = this.MakeList();
 
-        this.OnTapTabEvent += (Action<ShopItemData.TabType>)((ShopItemData.TabType tabType) => { this.MakeListitem(tabType); });
-        this.OnTapBackButtonEvent += (Action)(() => { Screen_Shop.SharedInstance.UpdateView_ShopTop(); Sound_Manager.SE.PlaySE(ESEKind.eCANCEL, false, 0f); });
+        this.OnTapTabEvent += (ShopItemData.TabType tabType) => { this.MakeListitem(tabType); };
+        this.OnTapBackButtonEvent += () => { Screen_Shop.SharedInstance.UpdateView_ShopTop(); Sound_Manager.SE.PlaySE(ESEKind.eCANCEL, false, 0f); };
         this.MakeListitem(ShopItemData.TabType.All);
 
         this.objects.UranaiButton.gameObject.SetActive(false);
@@ -86,8 +86,8 @@ public class View_ShopSell : View_ShopBase
             item.Init(data, false);
             // The receipt total only moves by one unit price per increase or decrease, so it stays
             // right only if every change goes through these two delegates.
-            item.OnIncreaseDelegate = (Action<ListItem_ShopItem>)((ListItem_ShopItem target) => { this.objects.receiptSell.AddGetMoney(target.Price); });
-            item.OnDecreaseDelegate = (Action<ListItem_ShopItem>)((ListItem_ShopItem target) => { this.objects.receiptSell.AddGetMoney(-target.Price); });
+            item.OnIncreaseDelegate = (ListItem_ShopItem target) => { this.objects.receiptSell.AddGetMoney(target.Price); };
+            item.OnDecreaseDelegate = (ListItem_ShopItem target) => { this.objects.receiptSell.AddGetMoney(-target.Price); };
             this.objects.ScrollList.Add(item);
         }
 

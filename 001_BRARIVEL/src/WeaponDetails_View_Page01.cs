@@ -35,7 +35,7 @@ public class WeaponDetails_View_Page01 : UIBase
   {
     // Uses the owned inventory copy with the same ID, so level and lock state are current. When
     // the weapon is not owned, it falls back to the passed data.
-    WeaponData weapon = BRARIVELApp.InventoryData.WeaponList.Find((Predicate<WeaponData>) (i => i.ID == wd.ID)) ?? wd;
+    WeaponData weapon = BRARIVELApp.InventoryData.WeaponList.Find(i => i.ID == wd.ID) ?? wd;
     WeaponDetails_View_Page01.m_weaponData = weapon;
     this.GetScript<UILabel>("Lab_Name_Yomi").text = weapon.Furigana;
     this.GetScript<UILabel>("Lab_Name").text = weapon.Name;
@@ -137,7 +137,7 @@ public class WeaponDetails_View_Page01 : UIBase
     // below.
     this.GetScript<UIButton>("Btn_heiki_more").gameObject.SetActive(weapon.IsDeveloped);
     BookComponent bookComponent = WeaponDictionaly_Screen.SharedInstance.BookComponent;
-    if ((UnityEngine.Object) bookComponent != (UnityEngine.Object) null)
+    if (bookComponent != null)
     {
       bookComponent.buttonArrowRight = this.GetScript<UIButton>("Btn_heiki_more");
       bookComponent.SetOnClickRight();
@@ -145,7 +145,7 @@ public class WeaponDetails_View_Page01 : UIBase
     EventDelegate.Set(this.GetScript<UIButton>("Btn_back_eject").onClick, new EventDelegate.Callback(this.DidTapClose));
     // Ownership is checked against the inventory, not the fallback data, so the lock buttons show
     // only for owned weapons.
-    bool flag = BRARIVELApp.InventoryData.WeaponList.Find((Predicate<WeaponData>) (i => i.ID == wd.ID)) != null;
+    bool flag = BRARIVELApp.InventoryData.WeaponList.Find(i => i.ID == wd.ID) != null;
     this.GetScript<UIButton>("Btn_rock").gameObject.SetActive(flag);
     this.GetScript<UIButton>("Btn_rock_off").gameObject.SetActive(flag);
     // A locked weapon's lock button is moved to a fixed position.
@@ -155,10 +155,10 @@ public class WeaponDetails_View_Page01 : UIBase
     this.GetScript<DiagramGenerater>("Diagram").SetParam(weapon.DiagramParam);
     // Init runs again after each lock toggle. The previous range object is destroyed first so
     // copies do not pile up.
-    if ((UnityEngine.Object) this.m_range != (UnityEngine.Object) null)
+    if (this.m_range != null)
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.m_range);
-      this.m_range = (GameObject) null;
+      UnityEngine.Object.Destroy(this.m_range);
+      this.m_range = null;
     }
     this.m_range = this.InstantiatePrefab(this.GetScript<Transform>("Range/rangebase").gameObject, "haichi__battle_range");
     this.m_range.GetComponent<Range>().Init(weapon);
@@ -218,10 +218,10 @@ public class WeaponDetails_View_Page01 : UIBase
   {
     base.OnDestroy();
     // The range object is not a child of this page's lifetime, so it is destroyed here.
-    if ((UnityEngine.Object) this.m_range != (UnityEngine.Object) null)
+    if (this.m_range != null)
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.m_range);
-      this.m_range = (GameObject) null;
+      UnityEngine.Object.Destroy(this.m_range);
+      this.m_range = null;
     }
   }
 }

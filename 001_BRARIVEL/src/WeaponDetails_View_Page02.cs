@@ -14,7 +14,7 @@ public class WeaponDetails_View_Page02 : UIBase
   {
     this.UpdateData(w);
     BookComponent bookComponent = WeaponDictionaly_Screen.SharedInstance.BookComponent;
-    if ((UnityEngine.Object) bookComponent != (UnityEngine.Object) null)
+    if (bookComponent != null)
     {
       bookComponent.buttonArrowLeft = this.GetScript<UIButton>("Btn_back_once");
       bookComponent.SetOnClickLeft();
@@ -26,7 +26,7 @@ public class WeaponDetails_View_Page02 : UIBase
     // The tree is only created when none exists. m_developTree stays null otherwise, so OnDestroy
     // removes only a tree made by this page. The next line needs SharedInstance set once the
     // prefab exists.
-    if ((UnityEngine.Object) DevelopTree.SharedInstance == (UnityEngine.Object) null)
+    if (DevelopTree.SharedInstance == null)
       this.m_developTree = UnityEngine.Object.Instantiate(Resources.Load("Weapon/Develop/DevelopTree")) as GameObject;
     DevelopTree.SharedInstance.Init();
     DevelopTreeNode developTreeNode = DevelopTree.SharedInstance.GetDevelopTreeNode(w.CN);
@@ -50,7 +50,7 @@ public class WeaponDetails_View_Page02 : UIBase
     // With n entries, n - 1 connecting lines are shown. For example, 4 entries enable line_01 to
     // line_03.
     for (int index = 1; index < developTreeNode.treeDataList.Count; ++index)
-      this.GetScript<Transform>("line_set/line_0" + (object) index).gameObject.SetActive(true);
+      this.GetScript<Transform>("line_set/line_0" + index).gameObject.SetActive(true);
   }
 
   private void DidTapNode(DevelopNode node)
@@ -74,10 +74,10 @@ public class WeaponDetails_View_Page02 : UIBase
 
   protected override void OnDestroy()
   {
-    if ((UnityEngine.Object) this.m_developTree != (UnityEngine.Object) null)
+    if (this.m_developTree != null)
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.m_developTree);
-      this.m_developTree = (GameObject) null;
+      UnityEngine.Object.Destroy(this.m_developTree);
+      this.m_developTree = null;
     }
     base.OnDestroy();
   }

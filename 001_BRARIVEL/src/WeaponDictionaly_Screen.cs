@@ -25,8 +25,8 @@ public class WeaponDictionaly_Screen : UIBase
     get
     {
       // Reads the singleton rather than this instance.
-      if ((UnityEngine.Object) WeaponDictionaly_Screen.SharedInstance == (UnityEngine.Object) null)
-        return (BookComponent) null;
+      if (WeaponDictionaly_Screen.SharedInstance == null)
+        return null;
       return WeaponDictionaly_Screen.SharedInstance.gameObject.GetComponentInChildren<BookComponent>();
     }
   }
@@ -34,8 +34,8 @@ public class WeaponDictionaly_Screen : UIBase
   private void Awake()
   {
     // A second copy destroys itself while the first is still registered.
-    if ((UnityEngine.Object) WeaponDictionaly_Screen.SharedInstance != (UnityEngine.Object) null)
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+    if (WeaponDictionaly_Screen.SharedInstance != null)
+      UnityEngine.Object.Destroy(this.gameObject);
     else
       WeaponDictionaly_Screen.SharedInstance = this;
   }
@@ -59,10 +59,10 @@ public class WeaponDictionaly_Screen : UIBase
   /// </summary>
   public static void Close()
   {
-    if (!((UnityEngine.Object) WeaponDictionaly_Screen.SharedInstance != (UnityEngine.Object) null))
+    if (!(WeaponDictionaly_Screen.SharedInstance != null))
       return;
-    UnityEngine.Object.Destroy((UnityEngine.Object) WeaponDictionaly_Screen.SharedInstance.gameObject);
-    WeaponDictionaly_Screen.SharedInstance = (WeaponDictionaly_Screen) null;
+    UnityEngine.Object.Destroy(WeaponDictionaly_Screen.SharedInstance.gameObject);
+    WeaponDictionaly_Screen.SharedInstance = null;
   }
 
   public void OpenWeaponDetailKari(WeaponData w, Action didTapClose, bool deleteFlag = true)
@@ -85,7 +85,7 @@ public class WeaponDictionaly_Screen : UIBase
     WeaponDictionaly_Screen.m_didTapCloseWeaponDetail = didTapClose;
     this.m_delete = deleteFlag;
     // Reuses an open detail view when one exists; otherwise creates one.
-    if ((UnityEngine.Object) WeaponDetails_View.SharedInstance == (UnityEngine.Object) null)
+    if (WeaponDetails_View.SharedInstance == null)
     {
       this.OpenFlavorTextImpl2();
     }
@@ -113,7 +113,7 @@ public class WeaponDictionaly_Screen : UIBase
     Sound_Manager.SE.PlaySE("11_page", false, 0.0f);
     ActiveAnimation.Play(this.GetScript<Animation>("GameObject"), dir);
     ActiveAnimation component = this.GetScript<Animation>("GameObject").GetComponent<ActiveAnimation>();
-    if (!((UnityEngine.Object) component != (UnityEngine.Object) null))
+    if (!(component != null))
       return;
     EventDelegate.Add(component.onFinished, new EventDelegate(act), true);
   }
@@ -130,7 +130,7 @@ public class WeaponDictionaly_Screen : UIBase
     Action action2 = WeaponDictionaly_Screen.m_didTapCloseWeaponDetail;
     if (action2 != null)
       action2();
-    UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+    UnityEngine.Object.Destroy(this.gameObject);
   }
 
   private void DidTapCloseWeaponDetail()
@@ -141,6 +141,6 @@ public class WeaponDictionaly_Screen : UIBase
     // With m_delete false the screen stays alive after the detail view closes.
     if (!this.m_delete)
       return;
-    UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+    UnityEngine.Object.Destroy(this.gameObject);
   }
 }
