@@ -259,7 +259,7 @@ public class TutorialTests
 		}
 	}
 
-	// Part A of the tutorial's later part (Tutorial_Main from quest 3 to MajinBuildup): a new user past the deck step (steps
+	// The tutorial's later part (Tutorial_Main from quest 3 to MajinBuildup): a new user past the deck step (steps
 	// 2-8, quests 1-2) whose deck 1 holds the tutorial's units (701, 901, 802, 101), as the deck step leaves it. Quest 3
 	// (Tutorial_Mission02) from the marked incidents' button, in the four sections its code counts on (a talk, battle 1,
 	// a talk, battle 2): in battle 1 the tutorial has Rai (101) summoned and moved; on the next stage battle 2 goes through
@@ -268,7 +268,7 @@ public class TutorialTests
 	// the battle. Home: the units' unlock (step 9), then the buildup step (10): Btn_06 leads to the buildup (tuto_mission7),
 	// Prope is raised by the three Growth Stones quest 3 gave (20301), the result popup closes and tuto_mission8 goes home.
 	[Fact]
-	public void J40_PartA_Quest3TheDeckBeforeItsSecondBattleThenUnitsAndBuildup()
+	public void J40_Quest3TheDeckBeforeItsSecondBattleThenUnitsAndBuildup()
 	{
 		using (Game game = new Game())
 		{
@@ -384,12 +384,12 @@ public class TutorialTests
 		}
 	}
 
-	// Segment B: quest 4, the evolution step (11), quests 5, 6 (its battle under the tutorial's elements lesson) and 7, the
+	// Quest 4, the evolution step (11), quests 5, 6 (its battle under the tutorial's elements lesson) and 7, the
 	// black tag 39 through the special missions' screen and the Old Station's quest 99 (the incidents locked meanwhile).
 	// The account holds the tutorial's Rai (101), whose body the evolution step evolves with the two Cait Sith bodies that
 	// quest 4 rewards.
 	[Fact]
-	public void J40_SegmentB_Quest4EvolutionQuests5To7TheBlackTagAndTheOldStation()
+	public void J40_Quest4EvolutionQuests5To7TheBlackTagAndTheOldStation()
 	{
 		using (Game game = TutorialAt(4, s => { s.State["start"]["DEMON"].AsArray().Add(new JsonObject { ["CN"] = 101, ["COUNT"] = 1 }); }, 2, 3, 4, 5, 6, 7, 8, 9, 10))
 		{
@@ -504,7 +504,7 @@ public class TutorialTests
 		}
 	}
 
-	// Part C (Tutorial_Main's UnlockMultiplay, quests 8, 9, 10, 40, 11, UnlockShop, Shop): from home, the multiplay unlock's
+	// Tutorial_Main's UnlockMultiplay, quests 8, 9, 10, 40, 11, UnlockShop and Shop: from home, the multiplay unlock's
 	// popup (tutorial/Regist 12); the incidents 8, 9, 10, each through the incidents' button that the tutorial marks; the
 	// black tag it opens (quest 40, "now open" at home) through the special missions' button, the black tags' button and
 	// its card, each marked; incident 11; the shop's unlock (tutorial/Regist 13), and the shop step: the launcher's shop
@@ -565,13 +565,13 @@ public class TutorialTests
 		}
 	}
 
-	// Segment D (quests 12, 13, 14, 41, 98, the weapon steps and the tutorial's end), its first part: from home after quest
+	// The incidents 12, 13, 14 and the black tag 41: from home after quest
 	// 11, the incidents' button offers the tutorial's next incident each time (12, 13, 14: a stage's talk, then home, the
 	// quest cleared); the last opens the tutorial's black tag (41), whose card the special missions' screen lists; the first
 	// visit there plays its talk (tutorial/Regist 24); the card's quest runs the same way back home, where the tutorial
 	// waits for quest 98 (not in the seed yet).
 	[Fact]
-	public void J40_SegmentD_TutorialLeadsThroughIncidents12To14AndTheBlackTag41()
+	public void J40_TutorialLeadsThroughIncidents12To14AndTheBlackTag41()
 	{
 		using (Game game = TutorialAt(12, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14))
 		{
@@ -600,7 +600,7 @@ public class TutorialTests
 		}
 	}
 
-	// Segment D, its second part (the weapon steps and the tutorial's end): the main tutorial as the title starts it for a
+	// The weapon steps and the tutorial's end: the main tutorial as the title starts it for a
 	// player past every tutorial mission and step up to the shop (a tutorial player holds no weapon yet): the cleared
 	// steps and missions are skipped while the home buttons open in their order; the weapons' unlock popup (step 15)
 	// shows at home, its tap registers it; the workshop step (16) points at Btn_01, whose scene change it turns into its
@@ -649,15 +649,15 @@ public class TutorialTests
 		}
 	}
 
-	// Segment E (quest 98, the weapon battles): from home after the black tag 41, the tutorial marks the special missions'
+	// Quest 98, the weapon battles: from home after the black tag 41, the tutorial marks the special missions'
 	// button and their Old Town spot (t_spot_01) and locks the incidents; the spot's list holds quest 98, whose six
 	// sections (a talk before each of three battles) lead through the deck's sortie into its three battles. In each the
 	// tutorial summons its weapons at the first summon step (the Pistol 510011, four Rifles 550011 in a column, the Shotgun
 	// 540011), talks, and points at the node where the player summons the deck's unit ((4, 2), (5, 4), (6, 2)); the
 	// summon step ends as the summon does, the player's turn passes, the battle is held to its end and the tutorial talks
-	// over the result. The quest ends home, where the weapons' unlock (the next segment's start) shows.
+	// over the result. The quest ends home, where the weapons' unlock (the weapon steps' start) shows.
 	[Fact]
-	public void J40_SegmentE_Quest98FromTheOldTownSpotThroughItsThreeWeaponBattles()
+	public void J40_Quest98FromTheOldTownSpotThroughItsThreeWeaponBattles()
 	{
 		using (Game game = TutorialAt(98, Enumerable.Range(2, 13).ToArray()))
 		{
