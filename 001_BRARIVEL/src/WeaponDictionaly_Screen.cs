@@ -59,7 +59,7 @@ public class WeaponDictionaly_Screen : UIBase
   /// </summary>
   public static void Close()
   {
-    if (!(WeaponDictionaly_Screen.SharedInstance != null))
+    if (WeaponDictionaly_Screen.SharedInstance == null)
       return;
     UnityEngine.Object.Destroy(WeaponDictionaly_Screen.SharedInstance.gameObject);
     WeaponDictionaly_Screen.SharedInstance = null;
@@ -113,7 +113,7 @@ public class WeaponDictionaly_Screen : UIBase
     Sound_Manager.SE.PlaySE("11_page", false, 0.0f);
     ActiveAnimation.Play(this.GetScript<Animation>("GameObject"), dir);
     ActiveAnimation component = this.GetScript<Animation>("GameObject").GetComponent<ActiveAnimation>();
-    if (!(component != null))
+    if (component == null)
       return;
     EventDelegate.Add(component.onFinished, new EventDelegate(act), true);
   }
