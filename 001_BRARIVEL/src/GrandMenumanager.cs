@@ -47,12 +47,12 @@ public class GrandMenumanager : UIBase
 
     /// <summary>
     /// Visibility of the event set follows the cached event check, not the count; the conversion
-    /// button is shown first and hidden again only when the count is non-zero.
+    /// button is hidden first and shown again only when the count is non-zero.
     /// </summary>
     public void SetAkahudaInfo(int akahudaCount)
     {
         GetScript<Transform>("event_set").gameObject.SetActive(NetworkManager.ResponseCache.ACTV.CheckEvent());
-        GetScript<UIButton>("Btn_event_conversion").gameObject.SetActive(true);
+        GetScript<UIButton>("Btn_event_conversion").gameObject.SetActive(false);
         // With a count of zero the detail and conversion buttons keep their earlier handlers.
         if (akahudaCount == 0)
         {
@@ -68,7 +68,7 @@ public class GrandMenumanager : UIBase
                 Application.OpenURL(new Uri(msg).AbsoluteUri);
             });
         });
-        GetScript<UIButton>("Btn_event_conversion").gameObject.SetActive(false);
+        GetScript<UIButton>("Btn_event_conversion").gameObject.SetActive(true);
         EventDelegate.Set(GetScript<UIButton>("Btn_event_conversion").onClick, () => {
             Scenes.Change("majin_exchange", null, false);
         });

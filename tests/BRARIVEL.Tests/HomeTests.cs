@@ -281,6 +281,17 @@ public class HomeTests
 	}
 
 	[Fact]
+	public void J4_WithRedTagsTheEventExchangeButtonShowsAndOpensTheExchange()
+	{
+		using (Game game = AtHome(g => { Missions(g.Server); g.Server.Clock = () => Noon; }))
+		{
+			Assert.Contains("Btn_event_conversion [button]", Shown(game, "event_set"));
+			game.Tap("Btn_event_conversion");
+			Assert.True(game.Run(() => Settled("majin_exchange")));
+		}
+	}
+
+	[Fact]
 	public void J6_TheBonusCalendarOpensAtHomeOnlyWhenTodaysBonusIsNewAndItsGiftGoesToThePresents()
 	{
 		DateTimeOffset now = Noon.AddSeconds(30);
