@@ -108,9 +108,6 @@ public class MajinEvolution_Screen_Play : UIBase
         m_base     = b;
         m_attach   = atatchParts;
         m_detach   = detachParts;
-        // This overwrites the BookId of the part passed in, so the detach model and its rotation
-        // branch in PlayImpl always use book 1.
-        m_detach.BookId = 1;
 
         // The swap is only animated when both parts are of the same body type and slot, and both
         // have a loadable model.
