@@ -29,10 +29,9 @@ public class Home_Scene : SceneBase
 			new ReqInventoryListItem (), // 戦術の最大戦術保有数をチェック
 			new ReqTacticsRecruitList() })); // マッチング詳細は最後に評価する　
 		
-		// LoginbonusTime is read before the null check, so UserData must already exist here.
-		var loginbonusTime = BRARIVELApp.UserData.LoginbonusTime;
 		if (BRARIVELApp.UserData != null)
 		{
+			var loginbonusTime = BRARIVELApp.UserData.LoginbonusTime;
 			var diff = loginbonusTime.Subtract(NetworkManager.ServerTime);
 			// Once the bonus time is at or before server time, the bonus is collected and notices
 			// refetched.
