@@ -426,7 +426,7 @@ public class Majin_View_PartsMonitor : UIBase
 	
 	public BRARIVEL.DemonPartsData MajinPartsData
 	{
-		get { return m_majin.DemonPartsList[(int)m_parts]; }
+		get { return m_majin.DemonPartsList[(int)m_parts + 1]; }
 	}
 	
 	public GameDefine.EMajinPart EMajinPart
