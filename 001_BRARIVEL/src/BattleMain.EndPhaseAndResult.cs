@@ -591,7 +591,7 @@ public partial class BattleMain : MonoBehaviour
 			{
 				// While the end response is missing in co-op, time out after sc_timeoutCount
 				// seconds. A non-leader with no leader left then returns to the map, marked as a
-				// win whether or not the spot was taken.
+				// win if the spot was taken and a loss if not.
 				if (this.m_fTOTimer >= BattleMain.sc_timeoutCount)
 				{
 					if (!PhotonDataBase.GetInst().GetMyBattleController().m_isBattleAreaLeader)
@@ -606,7 +606,7 @@ public partial class BattleMain : MonoBehaviour
 								this.SetMainStep(Battle.EMainStep.eFinish);
 								break;
 							}
-							PhotonDataBase.GetInst().GetMyUserData().BattleResult = CoopPlayManager.eBattleResult.WIN;
+							PhotonDataBase.GetInst().GetMyUserData().BattleResult = CoopPlayManager.eBattleResult.LOSE;
 							PopupManager.Create<PopupOK>("PopupOK").Init("友軍が占領に失敗！\n作戦画面へ帰還します", new System.Action(this.SceneChangeCoopMap), true);
 							this.SetMainStep(Battle.EMainStep.eFinish);
 							break;

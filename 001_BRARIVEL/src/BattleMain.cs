@@ -570,8 +570,8 @@ public partial class BattleMain : MonoBehaviour
 			    }
 		    }
 
-			// A non-leader with no leader present returns to the map; the result is set to WIN
-			// whether or not the area was occupied.
+			// A non-leader with no leader present returns to the map; the result is WIN if the
+			// area was occupied, LOSE if not.
 			if(!PhotonDataBase.GetInst().GetMyBattleController().m_isBattleAreaLeader
                 && PhotonDataBase.GetInst().GetLeaderBattleController() == null
                 && PhotonDataBase.GetInst().GetMyUserData().Ready != 9 )
@@ -586,7 +586,7 @@ public partial class BattleMain : MonoBehaviour
                 }
 				else
 				{
-					PhotonDataBase.GetInst().GetMyUserData().BattleResult = CoopPlayManager.eBattleResult.WIN;
+					PhotonDataBase.GetInst().GetMyUserData().BattleResult = CoopPlayManager.eBattleResult.LOSE;
 
 					PopupOK pu = PopupManager.Create<PopupOK>("PopupOK");
 					pu.Init("友軍が占領に失敗！\n作戦画面へ帰還します", SceneChangeCoopMap, true);

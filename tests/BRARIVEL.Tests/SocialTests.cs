@@ -373,6 +373,23 @@ public class SocialTests
 		}
 	}
 
+	// A member who is not its battle area's leader, with no leader left there, goes back to the board as its battle opens:
+	// a spot that no one took is a loss.
+	[Fact]
+	public void J34_ANonLeaderWithNoLeaderLeavesAnUntakenSpotWithALoss()
+	{
+		using (Game game = new Game())
+		{
+			using PhotonRemoteClient aoi = CoopBoard(game);
+			game.Tap("B-2");
+			Sortie(game);
+			Assert.True(game.Run(() => SceneChanger.Instance.IsExec));
+			PhotonDataBase.GetInst().GetMyBattleController().m_isBattleAreaLeader = false;
+			Assert.True(game.Run(() => game.Show().Contains("友軍が占領に失敗")));
+			Assert.Equal(CoopPlayManager.eBattleResult.LOSE, PhotonDataBase.GetInst().GetMyUserData().BattleResult);
+		}
+	}
+
 	[Fact]
 	public void J34_TheBoardSharesItsStateThroughTheRoom()
 	{
