@@ -1625,6 +1625,7 @@ public abstract class BattleObjBase : MonoBehaviour {
 			}
 		}
 		//実際行動時リストから消すかどうか判断して消す
+		removeBuffindex.Sort((a, b) => b - a);
 		foreach(int i in removeBuffindex)
 		{
 			m_buffDataList.RemoveAt(i);

@@ -288,6 +288,25 @@ public class BattleTests
 		}
 	}
 
+	static BuffData Ailment(BuffData.eCCKind kind) => new BuffData { m_id = 10, m_buffKind = BuffData.eBuffKind.eCC, m_ccKind = kind };
+
+	// A new ailment that overrides two held ones (petrify over seal and poison) takes the place of both and keeps the buff.
+	[Fact]
+	public void J12_NewAilmentReplacesEveryAilmentItOverrides()
+	{
+		using (Game game = Boot())
+		{
+			BattleMajin enemy = Summoned(game, EnterBattle(game, 1, 1));
+			BuffData buff = new BuffData { m_buffKind = BuffData.eBuffKind.eBuff }, petrified = Ailment(BuffData.eCCKind.ePetrified);
+			enemy.AddBuffData(Ailment(BuffData.eCCKind.eSeal));
+			enemy.AddBuffData(Ailment(BuffData.eCCKind.ePoison));
+			enemy.AddBuffData(buff);
+			enemy.AddNextBuffData(petrified);
+			enemy.UpdateNextBuffData();
+			Assert.Equal(new[] { buff, petrified }, enemy.GetBuffDataList());
+		}
+	}
+
 	// Turn order: each side acts fastest first (AddMajinListFastOrder) and the side speed that decides who opens a half
 	// is the sum of its living majins' speeds (CalcSpeedMajins).
 	[Fact]
