@@ -2396,7 +2396,7 @@ public abstract class BattleObjBase : MonoBehaviour {
 			{
 				if(Buffdata[i].m_buffKind == BuffData.eBuffKind.eCC)
 				{
-					Buffdata.RemoveAt(i);
+					Buffdata.RemoveAt(i--);
 				}
 			}
 
@@ -2405,7 +2405,7 @@ public abstract class BattleObjBase : MonoBehaviour {
 			{
 				if(BuffNextdata[i].m_buffKind == BuffData.eBuffKind.eCC)
 				{
-					BuffNextdata.RemoveAt(i);
+					BuffNextdata.RemoveAt(i--);
 				}
 			}
 

@@ -307,6 +307,27 @@ public class BattleTests
 		}
 	}
 
+	// The ailment-cancel item of a damaged piece takes off every ailment, held or coming, side by side too, and keeps the buff.
+	[Fact]
+	public void J12_AilmentCancelItemTakesOffEveryAilment()
+	{
+		using (Game game = Boot())
+		{
+			BattleMajin enemy = Summoned(game, EnterBattle(game, 1, 1));
+			BuffData buff = new BuffData { m_buffKind = BuffData.eBuffKind.eBuff };
+			enemy.AddBuffData(Ailment(BuffData.eCCKind.eSeal));
+			enemy.AddBuffData(Ailment(BuffData.eCCKind.ePoison));
+			enemy.AddBuffData(buff);
+			enemy.AddNextBuffData(Ailment(BuffData.eCCKind.eSleep));
+			enemy.AddNextBuffData(Ailment(BuffData.eCCKind.eFear));
+			enemy.ItemEffect = GameDefine.EItemEffectType.eCCCancel;
+			enemy.m_prfItemSkillIcon = null;  // the stand-in's icon prefab has no BattleItemSkillIcon
+			enemy.DamagedHadItemEffect();
+			Assert.Equal(new[] { buff }, enemy.GetBuffDataList());
+			Assert.Empty(enemy.GetNextAddBuffDataList());
+		}
+	}
+
 	// Turn order: each side acts fastest first (AddMajinListFastOrder) and the side speed that decides who opens a half
 	// is the sum of its living majins' speeds (CalcSpeedMajins).
 	[Fact]
