@@ -811,7 +811,7 @@ public class BattleWeapons : BattleObjBase {
 						NodePos.column, NodePos.row, true);
 
 					//効果が入っているなら入れる
-					if (majin.AttackData.Effects != ESpecialEffects.eNone) {
+					if (AttackData.Effects != ESpecialEffects.eNone) {
 						PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendBuffData",
 							PhotonTargets.Others, majin.NodePos.column, majin.NodePos.row, (int)AttackData.Effects, true);
 					}
@@ -822,7 +822,7 @@ public class BattleWeapons : BattleObjBase {
 						NodePos.column, NodePos.row, true, 0);
 
 					//効果が入っているなら入れる
-					if (majin.AttackData.Effects != ESpecialEffects.eNone) {
+					if (AttackData.Effects != ESpecialEffects.eNone) {
 						PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendBuffData",
 							PhotonTargets.Others, majin.NodePos.column, majin.NodePos.row, (int)AttackData.Effects, true);
 					}
@@ -838,7 +838,7 @@ public class BattleWeapons : BattleObjBase {
 						Battle.cGridColumnNum - 1 - NodePos.column, NodePos.row, false,0);
 
 					//効果が入っているなら入れる
-					if (majin.AttackData.Effects != ESpecialEffects.eNone) {
+					if (AttackData.Effects != ESpecialEffects.eNone) {
 						PhotonDataBase.GetInst().GetMyPhotonView().RPC("SendBuffData",
 							PhotonTargets.Others, Battle.cGridColumnNum - 1 - majin.NodePos.column, majin.NodePos.row, (int)AttackData.Effects,false);
 					}
