@@ -44,13 +44,13 @@ public class PopupItemDetail : UIBase
 		string str = string.Empty;
 		switch (i.CN)
 		{
-			// These CNs take their category name from cItemCategoryNames at index CN - 1, so that
-			// array must be longer than the largest CN listed.
+			// These CNs take their category name from cItemCategoryNames at index CN - 30001 (the
+			// first of them), so that array must be longer than the largest CN listed less 30001.
 			case 30001:
 			case 30003:
 			case 30004:
 			case 30005:
-				str = GameDefine.cItemCategoryNames[i.CN - 1];
+				str = GameDefine.cItemCategoryNames[i.CN - GameDefine.ItemCN.Sephirah];
 				break;
 			default:
 				str = GameDefine.cItemTypeNames[i.Kind];

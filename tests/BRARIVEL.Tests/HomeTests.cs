@@ -150,6 +150,19 @@ public class HomeTests
 		}
 	}
 
+	// The item detail of a money item (Yen) names its category.
+	[Fact]
+	public void J7_TheDetailOfYenNamesItsCategory()
+	{
+		using (Game game = new Game())
+		{
+			game.Login();
+			PopupItemDetail popup = PopupManager.Create<PopupItemDetail>("PopupItemDetail");
+			popup.Init(30004);
+			Assert.Equal("資財", popup.GetScript<UILabel>("Lab_category").text);
+		}
+	}
+
 	static void Ap(Game game, int ap)
 	{
 		game.User["USER"]["STATUS"]["AP"]["NOW"] = ap;
