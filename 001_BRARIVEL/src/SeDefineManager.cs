@@ -17,11 +17,11 @@ public class SeDefineManager : MonoBehaviour {
 			GameObject.Destroy( SharedInstance.gameObject );
 		}
 		SharedInstance = this;
+		Init( m_SeDefine.text );
 	}
 
 	// Use this for initialization
 	void Start () {
-		Init( m_SeDefine.text );
 	}
 
 	/// <summary>

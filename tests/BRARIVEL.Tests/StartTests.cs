@@ -108,6 +108,19 @@ public class StartTests
 		}
 	}
 
+	// The sound effect table that the start-up loads can be read in the frame it is loaded (again), before its Start.
+	[Fact]
+	public void J2_SoundTableIsReadableInTheFrameItIsLoaded()
+	{
+		using (Game game = new Game())
+		{
+			Title_Screen title = game.Login();
+			Assert.True(game.Step(title, "DownloadAssetBundleFileList") && game.Step(title, "AssetManagerBoot", "System/SeDefineManager"));
+			UnityEngine.Object.Instantiate(SeDefineManager.SharedInstance.gameObject);
+			Assert.Equal(string.Empty, SeDefineManager.GetSeName(1));
+		}
+	}
+
 	// The rule that a CheckAccount reporting the account reset (ACCOUNT 2) makes a new account.
 	[Fact]
 	public void J2_AccountThatCheckAccountReportsResetIsMadeAgain()
