@@ -270,13 +270,11 @@ namespace Sys
 		private void OnFadeFinish()
 		{
 			// Ending below the highest target means the fade went out. The character is hidden,
-			// the model reference is dropped, and the next SetEmotion resets the animation.
+			// the model is kept for a later fade-in, and the next SetEmotion resets the animation.
 			if (m_maxTarget > m_sRenderTexture.alpha) 
 			{
 				SetDraw( false );
 				m_bResetAtnim = true;
-
-				m_sModel = null;
 			}
 			m_bFade = false;
 		}
