@@ -205,6 +205,9 @@ public class AdvLogManager : BookComponent
        this.gameObject.transform.localPosition = this.gameObject.transform.position;
         //ページ更新
         makepagenum = 0;
+        // The kept text and the mission's log pages, which the book reads, are removed.
+        m_log = string.Empty;
+        GameStateManager.Mission.ClearLogData();
     }
 
     //ログテキストを返す

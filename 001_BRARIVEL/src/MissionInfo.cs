@@ -469,6 +469,12 @@ public class MissionInfo
         m_listPage.Add( logData );
     }
 
+    //!< ログページを全て削除.
+    public void ClearLogData()
+    {
+        m_listPage.Clear();
+    }
+
     //!< マスタクエスト情報を取得.
     public BRARIVEL.Net.Master.MstQuest.Section GetCurMstSection()
     {

@@ -358,6 +358,24 @@ public class MissionTests
 		}
 	}
 
+	// The story's log, once cleared, holds none of the talk read before.
+	[Fact]
+	public void J10_ClearedLogHoldsNoTalkReadBefore()
+	{
+		using (Game game = Begin())
+		{
+			MissionInfo mission = GameStateManager.Mission = Quest(21);
+			Manager();
+			mission.State = MissionInfo.EState.eLoadScript;
+			Assert.True(game.Run(() => Settled("stage") && game.Show().Contains("Lab_talk2 \"there\"")));
+			AdvLogManager log = UnityEngine.Object.FindObjectOfType<AdvUIManager>().m_logWindow;
+			Assert.NotEmpty(mission.GetLogDataList());
+			log.LogClear();
+			Assert.Empty(mission.GetLogDataList());
+			Assert.Equal(string.Empty, log.GetLog());
+		}
+	}
+
 	// The free missions' route map from home: the Harbor station lists quest 31 (the movie mission, listed after the patrol
 	// 32), whose start by taps runs its script's movie command: mission_movie plays the movie until it ends (or a tap
 	// skips it), then the script goes on to the area map (or straight to the stage), the stage's talk, and home, cleared.
