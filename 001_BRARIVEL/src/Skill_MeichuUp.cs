@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// This class has no SetParameter override, so the aim bonus and duration keep their BuffData
-/// defaults.
+/// Time-limited aim buff. The strength and duration come from the row's POW1 and POW2.
 /// </summary>
 public class Skill_MeichuUp : SkillBase {
 
@@ -26,5 +25,14 @@ public class Skill_MeichuUp : SkillBase {
 	{
 		objBase.AddNextBuffData(m_buffData);
 		base.SkillEffect(objBase, network);
+	}
+
+	public override void		SetParameter( int[] pow )
+	{
+		// POW1 = 25 gives an aim bonus of 0.25.
+		m_buffData.m_buffStatus.m_fAimBonus	= (float)pow[0] / 100.0f;
+		m_buffData.SetTime((float)pow[1]);
+
+		base.SetParameter( pow );
 	}
 }

@@ -328,6 +328,27 @@ public class BattleTests
 		}
 	}
 
+	// An aim-up skill row (Skill_MeichuUp: +POW1 % for POW2 turns) raises aim until its turns run out.
+	[Fact]
+	public void J12_AimUpSkillRaisesAimForItsTurns()
+	{
+		using (Game game = Boot())
+		{
+			BattleMain main = EnterBattle(game, 1, 1);
+			BattleMajin enemy = Summoned(game, main);
+			SkillBase skill = new Skill_MeichuUp();
+			skill.InitData(new SkillPack { kind = "MeichuUp", trigger = "eSummon", target = "eMine", area = "eNone", power = new[] { 20, 3, 0, 0, 0 }, efftype = "eSmall" });
+			skill.SkillEffect(enemy);
+			main.UpdateAllMajinsBuff();
+			Assert.Equal(1.2f, enemy.BuffStatus.m_fAimBonus, 3);
+			main.UpdateAllMajinBuffCount();
+			main.UpdateAllMajinBuffCount();
+			Assert.Equal(1.2f, enemy.BuffStatus.m_fAimBonus, 3);
+			main.UpdateAllMajinBuffCount();
+			Assert.Equal(1f, enemy.BuffStatus.m_fAimBonus, 3);
+		}
+	}
+
 	// Turn order: each side acts fastest first (AddMajinListFastOrder) and the side speed that decides who opens a half
 	// is the sum of its living majins' speeds (CalcSpeedMajins).
 	[Fact]
