@@ -3272,7 +3272,7 @@ public abstract class BattleObjBase : MonoBehaviour {
 			}
 		}
 
-		if( m_prfChaseTarget != null )
+		if( isActive && m_prfChaseTarget != null )
 		{
 			GameObject objInst = (GameObject)Instantiate( m_prfChaseTarget );
 			objInst.transform.parent = m_objTargetRoot.transform;

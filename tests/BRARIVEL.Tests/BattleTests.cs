@@ -246,6 +246,20 @@ public class BattleTests
 		}
 	}
 
+	// The chase marker the forecast shows on a target (ChaseTargetEnable) is taken off again when it is turned off.
+	[Fact]
+	public void J12_ChaseMarkerIsShownAndTakenOff()
+	{
+		using (Game game = Boot())
+		{
+			BattleMajin enemy = Summoned(game, EnterBattle(game, 1, 1));
+			enemy.ChaseTargetEnable(true, 1);
+			Assert.NotNull(enemy.m_objChaseTarget);
+			enemy.ChaseTargetEnable(false);
+			Assert.Null(enemy.m_objChaseTarget);
+		}
+	}
+
 	// The summon skill of the table (Data/Skill/SkillList: 2 "Attack up", +20 % for 3 turns) as BattleMain fires it and
 	// updates the buffs; the turn-end count takes it off again. Sleep takes avoid to 1 and stops moving.
 	[Fact]
