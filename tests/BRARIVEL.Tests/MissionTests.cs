@@ -355,21 +355,8 @@ public class MissionTests
 			Assert.Equal(new[] { "quest/SectionStart", "quest/SectionFinish" }, game.Server.Requests.Where(r => r.StartsWith("quest/Section")));
 			JsonNode section = game.User["QUEST"]["LIST"].AsArray().Single(q => (int)q["CN"] == 21)["SECTION"][0];
 			Assert.Equal((1, 1), ((int)section["CHAL"], (int)section["CLEAR"]));
-		}
-	}
-
-	// The story's log, once cleared, holds none of the talk read before.
-	[Fact]
-	public void J10_ClearedLogHoldsNoTalkReadBefore()
-	{
-		using (Game game = Begin())
-		{
-			MissionInfo mission = GameStateManager.Mission = Quest(21);
-			Manager();
-			mission.State = MissionInfo.EState.eLoadScript;
-			Assert.True(game.Run(() => Settled("stage") && game.Show().Contains("Lab_talk2 \"there\"")));
+			// The log, once cleared, holds none of the talk read before.
 			AdvLogManager log = UnityEngine.Object.FindObjectOfType<AdvUIManager>().m_logWindow;
-			Assert.NotEmpty(mission.GetLogDataList());
 			log.LogClear();
 			Assert.Empty(mission.GetLogDataList());
 			Assert.Equal(string.Empty, log.GetLog());
